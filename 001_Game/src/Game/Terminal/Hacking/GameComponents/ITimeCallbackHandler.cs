@@ -1,0 +1,7 @@
+namespace Game.Terminal.Hacking.GameComponents
+{
+    public interface ITimeCallbackHandler
+    {
+        void OnTimeFinished();
+    }
+}

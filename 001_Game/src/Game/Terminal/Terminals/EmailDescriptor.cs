@@ -1,0 +1,10 @@
+using System;
+
+namespace Game.Terminal.Terminals
+{
+    [Serializable]
+    public class EmailDescriptor
+    {
+        public string name;
+    }
+}
