@@ -9,7 +9,7 @@ namespace ElreZo.StateMachine
 		public StateNotFoundException(string stateName, string currentState, string stateMachineName) : base(string.Format("Invalid state {0}, currentState {1} for {2}", stateName, currentState, stateMachineName)) 
 		{
 			// Logs the stack where the exception is built, before it is thrown.
-			Debug.Log(new StackTrace().ToString());
+			UnityEngine.Debug.Log(new StackTrace().ToString());
 		}
 	}
 }

@@ -1,0 +1,85 @@
+// Stand-in-only driver of the stand-in engine: what the Unity player does around the scripts.
+// Start runs the [RuntimeInitializeOnLoadMethod] hooks in the engine's order around loading the
+// first scene; Frame, Frames and Seconds run frames of 1/60 s of game time.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class EngineLoop
+    {
+        internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        internal static readonly List<string> sceneOrder = new List<string>();
+        internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
+
+        /// <summary>Registers a scene: build creates its GameObjects and components with their fields set.</summary>
+        public static void AddScene(string name, Action build)
+        {
+            if (!scenes.ContainsKey(name)) sceneOrder.Add(name);
+            scenes[name] = build;
+        }
+
+        /// <summary>Registers an asset (a prefab, a ScriptableObject) that Resources.Load finds under path.</summary>
+        public static void AddResource(string path, Object asset)
+        {
+            resources[path] = asset;
+            if (asset is GameObject go) Runtime.MarkAsset(go);
+        }
+
+        /// <summary>
+        /// Starts the player anew: destroys what was there, runs the hooks of the given assemblies
+        /// (SubsystemRegistration, AfterAssembliesLoaded, BeforeSplashScreen, BeforeSceneLoad),
+        /// loads the first scene, then runs the AfterSceneLoad hooks.
+        /// </summary>
+        public static void Start(string firstScene, params Assembly[] scripts)
+        {
+            Runtime.Reset();
+            Time.Reset();
+            SceneManager.Reset();
+            Application.quitRequested = false;
+            Runtime.loading = 0;
+            var hooks = scripts.Distinct().SelectMany(a => SafeTypes(a))
+                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Select(m => new { m, a = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>() })
+                .Where(x => x.a != null).ToList();
+            void Run(RuntimeInitializeLoadType type)
+            {
+                foreach (var h in hooks.Where(x => x.a.loadType == type)) h.m.Invoke(null, null);
+            }
+            Run(RuntimeInitializeLoadType.SubsystemRegistration);
+            Run(RuntimeInitializeLoadType.AfterAssembliesLoaded);
+            Run(RuntimeInitializeLoadType.BeforeSplashScreen);
+            Run(RuntimeInitializeLoadType.BeforeSceneLoad);
+            if (firstScene != null) SceneManager.LoadNow(firstScene);
+            Run(RuntimeInitializeLoadType.AfterSceneLoad);
+        }
+
+        static IEnumerable<Type> SafeTypes(Assembly a)
+        {
+            try { return a.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+        }
+
+        /// <summary>Runs one frame: fixed steps, Update, coroutines, LateUpdate, then what waits for the end of the frame.</summary>
+        public static void Frame()
+        {
+            Runtime.Frame();
+            SceneManager.EndOfFrame();
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count && !Application.quitRequested; i++) Frame();
+        }
+
+        /// <summary>Runs frames until the given seconds of unscaled game time have passed, or the game quits.</summary>
+        public static void Seconds(float seconds)
+        {
+            float end = Time.unscaledTime + seconds - Time.FrameLength / 2f;
+            while (Time.unscaledTime < end && !Application.quitRequested) Frame();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The engine is one static world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Starts the stand-in engine on a scene built by the test, and collects what the code logs.</summary>
+    public static class Engine
+    {
+        public static List<string> Start(Action build)
+        {
+            var log = new List<string>();
+            Debug.logMessageReceived = (type, text) => log.Add(text);
+            EngineLoop.AddScene("Test", build);
+            EngineLoop.Start("Test");
+            return log;
+        }
+    }
+}
