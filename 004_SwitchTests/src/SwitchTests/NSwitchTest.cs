@@ -44,35 +44,35 @@ namespace SwitchTests
         {
             // Without a leading $, the braces are written literally instead of inserting
             // TEXT_CONTENT.
-            _fileHandler.WriteAllText(FILE_PATH, "MODIFIED__{TEXT_CONTENT}__v2", IFileHandler.StorageRegion.Persistent);
+            _fileHandler.WriteAllText(FILE_PATH, "MODIFIED__{TEXT_CONTENT}__v2", IFileHandler.StorageRegion.PERSISTENT);
             DebugMessage("Done writing MODIFIED__{TEXT_CONTENT}__v2 to /a_file");
         }
         
         public void BinaryWrite()
         {
-            _fileHandler.BinaryWrite(FILE_PATH, "---Binary Content---", IFileHandler.StorageRegion.Persistent);
+            _fileHandler.BinaryWrite(FILE_PATH, "---Binary Content---", IFileHandler.StorageRegion.PERSISTENT);
         }
         
         public void CreateDirectoryRecursive()
         {
-            _fileHandler.CreateDirectory("/path/sub_path", IFileHandler.StorageRegion.Persistent);
+            _fileHandler.CreateDirectory("/path/sub_path", IFileHandler.StorageRegion.PERSISTENT);
         }
         
         public void BinaryWriteRecursive()
         {
             // Writes straight into the folder that CreateDirectoryRecursive makes.
-            _fileHandler.BinaryWrite("/path/sub_path/file.dat", "---RECURSIVE BINARY WRITE---", IFileHandler.StorageRegion.Persistent);
+            _fileHandler.BinaryWrite("/path/sub_path/file.dat", "---RECURSIVE BINARY WRITE---", IFileHandler.StorageRegion.PERSISTENT);
         }
 
         public void BinaryRead()
         {
-            var content =_fileHandler.BinaryRead(FILE_PATH, IFileHandler.StorageRegion.Persistent);
+            var content =_fileHandler.BinaryRead(FILE_PATH, IFileHandler.StorageRegion.PERSISTENT);
             DebugMessage($"Binary Read {content}");
         }
         
         public void FileExists()
         {
-            var fileExist = _fileHandler.FileExists(FILE_PATH, IFileHandler.StorageRegion.Persistent);
+            var fileExist = _fileHandler.FileExists(FILE_PATH, IFileHandler.StorageRegion.PERSISTENT);
             DebugMessage($"Is the {FILE_PATH} already created? : {fileExist}");
         }
 
@@ -80,19 +80,19 @@ namespace SwitchTests
         {
             // Checks for the file first, so a missing file logs a message instead of reaching
             // ReadAllText.
-            if (!_fileHandler.FileExists(FILE_PATH, IFileHandler.StorageRegion.Persistent))
+            if (!_fileHandler.FileExists(FILE_PATH, IFileHandler.StorageRegion.PERSISTENT))
             {
                 DebugMessage($"The file /a_file does not exists");
                 return;
             }
             
-            var content =_fileHandler.ReadAllText(FILE_PATH, IFileHandler.StorageRegion.Persistent);
+            var content =_fileHandler.ReadAllText(FILE_PATH, IFileHandler.StorageRegion.PERSISTENT);
             DebugMessage($"The content of /a_file is {content}");
         }
 
         public void FileDelete()
         {
-            _fileHandler.FileDelete(FILE_PATH, IFileHandler.StorageRegion.Persistent);
+            _fileHandler.FileDelete(FILE_PATH, IFileHandler.StorageRegion.PERSISTENT);
         }
 
         public void PlayerPrefsSetInt()
