@@ -11,6 +11,9 @@ namespace UnityEngine
 
         public static event Action quitting;
 
+        /// <summary>Asked before quitting; a handler that answers false cancels the quit.</summary>
+        public static event Func<bool> wantsToQuit;
+
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static bool isFocused { get { return true; } }
@@ -40,10 +43,12 @@ namespace UnityEngine
 
         public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 
-        /// <summary>Ends the run: the engine loop stops after the current frame.</summary>
+        /// <summary>Ends the run unless a wantsToQuit handler refuses: the engine loop stops after the current frame.</summary>
         public static void Quit()
         {
             if (quitRequested) return;
+            if (wantsToQuit != null)
+                foreach (Func<bool> ask in wantsToQuit.GetInvocationList()) if (!ask()) return;
             quitRequested = true;
             quitting?.Invoke();
         }

@@ -439,7 +439,7 @@ namespace UnityEngine
             return go;
         }
 
-        static bool Serialized(FieldInfo f)
+        internal static bool Serialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute))) return false;
             if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) return false;

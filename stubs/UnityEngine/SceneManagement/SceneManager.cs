@@ -28,6 +28,7 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() { return _active; }
         public static Scene GetSceneAt(int index) { return _active; }
         public static Scene GetSceneByName(string name) { return _active.name == name ? _active : new Scene(); }
+        public static Scene GetSceneByBuildIndex(int buildIndex) { return _active.IsValid() && _active.buildIndex == buildIndex ? _active : new Scene(); }
         public static bool SetActiveScene(Scene scene) { return scene == _active; }
 
         static string NameOf(int buildIndex)

@@ -3,7 +3,6 @@ using CYVANO.FancyCameraTransitions;
 using Services.Input;
 using Services.Import;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Entities;
 using Game.Combat;
 using RR.Asserts;

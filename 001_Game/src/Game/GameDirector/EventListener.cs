@@ -1,6 +1,7 @@
 using Game.Scripts;
 using Outriders.Events;
 using UnityEngine;
+using Event = Outriders.Events.Event;
 
 namespace Game.GameDirector
 {

@@ -19,6 +19,7 @@ using Game.Common.Materials.MaterialProperties;
 using Game.Combat.Player.States;
 using Game.Events;
 using Outriders.Events;
+using Event = Outriders.Events.Event;
 using Game.Combat.KungFuCircle;
 
 namespace Game.Combat.Player

@@ -3,6 +3,7 @@ using Game.Notifications;
 using Game.Quests;
 using Outriders.Events;
 using UnityEngine;
+using Event = Outriders.Events.Event;
 
 namespace Game.Scripts.Components {
   public class QuestNotifier : MonoBehaviour {

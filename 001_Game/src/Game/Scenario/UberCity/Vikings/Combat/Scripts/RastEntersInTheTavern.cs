@@ -1,7 +1,6 @@
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.Common.Scripts.TriggerDelegation;
 using UnityEngine;
-using UnityEngine.U2D;
 
 namespace Game.Scenario.UberCity.Vikings.Combat.Scripts
 {

@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine's LineRenderer: the points of the line (two by default). Its
+// renderer members come from Renderer. Nothing is drawn.
+namespace UnityEngine
+{
+    /// <summary>A line through its points.</summary>
+    public class LineRenderer : Component
+    {
+        Vector3[] _positions = new Vector3[2];
+
+        public void SetPosition(int index, Vector3 position)
+        {
+            if (index < 0 || index >= _positions.Length)
+            {
+                Debug.LogError("LineRenderer.SetPosition index out of bounds!");
+                return;
+            }
+            _positions[index] = position;
+        }
+    }
+}
