@@ -8,6 +8,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
@@ -39,7 +40,7 @@ namespace UnityEngine
         {
             if (info.Kind != JsonTypeInfoKind.Object) return;
             info.Properties.Clear();
-            if (!info.Type.IsAbstract) info.CreateObject = () => Activator.CreateInstance(info.Type, true);
+            if (!info.Type.IsAbstract) info.CreateObject = () => Create(info.Type);
             var names = new HashSet<string>();
             for (var t = info.Type; t != null && t != typeof(object); t = t.BaseType)
             {
@@ -73,7 +74,15 @@ namespace UnityEngine
             if (value != null) return value;
             if (type == typeof(string)) return string.Empty;
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-            return Activator.CreateInstance(type, true);
+            return Create(type);
+        }
+
+        /// <summary>A new object of the type, through its parameterless constructor where it has one, as the engine does.</summary>
+        static object Create(Type type)
+        {
+            if (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                return Activator.CreateInstance(type, true);
+            return RuntimeHelpers.GetUninitializedObject(type);
         }
     }
 
