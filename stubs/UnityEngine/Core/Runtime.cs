@@ -199,11 +199,11 @@ namespace UnityEngine
                 if (Runs(mb) && started.Add(mb)) Call(mb, "Start");
         }
 
-        /// <summary>Sends a message to every running behaviour of an object, as the physics does for its contacts.</summary>
+        /// <summary>Sends a message to every awake behaviour of an active object, enabled or not, as the physics does for its contacts.</summary>
         internal static void Broadcast(GameObject go, string name, object arg)
         {
             foreach (var c in go.components.ToArray())
-                if (c is MonoBehaviour mb && Runs(mb)) CallMessage(mb, name, arg);
+                if (c is MonoBehaviour mb && !mb.destroyed && awakened.Contains(mb) && go.activeInHierarchy) CallMessage(mb, name, arg);
         }
 
         // ---- the frame -------------------------------------------------------------------
