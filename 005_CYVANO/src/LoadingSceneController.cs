@@ -13,10 +13,9 @@ public class LoadingSceneController : MonoBehaviour
     float _progress = 0f;
 
     /// <summary>
-    /// Unity never calls this automatically, so the progress only advances if something else calls
-    /// it each frame.
+    /// Unity calls this every frame, advancing the progress.
     /// </summary>
-    void UpdateNotCalled()
+    void Update()
     {
         // Stopping at 110 rather than 100 holds the bar on the 100 % label briefly and keeps the
         // transition from being queued twice.
@@ -34,7 +33,7 @@ public class LoadingSceneController : MonoBehaviour
             Camera transitionCamera = GameObject.Find("TransitionCamera").GetComponent<Camera>();
             // The first dissolve covers the screen, the scene loads behind it, and the backwards
             // dissolve reveals the new scene.
-            transitionCamera.FCT_Sequence().Append(FCT.Dissolve2(), 1f).LoadScene("DestinationScene").Append(FCT.Dissolve2().SetBackwards(), 1f)
+            transitionCamera.FCT_Sequence().Append(FCT.Dissolve2(), 1f).LoadScene("DestinationScene").Append(FCT.Dissolve2().SetBackwards(true), 1f)
                 .OnComplete(() => transitionCamera.gameObject.SetActive(false)).Play();
         }
     }

@@ -72,9 +72,9 @@ namespace FancyCameraTransitions_Demo
             else return;
 
             // Create the transition instance
-            var constructorInfo = type.GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic);
-            // Constructors are internal, so reflection with NonPublic is needed; the first
-            // constructor is assumed to match the parameter array exactly.
+            var constructorInfo = type.GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            // Most constructors are internal and some public, so reflection asks for both; the
+            // first constructor is assumed to match the parameter array exactly.
             var transition = constructorInfo[0].Invoke(parameters) as Transition;
 
             // Applied again after construction so every transition in the showcase uses the same

@@ -35,7 +35,7 @@ namespace FancyCameraTransitions_Demo
                 })
                 .Append(StepTransition(true), 1) // Going backwards
                 .AppendInterval(1f)
-                .LoadSceneAsync("DestinationScene", this) // New line, used for loading scene asynchronously
+                .LoadSceneAsync("DestinationScene", this, allowSceneActivation: false) // New line, used for loading scene asynchronously
                 .AppendInterval(1)
                 .Append(StepTransition(), 1) // Going forward the transition
                 .AppendCallback(ActivateScene) // Activates the loaded scene, since it is not activated automatically

@@ -37,7 +37,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (var go in objects.ToArray()) go.destroyed = true;
+            foreach (var go in objects.ToArray()) if (!go.isAsset) go.destroyed = true;
             foreach (var c in awakened) c.destroyed = true;
             objects.Clear(); awaiting.Clear(); awakened.Clear(); started.Clear(); enabledCalled.Clear();
             coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();

@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using System.Linq;
+using CYVANO.FancyCameraTransitions;
+using CYVANO.FancyCameraTransitions.Transitions;
+using CYVANO.FancyCameraTransitions.Transitions.LoadSceneAsyncComponents;
+using CYVANO.FancyCameraTransitions.Visual;
+using Start.Cyvano;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests.CYVANO
+{
+    public class SequenceTests
+    {
+        [Fact]
+        public void SequenceRunsItsStepsInOrder()
+        {
+            var camera = TransitionTests.Scene(out _);
+            EngineLoop.AddScene("CyvanoNext", () => { });
+            var events = new List<string>();
+            UnityAction<Scene, LoadSceneMode> loaded = (scene, mode) => events.Add("loaded " + scene.name);
+            SceneManager.sceneLoaded += loaded;
+            try
+            {
+                float calledAt = 0f;
+                FCT.Sequence(camera)
+                    .Append(FCT.Fade(onComplete: () => events.Add("fade")), 0.5f)
+                    .AppendInterval(0.5f)
+                    .AppendCallback(() => { events.Add("callback"); calledAt = Time.time; })
+                    .LoadScene("CyvanoNext")
+                    .OnComplete(() => events.Add("done"))
+                    .Play();
+
+                EngineLoop.Seconds(0.75f);
+                Assert.Equal(new[] { "fade" }, events);
+                EngineLoop.Seconds(0.5f);
+                Assert.Equal(new[] { "fade", "callback", "loaded CyvanoNext", "done" }, events);
+                Assert.InRange(calledAt, 1f, 1.1f);
+                Assert.True(camera != null);
+            }
+            finally { SceneManager.sceneLoaded -= loaded; }
+        }
+
+        [Fact]
+        public void LoadSceneAsyncWaitsForTheSceneActivator()
+        {
+            var camera = TransitionTests.Scene(out _);
+            EngineLoop.AddScene("CyvanoAsync", () => { });
+            var progress = new List<float>();
+            SceneActivator? activator = null;
+            var sequence = FCT.Sequence(camera)
+                .LoadSceneAsync("CyvanoAsync", allowSceneActivation: false, OnProgress: progress.Add, OnFinish: a => activator = a);
+            sequence.Play();
+
+            EngineLoop.Seconds(1f);
+            Assert.True(activator.HasValue);
+            Assert.True(sequence.Finished);
+            Assert.Equal("Test", SceneManager.GetActiveScene().name);
+            Assert.Equal(1f, progress.Last());
+
+            activator.Value.ActivateScene();
+            EngineLoop.Frame();
+            Assert.Equal("CyvanoAsync", SceneManager.GetActiveScene().name);
+            Assert.True(camera != null);
+        }
+
+        [Fact]
+        public void AutoActivatedLoadCompletesOnceLoadedAndThrottlesItsProgress()
+        {
+            var camera = TransitionTests.Scene(out _);
+            EngineLoop.AddScene("CyvanoAuto", () => { });
+            var progress = new List<float>();
+            string activeWhenFinished = null;
+            FCT.Sequence(camera)
+                .LoadSceneAsync("CyvanoAuto", OnProgress: progress.Add, OnFinish: a => activeWhenFinished = SceneManager.GetActiveScene().name)
+                .Play();
+
+            EngineLoop.Seconds(1f);
+            Assert.Equal("CyvanoAuto", activeWhenFinished);
+            Assert.Equal(0f, progress.First());
+            Assert.All(progress.Zip(progress.Skip(1), (a, b) => b - a), step => Assert.True(step >= 0.05f));
+        }
+
+        [Fact]
+        public void SequenceBuilderBuildsAndPlaysItsSteps()
+        {
+            SequenceBuilder builder = null;
+            int called = 0;
+            EngineLoop.AddScene("CyvanoBuilt", () => { });
+            CyvanoDemo.RegisterManager();
+            Engine.Start(() =>
+            {
+                var camera = CyvanoDemo.MainCamera();
+                builder = new GameObject("Builder").AddComponent<SequenceBuilder>();
+                builder.sequenceCamera = camera;
+                var callback = new UnityEvent();
+                callback.AddListener(() => called++);
+                var types = TransitionTypes.GetList();
+                builder.steps = new List<Step>
+                {
+                    new Step { typeSelected = types.IndexOf(typeof(DistortionLinearVertical)), duration = 0.5f, playBackwards = true },
+                    new Step { typeSelected = types.IndexOf(typeof(Callback)), callback = callback },
+                    new Step { typeSelected = types.IndexOf(typeof(LoadSceneSync)), sceneName = "CyvanoBuilt" },
+                };
+            });
+
+            var sequence = builder.Sequence;
+            Assert.Equal(new[] { typeof(DistortionLinearVertical), typeof(Callback), typeof(LoadSceneSync) },
+                Enumerable.Range(0, sequence.Count).Select(i => sequence.At(i).GetType()));
+            Assert.True(sequence.At(0).IsBackWard);
+            Assert.Equal(0.5f, sequence.At(0).Duration);
+
+            EngineLoop.Seconds(1f);
+            Assert.Equal(1, called);
+            Assert.True(sequence.Finished);
+            Assert.Equal("CyvanoBuilt", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void AppendRefusesAStepOfAnotherSequenceAndAnEmptySequenceCompletesAtOnce()
+        {
+            TransitionTests.Scene(out var log);
+            var step = FCT.Box();
+            var first = FCT.Sequence().Append(step, 1f);
+            var second = FCT.Sequence().Append(step, 1f);
+            Assert.Equal(1, first.Count);
+            Assert.Equal(0, second.Count);
+            Assert.Equal(new[] { "Warning: This transition has already a parent sequence, skipping it ..." }, log);
+
+            bool completed = false;
+            second.OnComplete(() => completed = true).Play();
+            Assert.True(completed);
+        }
+
+        [Fact]
+        public void WithNewCameraPlaysOnATemporaryCameraThatItDestroysWhenDone()
+        {
+            TransitionTests.Scene(out _);
+            var sequence = FCT.Sequence().WithNewCamera(new CameraSettings { depth = 50f }).Append(FCT.Gate(), 0.5f);
+            sequence.Play();
+
+            var temporary = sequence.Camera;
+            Assert.NotSame(Camera.main, temporary);
+            Assert.Same(Manager.Instance.transform, temporary.transform.parent);
+            Assert.Equal(50f, temporary.depth);
+            Assert.Same(temporary, sequence.At(0).Camera);
+
+            EngineLoop.Seconds(0.6f);
+            Assert.True(sequence.Finished);
+            Assert.True(temporary == null);
+        }
+    }
+}
