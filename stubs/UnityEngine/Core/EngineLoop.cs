@@ -47,14 +47,23 @@ namespace UnityEngine
                 .Where(x => x.a != null).ToList();
             void Run(RuntimeInitializeLoadType type)
             {
-                foreach (var h in hooks.Where(x => x.a.loadType == type)) h.m.Invoke(null, null);
+                foreach (var h in hooks.Where(x => x.a.loadType == type))
+                {
+                    try { h.m.Invoke(null, null); }
+                    catch (TargetInvocationException e) when (e.InnerException is EngineException) { throw e.InnerException; }
+                }
             }
-            Run(RuntimeInitializeLoadType.SubsystemRegistration);
-            Run(RuntimeInitializeLoadType.AfterAssembliesLoaded);
-            Run(RuntimeInitializeLoadType.BeforeSplashScreen);
-            Run(RuntimeInitializeLoadType.BeforeSceneLoad);
-            if (firstScene != null) SceneManager.LoadNow(firstScene);
-            Run(RuntimeInitializeLoadType.AfterSceneLoad);
+            Runtime.running++;
+            try
+            {
+                Run(RuntimeInitializeLoadType.SubsystemRegistration);
+                Run(RuntimeInitializeLoadType.AfterAssembliesLoaded);
+                Run(RuntimeInitializeLoadType.BeforeSplashScreen);
+                Run(RuntimeInitializeLoadType.BeforeSceneLoad);
+                if (firstScene != null) SceneManager.LoadNow(firstScene);
+                Run(RuntimeInitializeLoadType.AfterSceneLoad);
+            }
+            finally { Runtime.running--; }
         }
 
         static IEnumerable<Type> SafeTypes(Assembly a)

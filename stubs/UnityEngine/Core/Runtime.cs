@@ -24,6 +24,13 @@ namespace UnityEngine
         /// <summary>While a scene is being built (or before the engine starts), lifecycle calls wait.</summary>
         internal static int loading = 1;
 
+        /// <summary>
+        /// Above zero while the engine runs the game's code (a frame, the start's hooks and scene
+        /// loads). What the start or a test builds between frames wakes at the next frame, so a
+        /// prefab it registers with AddResource before then never wakes, as an asset does not.
+        /// </summary>
+        internal static int running;
+
         /// <summary>Components of other parts of the engine that run each frame (physics, tweens).</summary>
         internal static event Action BeforeFixedUpdate, AfterFixedUpdate, BeforeUpdate, AfterUpdate, EndOfFrame;
 
@@ -37,7 +44,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (var go in objects.ToArray()) go.destroyed = true;
+            foreach (var go in objects.ToArray()) if (!go.isAsset) go.destroyed = true;
             foreach (var c in awakened) c.destroyed = true;
             objects.Clear(); awaiting.Clear(); awakened.Clear(); started.Clear(); enabledCalled.Clear();
             coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
@@ -110,7 +117,7 @@ namespace UnityEngine
         internal static void ComponentAdded(Component c)
         {
             if (c.gameObject.isAsset) return;
-            if (loading > 0) { awaiting.Add(c); return; }
+            if (loading > 0 || running == 0) { awaiting.Add(c); return; }
             if (c.gameObject.activeInHierarchy) Awaken(c);
         }
 
@@ -158,7 +165,7 @@ namespace UnityEngine
                 {
                     if (active)
                     {
-                        if (!awakened.Contains(c)) Awaken(c);
+                        if (!awakened.Contains(c)) { if (running > 0) Awaken(c); else if (!awaiting.Contains(c)) awaiting.Add(c); }
                         else if (c is Behaviour b && b.enabledValue) CallEnable(b);
                     }
                     else if (c is Behaviour b)
@@ -173,7 +180,7 @@ namespace UnityEngine
         internal static void EnabledChanged(Behaviour b, bool value)
         {
             if (loading > 0 || b.gameObject == null || b.gameObject.isAsset || !b.gameObject.activeInHierarchy) return;
-            if (!awakened.Contains(b)) { Awaken(b); return; }
+            if (!awakened.Contains(b)) { if (running > 0) Awaken(b); else if (!awaiting.Contains(b)) awaiting.Add(b); return; }
             if (value) CallEnable(b); else CallDisable(b);
         }
 
@@ -209,6 +216,13 @@ namespace UnityEngine
         // ---- the frame -------------------------------------------------------------------
 
         internal static void Frame()
+        {
+            running++;
+            try { RunFrame(); }
+            finally { running--; }
+        }
+
+        static void RunFrame()
         {
             AwakenWaiting();
             Time.BeginFrame();
@@ -410,7 +424,11 @@ namespace UnityEngine
                 }
             }
             finally { loading--; }
-            AwakenWaiting();
+            foreach (var copy in map.Values)
+            {
+                if (!(copy is Component c) || !awaiting.Remove(c)) continue;
+                if (c.gameObject.activeInHierarchy) Awaken(c);
+            }
             return result;
         }
 

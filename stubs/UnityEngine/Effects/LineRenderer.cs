@@ -3,7 +3,7 @@
 namespace UnityEngine
 {
     /// <summary>A line through its points.</summary>
-    public class LineRenderer : Component
+    public class LineRenderer : Renderer
     {
         Vector3[] _positions = new Vector3[2];
 

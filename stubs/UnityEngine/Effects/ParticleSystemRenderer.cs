@@ -3,7 +3,7 @@
 namespace UnityEngine
 {
     /// <summary>The renderer of a particle system.</summary>
-    public class ParticleSystemRenderer : Component
+    public class ParticleSystemRenderer : Renderer
     {
     }
 }

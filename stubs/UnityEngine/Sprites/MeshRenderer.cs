@@ -3,7 +3,7 @@
 namespace UnityEngine
 {
     /// <summary>Renders a mesh (a 2D Toolkit sprite renders through one).</summary>
-    public class MeshRenderer : Component
+    public class MeshRenderer : Renderer
     {
     }
 }

@@ -3,7 +3,7 @@
 namespace UnityEngine
 {
     /// <summary>Masks sprites by the shape of its sprite.</summary>
-    public class SpriteMask : Component
+    public class SpriteMask : Renderer
     {
         public Sprite sprite { get; set; }
     }

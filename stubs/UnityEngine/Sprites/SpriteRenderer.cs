@@ -3,7 +3,7 @@
 namespace UnityEngine
 {
     /// <summary>Shows a sprite, tinted and sized.</summary>
-    public class SpriteRenderer : Component
+    public class SpriteRenderer : Renderer
     {
         Sprite _sprite;
 
@@ -23,6 +23,8 @@ namespace UnityEngine
                 if (value != null) size = value.bounds.size;
             }
         }
+
+        internal override Bounds WorldBounds() { return new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale)); }
     }
 
     public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
