@@ -6,7 +6,6 @@ using UnityEngine;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.StateMachineMB;
 using Game.Components;
-using tk2dRuntime.TileMap;
 using Game.Scripts.Components;
 using Game.Scripts.Components.SpriteAnimations;
 using Game.Scripts.Components.ClipAnimators;

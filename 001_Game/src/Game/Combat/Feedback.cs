@@ -12,7 +12,7 @@ namespace Game.Combat
 {
 	public static class Feedback
 	{
-		private static Sequence _blinkSequence;
+		private static DG.Tweening.Sequence _blinkSequence;
 
 		public static void ShakeCamera(float force = 1f, float roughness = 10f, float fadeInTime = 0.1f, float fadeOutTime = 0.5f)
 		{
