@@ -9,7 +9,8 @@ namespace DG.Tweening
     /// <summary>The DO* shortcuts on engine types.</summary>
     public static class ShortcutExtensions
     {
-        static T On<T>(T t, object target) where T : Tween
+        /// <summary>Sets the tween's target, which DOKill and the destroyed-target check look at.</summary>
+        internal static T On<T>(T t, object target) where T : Tween
         {
             t.target = target;
             return t;
