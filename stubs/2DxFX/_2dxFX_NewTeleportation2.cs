@@ -8,4 +8,5 @@ public class _2dxFX_NewTeleportation2 : MonoBehaviour
     public bool ActiveChange = true;
     [Range(0f, 1f)] public float _Fade;
     public Color TeleportationColor = Color.cyan;
+    public Material ForceMaterial;
 }

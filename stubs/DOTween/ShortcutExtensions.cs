@@ -1,4 +1,4 @@
-// Stand-in for DOTween's ShortcutExtensions: tweens of a Transform's position and scale, jumps and
+// Stand-in for DOTween's ShortcutExtensions: tweens of a Transform's position and scale, a Material's float, jumps and
 // shakes, with the transform as their target, and DOKill for a component's tweens.
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
@@ -29,6 +29,11 @@ namespace DG.Tweening
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
             return On(DOTween.To(() => target.localPosition, v => target.localPosition = v, endValue, duration), target);
+        }
+
+        public static TweenerCore<float, float, FloatOptions> DOFloat(this Material target, float endValue, int propertyID, float duration)
+        {
+            return On(DOTween.To(() => target.GetFloat(propertyID), v => target.SetFloat(propertyID, v), endValue, duration), target);
         }
 
         public static TweenerCore<float, float, FloatOptions> DOLocalMoveX(this Transform target, float endValue, float duration)

@@ -80,27 +80,12 @@ namespace Rewired
     /// <summary>The keyboard: one button per KeyboardKeyCode, whose element id is the key code.</summary>
     public sealed class Keyboard : Controller
     {
-        static readonly HashSet<KeyboardKeyCode> _held = new HashSet<KeyboardKeyCode>();
         static readonly KeyboardKeyCode[] _keys = Enum.GetValues(typeof(KeyboardKeyCode)).Cast<KeyboardKeyCode>().Where(k => k != KeyboardKeyCode.None).ToArray();
 
         internal Keyboard() : base(0, "Keyboard", ControllerType.Keyboard, Guid.Empty, _keys.Select(k => new ElementIdentifier((int)k, k.ToString()))) { }
 
-        /// <summary>Stand-in only: holds the named key down (a KeyboardKeyCode name, e.g. "Space", "A", "LeftArrow").</summary>
-        public static void Press(string keyName) { _held.Add(Parse(keyName)); }
-
-        /// <summary>Stand-in only: lets the named key go.</summary>
-        public static void Release(string keyName) { _held.Remove(Parse(keyName)); }
-
-        /// <summary>Stand-in only: lets every key go.</summary>
-        public static void ReleaseAll() { _held.Clear(); }
-
-        /// <summary>
-        /// The keyboard device: whether the key is held. The one place the keys are read; once the
-        /// engine's Input exists it reads UnityEngine.Input.GetKey((KeyCode)(int)key) here.
-        /// </summary>
-        internal static bool IsKeyPressed(KeyboardKeyCode key) { return _held.Contains(key); }
-
-        internal static KeyboardKeyCode Parse(string keyName) { return (KeyboardKeyCode)Enum.Parse(typeof(KeyboardKeyCode), keyName, true); }
+        /// <summary>The keyboard device: whether the key is held, read from the engine's Input (KeyboardKeyCode numbers are KeyCode's).</summary>
+        internal static bool IsKeyPressed(KeyboardKeyCode key) { return UnityEngine.Input.GetKey((KeyCode)(int)key); }
 
         internal override bool Read(int index) { return IsKeyPressed(_keys[index]); }
     }

@@ -3,10 +3,9 @@
 // while that InputManager lives. The devices are read once a frame, on the first query of the
 // frame, as Rewired reads them before the scripts run.
 //
-// The device (stand-in only): the keyboard reads its keys through Keyboard.IsKeyPressed, which
-// for now answers what Keyboard.Press("Space") / Keyboard.Release("Space") / Keyboard.ReleaseAll()
-// set (key names are the KeyboardKeyCode names, the engine's KeyCode names). A press is seen from
-// the next frame's query on; hold a key for at least one frame. Joysticks: Joystick.Connect(name)
+// The device: the keyboard reads its keys from the engine's Input (pressed with the stand-in-only
+// UnityEngine.Input.Press(KeyCode)); a press is seen from the next frame's query on, so hold a key
+// for at least one frame. Joysticks (stand-in only): Joystick.Connect(name)
 // plugs one in (raising the connection events), joystick.PressButton(i)/ReleaseButton(i) press its
 // buttons and joystick.Disconnect() unplugs it.
 using System;

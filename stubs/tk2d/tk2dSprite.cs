@@ -3,6 +3,7 @@
 using UnityEngine;
 
 /// <summary>A sprite from a sprite collection.</summary>
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dSprite : MonoBehaviour
 {
     [SerializeField] tk2dSpriteCollectionData collection;
