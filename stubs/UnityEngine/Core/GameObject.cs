@@ -89,6 +89,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.gameObjectValue = this;
+            if (components.Count > 0 && c is Transform t) { t.TakePlace(transform); components[0] = t; return t; }
             components.Add(c);
             return c;
         }

@@ -399,7 +399,7 @@ namespace UnityEngine
             {
                 result = CloneObject(src, map);
                 result.name = src.name + "(Clone)";
-                foreach (var kv in map) if (kv.Key is Component from && !(from is Transform)) CopyFields(from, kv.Value, map);
+                foreach (var kv in map) if (kv.Key is Component from && from.GetType() != typeof(Transform)) CopyFields(from, kv.Value, map);
                 var t = result.transform;
                 if (parent != null) t.SetParent(parent, false);
                 if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
@@ -419,6 +419,7 @@ namespace UnityEngine
             var go = new GameObject(src.name) { layer = src.layer, tag = src.tag };
             go.activeSelfValue = src.activeSelfValue;
             map[src] = go;
+            if (src.transform.GetType() != typeof(Transform)) go.AddComponentInternal(src.transform.GetType());
             map[src.transform] = go.transform;
             var st = src.transform;
             var t = go.transform;
@@ -452,7 +453,7 @@ namespace UnityEngine
 
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
         {
-            for (var type = from.GetType(); type != null && type != typeof(Object) && type != typeof(object); type = type.BaseType)
+            for (var type = from.GetType(); type != null && type != typeof(Object) && type != typeof(object) && type != typeof(Transform); type = type.BaseType)
             {
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {

@@ -48,6 +48,15 @@ namespace UnityEngine
             hasChanged = true;
         }
 
+        /// <summary>A RectTransform added to an object takes the place of its Transform, as in the engine.</summary>
+        internal void TakePlace(Transform old)
+        {
+            _parent = old._parent;
+            _localPosition = old._localPosition; _localRotation = old._localRotation; _localScale = old._localScale;
+            if (_parent != null) _parent.children[_parent.children.IndexOf(old)] = this;
+            foreach (var c in old.children) { c._parent = this; children.Add(c); }
+        }
+
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
         public Transform GetChild(int index) { return children[index]; }
