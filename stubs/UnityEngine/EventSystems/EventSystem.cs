@@ -12,7 +12,14 @@ namespace UnityEngine.EventSystems
         bool _selecting;
         BaseInputModule _module;
 
-        public static EventSystem current { get { return _systems.Count > 0 ? _systems[0] : null; } }
+        public static EventSystem current
+        {
+            get
+            {
+                _systems.RemoveAll(s => s == null);
+                return _systems.Count > 0 ? _systems[0] : null;
+            }
+        }
 
         public GameObject firstSelectedGameObject { get; set; }
         public GameObject currentSelectedGameObject { get { return _selected; } }

@@ -22,6 +22,7 @@ namespace TMPro
         public virtual string text { get { return _text; } set { _text = value ?? string.Empty; } }
         public virtual Color color { get { return _color; } set { _color = value; } }
         public float fontSize { get { return _fontSize; } set { _fontSize = value; } }
+        public RectTransform rectTransform { get { return (RectTransform)transform; } }
 
         public void SetText(string sourceText) { text = sourceText; }
 
@@ -44,7 +45,7 @@ namespace TMPro
         {
             get
             {
-                var width = ((RectTransform)transform).rect.width;
+                var width = rectTransform.rect.width;
                 return Lines(width > 0f ? width : float.PositiveInfinity).Length * LineHeight * _fontSize;
             }
         }

@@ -86,6 +86,7 @@ namespace UnityEngine.UI
             var pos = transform.TransformPoint(PointOnRectEdge(transform as RectTransform, localDir));
             float best = float.NegativeInfinity;
             Selectable pick = null;
+            _selectables.RemoveAll(s => s == null);
             foreach (var sel in _selectables)
             {
                 if (sel == this || !sel.IsInteractable() || sel.navigation.mode == Navigation.Mode.None) continue;
