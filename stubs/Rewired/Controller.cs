@@ -87,6 +87,8 @@ namespace Rewired
         /// <summary>The keyboard device: whether the key is held, read from the engine's Input (KeyboardKeyCode numbers are KeyCode's).</summary>
         internal static bool IsKeyPressed(KeyboardKeyCode key) { return UnityEngine.Input.GetKey((KeyCode)(int)key); }
 
+        internal static KeyboardKeyCode Parse(string keyName) { return (KeyboardKeyCode)Enum.Parse(typeof(KeyboardKeyCode), keyName, true); }
+
         internal override bool Read(int index) { return IsKeyPressed(_keys[index]); }
     }
 

@@ -10,6 +10,7 @@ namespace UnityEngine
         public float planeDistance { get; set; } = 100f;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
+        public Camera worldCamera { get; set; }
     }
 
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }

@@ -1,6 +1,7 @@
 #region Usings
 using UnityEngine;
 using AK.Wwise;
+using Event = AK.Wwise.Event;
 #endregion
 
 namespace Services.Audio
