@@ -4,7 +4,7 @@ using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.Common.Scripts.CombatCorridorFlow.Checkpoints;
 using Game.Combat.Common.Scripts.TriggerDelegation;
 using Game.Combat.DialogBox.Scripts;
-using Game.Combat.Selectors.Pools.InGameDialogBox;
+using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using Game.Events;
 using Game.Scene;
 using Game.Scripts.Components;

@@ -6,7 +6,7 @@ using ElreZo.StateMachine;
 using Services.InputService;
 using Game.Scripts.Components.SpriteAnimations;
 using Game.Scripts.Core.Character.Controllers.Specific;
-using Game.Combat.Selectors.Pools;
+using static Game.Combat.Selectors.Pools;
 using static Game.Combat.Selectors.Pools.Proyectile;
 using Game.Combat.Common;
 using Services.Audio;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Assets.Game.Scenario.Scripts.ScenarioSettings;
+using static Assets.Game.Scenario.Scripts.ScenarioSettings;
 using EZObjectPools;
 using Game.Combat.Configuration;
 using Game.Player;

@@ -1,5 +1,5 @@
 using System;
-using Game.Achievements.AchievementsLogic;
+using static Game.Achievements.AchievementsLogic;
 using Game.Platforms;
 
 namespace Game.Platforms

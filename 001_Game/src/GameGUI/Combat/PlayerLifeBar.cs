@@ -1,7 +1,7 @@
 using System;
 using DG.Tweening;
 using Game.Combat.Player;
-using Game.Combat.Player.Scripts.Systems.SpecialAttackLevel;
+using static Game.Combat.Player.Scripts.Systems.SpecialAttackLevel;
 using Game.Events;
 using GameGUI.Combat.Sprites.SpecialAttackBar;
 using NonPlayableCharacters.Combat;

@@ -1,6 +1,6 @@
 using Game.Combat.Common.Extensions.StateMachineMB;
 using Game.Common.Components.StateMachine;
-using Game.Common.Shaders.Hologram;
+using static Game.Common.Shaders.Hologram;
 using Game.NonPlayableCharacters.Scripts.Combat;
 using Game.Scripts.Components.SpriteAnimations;
 using NonPlayableCharacters.Combat;

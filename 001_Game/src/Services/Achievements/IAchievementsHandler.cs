@@ -1,4 +1,4 @@
-using Game.Achievements.AchievementsLogic;
+using static Game.Achievements.AchievementsLogic;
 
 namespace Services.Achievements
 {

@@ -1,5 +1,5 @@
 using Game.Common.Materials;
-using Game.Common.Materials.MaterialProperties;
+using static Game.Common.Materials.MaterialProperties;
 using Game.Scripts.Components.Sprites;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using System;
 using Game.Common.Materials;
-using Game.Common.Materials.MaterialProperties;
+using static Game.Common.Materials.MaterialProperties;
 using UnityEngine;
 
 namespace Game.Combat.Common

@@ -15,7 +15,7 @@ using ElreZo.StateMachine;
 using UnityEngine;
 using Game.Combat.Player.Scripts.States;
 using Game.Combat.Player.Scripts.Systems;
-using Game.Common.Materials.MaterialProperties;
+using static Game.Common.Materials.MaterialProperties;
 using Game.Combat.Player.States;
 using Game.Events;
 using Outriders.Events;

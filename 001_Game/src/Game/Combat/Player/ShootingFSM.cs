@@ -3,6 +3,7 @@ using Game.Combat.Player.Selectors.Pools;
 using Game.Scripts.Components;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.Combat.Player
 {

@@ -1,5 +1,5 @@
 using Game.Combat;
-using Game.Combat.Selectors.Pools.Effects;
+using static Game.Combat.Selectors.Pools.Effects;
 
 using UnityEngine;
 

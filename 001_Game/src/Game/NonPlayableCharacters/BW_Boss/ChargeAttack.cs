@@ -4,7 +4,7 @@ using AK.Wwise;
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
-using Game.Combat.Movement;
+using static Game.Combat.Movement;
 using Game.NonPlayableCharacters.BW_Boss.Scripts;
 using Game.Scripts.Components.ClipAnimators;
 using Services.Audio;

@@ -1,6 +1,6 @@
 using DG.Tweening;
 using Game.Achievements;
-using Game.Achievements.AchievementsLogic;
+using static Game.Achievements.AchievementsLogic;
 using Game.Combat.Common;
 using Game.GUIComponents.Menus.OptionsMenu;
 using Game.Scene;

@@ -1,7 +1,7 @@
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Common.Shaders;
-using Game.Common.Shaders.Hologram;
+using static Game.Common.Shaders.Hologram;
 using Game.Events;
 using Game.NonPlayableCharacters.Scripts.Combat;
 using Game.Scripts.Components.ClipAnimators;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Services.Audio;
 using Entities.Services.Collections;
-using Game.Combat.Selectors.Pools;
+using static Game.Combat.Selectors.Pools;
 using ElreZo.StateMachine;
 using UnityEngine;
 

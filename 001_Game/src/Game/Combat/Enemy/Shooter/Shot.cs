@@ -1,6 +1,6 @@
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
-using Game.Combat.Selectors.Pools.Bullet;
+using static Game.Combat.Selectors.Pools.Bullet;
 using Game.NonPlayableCharacters.BW_Shooter.Combat.Scripts;
 using Game.Scripts.Components.ClipAnimators;
 

@@ -1,5 +1,5 @@
 using Game.Combat.Common;
-using Game.Combat.Common.States.Attack.Attack;
+using static Game.Combat.Common.States.Attack.Attack;
 using Game.Components;
 using Game.Events;
 using Outriders.Events;

@@ -6,6 +6,7 @@ using Outriders.Events;
 using ElreZo.StateMachine;
 using UnityEngine;
 using static Game.Combat.Common.Extensions.StateMachineMB.ComponentInjector;
+using Game.Combat.Common;
 
 namespace Game.Combat.Player.States
 {

@@ -4,6 +4,7 @@ using Game.Scripts.Components.ClipAnimators;
 using Game.Services.Audio;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.Combat.Player.States
 {

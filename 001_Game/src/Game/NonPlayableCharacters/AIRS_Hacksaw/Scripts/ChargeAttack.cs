@@ -3,7 +3,7 @@ using AK.Wwise;
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
-using Game.Combat.Movement;
+using static Game.Combat.Movement;
 using Game.Scripts.Components.ClipAnimators;
 using Services.Audio;
 using ElreZo.StateMachine;

@@ -2,7 +2,7 @@ using ElreZo.StateMachine;
 using AK.Wwise;
 using Game.Combat;
 using Game.Combat.Common;
-using Game.Combat.Movement;
+using static Game.Combat.Movement;
 using Game.NonPlayableCharacters.BW_Boss.Scripts;
 using Game.Scripts.Components.ClipAnimators;
 using Services.Audio;

@@ -5,6 +5,7 @@ using Game.Scripts.Components.ClipAnimators;
 using Services.Audio;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.NonPlayableCharacters.Bikers.Scripts
 {

@@ -3,7 +3,7 @@ using Entities.Services.Time;
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Player.Scripts;
-using Game.Combat.Selectors.Pools.Bullet;
+using static Game.Combat.Selectors.Pools.Bullet;
 using Game.Scripts.Components.ClipAnimators;
 using Game.Scripts.Components.Physics;
 using ElreZo.StateMachine;

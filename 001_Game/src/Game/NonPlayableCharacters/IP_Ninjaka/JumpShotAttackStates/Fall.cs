@@ -1,10 +1,11 @@
 using Game.Combat;
-using Game.Combat.Movement;
+using static Game.Combat.Movement;
 using Game.Combat.Player.Scripts;
 using Game.Scripts.Components.ClipAnimators;
 using Game.Scripts.Components.Physics;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.NonPlayableCharacters.IP_Ninjaka.JumpShotAttackStates
 {

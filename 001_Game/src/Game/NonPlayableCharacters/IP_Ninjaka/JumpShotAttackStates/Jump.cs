@@ -1,11 +1,12 @@
 using Game.Combat;
-using Game.Combat.Movement;
+using static Game.Combat.Movement;
 using Game.Combat.Player.Scripts;
 using Game.NonPlayableCharacters.Scripts.Combat;
 using Game.Scripts.Components.ClipAnimators;
 using Game.Scripts.Components.Physics;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.NonPlayableCharacters.IP_Ninjaka.JumpShotAttackStates
 {

@@ -3,7 +3,7 @@ using Entities.Services.Time;
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Common.Helpers;
-using Game.Combat.Selectors.Pools.Effects;
+using static Game.Combat.Selectors.Pools.Effects;
 using UnityEngine;
 
 namespace Game.NonPlayableCharacters.IP_Ninjaka.Projectile

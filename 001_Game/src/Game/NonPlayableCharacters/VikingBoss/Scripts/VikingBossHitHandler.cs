@@ -1,7 +1,7 @@
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Scripts;
-using Game.Combat.Selectors.Pools;
+using static Game.Combat.Selectors.Pools;
 using Game.Common.Helpers;
 using Game.Scripts.Components.ClipAnimators;
 using UnityEngine;

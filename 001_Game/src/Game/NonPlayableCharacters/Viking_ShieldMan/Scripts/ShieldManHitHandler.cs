@@ -1,6 +1,6 @@
 using Game.Combat;
 using Game.Combat.Common.Scripts;
-using Game.Combat.Selectors.Pools;
+using static Game.Combat.Selectors.Pools;
 using Services.Audio;
 using UnityEngine;
 

@@ -2,6 +2,7 @@ using Game.Terminal.Content;
 using Game.Terminal.Terminals;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.Terminal.Hacking.GameStates
 {

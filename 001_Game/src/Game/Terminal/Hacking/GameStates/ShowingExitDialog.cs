@@ -1,6 +1,6 @@
 using DG.Tweening;
 using Game.Combat.Common;
-using Assets.Game.Terminal.Terminal;
+using static Assets.Game.Terminal.Terminal;
 using Services.Input;
 using Services.Input.Handlers;
 using TMPro;

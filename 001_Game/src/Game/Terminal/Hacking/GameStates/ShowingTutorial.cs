@@ -1,5 +1,5 @@
 using Game.Combat.Common;
-using Assets.Game.Terminal.Terminal;
+using static Assets.Game.Terminal.Terminal;
 using Services.Audio;
 using Services.Input;
 using Services.Input.Handlers;

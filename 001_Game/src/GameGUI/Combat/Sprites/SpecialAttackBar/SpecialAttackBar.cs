@@ -1,4 +1,4 @@
-using Game.Combat.Player.Scripts.Systems.SpecialAttackLevel;
+using static Game.Combat.Player.Scripts.Systems.SpecialAttackLevel;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,7 @@ using System;
 using DG.Tweening;
 using Game.Combat;
 using Game.Combat.Common;
-using Game.Common.Shaders.Hologram;
+using static Game.Common.Shaders.Hologram;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
 using UnityEngine;

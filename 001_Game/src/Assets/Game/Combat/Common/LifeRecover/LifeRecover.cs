@@ -1,4 +1,4 @@
-using Game.Achievements.AchievementsLogic;
+using static Game.Achievements.AchievementsLogic;
 using Game.Achievements;
 using Game.Combat;
 using Game.Combat.Common.Scripts;

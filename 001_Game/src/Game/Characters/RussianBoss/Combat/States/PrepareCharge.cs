@@ -1,6 +1,7 @@
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.Characters.RussianBoss.Combat.States
 {

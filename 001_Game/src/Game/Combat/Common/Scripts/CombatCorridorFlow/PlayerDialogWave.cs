@@ -1,5 +1,5 @@
 using DG.Tweening;
-using Game.Combat.Selectors.Pools.InGameDialogBox;
+using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using Game.Utils;
 using UnityEngine;
 

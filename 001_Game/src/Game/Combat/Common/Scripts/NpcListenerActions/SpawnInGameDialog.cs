@@ -1,5 +1,5 @@
 using Game.Combat.DialogBox.Scripts;
-using Game.Combat.Selectors.Pools.InGameDialogBox;
+using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using NonPlayableCharacters;
 using Outriders.Events;
 using UnityEngine;

@@ -2,7 +2,7 @@ using System;
 using Game.Combat.Common;
 using Game.Combat.Common.Scripts.Behaviours;
 using Game.Combat.Selectors;
-using Game.Combat.Selectors.Pools.Effects;
+using static Game.Combat.Selectors.Pools.Effects;
 using Game.Events;
 using Game.Scripts.Common;
 using Game.Scripts.Components.ClipAnimators;

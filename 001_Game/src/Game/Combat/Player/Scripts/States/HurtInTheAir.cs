@@ -7,6 +7,7 @@ using ElreZo.StateMachine;
 using UnityEngine;
 using DG.Tweening;
 using Movement;
+using Game.Combat.Common;
 
 namespace Game.Combat.Player.Scripts.States
 {

@@ -4,6 +4,7 @@ using Game.Scripts.Components.ClipAnimators;
 using Outriders.Events;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.Combat.Player.Scripts.States
 {

@@ -1,7 +1,7 @@
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
 using Game.Combat.Player.Selectors.Pools;
-using Game.Combat.Selectors.Pools.Bullet;
+using static Game.Combat.Selectors.Pools.Bullet;
 using Game.Scripts.Components.ClipAnimators;
 using Game.Scripts.Components.SpriteAnimations;
 using ElreZo.StateMachine;

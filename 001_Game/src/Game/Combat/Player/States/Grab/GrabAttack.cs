@@ -2,7 +2,7 @@ using Audio.Scripts;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
 using Game.Combat.Common.States;
-using Game.Combat.Common.States.Attack.Attack;
+using static Game.Combat.Common.States.Attack.Attack;
 using Game.Feedbacks;
 using Game.Scripts.Components.ClipAnimators;
 using Outriders.Services.Core;

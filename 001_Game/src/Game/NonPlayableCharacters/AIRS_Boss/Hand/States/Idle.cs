@@ -6,6 +6,7 @@ using Game.Save.StateControl;
 using Services.State;
 
 using StatesList = Game.NonPlayableCharacters.AIRS_Boss.Hand.AirsBossHand.States;
+using Game.Combat.Common;
 
 namespace Game.NonPlayableCharacters.AIRS_Boss.Hand.States
 {

@@ -2,6 +2,7 @@ using Game.Combat.Common.Extensions.State;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.NonPlayableCharacters.Scripts.Combat.States
 {

@@ -8,6 +8,7 @@ using UnityEngine;
 using DG.Tweening;
 using DG.Tweening.Plugins.Options;
 using DG.Tweening.Core;
+using Game.Combat.Common;
 
 namespace Game.NonPlayableCharacters.VikingBoss.Scripts.States
 {

@@ -1,6 +1,6 @@
 using Game.Combat;
 using Game.Combat.Common;
-using Game.Combat.Selectors.Pools.Effects;
+using static Game.Combat.Selectors.Pools.Effects;
 using Services.Audio;
 using UnityEngine;
 

@@ -7,7 +7,7 @@ using Game.Common.UI;
 using Game.NonPlayableCharacters.VikingBoss.Scripts;
 using Game.Scripts.Camera;
 using Game.Scripts.Camera.FreeCameraLimits;
-using Game.Scripts.Camera.StateMachine.Managed;
+using static Game.Scripts.Camera.StateMachine.Managed;
 using Game.Scripts.Components.SpriteAnimations;
 using NonPlayableCharacters;
 using NonPlayableCharacters.Combat;

@@ -1,7 +1,7 @@
 using Entities.Services.Time;
 using Game.Combat;
 using Game.Combat.Common;
-using Game.Combat.Movement;
+using static Game.Combat.Movement;
 using Game.NonPlayableCharacters.Scripts.Combat;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;

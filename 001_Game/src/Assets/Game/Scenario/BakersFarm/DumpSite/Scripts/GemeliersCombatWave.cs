@@ -3,7 +3,7 @@ using Game.Combat.Common;
 using Entities.Services.Time;
 using Game.Combat.Common.Scripts.CombatCorridorFlow.MinionSpawner;
 using Game.Combat.DialogBox.Scripts;
-using Game.Combat.Selectors.Pools.InGameDialogBox;
+using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using Game.Common.UI;
 using NonPlayableCharacters;
 using NonPlayableCharacters.Combat;

@@ -2,7 +2,7 @@ using DG.Tweening;
 using Entities.Services.Time;
 using Game.Combat;
 using Game.Combat.Common;
-using Game.Combat.Selectors.Pools.Effects;
+using static Game.Combat.Selectors.Pools.Effects;
 using Game.Common.Helpers;
 using Game.Scripts.Components.ClipAnimators;
 using Services.Audio;

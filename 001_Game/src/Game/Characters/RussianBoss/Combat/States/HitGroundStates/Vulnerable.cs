@@ -4,7 +4,7 @@ using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
 using Game.Combat.Grabbing;
-using Game.Combat.Selectors.Pools.Effects;
+using static Game.Combat.Selectors.Pools.Effects;
 using Game.Common.Helpers;
 using Game.Scripts.Components.ClipAnimators;
 using Services.Audio;

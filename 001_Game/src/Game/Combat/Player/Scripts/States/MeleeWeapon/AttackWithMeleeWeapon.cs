@@ -1,9 +1,10 @@
 using Game.Combat.Common.Extensions.State;
 using Game.Combat.MeleeWeapons;
-using Game.Combat.Selectors.Pools.Effects;
+using static Game.Combat.Selectors.Pools.Effects;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.Combat.Player.Scripts.States.MeleeWeapon
 {

@@ -1,7 +1,7 @@
 using Game.Combat.Bullets;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
-using Game.Combat.Selectors.Pools.Effects;
+using static Game.Combat.Selectors.Pools.Effects;
 using Game.Events;
 using Game.Scripts.Components.ClipAnimators;
 using Outriders.Events;

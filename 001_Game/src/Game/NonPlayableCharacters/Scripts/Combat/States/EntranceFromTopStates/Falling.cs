@@ -1,7 +1,7 @@
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.Generic;
-using Game.Combat.Movement;
+using static Game.Combat.Movement;
 using Game.Combat.Player.Scripts.Stages;
 using Game.Combat.Player.Scripts.Stages.MovementTypesDefinitions;
 using Game.Combat.Player.Scripts.Unique;

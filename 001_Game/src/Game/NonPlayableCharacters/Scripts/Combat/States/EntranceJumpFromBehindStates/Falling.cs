@@ -1,6 +1,6 @@
 using Game.Combat;
 using Game.Combat.Common;
-using Game.Combat.Movement;
+using static Game.Combat.Movement;
 using Game.Combat.Player.Scripts.Stages;
 using Game.Combat.Player.Scripts.Stages.MovementTypesDefinitions;
 using Game.Combat.Player.Scripts.Unique;

@@ -3,6 +3,7 @@ using Game.Combat.Player.Scripts.Unique;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.NonPlayableCharacters.Scripts.Combat.States.EntranceJumpFromBehindStates
 {

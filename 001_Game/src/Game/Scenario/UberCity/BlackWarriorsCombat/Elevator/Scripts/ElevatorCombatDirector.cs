@@ -1,7 +1,7 @@
 using DG.Tweening;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Scripts.Camera;
-using Game.Scripts.Camera.StateMachine.Managed;
+using static Game.Scripts.Camera.StateMachine.Managed;
 using Outriders.Events;
 using ElreZo.StateMachine;
 using UnityEngine;

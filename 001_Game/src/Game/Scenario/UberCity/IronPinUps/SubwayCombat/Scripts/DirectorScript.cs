@@ -8,7 +8,7 @@ using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.Common.Scripts.CombatCorridorFlow.Checkpoints;
 using Game.Combat.Common.Scripts.CombatCorridorFlow.MinionSpawner;
 using Game.Combat.DialogBox.Scripts.InGameDialogBox;
-using Game.Combat.Selectors.Pools.InGameDialogBox;
+using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using Game.Common.UI;
 using Game.Player;
 using Game.Scenario.UberCity.IronPinUps.SubwayCombat.Cinematics.SubwayRoofInitialCinamtic;

@@ -1,6 +1,6 @@
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.DialogBox.Scripts.InGameDialogBox;
-using Game.Combat.Selectors.Pools.InGameDialogBox;
+using static Game.Combat.Selectors.Pools.InGameDialogBox;
 
 using Services.Audio;
 

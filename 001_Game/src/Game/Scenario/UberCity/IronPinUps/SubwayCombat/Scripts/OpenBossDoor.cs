@@ -1,5 +1,5 @@
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
-using Game.Combat.Selectors.Pools.InGameDialogBox;
+using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using Game.Player;
 using Game.Scripts.Components;
 using Game.Scripts.Components.SpriteAnimations;

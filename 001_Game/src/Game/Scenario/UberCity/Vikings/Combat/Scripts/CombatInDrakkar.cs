@@ -1,7 +1,7 @@
 using System;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.Player.Scripts.AutoHandled.Generic;
-using Game.Combat.Selectors.Pools.InGameDialogBox;
+using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using Game.Combat.Selectors.Pools.PopUpJump;
 using Game.Combat.Selectors.Pools.SlideExplosion;
 using Game.Combat.Selectors.Pools.UberCity.WindowShuriken;

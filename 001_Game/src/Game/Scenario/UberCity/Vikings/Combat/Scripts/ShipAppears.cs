@@ -3,7 +3,7 @@ using System.Collections;
 using System.Linq;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.Common.Scripts.TriggerDelegation;
-using Game.Combat.Selectors.Pools.InGameDialogBox;
+using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using Game.Scenario.UberCity.Vikings.Combat.Scripts.Components;
 using Services.Audio;
 using Services.Input;

@@ -3,6 +3,7 @@ using Game.Combat;
 using Services.Audio;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Game.Combat.Common;
 
 namespace Game.Characters.RussianBoss.Combat.States.BulletRainStates.Bullet
 {

@@ -1,6 +1,6 @@
 using DG.Tweening;
 using Game.Combat.Common.Extensions.State;
-using Game.Combat.Selectors.Pools.Effects;
+using static Game.Combat.Selectors.Pools.Effects;
 using Game.Scripts.Components.ClipAnimators;
 using Services.Audio;
 using ElreZo.StateMachine;

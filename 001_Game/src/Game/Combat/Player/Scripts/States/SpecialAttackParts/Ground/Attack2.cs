@@ -1,5 +1,5 @@
 using Game.Combat.Common.Extensions.State;
-using Game.Combat.Selectors.Pools.Bullet;
+using static Game.Combat.Selectors.Pools.Bullet;
 using Game.Scripts.Components.ClipAnimators;
 using Services.Audio;
 using ElreZo.StateMachine;

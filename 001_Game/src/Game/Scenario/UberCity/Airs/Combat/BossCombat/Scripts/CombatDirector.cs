@@ -2,7 +2,7 @@ using Game.Combat;
 using Game.Combat.Common.Scripts.States;
 using Game.Combat.Common.Scripts.TriggerDelegation;
 using Game.Combat.OnGroundElements.Water.Scripts;
-using Game.Combat.Selectors.Pools.InGameDialogBox;
+using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using Game.NonPlayableCharacters.AIRS_Boss.Hand;
 using Game.NonPlayableCharacters.AIRS_Boss.Scripts.States;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System;

@@ -3,7 +3,7 @@ using DG.Tweening;
 using Entities.Services.Time;
 using Game.Combat.DialogBox.Scripts;
 using Game.Combat.Common.Scripts.CombatCorridorFlow.MinionSpawner;
-using Game.Combat.Selectors.Pools;
+using static Game.Combat.Selectors.Pools;
 using Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts;
 using Game.Scene;
 using NonPlayableCharacters;

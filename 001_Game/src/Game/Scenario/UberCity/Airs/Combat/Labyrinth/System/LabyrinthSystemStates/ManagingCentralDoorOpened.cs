@@ -3,7 +3,7 @@ using Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.CustomBehaviours.Centr
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System;
 using Game.Scripts.Components.SpriteAnimations;
 using Game.Scripts.Camera;
-using ElreZo.StateMachine.InlineFsm;
+using static ElreZo.StateMachine.InlineFsm;
 using UnityEngine;
 
 namespace Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.LabyrinthSystemStates

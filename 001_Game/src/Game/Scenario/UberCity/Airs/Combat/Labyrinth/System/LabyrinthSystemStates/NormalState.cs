@@ -1,6 +1,6 @@
 using Game.Scripts.Camera;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System;
-using ElreZo.StateMachine.InlineFsm;
+using static ElreZo.StateMachine.InlineFsm;
 
 namespace Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.LabyrinthSystemStates
 {
