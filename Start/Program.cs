@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -9,12 +11,14 @@ namespace Start
     /// <summary>
     /// The console start: registers every scene under Start/Scenes (and the prefabs they bring),
     /// loads SCENE through EngineLoop.Start and runs it for SECONDS of game time, or, with no
-    /// SCENE, starts the game from its first scene.
+    /// SCENE, starts the game from its first scene. Each line typed on standard input names keys
+    /// to tap one after another (KeyCode names such as Return, DownArrow, Escape, or single
+    /// characters), each held for a few frames; a line "wait S" waits S seconds of game time.
     /// </summary>
     public static class Program
     {
         /// <summary>The scene the built game opens with.</summary>
-        public const string FirstScene = "ElreZoDemo";
+        public const string FirstScene = "Logo";
 
         public static int Main(string[] args)
         {
@@ -24,8 +28,8 @@ namespace Start
             try
             {
                 EngineLoop.Start(scene, Scripts());
-                if (float.IsPositiveInfinity(seconds)) RunInRealTime();
-                else EngineLoop.Seconds(seconds);
+                new System.Threading.Thread(ReadLines) { IsBackground = true }.Start();
+                Run(seconds);
             }
             catch (EngineException e)
             {
@@ -50,20 +54,63 @@ namespace Start
                 .Select(Assembly.Load).ToArray();
         }
 
-        /// <summary>Without SECONDS the game runs at 60 frames a second of real time until it quits.</summary>
-        static void RunInRealTime()
+        /// <summary>Runs SECONDS of game time as fast as it can, or without SECONDS at 60 frames a second of real time until the game quits; typed keys go in before each frame.</summary>
+        static void Run(float seconds)
         {
             bool quit = false;
             Application.quitting += () => quit = true;
             var clock = System.Diagnostics.Stopwatch.StartNew();
-            long frames = 0;
-            while (!quit)
+            for (long frames = 0; !quit && frames < Math.Round(seconds / Time.FrameLength); frames++)
             {
+                TypeKeys();
                 EngineLoop.Frame();
-                frames++;
-                var ahead = TimeSpan.FromSeconds(frames * Time.FrameLength) - clock.Elapsed;
-                if (ahead > TimeSpan.Zero) System.Threading.Thread.Sleep(ahead);
+                var ahead = TimeSpan.FromSeconds((frames + 1) * Time.FrameLength) - clock.Elapsed;
+                if (float.IsPositiveInfinity(seconds) && ahead > TimeSpan.Zero) System.Threading.Thread.Sleep(ahead);
             }
+        }
+
+        static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+        static readonly Queue<string> keys = new Queue<string>();
+        static KeyCode held;
+        static int frameCount;
+
+        static void ReadLines()
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null) lines.Enqueue(line);
+        }
+
+        /// <summary>Holds a key for 3 frames and leaves 1 frame up before the next, so each tap is seen going down and up.</summary>
+        static void TypeKeys()
+        {
+            if (frameCount > 0 && --frameCount > 0) return;
+            if (held != KeyCode.None)
+            {
+                Input.Release(held);
+                held = KeyCode.None;
+                frameCount = 1;
+                return;
+            }
+            if (keys.Count == 0 && lines.TryDequeue(out var line))
+            {
+                var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 2 && words[0] == "wait")
+                {
+                    frameCount = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / Time.FrameLength);
+                    return;
+                }
+                foreach (var word in words) keys.Enqueue(word);
+            }
+            if (keys.Count == 0) return;
+            var key = keys.Dequeue();
+            if (key.Length == 1 && char.IsDigit(key[0])) key = "Alpha" + key;
+            if (!Enum.TryParse(key, true, out held) || held == KeyCode.None)
+            {
+                Console.Error.WriteLine("Unknown key: " + key);
+                return;
+            }
+            Input.Press(held);
+            frameCount = 3;
         }
     }
 }

@@ -1,7 +1,13 @@
 // Stand-in for the Unity engine's Animator: it keeps its parameters and the state that the code
 // plays on each layer, and advances that state's normalized time by its speed each frame (a
 // state lasts one second unless its controller names a clip of that name with another length).
+// After Update, an animator that has played nothing starts its controller's first clip (its
+// default state), and each clip event whose time the played state has passed is sent to the
+// animator's GameObject (SendMessage), as the engine's animation events are. A disabled animator
+// forgets its state, so it starts again from its default state when enabled.
 using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -18,6 +24,7 @@ namespace UnityEngine
             public string name;
             public float startTime;
             public float length = 1f;
+            public float fired = -1f;
         }
 
         public float speed { get; set; } = 1f;
@@ -70,6 +77,29 @@ namespace UnityEngine
             return new AnimatorStateInfo(s.name, (Time.time - s.startTime) * speed / s.length, s.length);
         }
 
+        [ModuleInitializer]
+        internal static void Hook() { Runtime.AfterUpdate += FireEvents; }
+
+        static void FireEvents()
+        {
+            foreach (Animator a in Runtime.FindObjects(typeof(Animator), false).ToArray())
+            {
+                var clips = a.runtimeAnimatorController?.animationClips;
+                if (!a.isActiveAndEnabled || clips == null || clips.Length == 0) continue;
+                if (a._layers.Count == 0) a.Play(clips[0].name);
+                foreach (var s in a._layers.Values.ToArray())
+                {
+                    float now = (Time.time - s.startTime) * a.speed, before = s.fired;
+                    s.fired = now;
+                    foreach (var clip in clips.Where(c => c != null && c.name == s.name))
+                        foreach (var e in clip.events.Where(e => e.time > before && e.time <= now))
+                            if (a.isActiveAndEnabled) a.gameObject.SendMessage(e.functionName);
+                }
+            }
+        }
+
+        void OnDisable() { _layers.Clear(); }
+
         public bool IsInTransition(int layerIndex) { return false; }
         public void Update(float deltaTime) { }
         public void Rebind() { _layers.Clear(); }
@@ -105,6 +135,14 @@ namespace UnityEngine
         public float length { get; set; }
         public float frameRate { get; set; } = 60f;
         public bool isLooping { get; set; }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+    }
+
+    /// <summary>A function that a clip calls on its animator's GameObject when its time is reached.</summary>
+    public class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
     }
 
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }

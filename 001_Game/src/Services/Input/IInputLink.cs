@@ -31,7 +31,7 @@ namespace Services.Input
         /// <summary>
         /// Turns input on or off for one named category.
         /// </summary>
-        void SetActiveState(bool state, string inputCategory);
+        void SetActiveState(bool isActive, string inputCategory = null);
 
         bool GetNegativeButtonDown(string buttonId);
 
