@@ -67,6 +67,8 @@ namespace Start
                 var ahead = TimeSpan.FromSeconds((frames + 1) * Time.FrameLength) - clock.Elapsed;
                 if (float.IsPositiveInfinity(seconds) && ahead > TimeSpan.Zero) System.Threading.Thread.Sleep(ahead);
             }
+            // The player closes at the end, as its window would: the quit listeners run and the preferences are saved.
+            Application.Quit();
         }
 
         static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();

@@ -32,7 +32,7 @@ namespace Start.Scenes
                 {
                     var call = calls[i];
                     var button = Logo.Child(canvas, call.Method.Name);
-                    button.AddComponent<RectTransform>().anchoredPosition = new Vector2(0f, -40f * i);
+                    button.AddComponent<RectTransform>().anchoredPosition = new Vector2(0f, -120f * i);
                     button.AddComponent<Button>().onClick.AddListener(() => System.Console.WriteLine("[Start] pressed " + call.Method.Name));
                     button.GetComponent<Button>().onClick.AddListener(call);
                     first = first ?? button;
