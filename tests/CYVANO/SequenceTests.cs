@@ -138,7 +138,7 @@ namespace Tests.CYVANO
         public void WithNewCameraPlaysOnATemporaryCameraThatItDestroysWhenDone()
         {
             TransitionTests.Scene(out _);
-            var sequence = FCT.Sequence().WithNewCamera(new CameraSettings { depth = 50f }).Append(FCT.Gate(), 0.5f);
+            var sequence = FCT.Sequence().WithNewCamera(new global::CYVANO.FancyCameraTransitions.CameraSettings { depth = 50f }).Append(FCT.Gate(), 0.5f);
             sequence.Play();
 
             var temporary = sequence.Camera;

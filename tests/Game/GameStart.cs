@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Services.Input;
+using UnityEngine;
+
+namespace Tests.Game
+{
+    /// <summary>Starts the game as Start does, as a new process would, in its own data folder; and types keys.</summary>
+    public static class GameStart
+    {
+        /// <summary>The persistent data folder of the last start.</summary>
+        public static string DataPath { get; private set; }
+
+        /// <summary>A new, empty persistent data folder (saves and preferences go there).</summary>
+        public static string NewDataPath()
+        {
+            DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+            return DataPath;
+        }
+
+        /// <summary>
+        /// Registers Start's scenes (then what the test registers), and starts the engine on the
+        /// scene with the game's hooks. The input service's cached link to the last run's device is
+        /// dropped, as a new process starts without it.
+        /// </summary>
+        public static List<string> Run(string scene, Action register = null)
+        {
+            foreach (var f in typeof(InputService).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                if (!f.IsLiteral) f.SetValue(null, null);
+            var log = new List<string>();
+            Debug.logMessageReceived = (type, text) => log.Add(text);
+            Start.Program.RegisterAll();
+            register?.Invoke();
+            EngineLoop.Start(scene, Start.Program.Scripts());
+            return log;
+        }
+
+        /// <summary>Taps each key as Start does: held for 3 frames, then 1 frame up.</summary>
+        public static void Tap(params KeyCode[] keys)
+        {
+            foreach (var key in keys)
+            {
+                Input.Press(key);
+                EngineLoop.Frames(3);
+                Input.Release(key);
+                EngineLoop.Frames(1);
+            }
+        }
+    }
+}
