@@ -104,6 +104,19 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void GamePadStringsNameThePlatformsButtonAndPassUnknownKeys()
+        {
+            GameStart.NewDataPath();
+            GameStart.Run("Logo");
+            GamePadStringManager.Init();
+            Assert.Equal("Enter", GamePadStringManager.GetGamePadString("submit_button"));
+            GeneralSettings.currentPlatform = GeneralSettings.Platform.PS4;
+            Assert.Equal("Circle", GamePadStringManager.GetGamePadString("back_button"));
+            GeneralSettings.currentPlatform = GeneralSettings.Platform.PC;
+            Assert.Equal("jump_button", GamePadStringManager.GetGamePadString("jump_button"));
+        }
+
+        [Fact]
         public void TheFirstValueLoadedForAKeyStaysUntilTheStringsAreReset()
         {
             GameStart.NewDataPath();
