@@ -3,6 +3,7 @@ using System.Linq;
 using Game.Initialization;
 using Game.Platforms.PC;
 using Game.Save;
+using ScrapRiders.GameGUI.AutoSaveWarnUI;
 using Services.Audio;
 using Services.Files;
 using UnityEngine;
@@ -77,6 +78,21 @@ namespace Tests.Game
             var read = GameSaver<Steps>.Load("Story/profile_3", "status");
             Assert.Equal(("airs", 12), (read.name, read.step));
             Assert.Null(GameSaver<Steps>.Load("Story/profile_3", "missing"));
+        }
+
+        [Fact]
+        public void TheSaveWarningShowsOnEachSaveUntilItsClipEnds()
+        {
+            GameStart.NewDataPath();
+            GameStart.Run("Logo");
+            EngineLoop.Frames(2);
+            var warning = Object.FindObjectOfType<AutoSaveWarnUI>(true).gameObject;
+            Assert.False(warning.activeSelf);
+            GameSaver<Steps>.Save("Story/profile_1", "status", new Steps("main", 1));
+            EngineLoop.Frames(2);
+            Assert.True(warning.activeSelf);
+            EngineLoop.Seconds(2.1f);
+            Assert.False(warning.activeSelf);
         }
 
         [Fact]
