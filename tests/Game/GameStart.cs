@@ -23,13 +23,14 @@ namespace Tests.Game
 
         /// <summary>
         /// Registers Start's scenes (then what the test registers), and starts the engine on the
-        /// scene with the game's hooks. The input service's cached link to the last run's device is
-        /// dropped, as a new process starts without it.
+        /// scene with the game's hooks. The input service's cached link to the last run's device and
+        /// the event queue of the last run are dropped, as a new process starts without them.
         /// </summary>
         public static List<string> Run(string scene, Action register = null)
         {
-            foreach (var f in typeof(InputService).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-                if (!f.IsLiteral) f.SetValue(null, null);
+            foreach (var type in new[] { typeof(InputService), typeof(Outriders.Events.EventQueue) })
+                foreach (var f in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
             var log = new List<string>();
             Debug.logMessageReceived = (type, text) => log.Add(text);
             Start.Program.RegisterAll();
