@@ -5,7 +5,6 @@ namespace Game.VrCombat {
     using Combat.States;
     using GameGUI.Combat;
     using ElreZo.StateMachine;
-    using Outriders.States;
     using Player;
     using Combat.Player.Scripts.AutoHandled;
     using Game.Scripts.Components.ClipAnimators;

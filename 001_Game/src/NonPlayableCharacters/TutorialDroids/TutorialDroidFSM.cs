@@ -1,5 +1,4 @@
 using Game.Combat.Common.Extensions.StateMachineMB;
-using Game.Common.Components.StateMachine;
 using static Game.Common.Shaders.Hologram;
 using Game.NonPlayableCharacters.Scripts.Combat;
 using Game.Scripts.Components.SpriteAnimations;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Game.InGameMessages;
 using Game.Player;
 using Game.Combat.Common;
 using ElreZo.StateMachine;

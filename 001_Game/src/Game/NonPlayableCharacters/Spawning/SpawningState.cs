@@ -3,9 +3,7 @@ using ElreZo.StateMachine;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.StateMachineMB;
 using Game.NonPlayableCharacters.Scripts.Combat;
-using Game.NonPlayableCharacters.Scripts.Spawning;
-using Game.NonPlayableCharacters.Scripts.Spawning.EntranceOnIntro;
-using Game.NonPlayableCharacters.Scripts.Spawning.EntranceOnIntro.States;
+using Game.Combat;
 using Game.Scripts.Components.ClipAnimators;
 using Pathfinding;
 

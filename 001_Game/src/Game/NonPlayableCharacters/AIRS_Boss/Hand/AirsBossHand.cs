@@ -8,16 +8,12 @@ using DG.Tweening;
 using Game.Events;
 using Outriders.Events;
 using Game.Scenario.Common.SawTrap;
-using Game.Save.StateControl;
 using Services.Audio;
-using Services.Events;
-using Services.State;
 using Game.Combat.Grabbing;
 using NonPlayableCharacters;
 using Game.NonPlayableCharacters.AIRS_Boss.Scripts.States;
 using Game.Combat.Common.Extensions;
 using Game.Combat.Common.Extensions.StateMachineMB;
-using Game.Scripts.Events;
 
 namespace Game.NonPlayableCharacters.AIRS_Boss.Hand
 {

@@ -15,6 +15,7 @@ using UnityEngine;
 
 namespace Game.NonPlayableCharacters.AIRS_Grabber.Scripts
 {
+    using Arm = Game.NonPlayableCharacters.AIRS_Grabber.Arm.Scripts.Arm;
     /// <summary>
     /// Combat FSM for the grabber. It owns one arm instance that is reused for every throw, and
     /// swaps animation sets depending on whether that arm is attached.

@@ -1,15 +1,11 @@
 using System;
-using Assets.Game.Combat.States.Grabbed;
 using Assets.Game.NonPlayableCharacters.Scripts.Combat;
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.States.Attack;
 using Game.Common.Helpers;
-using Game.Extensions;
-using Game.Scripts.Interfaces.Common;
 using Game.NonPlayableCharacters.Scripts.Combat;
 using Game.NonPlayableCharacters.Scripts.Combat.States;
-using Game.Tools;
 using NonPlayableCharacters;
 using ElreZo.StateMachine;
 using UnityEngine;

@@ -4,7 +4,6 @@ using Game.Combat;
 using Game.Combat.Common.Extensions.StateMachineMB;
 using Game.Combat.Common.States.Attack;
 using Game.Combat.Grabbing;
-using Game.Extensions;
 using Game.Scripts;
 using Game.Scripts.Components.GhostSprite;
 using NonPlayableCharacters.Combat;

@@ -1,9 +1,7 @@
-using Assets.Game.Combat.States.Grabbed;
 using Assets.Game.NonPlayableCharacters.Scripts.Combat;
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Common.Helpers;
-using Game.Extensions;
 using Game.NonPlayableCharacters.Scripts.Combat;
 using Game.NonPlayableCharacters.Scripts.Combat.States;
 using Game.Scripts;

@@ -5,7 +5,6 @@ using Game.Combat.Common;
 using Game.Combat.Player.Scripts;
 using static Game.Combat.Selectors.Pools.Bullet;
 using Game.Scripts.Components.ClipAnimators;
-using Game.Scripts.Components.Physics;
 using ElreZo.StateMachine;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using Game.Combat;
 using static Game.Combat.Movement;
 using Game.Combat.Player.Scripts;
 using Game.Scripts.Components.ClipAnimators;
-using Game.Scripts.Components.Physics;
 using ElreZo.StateMachine;
 using UnityEngine;
 using Game.Combat.Common;

@@ -3,7 +3,6 @@ using static Game.Combat.Movement;
 using Game.Combat.Player.Scripts;
 using Game.NonPlayableCharacters.Scripts.Combat;
 using Game.Scripts.Components.ClipAnimators;
-using Game.Scripts.Components.Physics;
 using ElreZo.StateMachine;
 using UnityEngine;
 using Game.Combat.Common;

@@ -13,7 +13,6 @@ namespace Game.VrCombat.States.FightingStates {
     using Events;
     using Services.Input;
     using GameGUI.Combat;
-    using Game.Map;
     using ElreZo.StateMachine;
     using Outriders.Events;
     using Scripts.Components;

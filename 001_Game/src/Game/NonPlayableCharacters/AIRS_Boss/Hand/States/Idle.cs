@@ -2,8 +2,6 @@ using Game.Combat;
 using Game.Common.Helpers;
 using ElreZo.StateMachine;
 using UnityEngine;
-using Game.Save.StateControl;
-using Services.State;
 
 using StatesList = Game.NonPlayableCharacters.AIRS_Boss.Hand.AirsBossHand.States;
 using Game.Combat.Common;

@@ -11,6 +11,7 @@ using UnityEngine;
 
 namespace Game.NonPlayableCharacters.AIRS_Grabber.Scripts.States
 {
+    using Arm = Game.NonPlayableCharacters.AIRS_Grabber.Arm.Scripts.Arm;
     /// <summary>
     /// Arm throw in three inner steps: Preparing winds up, Perform releases the arm on an animation
     /// trigger, and ChargingElectroshock plays while the stopped arm shocks.

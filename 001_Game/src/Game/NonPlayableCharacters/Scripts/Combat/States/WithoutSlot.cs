@@ -1,5 +1,4 @@
 using System;
-using ElreZo.Animator;
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.KungFuCircle;

@@ -3,7 +3,6 @@ using Game.Combat;
 using Game.Combat.Common;
 using Game.NonPlayableCharacters.VikingBoss.Scripts.Rocks;
 using Game.Scripts.Components.ClipAnimators;
-using Game.Scripts.Constants;
 using ElreZo.StateMachine;
 using UnityEngine;
 using DG.Tweening;

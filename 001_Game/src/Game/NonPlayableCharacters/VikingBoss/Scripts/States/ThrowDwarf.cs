@@ -2,7 +2,6 @@ using System;
 using Game.Combat;
 using Game.NonPlayableCharacters.VikingBoss.Dwarf.Scripts;
 using Game.Scripts.Components.ClipAnimators;
-using Game.Scripts.Constants;
 using ElreZo.StateMachine;
 using UnityEngine;
 using DG.Tweening;

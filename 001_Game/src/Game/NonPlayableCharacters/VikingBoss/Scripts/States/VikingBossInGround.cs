@@ -1,6 +1,5 @@
 using Game.Common;
 using Game.Scripts.Components.ClipAnimators;
-using Game.Scripts.Constants;
 using ElreZo.StateMachine;
 using UnityEngine;
 using DG.Tweening;

@@ -1,6 +1,5 @@
 using Game.Combat;
 using Game.Combat.Player.Scripts.AutoHandled;
-using Game.Combat.Selector_Modifiers.Movement;
 using Game.Scripts.Components.ClipAnimators;
 using UnityEngine;
 using UnityEngine.Events;

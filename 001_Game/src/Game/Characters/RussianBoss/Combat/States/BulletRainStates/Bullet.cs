@@ -1,7 +1,6 @@
 using Game.Common.Helpers;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.StateMachineMB;
-using Game.Combat.Common.Noise;
 using Game.Scripts.Components.SpriteAnimations;
 using ElreZo.StateMachine;
 using UnityEngine;

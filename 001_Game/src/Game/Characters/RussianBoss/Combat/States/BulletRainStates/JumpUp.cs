@@ -5,7 +5,6 @@ using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
 using UnityEngine;
 using Services.Audio;
-using Game.Characters.RussianBoss.Combat.StateMachines;
 
 namespace Game.Characters.RussianBoss.Combat.States.BulletRainStates
 {

@@ -1,5 +1,4 @@
 using Entities.Services.Time;
-using Game.Characters.Russian.Effects;
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;

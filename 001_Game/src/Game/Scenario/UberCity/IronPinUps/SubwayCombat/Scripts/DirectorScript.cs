@@ -15,7 +15,6 @@ using Game.Scenario.UberCity.IronPinUps.SubwayCombat.Cinematics.SubwayRoofInitia
 using Game.Scene;
 using Game.Scripts.Components;
 using Game.Scripts.Components.SpriteAnimations;
-using Game.Scripts.Components.TCFSM;
 using Game.Scripts.Camera.FreeCameraLimits;
 
 using NonPlayableCharacters;

@@ -2,7 +2,6 @@ using System.Collections;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.Player.Scripts.AutoHandled.Generic;
 using static Game.Combat.Selectors.Pools.InGameDialogBox;
-using Game.Player.FSM;
 using Services.Input;
 using ElreZo.StateMachine;
 using UnityEngine;

@@ -10,7 +10,6 @@ using Services.Input;
 using ElreZo.StateMachine;
 using DG.Tweening;
 using Game.Combat.Player.Scripts.AutoHandled.Generic;
-using Game.Player.FSM;
 using NonPlayableCharacters;
 using UnityEngine;
 

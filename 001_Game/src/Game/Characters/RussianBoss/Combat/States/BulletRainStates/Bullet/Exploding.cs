@@ -8,7 +8,7 @@ using Game.Scripts.Components.SpriteAnimations;
 using ElreZo.StateMachine;
 using UnityEngine;
 
-namespace Game.Characters.RussianBoss.Combat.States.BulletRainStates.Bullet
+namespace Game.Characters.RussianBoss.Combat.States.BulletRainStates
 {
     /// <summary>
     /// Bullet state that plays the explosion clip, shakes the camera and damages hurt boxes under

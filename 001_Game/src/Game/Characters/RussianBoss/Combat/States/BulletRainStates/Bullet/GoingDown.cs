@@ -5,7 +5,7 @@ using ElreZo.StateMachine;
 using UnityEngine;
 using Game.Combat.Common;
 
-namespace Game.Characters.RussianBoss.Combat.States.BulletRainStates.Bullet
+namespace Game.Characters.RussianBoss.Combat.States.BulletRainStates
 {
     /// <summary>
     /// Bullet state that moves the sprite down onto its shadow, drawing a laser line between them,

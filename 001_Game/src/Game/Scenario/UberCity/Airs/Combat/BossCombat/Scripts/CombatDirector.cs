@@ -1,7 +1,6 @@
 using Game.Combat;
 using Game.Combat.Common.Scripts.States;
 using Game.Combat.Common.Scripts.TriggerDelegation;
-using Game.Combat.OnGroundElements.Water.Scripts;
 using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using Game.NonPlayableCharacters.AIRS_Boss.Hand;
 using Game.NonPlayableCharacters.AIRS_Boss.Scripts.States;
@@ -10,7 +9,6 @@ using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.CustomBehaviours;
 using Game.Common.UI;
 using Game.Scripts.Components;
 using Game.Scripts.Components.SpriteAnimations;
-using Game.SelectorModifierStuff;
 using GameGUI.Combat;
 using Outriders.Events;
 using Rewired;

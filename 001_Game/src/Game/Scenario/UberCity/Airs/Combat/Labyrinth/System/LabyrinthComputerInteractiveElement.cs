@@ -2,7 +2,6 @@ using System;
 using Game.Combat.Common;
 using TMPro;
 using Game.CauseEffect;
-using Game.CauseEffect.ScriptableObjects;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.CustomBehaviours;
 using Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System;
-using ElreZo.ExtensionMethods;
 using UnityEngine;
 
 namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System

@@ -8,9 +8,7 @@ using Game.Player;
 using Game.Save;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.CustomBehaviours;
 using Outriders.Events;
-using Outriders.ServicesManagement.Services;
 using ScrapRiders.GameGUI.ControlButtons;
-using ElreZo.ExtensionMethods;
 using ElreZo.StateMachine;
 using UnityEngine;
 using AK.Wwise;
@@ -291,7 +289,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
         /// <summary>
         /// Serialised save data; both lists hold room names and never contain duplicates.
         /// </summary>
-        [System.Serializable]
+        [global::System.Serializable]
         public class RoomStatus
         {
             public List<string> visitedRooms = new List<string>();

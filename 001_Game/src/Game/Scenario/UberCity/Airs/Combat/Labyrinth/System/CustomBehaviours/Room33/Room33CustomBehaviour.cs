@@ -1,7 +1,6 @@
 using Game.Combat;
 using Game.Combat.Common.Scripts;
 using Game.Combat.Common.Scripts.TriggerDelegation;
-using Game.Combat.OnGroundElements.Water.Scripts;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.CustomBehaviours;
 using UnityEngine;
