@@ -7,6 +7,9 @@ namespace UnityEngine
     {
         Vector3[] _positions = new Vector3[2];
 
+        /// <summary>Width at the first and at the last point.</summary>
+        public float startWidth = 1f, endWidth = 1f;
+
         public void SetPosition(int index, Vector3 position)
         {
             if (index < 0 || index >= _positions.Length)

@@ -1,5 +1,4 @@
 using Game.Combat.Player.Scripts.ComboSystem;
-using Game.Combat.Player.Scripts.HealAttack;
 using Game.CombatTutorial.NewTutorial.Helpers;
 using GameGUI.Combat;
 using NonPlayableCharacters;

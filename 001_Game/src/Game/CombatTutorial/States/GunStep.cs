@@ -1,4 +1,3 @@
-using Game.Combat.Player.ScriptableObjects;
 using Game.Combat.Player.Shooting.States;
 using Game.Scenario.Common.BullsEye;
 using GameGUI.Combat;

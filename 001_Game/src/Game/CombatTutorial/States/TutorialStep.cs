@@ -3,7 +3,6 @@ using Game.Player;
 using Services.Audio;
 using Game.Combat;
 using Game.Combat.Common;
-using Game.CombatTutorial.InputActions;
 using ElreZo.StateMachine;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ namespace Game.States.VrCombat {
     using ElreZo.StateMachine;
     using UnityEngine;
     using Game.Combat.Common.Scripts.CombatCorridorFlow;
-    using Game.Combat.Common.Scripts.Extensions;
 
     /// <summary>
     /// Fades the selected scene in or out with a teleport shader; the same class serves both

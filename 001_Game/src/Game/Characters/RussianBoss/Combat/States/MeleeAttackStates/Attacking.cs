@@ -2,7 +2,6 @@ using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
 using Game.Scripts.Components.ClipAnimators;
-using Game.Scripts.Utils;
 using Services.Audio;
 using ElreZo.StateMachine;
 using UnityEngine;

@@ -1,13 +1,11 @@
 using DG.Tweening;
 using Game.Combat.Common.Scripts;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
-using Game.Combat.Common.Scripts.EnemyStates;
 using Game.Player;
 using Game.Save;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.CustomBehaviours;
 using Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.CustomBehaviours.CentralRoom;
 using Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.LabyrinthSystemStates;
-using Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.RoomSystemStates;
 using Outriders.Events;
 using CYVANO.FancyCameraTransitions;
 using ScrapRiders.GameGUI.ControlButtons;
