@@ -2,6 +2,7 @@ using ElreZo.StateMachine;
 using UnityEngine;
 using Game.Scripts.Components;
 using Game.Combat;
+using Game.Combat.Common;
 using Game.Combat.Common.Scripts;
 using Game.Common.Helpers;
 using DG.Tweening;

@@ -1,11 +1,9 @@
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
-using Game.Combat.Player.Scripts.Input.Layers.InGround;
 using Game.Combat.Selectors;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
 using UnityEngine;
-using Types = Game.Combat.Player.Scripts.Input.Layers.InGround.Types;
 
 namespace Game.NonPlayableCharacters.Scripts.Combat.States
 {
