@@ -7,7 +7,7 @@ using Game.Combat.Common;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.Common.Scripts.CombatCorridorFlow.Checkpoints;
 using Game.Combat.Common.Scripts.CombatCorridorFlow.MinionSpawner;
-using Game.Combat.DialogBox.Scripts.InGameDialogBox;
+using InGameDialogBox = Game.Combat.DialogBox.Scripts.InGameDialogBox;
 using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using Game.Common.UI;
 using Game.Player;

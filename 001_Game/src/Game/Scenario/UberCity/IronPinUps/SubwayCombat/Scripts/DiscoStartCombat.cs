@@ -1,5 +1,5 @@
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
-using Game.Combat.DialogBox.Scripts.InGameDialogBox;
+using InGameDialogBox = Game.Combat.DialogBox.Scripts.InGameDialogBox;
 using static Game.Combat.Selectors.Pools.InGameDialogBox;
 
 using Services.Audio;

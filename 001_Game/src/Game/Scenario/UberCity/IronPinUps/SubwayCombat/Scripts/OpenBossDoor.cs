@@ -9,7 +9,7 @@ using Services.Input;
 
 using DG.Tweening;
 
-using Game.Combat.DialogBox.Scripts.InGameDialogBox;
+using InGameDialogBox = Game.Combat.DialogBox.Scripts.InGameDialogBox;
 
 using UnityEngine;
 
