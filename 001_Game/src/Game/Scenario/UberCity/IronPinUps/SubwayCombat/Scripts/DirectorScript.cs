@@ -7,7 +7,7 @@ using Game.Combat.Common;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.Common.Scripts.CombatCorridorFlow.Checkpoints;
 using Game.Combat.Common.Scripts.CombatCorridorFlow.MinionSpawner;
-using Game.Combat.DialogBox.Scripts.InGameDialogBox;
+using InGameDialogBox = Game.Combat.DialogBox.Scripts.InGameDialogBox;
 using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using Game.Common.UI;
 using Game.Player;
@@ -15,7 +15,6 @@ using Game.Scenario.UberCity.IronPinUps.SubwayCombat.Cinematics.SubwayRoofInitia
 using Game.Scene;
 using Game.Scripts.Components;
 using Game.Scripts.Components.SpriteAnimations;
-using Game.Scripts.Components.TCFSM;
 using Game.Scripts.Camera.FreeCameraLimits;
 
 using NonPlayableCharacters;
