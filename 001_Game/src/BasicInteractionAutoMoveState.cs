@@ -2,9 +2,7 @@ using Game.Player;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
 using Services.Input;
-using Services.Time;
 using Pathfinding;
-using ElreZo.SerializableSortingMap;
 using UnityEngine;
 using Game.Combat.Common;
 

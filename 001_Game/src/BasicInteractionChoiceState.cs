@@ -1,6 +1,5 @@
 using UnityEngine;
 using Services.InputService.Handlers;
-using Services.Audio.Clips;
 using Services.Audio;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;

@@ -5,7 +5,6 @@ using UnityEngine;
 using ElreZo.StateMachine;
 using Services.InputService;
 using Game.Scripts.Components.SpriteAnimations;
-using Game.Scripts.Core.Character.Controllers.Specific;
 using static Game.Combat.Selectors.Pools;
 using static Game.Combat.Selectors.Pools.Proyectile;
 using Game.Combat.Common;

@@ -1,5 +1,3 @@
-using Game.Cutscenes.Events;
-using Game.Scripts.Components.InteractiveObjects;
 using Services.InputService.Handlers;
 using ElreZo.StateMachine;
 using UnityEngine;

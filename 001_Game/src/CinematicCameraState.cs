@@ -1,7 +1,6 @@
 using System;
 using Game.Combat;
 using Game.Scripts.Components.SpriteAnimations;
-using Game.Scripts.StateMachine.CauseEffect;
 using Services.Audio;
 using ElreZo.StateMachine;
 using UnityEngine;

@@ -1,6 +1,4 @@
 using Game.Scene;
-using Game.Scripts.Combat.Data;
-using Game.Scripts.Effect.CauseAndEffect.Effect;
 
 public class EffectLoadLastGame : Effect
 {

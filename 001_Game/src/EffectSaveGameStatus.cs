@@ -1,5 +1,3 @@
-using Game.Scripts.Combat.Data;
-using Game.Scripts.Effect.CauseAndEffect.Effect;
 
 public class EffectSaveGameStatus : Effect
 {

@@ -1,6 +1,5 @@
 using Game.Notifications;
 using Services.Audio;
-using Services.Audio.Clips;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using TMPro;
 using ElreZo.StateMachine;
 using UnityEngine;
-using ScrapRiders.SaveLoad;
 using Services.Audio;
 using ScrapRiders.GameGUI.Inventory;
 using Services.InputService.Handlers;

@@ -1,5 +1,4 @@
 using ElreZo.StateMachine;
-using ScrapRiders.Inventory;
 using Game.Scripts.Components.ClipAnimators;
 using Services.Input;
 using Game.Combat.Common;

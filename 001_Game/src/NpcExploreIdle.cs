@@ -1,5 +1,4 @@
 using ElreZo.StateMachine;
-using ElreZo.StateMachine.Behaviours.Extensions;
 using UnityEngine;
 using Game.Scripts.Components.ClipAnimators;
 using Game.Combat.Common;

@@ -1,6 +1,5 @@
 using ElreZo.StateMachine;
 using UnityEngine;
-using ElreZo.StateMachine.Behaviours.Extensions;
 using UnityEngine.Events;
 using Game.Scripts.Components.ClipAnimators;
 using Game.Combat.Common;

@@ -1,7 +1,7 @@
 using Pathfinding;
 using Rewired;
 using ElreZo.StateMachine;
-using ElreZo.StateMachine.Behaviours.Extensions;
+using Game.Combat.Common.Extensions.StateMachineMB;
 using UnityEngine;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.StateMachineMB;

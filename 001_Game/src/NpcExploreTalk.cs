@@ -1,6 +1,5 @@
 using System;
 using ElreZo.StateMachine;
-using ElreZo.StateMachine.Behaviours.Extensions;
 using UnityEngine;
 using Game.Scripts.Components.ClipAnimators;
 using Game.Combat.Common;

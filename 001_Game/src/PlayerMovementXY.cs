@@ -1,4 +1,3 @@
-using Game.Cameras;
 using Game.Combat;
 using Game.Common;
 using UnityEngine;

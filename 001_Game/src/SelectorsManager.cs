@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using static Assets.Game.Scenario.Scripts.ScenarioSettings;
+using Assets.Game.Scenario.Scripts;
 using EZObjectPools;
 using Game.Combat.Configuration;
 using Game.Player;

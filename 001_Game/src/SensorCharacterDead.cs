@@ -1,5 +1,4 @@
 using Game.Events;
-using Game.Scripts.GameHealth.Components;
 using Outriders.Events;
 using UnityEngine;
 

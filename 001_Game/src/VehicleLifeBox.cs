@@ -1,5 +1,4 @@
 using Outriders.Events;
-using Services.Publication.Actions;
 using UnityEngine;
 
 /// <summary>

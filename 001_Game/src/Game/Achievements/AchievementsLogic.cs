@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Game.Save;
-using Game.StoryStep;
 using UnityEngine;
 
 namespace Game.Achievements
@@ -311,7 +310,7 @@ namespace Game.Achievements
             if (_achievementsUnblockedByStoryStep.ContainsKey(achievementId))
             {
                 AchievementUnblockedByStoryStep achievement = _achievementsUnblockedByStoryStep[achievementId];
-                StoryStepManager.StoryChapter currentStoryLineStory = StoryStepManager.GetStoryStep(achievement.storyLine);
+                Steps currentStoryLineStory = StoryStepManager.GetStoryStep(achievement.storyLine);
                 return currentStoryLineStory.step >= achievement.neededValue;
             }
 

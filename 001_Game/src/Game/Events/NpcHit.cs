@@ -1,5 +1,4 @@
 using Game.Combat;
-using Game.Core;
 using NonPlayableCharacters;
 using Selector = Game.Combat.Selector;
 

@@ -1,16 +1,12 @@
 using DG.Tweening;
 using Entities.Services.Time;
 using Game.Scripts.GameDirector.Playing;
-using Controls;
 using Game.GameDirector;
 using Game.Save;
 using Game.Scene;
-using Libraries;
 using Outriders;
 using Services.Files;
 using Services.Input;
-using Services.Maps;
-using Services.Outriders;
 using ElreZo.StateMachine;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using ScrapRiders.GameGUI.SpriteSetters;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,7 @@ using Game.Combat.Common;
 using Services.Audio;
 using Services.Input;
 using Services.Input.Handlers;
-using Terminal;
+using static Assets.Game.Terminal.Terminal;
 using ElreZo.StateMachine;
 using UnityEngine;
 using State = ElreZo.StateMachine.State;

@@ -1,7 +1,7 @@
 using Game.Combat.Common;
 using Game.Terminal.Terminals;
 using CYVANO.FancyCameraTransitions;
-using Terminal;
+using static Assets.Game.Terminal.Terminal;
 using ElreZo.StateMachine;
 using UnityEngine;
 using State = ElreZo.StateMachine.State;

@@ -3,7 +3,7 @@ using Game.Terminal;
 using Services.Audio;
 using Services.Input;
 using Services.Input.Handlers;
-using Terminal;
+using static Assets.Game.Terminal.Terminal;
 using ElreZo.StateMachine;
 using UnityEngine;
 

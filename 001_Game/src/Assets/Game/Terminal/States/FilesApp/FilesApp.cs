@@ -1,9 +1,8 @@
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions;
-using Game.Terminal.Catalog;
 using Game.Terminal.Hacking;
 using Game.Terminal.Terminals;
-using Terminal;
+using static Assets.Game.Terminal.Terminal;
 using ElreZo.StateMachine;
 using UnityEngine;
 using ComponentInjector = Game.Combat.Common.Extensions.StateMachineMB.ComponentInjector;

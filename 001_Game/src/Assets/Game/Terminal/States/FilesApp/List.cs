@@ -5,7 +5,7 @@ using Game.Terminal.Terminals;
 using Services.Audio;
 using Services.Input;
 using Services.Input.Handlers;
-using Terminal;
+using static Assets.Game.Terminal.Terminal;
 using TMPro;
 using ElreZo.StateMachine;
 using UnityEngine;
