@@ -7,7 +7,7 @@ public class EffectLaunchImportantNotification : Effect
     public string notificationText;
     public string causeEffect = "";
 
-    public ImportantNotification.ButtonLabel buttonLabel = ImportantNotification.ButtonLabel.Ok;
+    public ImportantNotification.ButtonLabel buttonLabel = ImportantNotification.ButtonLabel.Continue;
 
     /// <summary>
     /// The notification text is a localization key. When the notification's callback runs, the

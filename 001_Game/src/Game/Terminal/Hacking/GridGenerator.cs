@@ -9,7 +9,7 @@ namespace Game.Terminal.Hacking
     /// </summary>
     public static class GridGenerator
     {
-        public static void Generate(Transform gridTr, GameObject exampleNode, Level level, int numRows, int numCols)
+        public static void Generate(Transform gridTr, GameObject exampleNode, Level level, int numRows = 10, int numCols = 10)
         {
 
             CreateNodes(gridTr, exampleNode, numRows, numCols);

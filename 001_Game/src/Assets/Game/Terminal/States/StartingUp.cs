@@ -50,7 +50,7 @@ namespace Assets.Game.Terminal.States
             
             // Played backwards so the louver distortion clears away to reveal the screen; the
             // duration comes from Config.
-            _screenCamera.FCT_DistortionLouverThinVertical(_config.startAnimationColor).SetBackwards().Play(_config.startupAnimationTime).OnComplete(()=>
+            _screenCamera.FCT_DistortionLouverThinVertical(_config.startAnimationColor).SetBackwards(true).Play(_config.startupAnimationTime).OnComplete(()=>
             {
                 // True asks MainScreen to play the welcome sound.
                 StateMachine().SetCurrentState("MainScreen", DataBundle.Create().PutBoolean(true));

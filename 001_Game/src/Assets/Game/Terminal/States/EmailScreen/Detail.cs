@@ -1,5 +1,6 @@
 using Game.Combat.Common;
 using Game.Terminal;
+using static Assets.Game.Terminal.Terminal;
 using Game.Terminal.Terminals;
 using Services.Audio;
 using Services.Input;

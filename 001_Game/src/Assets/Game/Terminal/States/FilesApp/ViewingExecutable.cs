@@ -2,6 +2,7 @@ using DG.Tweening;
 using Game.Combat.Common;
 using Game.Scripts.Components.SpriteAnimations;
 using Game.Terminal;
+using static Assets.Game.Terminal.Terminal;
 using Game.Terminal.Terminals;
 using Services.Audio;
 using Services.Input;

@@ -1,6 +1,7 @@
 using Game.Combat.Common;
 using Game.Scripts.Components.SpriteAnimations;
 using Game.Terminal;
+using static Assets.Game.Terminal.Terminal;
 using Game.Terminal.Scripts.News;
 using Game.Terminal.Terminals;
 using Services.Audio;
