@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Game.Scenario.Scripts;
-using Combat.Configuration;
 using EZObjectPools;
 using Game.Combat.Configuration;
 using Game.Player;
