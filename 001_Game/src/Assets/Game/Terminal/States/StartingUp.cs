@@ -1,7 +1,7 @@
 using Game.Combat.Common;
 using Game.Terminal.Terminals;
 using CYVANO.FancyCameraTransitions;
-using Terminal;
+using static Assets.Game.Terminal.Terminal;
 using ElreZo.StateMachine;
 using UnityEngine;
 using State = ElreZo.StateMachine.State;
@@ -50,7 +50,7 @@ namespace Assets.Game.Terminal.States
             
             // Played backwards so the louver distortion clears away to reveal the screen; the
             // duration comes from Config.
-            _screenCamera.FCT_DistortionLouverThinVertical(_config.startAnimationColor).SetBackwards().Play(_config.startupAnimationTime).OnComplete(()=>
+            _screenCamera.FCT_DistortionLouverThinVertical(_config.startAnimationColor).SetBackwards(true).Play(_config.startupAnimationTime).OnComplete(()=>
             {
                 // True asks MainScreen to play the welcome sound.
                 StateMachine().SetCurrentState("MainScreen", DataBundle.Create().PutBoolean(true));
