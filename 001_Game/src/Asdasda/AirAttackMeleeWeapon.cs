@@ -1,7 +1,6 @@
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
-using Game.Combat.HitEffects;
 using Game.Combat.MeleeWeapons;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;

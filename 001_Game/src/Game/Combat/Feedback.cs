@@ -1,11 +1,9 @@
 using DG.Tweening;
 using CYVANO.FancyCameraTransitions;
 using Services.Input;
-using Services.Import;
 using UnityEngine;
 using Entities;
 using Game.Combat;
-using RR.Asserts;
 
 namespace Game.Combat
 {

@@ -11,6 +11,7 @@ using Game.Scripts.Components.ClipAnimators;
 using Game.Scripts.Components.SpriteAnimations;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Land = Game.Events.Land;
 
 namespace Game.Combat.Player
 {

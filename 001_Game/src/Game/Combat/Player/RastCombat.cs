@@ -5,7 +5,6 @@ using Game.Combat.Common.Scripts;
 using Game.Combat.Grabbing;
 using Game.Combat.Player.Scripts.AutoHandled;
 using Game.Common;
-using Game.Player.GunFight;
 using Game.Scripts.Components;
 using Game.Scripts.Components.ClipAnimators;
 using Game.Scripts.Components.SpriteAnimations;
@@ -20,6 +19,7 @@ using Game.Combat.Player.States;
 using Game.Events;
 using Outriders.Events;
 using Event = Outriders.Events.Event;
+using Land = Game.Events.Land;
 using Game.Combat.KungFuCircle;
 
 namespace Game.Combat.Player

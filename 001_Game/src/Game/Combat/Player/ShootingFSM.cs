@@ -1,5 +1,4 @@
 using Game.Combat.Common.Extensions.StateMachineMB;
-using Game.Combat.Player.Selectors.Pools;
 using Game.Scripts.Components;
 using ElreZo.StateMachine;
 using UnityEngine;

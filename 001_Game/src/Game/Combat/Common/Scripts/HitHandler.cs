@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Services.Audio;
-using Entities.Services.Collections;
 using static Game.Combat.Selectors.Pools;
 using ElreZo.StateMachine;
 using UnityEngine;

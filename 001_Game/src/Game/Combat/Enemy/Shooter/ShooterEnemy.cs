@@ -11,7 +11,7 @@ using NonPlayableCharacters.Combat;
 using Game.Scripts.Components;
 using Pathfinding;
 using UnityEngine.Serialization;
-using EnemyType = Game.NonPlayableCharacters.Scripts.Combat.ArmoredBehaviour.EnemyType;
+using EnemyType = NonPlayableCharacters.Combat.NpcCombatFSM.EnemyType;
 using Type = AK.Wwise.Event;
 
 namespace Game.Combat.Enemy.Shooter

@@ -8,7 +8,7 @@ using Game.NonPlayableCharacters.Scripts.Combat;
 using NonPlayableCharacters.Combat;
 using ElreZo.StateMachine;
 
-using EnemyType = Game.NonPlayableCharacters.Scripts.Combat.ArmoredBehaviour.EnemyType;
+using EnemyType = NonPlayableCharacters.Combat.NpcCombatFSM.EnemyType;
 using Type = AK.Wwise.Event;
 using Assets.Game.NonPlayableCharacters.Scripts.Combat;
 

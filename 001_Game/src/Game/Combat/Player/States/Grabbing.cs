@@ -4,7 +4,6 @@ using Game.Combat.Grabbing;
 using Game.Combat.Player.States.Grab;
 using Game.Player;
 using Game.Scripts.Components.ClipAnimators;
-using Outriders.Scripts.Commons.TDictionary;
 using ElreZo.StateMachine;
 using UnityEngine;
 

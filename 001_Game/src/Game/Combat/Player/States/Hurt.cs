@@ -1,6 +1,5 @@
 using Game.Combat.Common;
 using Game.Scripts.Components.ClipAnimators;
-using Outriders.Scripts.Commons.TDictionary;
 using ElreZo.StateMachine;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System;
-using Audio.Scripts;
 using Game.Components;
 using Game.Events;
 using Outriders.Events;

@@ -1,7 +1,5 @@
-using Audio.Scripts;
 using Game.Combat.Player.Scripts.Transitions;
 using Game.Scripts.Components.ClipAnimators;
-using Game.Services.Audio;
 using ElreZo.StateMachine;
 using UnityEngine;
 using Game.Combat.Common;

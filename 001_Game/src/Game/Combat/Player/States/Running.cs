@@ -1,10 +1,8 @@
-using Audio.Scripts;
 using Game.Combat.Common;
 using Game.Combat.Player.Scripts.Systems;
 using Game.Combat.Player.Scripts.Transitions;
 using Game.Events;
 using Game.Scripts.Components.ClipAnimators;
-using Game.Services.Audio;
 using Outriders.Events;
 using ElreZo.StateMachine;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using static Game.Combat.Selectors.Pools.InGameDialogBox;
-using Game.Utils;
 using UnityEngine;
 
 namespace Game.Combat.Common.Scripts.CombatCorridorFlow

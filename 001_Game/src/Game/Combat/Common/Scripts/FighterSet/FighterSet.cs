@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Outriders.Application.Platform.Api;
 
 namespace Game.Combat.Common.Scripts.FighterSet
 {
@@ -67,7 +66,7 @@ namespace Game.Combat.Common.Scripts.FighterSet
             GeneralSettings.playingPlatform.RemoveApplicationQuitListener(OnApplicationGoingToQuit);
         }
         
-        static void OnSceneUnloaded(Scene unloadedScene)
+        static void OnSceneUnloaded(UnityEngine.SceneManagement.Scene unloadedScene)
         {
             Debug.Log("<color=orange>[FIGHTER SET]</color> SCENE UNLOADED, Setting instance to null");
 

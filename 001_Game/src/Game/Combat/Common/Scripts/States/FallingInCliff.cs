@@ -1,6 +1,5 @@
 using Game.Combat.Common.Extensions.State;
 using Game.Combat.Common.Scripts.Behaviours;
-using Game.Combat.Common.Scripts.TriggerDelegation.Delegates;
 using ElreZo.StateMachine;
 using UnityEngine;
 using Object = UnityEngine.Object;

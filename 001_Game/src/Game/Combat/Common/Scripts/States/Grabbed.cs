@@ -1,7 +1,6 @@
 using Entities.Services.Time;
 using Game.Combat.Common.Extensions.StateMachineMB;
 using Game.Combat.Grabbing;
-using Game.Combat.ScriptableObjects.StateNames;
 using Game.NonPlayableCharacters.Scripts.Combat;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;

@@ -1,7 +1,7 @@
 using Game.Combat.Common.Scripts.FighterSet;
 using Game.NonPlayableCharacters.Scripts.Combat;
 using Game.Scripts.Components.ClipAnimators;
-using HitBox;
+using static Game.Combat.Common.HitBox;
 using ElreZo.StateMachine;
 using UnityEngine;
 

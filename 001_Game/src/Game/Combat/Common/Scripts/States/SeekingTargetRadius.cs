@@ -1,6 +1,5 @@
 using Game.NonPlayableCharacters.Scripts.Combat.States;
 using Game.Scripts.Components.ClipAnimators;
-using HitBox;
 using ElreZo.StateMachine;
 using UnityEngine;
 using NonPlayableCharacters;
@@ -55,7 +54,7 @@ namespace Game.Combat.Common.Scripts.States
        private void DetectNearEnemy()
         {
             // The fighter's own team is passed so that allied hurtboxes are left out.
-            HitReceiver toSelectEnemy = HitBox.HitBox.DetectHurtBoxInRadius(transform.position, CombatLayers.HURTBOX_MASK, detectionRadius, _selector.Character.combatTeam);
+            HitReceiver toSelectEnemy = HitBox.DetectHurtBoxInRadius(transform.position, CombatLayers.HURTBOX_MASK, detectionRadius, _selector.Character.combatTeam);
          
             if (!toSelectEnemy) return;
             (_selector.RootStateMachine as NpcFSM)?.TriggerMessage("OnNearEnemyDetected");

@@ -3,7 +3,6 @@ using Game.Combat.Common.Scripts.Behaviours;
 using Game.Combat.Selectors;
 using static Game.Combat.Selectors.Pools.Effects;
 using Game.Events;
-using Game.Scripts.Common;
 using Game.Scripts.Components.ClipAnimators;
 using Outriders.Events;
 using Services.Audio;

@@ -4,7 +4,6 @@ using Game.Combat.Player.Scripts.Systems;
 using Game.Combat.Player.Scripts.Transitions;
 using Game.Events;
 using Game.Scripts.Components.ClipAnimators;
-using Game.Scripts.Components.Timeline;
 using Outriders.Events;
 using Services.Audio;
 using ElreZo.StateMachine;

@@ -6,7 +6,7 @@ using Services.Input;
 using ElreZo.StateMachine;
 using UnityEngine;
 using DG.Tweening;
-using Movement;
+using static Game.Combat.Movement;
 using Game.Combat.Common;
 
 namespace Game.Combat.Player.Scripts.States

@@ -1,6 +1,5 @@
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
-using Game.Combat.Player.Selectors.Pools;
 using static Game.Combat.Selectors.Pools.Bullet;
 using Game.Scripts.Components.ClipAnimators;
 using Game.Scripts.Components.SpriteAnimations;

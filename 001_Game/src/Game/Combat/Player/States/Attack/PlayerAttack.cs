@@ -2,7 +2,6 @@ using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
 using Game.Combat.Common.States;
 using static Game.Combat.Common.States.Attack.Attack;
-using Game.Feedbacks;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
 using UnityEngine;

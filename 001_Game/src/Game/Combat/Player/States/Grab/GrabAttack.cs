@@ -1,11 +1,8 @@
-using Audio.Scripts;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.State;
 using Game.Combat.Common.States;
 using static Game.Combat.Common.States.Attack.Attack;
-using Game.Feedbacks;
 using Game.Scripts.Components.ClipAnimators;
-using Outriders.Services.Core;
 using ElreZo.StateMachine;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System;
-using Game.Services.Input;
 using UnityEngine;
 
 namespace Game.Combat.Common.Scripts.CombatCorridorFlow.Checkpoints
