@@ -1,7 +1,6 @@
 using Game.Combat.Bones;
 using Game.Combat.Bullets;
 using Game.Combat.Common.PickableBullet;
-using Game.Combat.Effects;
 using Game.NonPlayableCharacters.IP_Ninjaka.Projectile;
 using UnityEngine;
 using Game.Common.MessagePointer;

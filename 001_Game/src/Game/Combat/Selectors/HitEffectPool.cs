@@ -2,7 +2,7 @@ using EZObjectPools;
 using Game.Common.Helpers;
 using UnityEngine;
 
-namespace Game.Combat.Effects
+namespace Game.Combat.Selectors
 {
     /// <summary>
     /// Spawns a hit effect from one of its child pools at random, facing the hit's direction and
