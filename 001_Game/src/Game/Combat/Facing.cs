@@ -11,7 +11,7 @@ namespace Game.Combat
 		public const int RIGHT = 1;
 
 
-		public static void To(Transform transform, Vector3 targetPosition)
+		public static void To(this Transform transform, Vector3 targetPosition)
 		{
 			Vector3 scale = transform.localScale;
 			float currentDirection = Mathf.Abs(scale.x);
@@ -28,7 +28,7 @@ namespace Game.Combat
 			transform.localScale = scale;
 		}
 
-		public static void ToDirection(Transform transform, float direction)
+		public static void ToDirection(this Transform transform, float direction)
 		{
 			// Mathf.Sign of 0 is 1, so zero faces right.
 			int dir = (int) Mathf.Sign(direction);
@@ -49,7 +49,7 @@ namespace Game.Combat
 			return (int)Mathf.Sign(GetDirOf(tr)) == RIGHT;
 		}
 
-		public static int GetDirOf(Transform transform)
+		public static int GetDirOf(this Transform transform)
 		{
 			return (int)Mathf.Sign(transform.localScale.x);
 		}

@@ -47,7 +47,7 @@ namespace Game.Combat
         /// A null spriteTr or shadowTr falls back to the children named "Sprite" and "Shadow"; a
         /// missing "Sprite" child makes the GetComponent calls below throw.
         /// </summary>
-        public Selector(Transform transform, Transform spriteTr, Transform shadowTr, bool isCharacter)
+        public Selector(Transform transform, Transform spriteTr, Transform shadowTr = null, bool isCharacter = false)
         {
             this._transform = transform;
             if (!spriteTr)

@@ -16,8 +16,8 @@ namespace Game.Combat.Common
             float shakeForce = 10, bool withSound = true)
         {
             var attackId = AttackRegistry.GenerateAttackId(attackName);
-            var desc = new HitDescriptor(attackId, damage, direction: 1, knockBack: true, timeStopAttacker: true,
-                hitPosition: position, offset: position, forcesModifier: new Vector2(.5f, .5f), type: HitDescriptor.Type.EXPLOSION);
+            var desc = new HitDescriptor(attackId, damage, direction: 1, isStrong: true, isGore: true,
+                attackerPosition: position, hitPosition: position, attackForce: new Vector2(.5f, .5f), type: HitDescriptor.Type.EXPLOSION);
             int hitAmount = Physics2D.BoxCastNonAlloc(position, size, 0, Vector2.zero, Hits, 100f, CombatLayers.HURTBOX_MASK);
             var newLength = 0;
             bool someHitIsPlayer = false;

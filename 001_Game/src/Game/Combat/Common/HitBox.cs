@@ -74,7 +74,7 @@ namespace Game.Combat.Common
         public static HitReceiver GetCollidingHurtBox(Collider2D elementCollider, Transform triggerTr, float maxYDiff)
             => GetCollidingHurtBox(elementCollider, triggerTr.position.y, maxYDiff);
         
-        public static HitReceiver GetCollidingHurtBox(Collider2D elementCollider, float triggererYPosition, float maxYDiff)
+        public static HitReceiver GetCollidingHurtBox(Collider2D elementCollider, float triggererYPosition, float maxYDiff = MAX_Y_ALLOWED_DIFFERENCE)
         {
             if (elementCollider.gameObject.layer != CombatLayers.HURT_BOX_MASK_INDEX) return null;
             var receiver = elementCollider.GetComponent<HitReceiver>();
@@ -85,7 +85,7 @@ namespace Game.Combat.Common
             return !receiver || MathUtil.AreYAligned(receiver.Transform.position.y, triggererYPosition, maxYDiff) ? receiver : null;
         }
 
-        public static bool IsOverlappingWith(BoxCollider2D hitBox, BoxCollider2D hurtBox)
+        public static bool IsOverlappingWith(this BoxCollider2D hitBox, BoxCollider2D hurtBox)
         {
             var offset = hitBox.offset;
             var hitBoxPosition = hitBox.transform.position;

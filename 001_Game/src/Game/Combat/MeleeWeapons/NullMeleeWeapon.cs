@@ -19,7 +19,7 @@ namespace Game.Combat.MeleeWeapons
 
         public bool IsBroken => false;
 
-        public HitDescriptor GetHitDescriptorFor(Selector ownerSelector) => HitDescriptor.NoDamage();
+        public HitDescriptor GetHitDescriptorFor(Selector ownerSelector) => HitDescriptor.NoDamage(ownerSelector.FacingDir, ownerSelector.Transform);
         public void OnIdle(Vector3 anchorPoint) {}
         /// <summary>
         /// Always false, so an empty slot can never be picked.

@@ -118,7 +118,7 @@ namespace Game.Combat.Common.DestructibleContainer
             if (!templateObject) return;
             Sprite templateSprite = templateObject.GetComponentInChildren<SpriteRenderer>().sprite;
             var position = transform.position + new Vector3(0f, 5f);
-            GizmoHelpers.DrawSprite(templateSprite, position);
+            GizmoHelpers.DrawSprite(templateSprite, position, 1);
         }
 
         #endregion

@@ -251,7 +251,7 @@ namespace Game.Combat.Common.Scripts
             _selector.PhysicBody.UpdateVerticalForce(_selector.PhysicBody.CurrentSpeed.y + 5);
             var posOffset = _selector.spriteTr.position + new Vector3(0, 2);
             Effects.Hits.SpawnRandomAt(posOffset, _selector.Position.y, _selector.FacingDir);
-            Feedback.ShakeCamera(1, 10, 0.1f, 0.5f);
+            Game.Combat.Feedback.ShakeCamera(1, 10, 0.1f, 0.5f);
             AudioService.PlaySound("SFX_Punch");
 
             return hitResult;

@@ -97,9 +97,8 @@ namespace Game.Combat.Common.States
                 Notify();
             }
 
-            // A repeat count of -1 is passed so the on-ground clip keeps looping while the blink
-            // or darken runs.
-            _clipAnimator.PlayAnimation(_inTheGroundAnimation, onFinshedRepeat: -1);
+            // The on-ground clip loops as its own loop settings say while the blink or darken runs.
+            _clipAnimator.PlayAnimation(_inTheGroundAnimation);
             _selectedAnimation = _inTheGroundAnimation;
         }
 

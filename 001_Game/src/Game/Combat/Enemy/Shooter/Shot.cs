@@ -54,7 +54,7 @@ namespace Game.Combat.Enemy.Shooter {
             // The animation starts before the spawn check, so the clip and its finish callback
             // still run when the pool returns no bullet.
             _clipAnimator.PlayAnimation(_clip);
-            var bullet = Bullets.SpawnRandomAt(_bulletSpawnPoint.position, _selector.FacingDir, damage);
+            var bullet = Selectors.Pools.Bullet.Bullets.SpawnRandomAt(_bulletSpawnPoint.position, _selector.FacingDir, damage);
 
             if (!bullet) {
                 return;

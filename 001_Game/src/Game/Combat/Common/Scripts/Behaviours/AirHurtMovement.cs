@@ -174,13 +174,9 @@ namespace Game.Combat.Common.Scripts.Behaviours
                 _clipAnimator.PlayAnimation(_animations.clipHurt);
 
                 // The wall callback runs only if the wall hit is accepted by the hit receiver.
-                if(_selector.HitReceiver.Hit(new HitDescriptor(AttackRegistry.GenerateAttackId("Wall"), 1,-_selector.FacingDir)
-                                                {
-                                                    attackerPos = _selector.spriteTr.position,
-                                                    attackerTr  = _selector.Transform,
-                                                    hitOffset   = new Vector2(0.5f, 0f),
-                                                    type        = HitDescriptor.Type.WALL
-                                                }).success)
+                if(_selector.HitReceiver.Hit(new HitDescriptor(AttackRegistry.GenerateAttackId("Wall"), 1,-_selector.FacingDir, false, false,
+                                                    _selector.spriteTr.position, _selector.Transform,
+                                                    new Vector2(0.5f, 0f), HitDescriptor.Type.WALL)).success)
                 {
                     _callbacks.onHitHorizontalLimit?.Invoke();
                 }

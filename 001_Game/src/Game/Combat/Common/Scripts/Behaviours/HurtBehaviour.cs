@@ -167,7 +167,7 @@ namespace Game.Combat.Common.Scripts.Behaviours
             bodyPosition.x = 0;
             bodyTr.localPosition = bodyPosition;
 
-            _shakeTweener = Feedback.Shake(bodyTr, 0.5f, 0.5f, 0);
+            _shakeTweener = Game.Combat.Feedback.Shake(bodyTr, 0.5f, 0.5f, 0);
         }
 
         private void KillShakeTweener()

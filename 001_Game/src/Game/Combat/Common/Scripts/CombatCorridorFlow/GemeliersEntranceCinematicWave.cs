@@ -35,7 +35,7 @@ namespace Game.Combat.Common.Scripts.CombatCorridorFlow
 
         public override void StartWave()
         {
-            Game.Services.Audio.AudioService.PlaySound("SFX_Ch3_Gemeliers_Cinematic");
+            Services.Audio.AudioService.PlaySound("SFX_Ch3_Gemeliers_Cinematic");
             GetComponent<Animator>().Play("Gemelier1_Appear");
         }
 
@@ -100,7 +100,7 @@ namespace Game.Combat.Common.Scripts.CombatCorridorFlow
             // Facing sign comes from the x scale: negative scale gives -1, otherwise 1.
             _landEvent.SetProperties(tr.position, (int)Mathf.Sign(tr.localScale.x), null);
             Outriders.Events.EventQueue.instance.NotifyEvent("Character_Land", _landEvent);
-            Feedback.ShakeCamera(1f, 10f, 0.1f, 0.5f);
+            Game.Combat.Feedback.ShakeCamera(1f, 10f, 0.1f, 0.5f);
         }
     }
 }

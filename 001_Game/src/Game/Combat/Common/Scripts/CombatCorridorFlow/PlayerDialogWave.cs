@@ -66,7 +66,7 @@ namespace Game.Combat.Common.Scripts.CombatCorridorFlow
                 .AppendCallback(() =>
                 {
                     var localizedValue = LocalizationManager.GetLocalizedValue(textKey);
-                    var inGameDialog = InGameDialog.SpawnDialogForPlayer(localizedValue, textTime,
+                    InGameDialog.SpawnDialogForPlayer(localizedValue, textTime,
                         Game.Combat.DialogBox.Scripts.InGameDialogBox.SortingMode.GUI,
                         Game.Combat.DialogBox.Scripts.InGameDialogBox.VignetteMode.NORMAL,
                         Game.Combat.DialogBox.Scripts.InGameDialogBox.ContainerSizeBehaviour.FULL_SIZE_SINCE_THE_BEGINNING,

@@ -19,7 +19,7 @@ namespace Game.Combat.Common.Scripts.CombatCorridorFlow
         {
             if(disableInput)
             {
-                Game.Services.Input.InputService.HandlerForCombat.Disable();
+                Services.Input.InputService.HandlerForCombat.Disable();
             }
 
             _remainingTime = secondsToWait;
@@ -44,7 +44,7 @@ namespace Game.Combat.Common.Scripts.CombatCorridorFlow
             // paired.
             if(disableInput)
             {
-                Game.Services.Input.InputService.HandlerForCombat.Enable();
+                Services.Input.InputService.HandlerForCombat.Enable();
             }
         }
     }

@@ -60,7 +60,7 @@ namespace Game.Combat.Common.Scripts.States
             // The near attack is built only when both the attack name and the collider name are
             // set.
             if (!AttackIfNearEnabled()) return;
-            _attackIfNear = new AttackIfNear(StateMachine(), selector, selector.FindColliderComponent(attackCollider), attackIfNear);
+            _attackIfNear = new AttackIfNear(StateMachine(), selector, selector.FindColliderComponent(attackCollider), attackIfNear, false);
         }
 
         public override void PerformUpdate()

@@ -18,7 +18,7 @@ namespace Assets.Game.Combat.Common.Scripts.CombatCorridorFlow
             // Spawn points start hidden and appear only through Prepare and StartFight.
             foreach (var spawnDefinition in _spawnDefinitions)
             {
-                spawnDefinition.ToggleGameObject(newEnabled: false);
+                spawnDefinition.ToggleGameObject(status: false);
             }
         }
 

@@ -12,5 +12,7 @@ namespace Game.Combat.Common.Scripts.CombatCorridorFlow.MinionSpawner
         MinionSpawnPoint[] MinionSpawnPoints { get; }
 
         NpcFSM SpawnNextEnemy(EnemyDefinition enemyDefinition, MinionSpawnPoint spawnPoint);
+
+        UnityEngine.Transform transform { get; }
     }
 }
