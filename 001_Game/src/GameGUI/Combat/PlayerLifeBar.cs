@@ -116,7 +116,7 @@ namespace GameGUI.Combat
 
                     // Animates only when the target is new; later hits on the same target snap to
                     // the new value.
-                    _npcLifeBar.UpdateProgress(gameCharacter.RemainingLifePercentage, animated: !sameTargetAsBefore);
+                    _npcLifeBar.UpdateProgress(gameCharacter.RemainingLifePercentage, resetFill: sameTargetAsBefore);
 
                     _npcIconImage.color = Color.white;
                     _barGameObject.SetActive(true);
@@ -247,7 +247,7 @@ namespace GameGUI.Combat
         {
             float currentPercentage = SelectorsManager.Player.Character.RemainingLifePercentage;
 
-            _playerLifeBar.UpdateProgress(currentPercentage, animated: false);
+            _playerLifeBar.UpdateProgress(currentPercentage, resetFill: true);
         }
 
         private void InstantiateLifeBar()
@@ -308,7 +308,7 @@ namespace GameGUI.Combat
 
             // Sets the value without animation before Show, so the bar never appears with an old
             // fill.
-            _playerLifeBar.UpdateProgress(currentPercentage, animated: false);
+            _playerLifeBar.UpdateProgress(currentPercentage, resetFill: true);
 
             _playerLifeBar.Show();
         }
@@ -342,7 +342,7 @@ namespace GameGUI.Combat
                 return;
             }
 
-            _npcIconsHealthHandler.OnHit(npcHitEvent.NpcSelector.CombatStateMachine, npcHitEvent.NpcSelector.Character,
+            _npcIconsHealthHandler.OnHit((NpcCombatFSM)npcHitEvent.NpcSelector.CombatStateMachine, npcHitEvent.NpcSelector.Character,
                 npcHitEvent.Damage);
         }
 
@@ -357,7 +357,7 @@ namespace GameGUI.Combat
             }
 
             _npcIconsHealthHandler.OnHit(
-                npcGrabThrownEvent.NpcSelector.CombatStateMachine,
+                (NpcCombatFSM)npcGrabThrownEvent.NpcSelector.CombatStateMachine,
                 npcGrabThrownEvent.NpcSelector.Character,
                 npcGrabThrownEvent.Damage);
         }

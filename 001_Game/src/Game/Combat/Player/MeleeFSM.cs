@@ -91,7 +91,7 @@ namespace Game.Combat.Player
 		/// </summary>
 		public void Configure(DoubleStickHandler dependency)
 		{
-			if (dependency.axi == Axi.Horizontal)
+			if (dependency.axi == DoubleStickHandler.Axi.HORIZONTAL)
 			{
 				_horizontalDoubleStick = dependency;
 			}
@@ -121,7 +121,7 @@ namespace Game.Combat.Player
 			var nextStateName = bundle.GetString();
 			// An empty or missing state name falls back to the initial state.
 			if (string.IsNullOrEmpty(nextStateName)) nextStateName = initialStateName;
-			SetCurrentState(nextStateName, bundle, perform: true);
+			SetCurrentState(nextStateName, bundle, restartIfTheSame: true);
 		}
 		
 		public override void PerformUpdate()
@@ -175,16 +175,16 @@ namespace Game.Combat.Player
 		public void OnComboCancelled(CancelReasons reason = CancelReasons.NONE)
 		{
 			if (_selector.IsInAir) {
-				SetCurrentState("AirCombo", DataBundle.Create(), perform: true);
+				SetCurrentState("AirCombo", DataBundle.Create(), restartIfTheSame: true);
 				return;
 			}
 			
 			if (reason == CancelReasons.JUMP) {
-				SetCurrentState("AirCombo", DataBundle.Create(), perform: true);
+				SetCurrentState("AirCombo", DataBundle.Create(), restartIfTheSame: true);
 				return;
 			}
 
-			SetCurrentState(initialStateName, DataBundle.Create(), perform: true);
+			SetCurrentState(initialStateName, DataBundle.Create(), restartIfTheSame: true);
 		}
 	}
 }

@@ -145,13 +145,13 @@ namespace Game.Combat.Player
             _flashHandler = new FlashHandler(_selector.spriteTr.GetComponent<Renderer>(), Color.white, null);
             
             var definition = new HurtStatesDefinition(
-                HurtInTheAir: States.NEW_AIR_HURT,
-                Hurt: States.HURT,
-                Dead: States.DEAD,
-                StackedHurt: string.Empty,
-                NoMoveHurt: string.Empty,
-                EletrocutedHurt: States.ELECTROCUTED_HURT,
-                FireHurt:States.FIRE_HURT
+                throughAir: States.NEW_AIR_HURT,
+                hurt: States.HURT,
+                dead: States.DEAD,
+                grabbed: string.Empty,
+                grabbedHurt: string.Empty,
+                electrocutedHurt: States.ELECTROCUTED_HURT,
+                fireHurt:States.FIRE_HURT
             );
 
             _hitHandler = new HitHandler(this, _selector, definition);
@@ -198,7 +198,7 @@ namespace Game.Combat.Player
         {
             base.PerformEnter(bundle);
 
-            var eventData = new Event(Events.ENTERED_COMBAT_MODE);
+            var eventData = new Event(Events.ENTERED_COMBAT_MODE, null);
             // The bundle's boolean decides whether entering combat is announced. Exiting is always
             // announced.
             if (bundle.GetBoolean())
@@ -216,7 +216,7 @@ namespace Game.Combat.Player
         public override void PerformExit()
         {
             base.PerformExit();
-            var eventData = new Event(Events.EXITED_COMBAT_MODE);
+            var eventData = new Event(Events.EXITED_COMBAT_MODE, null);
             EventQueue.instance.NotifyEvent(eventData);
 
             DisableCombatInput();

@@ -7,6 +7,7 @@ using Game.Scripts.Components.ClipAnimators;
 using Outriders.Events;
 using ElreZo.StateMachine;
 using UnityEngine;
+using Land = Game.Events.Land;
 
 namespace Game.Combat.Player.States
 {

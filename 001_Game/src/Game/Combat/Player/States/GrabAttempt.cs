@@ -64,7 +64,7 @@ namespace Game.Combat.Player.States
         {
             // Only the first of at most five hits is considered. Other overlapping targets are
             // never tried.
-            if (HitBox.OverlappingHurtBoxesFor(_grabCollider, _selector, _hits) == 0)
+            if (HitBox.OverlappingHurtBoxesFor(_grabCollider, _selector, _hits, CollisionOptions.Default) == 0)
                 return;
 
             var hit = _hits[0];
@@ -102,7 +102,7 @@ namespace Game.Combat.Player.States
                 return;
             
             // Reaching the end of the clip means nothing was grabbed.
-            StateMachine().SetCurrentState(Idle.Name);
+            StateMachine().SetCurrentState(nameof(Idle));
         }
 
         void OnDestroy()

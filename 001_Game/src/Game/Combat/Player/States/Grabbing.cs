@@ -1,3 +1,4 @@
+using Game.Combat.Common.Extensions.StateMachineMB;
 using Game.Combat.Common;
 using Game.Combat.Common.States;
 using Game.Combat.Grabbing;
@@ -119,7 +120,7 @@ namespace Game.Combat.Player.States
 
             _thrownEnemy = true;
             var bundle = DataBundle.Create().PutObject(currentHitReceiver);
-            stateMachine.SetCurrentState(ThrowEnemy.Name, bundle);
+            stateMachine.SetCurrentState("ThrowEnemy", bundle);
         }
 
         public override void PerformExit()
@@ -227,7 +228,7 @@ namespace Game.Combat.Player.States
         public override void OnFinished(bool success)
         {
             currentHitReceiver = null;
-            ((PlayerSelector)_combatSelector).MeleeFsm.SetCurrentState(Idle.Name);
+            ((PlayerSelector)_combatSelector).MeleeFsm.SetCurrentState(nameof(Idle));
         }
     }
 }

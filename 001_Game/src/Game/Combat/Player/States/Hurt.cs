@@ -1,3 +1,4 @@
+using Game.Combat.Common.Extensions.State;
 using Game.Combat.Common;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
@@ -68,7 +69,7 @@ namespace Game.Combat.Player.States
     
         void PlayHurtAnimation()
         {
-            _clipAnimator.PlayAnimation(_clip, loop: true);
+            _clipAnimator.PlayAnimation(_clip, restart: true);
         }
 
         void Shake()

@@ -1,3 +1,4 @@
+using Services.Audio;
 using System;
 using Game.Components;
 using Game.Events;
@@ -36,18 +37,18 @@ namespace Game.Combat.Player.States
       _selector = selector;
       _gravityMovement = new Combat.Common.Behaviours.GravityMovement(jumpForce, gravityForce, _selector.spriteTr);
       
-      ConfigureHierarchy(this, _selector);
+      this.ConfigureHierarchy(_selector);
     }
 
     public void Configure(ClipAnimator clipAnimator)
     {
-      ConfigureHierarchy(this, clipAnimator);
+      this.ConfigureHierarchy(clipAnimator);
     }
 
     public void Configure(InputWrapper inputHandler)
     {
       _input = inputHandler;
-      ConfigureHierarchy(this, inputHandler);
+      this.ConfigureHierarchy(inputHandler);
     }
     
     public override void PerformEnter(DataBundle bundle)

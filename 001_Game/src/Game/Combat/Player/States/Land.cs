@@ -1,3 +1,4 @@
+using Services.Audio;
 using Game.Combat.Player.Scripts.Transitions;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;

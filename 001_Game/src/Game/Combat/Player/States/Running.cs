@@ -1,3 +1,4 @@
+using Services.Audio;
 using Game.Combat.Common;
 using Game.Combat.Player.Scripts.Systems;
 using Game.Combat.Player.Scripts.Transitions;

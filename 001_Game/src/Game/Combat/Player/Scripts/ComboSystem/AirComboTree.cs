@@ -1,3 +1,4 @@
+using Game.Combat.Common.Extensions.StateMachineMB;
 using System.Collections.Generic;
 using Game.Combat.Common;
 using Game.Combat.Player.Scripts.Systems;

@@ -120,7 +120,7 @@ namespace Game.Combat.Player.Scripts.States
 
             if (_timesPressed >= TOTAL_TIMES_TO_RELEASE && _grabber.OnRequestedRelease())
             {
-                _selector.CombatStateMachine.SetCurrentState(nameof(Released), true);
+                _selector.CombatStateMachine.SetCurrentState(RastCombat.States.RELEASED, true);
             }
         }
 

@@ -1,3 +1,4 @@
+using Outriders.Events;
 using Game.Combat.Common.Scripts.Behaviours;
 using Game.Events;
 using Game.Scripts.Components.ClipAnimators;
@@ -87,7 +88,7 @@ namespace Game.Combat.Player.Scripts.States
                 {
                     // Landing with no speed left leads to Dead if the character is dead, otherwise
                     // to GetUp.
-                    StateMachine().SetCurrentState(_selector.Character.IsDead ? nameof(Dead) : nameof(GetUp));
+                    StateMachine().SetCurrentState(_selector.Character.IsDead ? nameof(Dead) : RastCombat.States.GET_UP);
                 }
             };
 

@@ -68,19 +68,19 @@ namespace Game.Combat.Player.Scripts.States
             {
                 // The float is 30 times the facing direction, for example -30 when facing left.
                 var bundle = DataBundle.Create().PutFloat(30 * _selector.FacingDir);
-                StateMachine().SetCurrentState(nameof(AirCombo), bundle);
+                StateMachine().SetCurrentState("AirCombo", bundle);
                 return;
             }
         
             if(_input.handler.attackButtonIsPressed)
             {
-                StateMachine().SetCurrentState(nameof(FastCombo));
+                StateMachine().SetCurrentState("FastCombo");
                 return;
             }
         
             if(_input.handler.strongAttackIsPressed)
             {
-                StateMachine().SetCurrentState(nameof(StrongCombo));
+                StateMachine().SetCurrentState("StrongCombo");
                 return;
             }
         

@@ -65,7 +65,7 @@ namespace Game.Combat.Player.Shooting.States
             Feedback.ShakeCamera(1.3f, 10, 0.1f, 0.5f);
             _clipAnimator.PlayAnimation(CLIP_NAME);
             
-            var bullet = Bullets.SpawnRandomAt(_bulletSpawnPoint.position, _selector.FacingDir, damage);
+            var bullet = Selectors.Pools.Bullet.Bullets.SpawnRandomAt(_bulletSpawnPoint.position, _selector.FacingDir, damage);
             
             // If no bullet could be spawned, nothing is used up, but the camera shake has already
             // happened.

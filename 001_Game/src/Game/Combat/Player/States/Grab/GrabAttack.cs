@@ -91,7 +91,7 @@ namespace Game.Combat.Player.States.Grab
       base.PerformEnter(bundle);
       _attacked = false;
       // The clip repeats, but _attacked limits each entry to a single hit.
-      _clipAnimator.PlayAnimation(_clip, repeat: true);
+      _clipAnimator.PlayAnimation(_clip, restart: true);
     }
 
     public override void PerformUpdate()

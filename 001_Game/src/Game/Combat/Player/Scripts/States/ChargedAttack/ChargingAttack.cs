@@ -1,3 +1,4 @@
+using Game.Combat.Common.Extensions.StateMachineMB;
 using Game.Combat.Common;
 using Game.Combat.Player.Scripts.ComboSystem;
 using Game.Events;

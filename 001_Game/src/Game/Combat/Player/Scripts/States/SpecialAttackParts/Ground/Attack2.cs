@@ -27,7 +27,7 @@ namespace Game.Combat.Player.Scripts.States.SpecialAttackParts.Ground
       _selector.PhysicBody.UpdateForce(new Vector2(40*this._selector.FacingDir,0));
       // The bullet gets the opposite of the facing direction; no shot is fired if SpawnRandomAt
       // returns nothing.
-      var bullet = Bullets.SpawnRandomAt(this._bulletSpawnPos.position, -_selector.FacingDir, damage);
+      var bullet = Selectors.Pools.Bullet.Bullets.SpawnRandomAt(this._bulletSpawnPos.position, -_selector.FacingDir, damage);
       if (bullet)
         bullet.Shot(_selector.Position, this._bulletSpawnPos.position, Team.Player);
       base.PerformEnter(bundle);
