@@ -21,6 +21,7 @@ using Outriders.Events;
 using Event = Outriders.Events.Event;
 using Land = Game.Events.Land;
 using Game.Combat.KungFuCircle;
+using FighterSet = Game.Combat.Common.Scripts.FighterSet;
 
 namespace Game.Combat.Player
 {

@@ -7,7 +7,6 @@ using Game.Scripts.Components.ClipAnimators;
 using Outriders.Events;
 using ElreZo.StateMachine;
 using UnityEngine;
-using Land = Game.Events.Land;
 
 namespace Game.Combat.Player.States
 {
@@ -15,7 +14,7 @@ namespace Game.Combat.Player.States
     /// A vertical dash. The character is pushed up with strong gravity and invulnerable for a short
     /// time, and it ends on landing.
     /// </summary>
-    public class Dash : State, IConfigurable<Selector>, IConfigurable<IClipAnimator>, IConfigurable<IDashListener>, IConfigurable<Land>
+    public class Dash : State, IConfigurable<Selector>, IConfigurable<IClipAnimator>, IConfigurable<IDashListener>, IConfigurable<Game.Events.Land>
     {
         public AudioEventDescriptor dashSound;
         public string animationName = string.Empty;
@@ -27,7 +26,7 @@ namespace Game.Combat.Player.States
         protected Selector _selector;
         protected IClipAnimator _clipAnimator;
         protected IDashListener _listener;
-        protected Land _landEvent;
+        protected Game.Events.Land _landEvent;
 
         private float _dashedTime;
 
@@ -55,7 +54,7 @@ namespace Game.Combat.Player.States
             _listener = dependency;
         }
 
-        public void Configure(Land dependency)
+        public void Configure(Game.Events.Land dependency)
         {
             _landEvent = dependency;
         }
