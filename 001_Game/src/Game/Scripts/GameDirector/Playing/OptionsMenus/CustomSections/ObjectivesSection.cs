@@ -1,5 +1,3 @@
-using Game.Characters.Player.Templates;
-using Game.Characters.Player.Templates.Info.Status;
 using Game.Quests;
 using Game.Scripts.GameDirector.Playing.OptionsMenus.CustomSections.Objectives;
 using Game.Scripts.GameDirector.Playing.OptionsMenus.Sections;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Game.Characters.Player.Templates.Info.Status;
 using Game.Quests;
 using Game.Scripts.GameDirector.Playing.OptionsMenus.Sections;
 using Game.Scripts.Helpers;
