@@ -31,9 +31,9 @@ public class BasicInteractionAutoMoveState : State, IConfigurable<IClipAnimator>
 			OnPathNotFound,
 			OnPathCompleted,
 			OnWaypointReached,
-			playerSpeed: 6f,
+			speed: 6f,
 			MoveAlongPath.MovementType.CONTINUOUS,
-			manualNextWaypointDistance: 0f,
+			nearDelta: 0f,
 			heuristic: Heuristic.Euclidean
 		);
 		_colliderPlayer = player.GetComponent<Collider2D>();

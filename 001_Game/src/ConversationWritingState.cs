@@ -144,16 +144,16 @@ public class ConversationWritingState : State
                     var clip = clipAnimator.GetClipByName(rastCustomAnimation);
                     // Clip length in seconds; 12 frames at 8 fps gives 1.5.
                     customRastAnimationTime = clip.Frames / clip.Fps;
-                    _clipAnimator.PlayAnimation(clip, repetitions: 0);
+                    _clipAnimator.PlayAnimation(clip);
                 }
                 else
                 {
-                    _clipAnimator.PlayAnimation(_talkAnimation, repetitions: 0);
+                    _clipAnimator.PlayAnimation(_talkAnimation);
                 }
             }
             else
             {
-                 _clipAnimator.PlayAnimation(_idleAnimation, repetitions: 0);
+                 _clipAnimator.PlayAnimation(_idleAnimation);
             }
 
             return;

@@ -66,7 +66,7 @@ namespace Game.Scripts.GameDirector
         {
             SelectorsManager.CameraStatesManager.ForceInitialization();
             // Inactive NPCs are skipped and left uninitialised here.
-            foreach (NonPlayableCharacters.NpcFSM npcFSM in SelectorsManager.GetAllNpcInScene
+            foreach (global::NonPlayableCharacters.NpcFSM npcFSM in SelectorsManager.GetAllNpcInScene
                 .Where(npcFSM => npcFSM.gameObject.activeInHierarchy))
             {
                 npcFSM.ForceInitialization();

@@ -22,9 +22,9 @@ namespace Game.Common.States.ExternalHandlers
 
         public void OnEnter(Selector selector, IClipAnimator clipAnimator)
         {
-            // loops -1 is passed for a looping wait. The animator argument is ignored in favour of
-            // the one stored at construction.
-            _clipAnimator.Play("Wait", loops: -1);
+            // The "Wait" animation's own loop settings make it loop. The animator argument is ignored
+            // in favour of the one stored at construction.
+            _clipAnimator.Play("Wait");
         }
 
         public void OnUpdate(Selector selector, IClipAnimator clipAnimator)
