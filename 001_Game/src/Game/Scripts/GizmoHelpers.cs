@@ -5,9 +5,9 @@ namespace Game.Scripts
     public class GizmoHelpers : MonoBehaviour
     {
         /// <summary>
-        /// facingDir 1 (the default) or -1 mirrors the drawing horizontally through a negative width.
+        /// facingDir 1 or -1 mirrors the drawing horizontally through a negative width.
         /// </summary>
-        public static void DrawSprite(Sprite sprite, Vector3 position, int facingDir = 1)
+        public static void DrawSprite(Sprite sprite, Vector3 position, int facingDir)
         {
             var size = sprite.bounds.size.x * facingDir;
             var posX = facingDir == 1 ? position.x - sprite.bounds.max.x : position.x + sprite.bounds.max.x;

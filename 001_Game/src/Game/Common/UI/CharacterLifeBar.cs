@@ -117,16 +117,10 @@ namespace Game.Common.UI
 
         /// <summary>
         /// The main bar moves in 0.1 s. The fill bar trails it: it waits 1.5 s, eases over 0.1 s,
-        /// then waits 1 s more before the callback fires. Not animated, both bars snap to the value.
+        /// then waits 1 s more before the callback fires.
         /// </summary>
-        public void UpdateProgress(float remainingPercentage, bool resetFill = false, bool animated = true)
+        public void UpdateProgress(float remainingPercentage, bool resetFill = false)
         {
-            if (!animated)
-            {
-                ResetBarsTo(remainingPercentage);
-                return;
-            }
-
             _bar.DOKill();
             _bar.DOFillAmount(remainingPercentage, .1f);
 
