@@ -299,7 +299,7 @@ namespace NonPlayableCharacters.Combat {
                     var position = _selector.Position;
                     InstantKill();
                     AudioService.PlaySound("SFX_CarExplosion_Far");
-                    Selectors.Pools.BoneParticles.SpawnOne(position, hit.direction);
+                    Game.Combat.Selectors.Pools.BoneParticles.SpawnOne(position, hit.direction);
                     return result;
                 }
                 if (hit.isStrong) {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Extensions.StateMachineMB;
 using Game.Combat.Player.Scripts.ComboSystem;

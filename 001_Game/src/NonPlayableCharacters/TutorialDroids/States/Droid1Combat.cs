@@ -1,5 +1,6 @@
 using Game.Combat;
 using Game.Combat.Common;
+using Game.Combat.Common.Extensions.StateMachineMB;
 using Game.Common.Shaders;
 using static Game.Common.Shaders.Hologram;
 using Game.Events;
@@ -107,11 +108,11 @@ namespace NonPlayableCharacters.TutorialDroids.States
         {
             if (isStrong)
             {
-                Selectors.Pools.Effects.StrongHits.SpawnRandomAt(hitPos, _selector.Position.y, facingDir);
+                Game.Combat.Selectors.Pools.Effects.StrongHits.SpawnRandomAt(hitPos, _selector.Position.y, facingDir);
             }
             else
             {
-                Selectors.Pools.Effects.Hits.SpawnRandomAt(hitPos, _selector.Position.y, facingDir);
+                Game.Combat.Selectors.Pools.Effects.Hits.SpawnRandomAt(hitPos, _selector.Position.y, facingDir);
             }
         }
     }

@@ -250,8 +250,9 @@ namespace Game.NonPlayableCharacters.AIRS_Wrestler.Scripts
 
             private void CheckHit(JumpAttack jumpAttack)
             {
-                var hits = HitBox.OverlappingHurtBoxesFor(jumpAttack._bodyHitBox, jumpAttack._selector, _hits, CollisionOptions.Default with
+                var hits = HitBox.OverlappingHurtBoxesFor(jumpAttack._bodyHitBox, jumpAttack._selector, _hits, new CollisionOptions
                 {
+                    maxYDifference = HitBox.MAX_Y_ALLOWED_DIFFERENCE,
                     attackerTeam = jumpAttack._selector.Character.combatTeam
                 });
 

@@ -12,7 +12,7 @@ namespace Game.NonPlayableCharacters.Scripts.Combat
             return Mathf.Abs(targetPos.x - actorPos.x) <= reachDistance;
         }
 
-        public static bool SamePlane(Vector3 targetPos, Vector3 actorPos, float samePlaneDistance)
+        public static bool SamePlane(Vector3 targetPos, Vector3 actorPos, float samePlaneDistance = 0.5f)
         {
             // Strict bound: a gap equal to the distance is not the same plane.
             return Mathf.Abs(targetPos.y - actorPos.y) < samePlaneDistance;

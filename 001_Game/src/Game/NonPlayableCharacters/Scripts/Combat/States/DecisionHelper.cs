@@ -104,7 +104,7 @@ namespace Game.NonPlayableCharacters.Scripts.Combat.States
             return Vector3.Distance(ScreenBounds.Get().center, currentPosition) > farThreshold;
         }
 
-        public static bool InsideScreenBounds(Vector3 currentPosition, float hDistance = 0, float vDistance = 0)
+        public static bool InsideScreenBounds(this Vector3 currentPosition, float hDistance = 0, float vDistance = 0)
         {
             Bounds bounds = ScreenBounds.Get();
             // Shrinks the screen bounds inward by the margins given on each side.

@@ -44,7 +44,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Dwarf.Scripts
         public void Spawn(int direction, Vector3 startingPoint)
         {
             _tr.SetParent(null);
-            _tr.ToDirection(direction);
+            Facing.ToDirection(_tr, direction);
             _tr.position = startingPoint;
             // The sprite's height is reset because a previous fall left it at or below zero.
             _spriteAnimator.transform.localPosition = new Vector3(0f, _initialYLocalPosition);
@@ -95,8 +95,8 @@ namespace Game.NonPlayableCharacters.VikingBoss.Dwarf.Scripts
                         80f);
                     // A hit needs an overlap, a y gap of at most 1, and a successful Hit; a failed
                     // Hit lets the dwarf keep flying.
-                    if (hitBox.IsOverlappingWith(_playerReceiver.BoxCollider2D) &&
-                        _playerReceiver.Selector.Transform.AreYAligned(tr, 1f) && CreateHit(_playerReceiver).success)
+                    if (HitBox.IsOverlappingWith(hitBox, _playerReceiver.BoxCollider2D) &&
+                        MathUtil.AreYAligned(_playerReceiver.Selector.Transform, tr, 1f) && CreateHit(_playerReceiver).success)
                     {
                         AudioService.PlaySound("SFX_Vikings_Boss_Throw_HitCharacter");
                         fsm.SetCurrentState(ReturnToGiant.NAME);
@@ -291,7 +291,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Dwarf.Scripts
                 Name = NAME;
                 OnEnter = fsm =>
                 {
-                    tr.To(ScreenBounds.Get(true).center);
+                    Facing.To(tr, ScreenBounds.Get(true).center);
                     spriteAnimator.Play("Crying");
                     shooter.OnStartCrying();
                 };

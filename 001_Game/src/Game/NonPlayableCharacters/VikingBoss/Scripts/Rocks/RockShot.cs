@@ -84,7 +84,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Scripts.Rocks
                         }
                         // Rocks are unparented so they stay where they were placed.
                         gameObject.transform.SetParent(null);
-                        gameObject.transform.ToDirection(rocksFacingDir);
+                        Facing.ToDirection(gameObject.transform, rocksFacingDir);
                         gameObject.name = attackId;
                     })
                     .AppendInterval(0.15f);

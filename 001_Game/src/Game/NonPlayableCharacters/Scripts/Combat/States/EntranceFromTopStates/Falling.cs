@@ -1,10 +1,6 @@
 using Game.Combat;
 using Game.Combat.Common;
-using Game.Combat.Common.Extensions.Generic;
 using static Game.Combat.Movement;
-using Game.Combat.Player.Scripts.Stages;
-using Game.Combat.Player.Scripts.Stages.MovementTypesDefinitions;
-using Game.Combat.Player.Scripts.Unique;
 using Game.Scripts;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;

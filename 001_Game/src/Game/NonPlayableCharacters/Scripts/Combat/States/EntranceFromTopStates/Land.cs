@@ -1,5 +1,4 @@
 using Game.Combat.Common.Extensions.State;
-using Game.Combat.Player.Scripts.Unique;
 using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
 using UnityEngine;
