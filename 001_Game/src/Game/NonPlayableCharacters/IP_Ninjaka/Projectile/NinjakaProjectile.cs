@@ -72,7 +72,7 @@ namespace Game.NonPlayableCharacters.IP_Ninjaka.Projectile
             
             // The shooter's ground y is used for depth matching, so hits follow the plane the
             // knife was thrown on.
-            var hurtBox = HitBox.GetCollidingHurtBox(other, _shooterPosition.y);
+            var hurtBox = HitBox.GetCollidingHurtBox(other, _shooterPosition.y, HitBox.MAX_Y_ALLOWED_DIFFERENCE);
             if (!hurtBox) return;
             if (!HitBox.TeamRelations.AreEnemies(_team, hurtBox.team)) return;
             var res = hurtBox.Hit(_hitDescriptor);
@@ -129,10 +129,10 @@ namespace Game.NonPlayableCharacters.IP_Ninjaka.Projectile
                 _damage,
                 Facing.GetDirOf(_tr),
                 isStrong: true,
-                ignoreHit: false, 
-                hitOrigin: _tr.position,
-                knockBackOrigin: _tr.position,
-                hitForce: HitDescriptor.HitForces.HORIZONTAL, 
-                hitType: HitDescriptor.Type.BULLET) { hitPauseTime = 0.2f };
+                isGore: false, 
+                attackerPosition: _tr.position,
+                hitPosition: _tr.position,
+                attackForce: HitDescriptor.HitForces.HORIZONTAL, 
+                type: HitDescriptor.Type.BULLET) { hitPauseTime = 0.2f };
     }
 }

@@ -54,7 +54,7 @@ namespace Game.NonPlayableCharacters.Viking_AxeMan.Scripts
 
             // Once this timer completes, the next decision sends the axe man back to SeekingTarget
             // so the target gets re-chosen.
-            _refreshTargetTimer = new Timer(5f);
+            _refreshTargetTimer = new Timer(5);
         }
 
         /// <summary>

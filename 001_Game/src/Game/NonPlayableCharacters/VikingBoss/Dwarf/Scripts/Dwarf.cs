@@ -141,7 +141,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Dwarf.Scripts
                 OnEnter = fsm =>
                 {
                     spriteAnimator.Play("Throwing");
-                    tr.ToDirection(-Facing.GetDirOf(tr));
+                    Facing.ToDirection(tr, -Facing.GetDirOf(tr));
                 };
                 OnUpdate = fsm =>
                 {
