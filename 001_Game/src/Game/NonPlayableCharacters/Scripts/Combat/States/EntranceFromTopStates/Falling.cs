@@ -1,6 +1,5 @@
 using Game.Combat;
 using Game.Combat.Common;
-using Game.Combat.Common.Extensions.Generic;
 using static Game.Combat.Movement;
 using Game.Scripts;
 using Game.Scripts.Components.ClipAnimators;
