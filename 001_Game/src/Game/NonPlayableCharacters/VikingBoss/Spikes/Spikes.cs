@@ -51,7 +51,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Spikes
             var dir = Facing.GetDirOf(_tr);
 
             // Fighters more than 3 units off vertically from the emitting collider are skipped.
-            if (!MathUtil.AreYAligned(emitter, hitReceiver.Selector.Transform, 3f))
+            if (!emitter.AreYAligned(hitReceiver.Selector.Transform, allowedOffset: 3f))
                 return;
             
             // The attack id only changes once per second, so repeated stay events within that

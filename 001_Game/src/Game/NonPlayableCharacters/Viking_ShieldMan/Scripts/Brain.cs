@@ -157,7 +157,7 @@ namespace Game.NonPlayableCharacters.Viking_ShieldMan.Scripts
         {
             // Needs the target inside the melee collider and also Y-aligned with this NPC.
             return _meleeHitDetector.bounds.Contains(_target.Position) &&
-                   MathUtil.AreYAligned(_selector.Transform, _target.Transform);
+                   _selector.Transform.AreYAligned(_target.Transform);
         }
 
         private bool SamePlane() =>

@@ -44,7 +44,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Dwarf.Scripts
         public void Spawn(int direction, Vector3 startingPoint)
         {
             _tr.SetParent(null);
-            Facing.ToDirection(_tr, direction);
+            _tr.ToDirection(direction);
             _tr.position = startingPoint;
             // The sprite's height is reset because a previous fall left it at or below zero.
             _spriteAnimator.transform.localPosition = new Vector3(0f, _initialYLocalPosition);
@@ -95,8 +95,8 @@ namespace Game.NonPlayableCharacters.VikingBoss.Dwarf.Scripts
                         80f);
                     // A hit needs an overlap, a y gap of at most 1, and a successful Hit; a failed
                     // Hit lets the dwarf keep flying.
-                    if (HitBox.IsOverlappingWith(hitBox, _playerReceiver.BoxCollider2D) &&
-                        MathUtil.AreYAligned(_playerReceiver.Selector.Transform, tr, 1f) && CreateHit(_playerReceiver).success)
+                    if (hitBox.IsOverlappingWith(_playerReceiver.BoxCollider2D) &&
+                        _playerReceiver.Selector.Transform.AreYAligned(tr, 1f) && CreateHit(_playerReceiver).success)
                     {
                         AudioService.PlaySound("SFX_Vikings_Boss_Throw_HitCharacter");
                         fsm.SetCurrentState(ReturnToGiant.NAME);
@@ -141,7 +141,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Dwarf.Scripts
                 OnEnter = fsm =>
                 {
                     spriteAnimator.Play("Throwing");
-                    Facing.ToDirection(tr, -Facing.GetDirOf(tr));
+                    tr.ToDirection(-Facing.GetDirOf(tr));
                 };
                 OnUpdate = fsm =>
                 {
@@ -291,7 +291,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Dwarf.Scripts
                 Name = NAME;
                 OnEnter = fsm =>
                 {
-                    Facing.To(tr, ScreenBounds.Get(true).center);
+                    tr.To(ScreenBounds.Get(true).center);
                     spriteAnimator.Play("Crying");
                     shooter.OnStartCrying();
                 };

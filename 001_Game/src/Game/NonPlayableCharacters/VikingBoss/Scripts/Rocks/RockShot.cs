@@ -84,7 +84,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Scripts.Rocks
                         }
                         // Rocks are unparented so they stay where they were placed.
                         gameObject.transform.SetParent(null);
-                        Facing.ToDirection(gameObject.transform, rocksFacingDir);
+                        gameObject.transform.ToDirection(rocksFacingDir);
                         gameObject.name = attackId;
                     })
                     .AppendInterval(0.15f);

@@ -59,7 +59,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Scripts.Rocks.Rock
             HitReceiver hitReceiver = other.GetComponent<HitReceiver>();
             // Only hits targets within 1 unit vertically, so rocks on other rows of the ground
             // miss.
-            if (!MathUtil.AreYAligned(_tr, hitReceiver.Selector.Transform, 1f))
+            if (!_tr.AreYAligned(hitReceiver.Selector.Transform, 1f))
             {
                 return;
             }
