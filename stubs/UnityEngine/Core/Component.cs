@@ -24,6 +24,7 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public Component GetComponent(string type) { return gameObject.GetComponent(type); }
         public bool TryGetComponent<T>(out T component) { return gameObject.TryGetComponent(out component); }
+        public bool TryGetComponent(Type type, out Component component) { component = gameObject.GetComponent(type); return component != null; }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
         public void GetComponents<T>(List<T> results) { gameObject.GetComponents(results); }

@@ -2,7 +2,6 @@ namespace Game.VrCombat {
     using Components;
     using Combat;
     using Combat.Common.Extensions.StateMachineMB;
-    using Combat.States;
     using GameGUI.Combat;
     using ElreZo.StateMachine;
     using Player;

@@ -5,10 +5,8 @@ namespace Game.VrCombat.States.FightingStates {
     using Combat;
     using Combat.Common;
     using Combat.Common.States;
-    using Combat.Scripts.Common.Animation;
     using Components;
     using Combat.Common.Scripts.CombatCorridorFlow;
-    using Combat.Data.Components;
     using Entities.Services.Time;
     using Events;
     using Services.Input;

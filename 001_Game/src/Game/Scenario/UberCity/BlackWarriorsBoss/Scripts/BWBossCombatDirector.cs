@@ -63,7 +63,7 @@ namespace Game.Scenario.UberCity.BlackWarriorsBoss.Scripts
 					   .Append(FCT.Fade(null, Color.black), 1)
 					   .AppendCallback(OnFadedScreen)
 					   .AppendInterval(1)
-					   .Append(FCT.Fade(null, Color.black).SetBackwards(), 1)
+					   .Append(FCT.Fade(null, Color.black).SetBackwards(true), 1)
 					   .Play();
 					break;
 			}

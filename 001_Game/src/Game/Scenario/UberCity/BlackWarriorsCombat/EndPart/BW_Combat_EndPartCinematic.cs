@@ -160,7 +160,7 @@ namespace Game.Scenario.UberCity.BlackWarriorsCombat.EndPart
             spawningState.floatValue = 0;
             npc.CombatFsm.ForceInitialization();
             npc.Resurrect();
-            npc.CombatFsm.SetCurrentState("Spawning", force: true);
+            npc.CombatFsm.SetCurrentState("Spawning", restartIfTheSame: true);
         }
     }
 }

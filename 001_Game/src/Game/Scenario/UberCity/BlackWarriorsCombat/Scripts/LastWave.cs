@@ -149,10 +149,10 @@ namespace Game.Scenario.UberCity.BlackWarriorsCombat.Scripts
                 foreach (var npcFsm in _initialEnemies)
                 {
                     // Forced, because the minions may still be in Handled.
-                    npcFsm.SetCurrentState("Combat", force: true);
+                    npcFsm.SetCurrentState("Combat", restartIfTheSame: true);
                 }
 
-                sonyCombatFsm.SetCurrentState("SeekingTarget", force: true);
+                sonyCombatFsm.SetCurrentState("SeekingTarget", restartIfTheSame: true);
                 _playerSelector.CombatStateMachine.SetCurrentState("Melee");
                 pointSelector.SetActive(true);
             }).AppendInterval(10).AppendCallback(director.OnRastNotCompletingLastBlock);
@@ -163,7 +163,7 @@ namespace Game.Scenario.UberCity.BlackWarriorsCombat.Scripts
             var npcFsm = minionSpawner.SpawnRandom(minionSpawner.MinionSpawnPoints[index]);
             var dataBundle = new DataBundle().PutObject(movementHandlers[index]);
             _initialEnemies[index] = npcFsm;
-            npcFsm.CombatFsm.SetCurrentState("Handled", dataBundle, force: true);
+            npcFsm.CombatFsm.SetCurrentState("Handled", dataBundle, restartIfTheSame: true);
         }
 
         public override bool IsCompleted()

@@ -208,7 +208,7 @@ namespace Assets.Game.Scenario.BakersFarm.DumpSite.DemolitionBall
 
                     if (elements.localPosition.y > distance) return;
                     var landEvt = new global::Game.Events.Land();
-                    landEvt.SetProperties(elements.position, 1);
+                    landEvt.SetProperties(elements.position, 1, null);
 
                     EventQueue.instance.NotifyEvent("Character_Land", landEvt);
                     fsm.SetCurrentState(Waiting.AFTER_SMASH, false);

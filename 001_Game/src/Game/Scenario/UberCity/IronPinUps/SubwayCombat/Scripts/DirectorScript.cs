@@ -268,10 +268,10 @@ namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
                     
                     FCT
                         .Sequence()
-                        .Append(FCT.Fade(m_FadeColor: Color.black), duration: 1f)
+                        .Append(FCT.Fade(color: Color.black), duration: 1f)
                         .AppendCallback(OnFadedScreen)
                         .AppendInterval(1f)
-                        .Append(FCT.Fade(m_FadeColor: Color.black).SetBackwards(), duration: 1f)
+                        .Append(FCT.Fade(color: Color.black).SetBackwards(true), duration: 1f)
                         .OnComplete(StartDialog)
                         .Play();
                 };
@@ -383,7 +383,7 @@ namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
             {
                 FCT
                     .Sequence()
-                    .Append(FCT.Fade(m_FadeColor: Color.white), duration: 0.2f)
+                    .Append(FCT.Fade(color: Color.white), duration: 0.2f)
                     .AppendCallback(() =>
                     {
                         // The shake and the broken roof appear while the screen is white, which
@@ -391,7 +391,7 @@ namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
                         Feedback.ShakeCamera(80);
                         _components.scrapRoof.gameObject.SetActive(true);
                     })
-                    .Append(FCT.Fade(m_FadeColor: Color.white).SetBackwards(), duration: 2f)
+                    .Append(FCT.Fade(color: Color.white).SetBackwards(true), duration: 2f)
                     .AppendInterval(1f) // Waiting a little bit more
                     .OnComplete(OnCinematicCompleted)
                     .Play();

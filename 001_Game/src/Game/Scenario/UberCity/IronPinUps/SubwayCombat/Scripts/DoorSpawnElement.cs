@@ -51,7 +51,7 @@ namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
                 {
                     foreach (var spawnDefinition in enemies)
                     {
-                        spawnDefinition.SpawnWithState(
+                        ((EnemyDefinition) spawnDefinition).SpawnWithState(
                             "WalkingFromFront", 
                             doorPosition,
                             spawnDefinition.transform.position);

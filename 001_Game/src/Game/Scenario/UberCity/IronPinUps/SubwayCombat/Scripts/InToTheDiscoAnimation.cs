@@ -52,7 +52,7 @@ namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
                     playerPosition.x += bounds.Width() * 0.5f;
                     SelectorsManager.CameraGroup.Position = playerPosition;
                 })
-                .Append(GetTransition().SetBackwards(), duration:0.8f)
+                .Append(GetTransition().SetBackwards(true), duration:0.8f)
                 .AppendCallback(() =>
                 {
                     InputService.HandlerForCombat.Enable();
@@ -62,7 +62,7 @@ namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
 
         private static Transition GetTransition()
         {
-            return FCT.Pixelate(m_FadeColor:Color.black);
+            return FCT.Pixelate(color: Color.black);
         }
 
         public override void PerformUpdate()

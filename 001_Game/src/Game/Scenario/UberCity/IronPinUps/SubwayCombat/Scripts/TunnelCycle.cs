@@ -5,6 +5,7 @@ using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using ElreZo.StateMachine;
 
 using UnityEngine;
+using Bounds = Game.Combat.Common.Bounds;
 
 namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
 {

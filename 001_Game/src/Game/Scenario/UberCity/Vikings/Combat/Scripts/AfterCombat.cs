@@ -49,6 +49,10 @@ namespace Game.Scenario.UberCity.Vikings.Combat.Scripts
 
         public override void StartWave()
         {
+            // The local scenario variable is captured by Callback and is set before the tween can
+            // complete.
+            Transform scenario = GameObject.Find("Scenario").transform;
+            
             void Callback()
             {
                 autoParallax.speed = Vector2.zero;
@@ -71,10 +75,6 @@ namespace Game.Scenario.UberCity.Vikings.Combat.Scripts
 
             const float timeToMove = 5f;
             float timeSinceStarted = 0f;
-            
-            // The local scenario variable is captured by Callback and is set before the tween can
-            // complete.
-            Transform scenario = GameObject.Find("Scenario").transform;
             
             // Combat input stays disabled during the slide and comes back in Callback.
             Services.Input.InputService.HandlerForCombat.Disable();

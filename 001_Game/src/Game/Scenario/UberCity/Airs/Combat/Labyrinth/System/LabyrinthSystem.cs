@@ -196,7 +196,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
                 })
                 .AppendInterval(interval: .2f)
                 .Append(FCT.Fade(null, Color.black, null, null)
-                        .SetBackwards(backwards: true),
+                        .SetBackwards(backward: true),
                     0.2f)
                 .OnComplete(action: () =>
                 {

@@ -17,7 +17,7 @@ using Management = Game.Scene.Management;
 using Object = UnityEngine.Object;
 using CharacterLifeBar = Game.Common.UI.CharacterLifeBar;
 using PlayerState = Game.Player.PlayerStatesMachine;
-using InGameDialog = Game.Combat.Selectors.Pools.InGameDialogBox.InGameDialog;
+using static Game.Combat.Selectors.Pools.InGameDialogBox;
 using InGameDialogBox = Game.Combat.DialogBox.Scripts.InGameDialogBox;
 
 namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Cinematics.SubwayRoofInitialCinamtic
@@ -206,7 +206,7 @@ namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Cinematics.SubwayRoofIn
                         .AppendInterval(.25f)
                         .Append(FCT.Fade(SelectorsManager.MainCamera, fadeColor).SetProgress(.5f), .2f)
                         .AppendInterval(.25f)
-                        .Append(FCT.Fade(SelectorsManager.MainCamera, fadeColor).SetBackwards().SetProgress(.5f), 2f)
+                        .Append(FCT.Fade(SelectorsManager.MainCamera, fadeColor).SetBackwards(true).SetProgress(.5f), 2f)
                         .AppendInterval(1f)
                         .OnComplete(() => components.sceneDirector.OnStateCompleted(this))
                         .Play();

@@ -1,5 +1,4 @@
 using AK.Wwise;
-using Game.Combat.OnGroundElements.VoodooDartTarget;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.CustomBehaviours;
 using Game.Scripts.Components.SpriteAnimations;
