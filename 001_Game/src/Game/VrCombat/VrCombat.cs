@@ -43,7 +43,7 @@ namespace Game.VrCombat {
         public bool AllScenariosCompleted {
             get {
                 for (int i = 0, count = scenesTr.childCount; i < count; i++) {
-                    if (!SaveOperation.LoadState(scenesTr.GetChild(i).name).completed) {
+                    if (!Game.States.VrCombat.SaveOperation.LoadState(scenesTr.GetChild(i).name).completed) {
                         // Returns on the first unfinished arena, so only that one is logged.
                         Debug.Log("Scene not completed yet " + scenesTr.GetChild(i).name +
                                   ", cannot unblock achievement");

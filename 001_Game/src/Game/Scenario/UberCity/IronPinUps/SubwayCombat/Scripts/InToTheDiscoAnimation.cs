@@ -9,6 +9,7 @@ using CYVANO.FancyCameraTransitions;
 using Services.Input;
 using Game.Player;
 using UnityEngine;
+using Bounds = Game.Combat.Common.Bounds;
 
 namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
 {

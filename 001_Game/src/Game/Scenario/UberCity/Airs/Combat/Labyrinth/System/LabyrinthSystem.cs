@@ -54,8 +54,8 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             _map = GameObject.Find(name: "LabyrinthMap")
                 .GetComponent<Map.LabyrinthMap>();
             _fsm = new InlineFsm();
-            _normalState = new NormalState(parent: this);
-            _managingCentralDoorOpened = new ManagingCentralDoorOpened(parent: this,
+            _normalState = new NormalState(labyrinthSystem: this);
+            _managingCentralDoorOpened = new ManagingCentralDoorOpened(labyrinthSystem: this,
                 centralRoomCustomBehaviour: _centralRoomCustomBehaviour);
             _fsm.AddState(state: _normalState);
             _fsm.AddState(state: _managingCentralDoorOpened);
@@ -82,7 +82,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             }
             // The normal state is set without events even when the terminal path is about to
             // switch to the door state; that switch runs later, from a tween callback.
-            _fsm.SetCurrentState(name: _normalState.Name, triggerEvents: false);
+            _fsm.SetCurrentState(name: _normalState.Name, restartIfTheSame: false);
         }
 
         private void OnOpenSceneNormally(Room startingRoom)
@@ -112,7 +112,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             _roomSystem.OnTeleportToRoomPosition(newRoom: room,
                 cameraPosition: _previousPlayerPosition);
             UpdateAStartGridGraphProperties(room: room);
-            _map.Refresh(centralRoom: room);
+            _map.Refresh(currentRoom: room);
 
             // Only a scene change carrying this exact argument goes on to replay the central door
             // animation; any other return ends here.
@@ -131,14 +131,14 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
                     // so lights that were already lit before the terminal do not trigger the
                     // animation.
                     CentralRoomCustomBehaviour.CurrentLightStatus changes =
-                        _previousLightStatus.GetChangesFrom(current: _centralRoomCustomBehaviour
+                        _previousLightStatus.GetChangesFrom(other: _centralRoomCustomBehaviour
                             .GetCurrentLightStatus());
                     if (changes.IsAnyLightActive())
                     {
                         _managingCentralDoorOpened.colorToAnimate =
-                            _centralRoomCustomBehaviour.GetColorBasedOnDifference(changes: changes);
+                            _centralRoomCustomBehaviour.GetColorBasedOnDifference(currentLightStatus: changes);
                         _fsm.SetCurrentState(name: "ManagingDoorOpened",
-                            triggerEvents: false);
+                            restartIfTheSame: false);
                         _centralRoomCustomBehaviour.OnOpenedCentralDoorPart();
                     }
 
@@ -162,7 +162,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
         public static void OnAboutToUseDoor(Door door)
         {
             Services.Input.InputService.Disable();
-            SelectorsManager.InteractionElementsUI.SetParentElementsActive(activeStatus: false);
+            SelectorsManager.InteractionElementsUI.SetParentElementsActive(isActive: false);
             SelectorsManager.Player.ExploreFSM.GoToPlayerExploreFreeMove();
         }
 
@@ -175,9 +175,9 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             Services.Input.InputService.Disable();
             Door linkedDoor = door.linkedDoor;
             PlayerStatesMachine player = SelectorsManager.Player;
-            SelectorsManager.InteractionElementsUI.SetParentElementsActive(activeStatus: false);
+            SelectorsManager.InteractionElementsUI.SetParentElementsActive(isActive: false);
             _map.Hide();
-            player.SetCombatMode(combatMode: true);
+            player.SetCombatMode(notify: true);
             // The current room is activated first; SetCurrentRoom later leaves only the linked
             // door's room active.
             door.room.gameObject.SetActive(value: true);
@@ -187,7 +187,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             FCT.Sequence(transitionsCamera)
                 .Append(FCT.Fade(null, Color.black, null, null),
                     0.2f)
-                .AppendCallback(action: () =>
+                .AppendCallback(callback: () =>
                 {
                     SetCurrentRoom(newRoom: linkedDoor.room, usedDoor: linkedDoor);
                     // The spawn position is applied after SetCurrentRoom, because that call
@@ -210,7 +210,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
 
                     // The fade value is reset to 0 after the camera is turned off so the next
                     // transition starts from a clear image.
-                    _transitionRender.SetFloat(name: "_Fade",
+                    _transitionRender.SetFloat(key: "_Fade",
                         value: 0);
                     Services.Input.InputService.Enable();
                 })
@@ -239,7 +239,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             _roomSystem.OnNewActiveRoom(newRoom: newRoom,
                 usedDoor: usedDoor);
             UpdateAStartGridGraphProperties(room: newRoom);
-            _map.Refresh(centralRoom: newRoom);
+            _map.Refresh(currentRoom: newRoom);
         }
 
         /// <summary>
@@ -268,7 +268,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
         public void MoveCameraToCentralRoomAnimationFinished()
         {
             _fsm.SetCurrentState(name: "NORMAL",
-                triggerEvents: false);
+                restartIfTheSame: false);
         }
     }
 }

@@ -59,13 +59,13 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
                     }
                     
                     roomSystem.ToggleActiveRoomInteractions(true);
-                    SelectorsManager.Player.SetCombatMode(combatMode: true);
-                    Services.Audio.AudioService.PlaySound(name: roomSystem.explorationMusic.Name);
+                    SelectorsManager.Player.SetCombatMode(notify: true);
+                    Services.Audio.AudioService.PlaySound(soundName: roomSystem.explorationMusic.Name);
                     roomSystem.mapTipUi.SetActive(value: true);
                 };
                 OnUpdate = fsm =>
                 {
-                    if (Services.Input.InputService.RawInputLink.GetButtonDown(action: roomSystem.mapKeyPadSetter.rewiredAction))
+                    if (Services.Input.InputService.RawInputLink.GetButtonDown(buttonId: roomSystem.mapKeyPadSetter.rewiredAction))
                     {
                         if (roomSystem)
                         {
@@ -101,8 +101,8 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
 
                     roomSystem.ActiveRoom.customBehaviour.OnCombatStarted();
                     roomSystem.ToggleActiveRoomInteractions(false);
-                    SelectorsManager.Player.SetCombatMode(combatMode: true);
-                    Services.Audio.AudioService.PlaySound(name: roomSystem.combatMusic
+                    SelectorsManager.Player.SetCombatMode(notify: true);
+                    Services.Audio.AudioService.PlaySound(soundName: roomSystem.combatMusic
                         .Name);
                     roomSystem.mapTipUi.SetActive(value: false);
                 };
@@ -155,12 +155,12 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             _inlineFsm.AddState(state: new Combating(roomSystem: this));
             _rooms = GetComponentsInChildren<Room>(includeInactive: true);
 
-            EventQueue.instance.AddListener(eventName: "Player_Dead",
-                handler: OnPlayerDeath);
-            EventQueue.instance.AddListener(eventName: "Player_Pick_An_Item",
-                handler: OnPlayerPickedAnItem);
-            EventQueue.instance.AddListener(eventName: "Player_Received_Hit",
-                handler: OnPlayerReceivedHit);
+            EventQueue.instance.AddListener(eventKey: "Player_Dead",
+                callback: OnPlayerDeath);
+            EventQueue.instance.AddListener(eventKey: "Player_Pick_An_Item",
+                callback: OnPlayerPickedAnItem);
+            EventQueue.instance.AddListener(eventKey: "Player_Received_Hit",
+                callback: OnPlayerReceivedHit);
 
             if (_sessionRoomStatus == null)
             {
@@ -173,7 +173,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             }
 
             // When nothing has been saved yet, an empty status is used.
-            _roomStatus = GameSaver<RoomStatus>.Load(folderName: SAVE_FOLDER_NAME,
+            _roomStatus = GameSaver<RoomStatus>.Load(category: SAVE_FOLDER_NAME,
                     fileName: SAVE_FILE_NAME) ??
                           new RoomStatus();
             _labyrinthSystem = GetComponent<LabyrinthSystem>();
@@ -200,12 +200,12 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
 
         private void OnDestroy()
         {
-            EventQueue.instance.RemoveListener(eventName: "Player_Dead",
-                handler: OnPlayerDeath);
-            EventQueue.instance.RemoveListener(eventName: "Player_Pick_An_Item",
-                handler: OnPlayerPickedAnItem);
-            EventQueue.instance.RemoveListener(eventName: "Player_Received_Hit",
-                handler: OnPlayerReceivedHit);
+            EventQueue.instance.RemoveListener(eventKey: "Player_Dead",
+                callback: OnPlayerDeath);
+            EventQueue.instance.RemoveListener(eventKey: "Player_Pick_An_Item",
+                callback: OnPlayerPickedAnItem);
+            EventQueue.instance.RemoveListener(eventKey: "Player_Received_Hit",
+                callback: OnPlayerReceivedHit);
         }
 
         /// <summary>
@@ -411,8 +411,8 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             Scripts.Camera.CameraGroup mainCamera = SelectorsManager.CameraGroup;
             FollowingGameCharacterState cameraStdState = SelectorsManager.CameraStatesManager
                 .GetState<FollowingGameCharacterState>(stateName: nameof(FollowingGameCharacterState));
-            mainCamera.Position = cameraStdState.ClampPositionInsideCameraLimits(position: cameraPosition,
-                forceToUpdateCameraLimits: true);
+            mainCamera.Position = cameraStdState.ClampPositionInsideCameraLimits(finalPos: cameraPosition,
+                applyFollowDeltaGap: true);
             mainCamera.OrthographicSize = newRoom.cameraOrthographicSize;
 
             // With completed forced to true, SetStatus always chooses exploring here.
@@ -502,20 +502,20 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
                                              newRoom.customBehaviour.ShouldCombatBeStarted(usingDoor: usedDoor)
                            ? Combating.NAME
                            : Exploring.NAME,
-                triggerEvents: true);
+                restartIfTheSame: true);
         }
 
         private void PersistRoomStatus()
         {
-            GameSaver<RoomStatus>.Save(folderName: SAVE_FOLDER_NAME,
+            GameSaver<RoomStatus>.Save(category: SAVE_FOLDER_NAME,
                 fileName: SAVE_FILE_NAME,
-                saveModule: _roomStatus);
+                value: _roomStatus);
         }
 
         private void OnCombatFinished()
         {
             _inlineFsm.SetCurrentState(name: Exploring.NAME,
-                triggerEvents: false);
+                restartIfTheSame: false);
         }
 
         public Room FindRoomByName(string roomName)
