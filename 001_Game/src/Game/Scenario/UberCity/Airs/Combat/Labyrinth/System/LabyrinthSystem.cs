@@ -194,11 +194,11 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
                     // re-enables only the new room.
                     player.CombatFSM._selector.Transform.position = linkedDoor.SpawnPosition;
                 })
-                .AppendInterval(interval: .2f)
+                .AppendInterval(seconds: .2f)
                 .Append(FCT.Fade(null, Color.black, null, null)
                         .SetBackwards(backward: true),
                     0.2f)
-                .OnComplete(action: () =>
+                .OnComplete(onComplete: () =>
                 {
                     transitionsCamera.enabled = false;
                     // The TransitionRender component is looked up on the first completed

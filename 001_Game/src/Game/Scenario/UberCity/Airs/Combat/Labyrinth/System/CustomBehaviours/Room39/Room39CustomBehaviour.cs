@@ -57,7 +57,7 @@ namespace Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.CustomBehaviours.R
             // or completed during the current session only.
             var isCompleted = 
                 (completedWhen == Room.CompletedWhen.CompletedAtLeastOneTime && roomSystem.IsCompleted(name)) ||
-                (completedWhen == Room.CompletedWhen.ReenterIntoRoomToComplete && roomSystem.IsCompletedAtSession(name));
+                (completedWhen == Room.CompletedWhen.CompletedAtSession && roomSystem.IsCompletedAtSession(name));
             
             if (isCompleted)
             {
