@@ -22,7 +22,7 @@ namespace Game.Scenario.UberCity.BlackWarriorsBoss.Scripts
 		
 		private void Awake()
 		{
-			var component = npcBossGameObject.GetComponentInChildren<NonPlayableCharacters.NpcFSM>();
+			var component = npcBossGameObject.GetComponentInChildren<global::NonPlayableCharacters.NpcFSM>();
 			component.StartListenMessages(OnMessage);
 
 			_bossLifeBar = CharacterLifeBar.From(bossLifeBarGameObject.transform, CharacterLifeBar.AnimationType.FromTop);
