@@ -9,6 +9,7 @@ using CYVANO.FancyCameraTransitions;
 using Services.Input;
 using Game.Player;
 using UnityEngine;
+using Bounds = Game.Combat.Common.Bounds;
 
 namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
 {
@@ -52,7 +53,7 @@ namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
                     playerPosition.x += bounds.Width() * 0.5f;
                     SelectorsManager.CameraGroup.Position = playerPosition;
                 })
-                .Append(GetTransition().SetBackwards(), duration:0.8f)
+                .Append(GetTransition().SetBackwards(true), duration:0.8f)
                 .AppendCallback(() =>
                 {
                     InputService.HandlerForCombat.Enable();
@@ -62,7 +63,7 @@ namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
 
         private static Transition GetTransition()
         {
-            return FCT.Pixelate(m_FadeColor:Color.black);
+            return FCT.Pixelate(color: Color.black);
         }
 
         public override void PerformUpdate()
