@@ -74,7 +74,7 @@ public class BikeFightFreeMove : State, IConfigurable<BikeFightMovement>
             // skipped, including the left shot.
             Proyectile proyectile = Proyectiles.SpawnRandomAt(spawnProyectileRight.position, 1);
             shootTimer = 0;
-            armAnim.Play("BrazoRight", layer:0, priority:10);
+            armAnim.Play("BrazoRight");
             rastSprite.Play("Idle");
             AudioService.PlaySound("SFX_Gunshots_Pistol");
             if (!proyectile)
@@ -84,7 +84,7 @@ public class BikeFightFreeMove : State, IConfigurable<BikeFightMovement>
         {
             Proyectile proyectile = Proyectiles.SpawnRandomAt(spawnProyectileLeft.position, -1);
             shootTimer = 0;
-            armAnim.Play("BrazoLeft", layer: 0, priority: 10);
+            armAnim.Play("BrazoLeft");
             rastSprite.Play("IdleBack");
             AudioService.PlaySound("SFX_Gunshots_Pistol");
             if (!proyectile)

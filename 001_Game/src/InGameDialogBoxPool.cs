@@ -18,16 +18,16 @@ public class InGameDialogBoxPool : MonoBehaviour
 
     public void SpawnDialogForPlayer(string text, float time = 2, InGameDialogBox.SortingMode sortingMode = InGameDialogBox.SortingMode.SCENARIO, 
         InGameDialogBox.VignetteMode vignetteMode = InGameDialogBox.VignetteMode.NORMAL,
-        InGameDialogBox.ContainerSizeBehaviour containerSizeBehaviour = InGameDialogBox.ContainerSizeBehaviour.FULL_SIZE_SINCE_THE_BEGINNING, bool animated = true)
+        InGameDialogBox.ContainerSizeBehaviour containerSizeBehaviour = InGameDialogBox.ContainerSizeBehaviour.FULL_SIZE_SINCE_THE_BEGINNING, bool animated = true, float scale = 1f)
     {
         // Anchored to the player's sprite transform so the bubble follows the drawn character.
-        SpawnDialogFor(SelectorsManager.Player.CombatFSM._selector.spriteTr, text, time: time, sortingMode: sortingMode, vignetteMode: vignetteMode, containerSizeBehaviour: containerSizeBehaviour, animated: animated);
+        SpawnDialogFor(SelectorsManager.Player.CombatFSM._selector.spriteTr, text, time: time, sortingMode: sortingMode, vignetteMode: vignetteMode, containerSizeBehaviour: containerSizeBehaviour, animated: animated, scale: scale);
     }
     
     public void SpawnDialogFor(Transform anchor, string text, float time = 2, InGameDialogBox.SortingMode sortingMode = InGameDialogBox.SortingMode.SCENARIO, 
         InGameDialogBox.VignetteMode vignetteMode = InGameDialogBox.VignetteMode.NORMAL,
         InGameDialogBox.ContainerSizeBehaviour containerSizeBehaviour = InGameDialogBox.ContainerSizeBehaviour.FULL_SIZE_SINCE_THE_BEGINNING,
-        float xDistance = 1, float yDistance = 5.2f, bool animated = true)
+        float xDistance = 1, float yDistance = 5.2f, bool animated = true, float scale = 1f)
     {
         // Throws if there are no child pools, since Range(0, 0) yields 0.
         var pool = pools[UnityEngine.Random.Range(0, pools.Length)];
@@ -45,6 +45,6 @@ public class InGameDialogBoxPool : MonoBehaviour
         if (!dialog)
             return;
         
-        dialog.SpawnWithText(text, anchor, time, sortingMode, vignetteMode, containerSizeBehaviour, xDistance, yDistance, animated);
+        dialog.SpawnWithText(text, anchor, time, sortingMode, vignetteMode, containerSizeBehaviour, xDistance, yDistance, animated, scale);
     }
 }

@@ -10,5 +10,7 @@ namespace Game.Combat.Player
         int Remaining { get; }
 
         void UseOne();
+
+        void SetTotal(int totalCount);
     }
 }

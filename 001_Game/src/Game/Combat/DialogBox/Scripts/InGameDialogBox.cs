@@ -40,7 +40,7 @@ namespace Game.Combat.DialogBox.Scripts
 
         public void SpawnWithText(string message, Transform anchor, float time, SortingMode sortingMode,
             VignetteMode vignetteMode, ContainerSizeBehaviour containerSizeBehaviour, float xDistance,
-            float yDistance, bool animated)
+            float yDistance, bool animated, float scale = 1f)
         {
             text.text = message;
             _anchor = anchor;
@@ -55,9 +55,10 @@ namespace Game.Combat.DialogBox.Scripts
 
             gameObject.SetActive(true);
             FollowAnchor();
+            transform.localScale = Vector3.one * scale;
             if (!animated) return;
             transform.localScale = Vector3.zero;
-            transform.DOScale(1f, POP_IN_SECONDS);
+            transform.DOScale(scale, POP_IN_SECONDS);
         }
 
         private void LateUpdate()

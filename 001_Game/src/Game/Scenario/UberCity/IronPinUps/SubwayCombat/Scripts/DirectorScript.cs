@@ -18,6 +18,7 @@ using Game.Scripts.Components.SpriteAnimations;
 using Game.Scripts.Camera.FreeCameraLimits;
 
 using NonPlayableCharacters;
+using NonPlayableCharacters.Combat;
 
 using CYVANO.FancyCameraTransitions;
 

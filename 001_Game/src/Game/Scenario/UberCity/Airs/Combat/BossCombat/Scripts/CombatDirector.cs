@@ -268,9 +268,7 @@ namespace Game.Scenario.UberCity.AIRS.Combat.BossCombat.Scripts
                                 sortingMode: InGameDialogBox.SortingMode.SCENARIO,
                                 vignetteMode: InGameDialogBox.VignetteMode.NORMAL,
                                 containerSizeBehaviour: InGameDialogBox.ContainerSizeBehaviour.FULL_SIZE_SINCE_THE_BEGINNING,
-                                speedMultiplier: 1f,
-                                closingTime: 5.2f,
-                                loop: true);
+                                time: 5.2f);
                         })
                         .AppendInterval(1f)
 
@@ -283,8 +281,7 @@ namespace Game.Scenario.UberCity.AIRS.Combat.BossCombat.Scripts
                                 scale: 1.0f,
                                 sortingMode: InGameDialogBox.SortingMode.SCENARIO,
                                 vignetteMode: InGameDialogBox.VignetteMode.NORMAL,
-                                containerSizeBehaviour: InGameDialogBox.ContainerSizeBehaviour.FULL_SIZE_SINCE_THE_BEGINNING,
-                                loop: true);
+                                containerSizeBehaviour: InGameDialogBox.ContainerSizeBehaviour.FULL_SIZE_SINCE_THE_BEGINNING);
                         })
                         .AppendInterval(2.0f)
 
