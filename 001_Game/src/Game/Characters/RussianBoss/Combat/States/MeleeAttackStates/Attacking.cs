@@ -92,7 +92,7 @@ namespace Game.Characters.RussianBoss.Combat.States.MeleeAttackStates
             var hit = _hits[0];
             // A new attack id for each landed punch.
             var attackId = AttackRegistry.GenerateAttackId(name);
-            var desc = new HitDescriptor(attackId, damage, _selector.FacingDir, hitPosition: hit.point, transform: _selector.Transform);
+            var desc = new HitDescriptor(attackId, damage, _selector.FacingDir, false, false, hit.point, _selector.Transform, HitDescriptor.HitForces.HORIZONTAL);
             hit.collider.GetComponent<HitReceiver>().Hit(desc);
         }
 

@@ -86,7 +86,7 @@ namespace Game.Characters.RussianBoss.Combat.States.BulletRainStates
                 // Knockback points away from the explosion: a target to the right gets +1, to the
                 // left -1.
                 int dir = (int)Mathf.Sign(hit.transform.position.x - _objectTr.position.x);
-                hitReceiver.Hit(new HitDescriptor(_components.bullet.attackId, defaultTakenDamage, dir, true, true, transform));
+                hitReceiver.Hit(new HitDescriptor(_components.bullet.attackId, defaultTakenDamage, dir, true, true, transform, new Vector2(.5f, .5f)));
             }
         }
 
