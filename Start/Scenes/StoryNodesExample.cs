@@ -61,7 +61,8 @@ namespace Start.Scenes
 
         /// <summary>
         /// The player: starts the story at its start node, reads on past each text node, one a
-        /// frame, and at a choice picks the option whose number is typed on standard input.
+        /// frame, and at a choice picks the option whose number key is typed (standard input, as
+        /// Start types keys).
         /// </summary>
         public class Reader : MonoBehaviour
         {
@@ -78,8 +79,11 @@ namespace Start.Scenes
                 var node = manager.GetCurrentActiveNode();
                 if (node == null) return;
                 if (node.nodeType == "TextNode") manager.GoToNextNode("");
-                else if (node.nodeType == "ChoiceNode" && int.TryParse(Console.In.ReadLine(), out int option))
-                    manager.SelectOptionInChoiceNode(option);
+                else if (node.nodeType == "ChoiceNode")
+                {
+                    for (int option = 1; option <= 9; option++)
+                        if (Input.GetKeyDown((KeyCode)((int)KeyCode.Alpha0 + option))) manager.SelectOptionInChoiceNode(option);
+                }
             }
         }
     }

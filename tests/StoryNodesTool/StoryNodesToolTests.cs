@@ -18,15 +18,29 @@ namespace Tests.StoryNodesTool
         List<string> log;
         readonly List<string> executed = new List<string>();
 
-        /// <summary>Builds the example scene on a story with "input" typed, recording each executed node.</summary>
-        void Build(TextAsset story, string input = "")
+        /// <summary>Builds the example scene on a story, recording each executed node.</summary>
+        void Build(TextAsset story)
         {
             // The event table is static: the nodes of the last test would still be listening.
             typeof(StoryNodesEventManager).GetField("eventDictionary", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             StoryNodesEventManager.StartListening("ExecutedNode", e => executed.Add(e.sender));
-            Console.SetIn(new StringReader(input));
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             log = Engine.Start(() => importer = StoryNodesExample.Build(story));
+        }
+
+        /// <summary>Types each option's number key once the story waits at a choice, then lets it run on.</summary>
+        static void Type(params int[] options)
+        {
+            foreach (var option in options)
+            {
+                for (int i = 0; i < 60 && StoryNodesExecutionManager.instance.GetCurrentActiveNode()?.nodeType != "ChoiceNode"; i++) EngineLoop.Frame();
+                var key = (KeyCode)((int)KeyCode.Alpha0 + option);
+                Input.Press(key);
+                EngineLoop.Frame();
+                Input.Release(key);
+                EngineLoop.Frame();
+            }
+            EngineLoop.Frames(20);
         }
 
         /// <summary>A story of operators with the given fields, linked "from>connector>to".</summary>
@@ -69,8 +83,8 @@ namespace Tests.StoryNodesTool
         [Fact]
         public void TheStoryWalksTextAndChoiceAndFollowsTheFirstOption()
         {
-            Build(StoryNodesExample.Story(), "1\n");
-            EngineLoop.Frames(20);
+            Build(StoryNodesExample.Story());
+            Type(1);
             Assert.Equal(new[] { "operator1", "operator2", "operator3", "operator4", "operator6", "operator7", "operator8", "operator10" }, executed);
             Assert.Equal("10", StoryNodesVariables.instance.storyNodesVariables["gold"]);
             Assert.Null(StoryNodesExecutionManager.instance.GetCurrentActiveNode());
@@ -79,8 +93,8 @@ namespace Tests.StoryNodesTool
         [Fact]
         public void AnOptionWithoutALinkRepeatsTheChoiceAndTheSecondOptionTakesTheSwitchFallback()
         {
-            Build(StoryNodesExample.Story(), "3\n2\n");
-            EngineLoop.Frames(20);
+            Build(StoryNodesExample.Story());
+            Type(3, 2);
             Assert.Equal(new[] { "operator1", "operator2", "operator3", "operator3", "operator5", "operator7", "operator9", "operator10" }, executed);
         }
 
