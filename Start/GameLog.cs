@@ -1,18 +1,32 @@
+using System.Collections.Generic;
+using ElreZo.StateMachine;
 using Game.Initialization;
+using Outriders.Events;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace Start
 {
     /// <summary>
-    /// Prints what the game's start path does that it does not log itself, read from the game's
-    /// own state after each frame: each scene loaded, and the volumes, vsync and full screen as
-    /// GamePropertiesInitializer reads them back, whenever they change.
+    /// Prints what the game does that it does not log itself, read from the game's own state
+    /// after each frame: each scene loaded; the volumes, vsync and full screen as
+    /// GamePropertiesInitializer reads them back, whenever they change; each state machine's
+    /// current state when it changes; and the game's events that the jobs raise.
     /// </summary>
     public class GameLog : MonoBehaviour
     {
         static readonly GameParameter[] volumes = { GameParameter.AUDIO_MASTER_VOLUME, GameParameter.AUDIO_MUSIC_VOLUME, GameParameter.AUDIO_SFX_VOLUME };
+        /// <summary>The game's events that are printed when raised, with their data.</summary>
+        public static readonly List<string> Events = new List<string>
+        {
+            "Story_Step_Updated", "Inventory_Opened", "Inventory_Closed", "Player_Pick_An_Item", "CameraPositionSensor",
+            "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
+        };
+
         string _settings;
+        bool _listening;
+        string _walk;
+        readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
 
         /// <summary>Adds the log to the scene being built, once: it survives scene loads.</summary>
         public static void Follow()
@@ -23,7 +37,17 @@ namespace Start
 
         void Awake() { SceneManager.sceneLoaded += Loaded; }
         void OnDestroy() { SceneManager.sceneLoaded -= Loaded; }
-        static void Loaded(Scene scene, LoadSceneMode mode) { System.Console.WriteLine("[Start] scene loaded: " + scene.name); }
+        void Loaded(Scene scene, LoadSceneMode mode)
+        {
+            System.Console.WriteLine("[Start] scene loaded: " + scene.name);
+            _listening = false;
+        }
+
+        static void Raised(Outriders.Events.Event e)
+        {
+            string data = e.data == null || e.data is Object ? "" : " " + JsonUtility.ToJson(e.data);
+            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? " " + e.data : data));
+        }
 
         void LateUpdate()
         {
@@ -32,6 +56,24 @@ namespace Start
             settings += "VSYNC=" + GamePropertiesInitializer.GetVsyncIsEnabled() + " FULL_SCREEN=" + GamePropertiesInitializer.GetFullScreenModeIsEnabled();
             if (settings != _settings) System.Console.WriteLine("[Start] settings: " + settings);
             _settings = settings;
+
+            if (!_listening)
+            {
+                foreach (var key in Events) EventQueue.instance.AddListener(key, Raised, true);
+                _listening = true;
+            }
+            var walker = FindObjectOfType<PlayerMovementXY>();
+            string walk = walker == null || !walker.IsMoving ? "stands" : walker.IsRunning ? "runs" : "walks";
+            if (walker != null && walk != _walk) System.Console.WriteLine("[Start] the player " + walk + " at " + SelectorsManager.Player.transform.position);
+            _walk = walker == null ? null : walk;
+            foreach (var machine in FindObjectsOfType<StateMachineMB>())
+            {
+                if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;
+                string state = machine.currentStateName;
+                if (_states.TryGetValue(machine, out var last) ? last == state : state == "") continue;
+                _states[machine] = state;
+                System.Console.WriteLine("[Start] " + machine.name + ": " + state);
+            }
         }
     }
 }

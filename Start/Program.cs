@@ -13,7 +13,8 @@ namespace Start
     /// loads SCENE through EngineLoop.Start and runs it for SECONDS of game time, or, with no
     /// SCENE, starts the game from its first scene. Each line typed on standard input names keys
     /// to tap one after another (KeyCode names such as Return, DownArrow, Escape, or single
-    /// characters), each held for a few frames; a line "wait S" waits S seconds of game time.
+    /// characters), each held for a few frames; a line "hold KEY S" holds one key for S seconds;
+    /// a line "wait S" waits S seconds of game time.
     /// </summary>
     public static class Program
     {
@@ -75,6 +76,7 @@ namespace Start
         static readonly Queue<string> keys = new Queue<string>();
         static KeyCode held;
         static int frameCount;
+        static int holdFrames;
 
         static void ReadLines()
         {
@@ -101,7 +103,12 @@ namespace Start
                     frameCount = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / Time.FrameLength);
                     return;
                 }
-                foreach (var word in words) keys.Enqueue(word);
+                if (words.Length == 3 && words[0] == "hold")
+                {
+                    keys.Enqueue(words[1]);
+                    holdFrames = (int)Math.Round(float.Parse(words[2], CultureInfo.InvariantCulture) / Time.FrameLength);
+                }
+                else foreach (var word in words) keys.Enqueue(word);
             }
             if (keys.Count == 0) return;
             var key = keys.Dequeue();
@@ -112,7 +119,8 @@ namespace Start
                 return;
             }
             Input.Press(held);
-            frameCount = 3;
+            frameCount = holdFrames > 0 ? holdFrames : 3;
+            holdFrames = 0;
         }
     }
 }

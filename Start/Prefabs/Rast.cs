@@ -1,0 +1,97 @@
+using System.Linq;
+using Game.Player;
+using Game.Scripts.Components.SpriteAnimations;
+using Pathfinding;
+using UnityEngine;
+using static Start.Scenes.Logo;
+
+namespace Start.Prefabs
+{
+    /// <summary>
+    /// The player, Rast: the PlayerStatesMachine with the character, its body and path agent,
+    /// and under its "States" the exploration machine (the "Rast" sprite, movement and
+    /// interactive sensor; free move, interaction with its conversation, auto move, inventory and
+    /// bike map states).
+    /// </summary>
+    public static class Rast
+    {
+        /// <summary>The clips the player's states play, each a few blank frames.</summary>
+        static readonly string[] clips = { "Idle1", "Walk", "Run", "Talk1" };
+
+        public static PlayerStatesMachine Build(Vector3 position)
+        {
+            var player = new GameObject("Rast");
+            player.transform.position = position;
+            var character = player.AddComponent<GameCharacter>();
+            character.characterName = "Rast";
+            character.characterTeam = "Player";
+            character.maxLife = 100;
+            var body = player.AddComponent<Rigidbody2D>();
+            body.gravityScale = 0f;
+            player.AddComponent<CircleCollider2D>().radius = 0.3f;
+            player.AddComponent<Seeker>();
+            player.AddComponent<AILerp>().enabled = false;
+            player.AddComponent<AIDestinationSetter>();
+            var states = Child(player, "States");
+            Exploration(states);
+            return player.AddComponent<PlayerStatesMachine>();
+        }
+
+        static void Exploration(GameObject states)
+        {
+            var exploration = Child(states, "Exploration");
+            var rast = Child(exploration, "Rast");
+            var movement = rast.AddComponent<PlayerMovementXY>();
+            movement.speed = 5f;
+            movement.runMultiplier = 2f;
+            var sprite = Child(rast, "RastExploreSprite");
+            sprite.AddComponent<SpriteRenderer>();
+            var animator = sprite.AddComponent<SpriteAnimator>();
+            Child(rast, "RastExploreSpriteShadow").AddComponent<SpriteRenderer>();
+            var sensor = Child(rast, "InteractiveSensor");
+            sensor.AddComponent<InteractiveSensor>();
+            var trigger = sensor.AddComponent<CircleCollider2D>();
+            trigger.isTrigger = true;
+            trigger.radius = 1.5f;
+
+            var manager = Gameplay.Nested<PlayerExploreStatesManager>(exploration);
+            manager.animationsLibrary = animator.collection = Animations(clips);
+            var explore = Child(exploration, "States");
+            Child(explore, PlayerExploreStatesManager.States.ExploreFreeMove).AddComponent<PlayerExploreFreeMove>();
+            Child(explore, PlayerExploreStatesManager.States.AutoMove).AddComponent<PlayerExploreAutoMove>();
+            Interaction(explore);
+        }
+
+        /// <summary>The interaction machine: the look, touch and talk menu, the walk to the talk position, the conversation and the choices.</summary>
+        static void Interaction(GameObject explore)
+        {
+            var interaction = Child(explore, PlayerExploreStatesManager.States.BasicInteraction);
+            var states = Child(interaction, "States");
+            var menu = Child(states, "BasicInteractionState").AddComponent<BasicInteractionState>();
+            Child(states, "BasicInteractionAutoMoveState").AddComponent<BasicInteractionAutoMoveState>();
+            Child(states, "BasicInteractionChoiceState").AddComponent<BasicInteractionChoiceState>();
+            var texting = Child(states, "BasicInteractionTextingState");
+            var conversation = Child(texting, "States");
+            var init = Child(conversation, "ConversationInitState").AddComponent<ConversationInitState>();
+            Child(conversation, "ConversationWritingState").AddComponent<ConversationWritingState>();
+            Child(conversation, "ConversationWaitingState").AddComponent<ConversationWaitingState>();
+            Child(conversation, "ConversationEndingState").AddComponent<ConversationEndingState>();
+            Gameplay.Nested<BasicInteractionTextingState>(texting).initialState = init;
+            Gameplay.Nested<BasicinteractionStateMachine>(interaction).initialState = menu;
+        }
+
+        /// <summary>A collection of clips with the given names, each four blank frames at 12 fps, looping.</summary>
+        public static AnimationsCollection Animations(params string[] names)
+        {
+            var collection = ScriptableObject.CreateInstance<AnimationsCollection>();
+            collection.animations = names.Select(name =>
+            {
+                var animation = new SpriteAnimator.Animation(name);
+                animation.frames = Enumerable.Range(0, 4).Select(i => new SpriteAnimator.AnimationFrame { duration = 1, triggers = new SpriteAnimator.AnimationTrigger[0] }).ToArray();
+                animation.loopSettings = new SpriteAnimator.LoopSettings { loopType = SpriteAnimator.LoopSettings.LoopType.Loop };
+                return animation;
+            }).ToArray();
+            return collection;
+        }
+    }
+}
