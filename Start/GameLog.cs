@@ -11,7 +11,8 @@ namespace Start
     /// Prints what the game does that it does not log itself, read from the game's own state
     /// after each frame: each scene loaded; the volumes, vsync and full screen as
     /// GamePropertiesInitializer reads them back, whenever they change; each state machine's
-    /// current state when it changes; and the game's events that the jobs raise.
+    /// current state when it changes; the game's events that the jobs raise; and the bike map's
+    /// destinations and the bike fight's rider.
     /// </summary>
     public class GameLog : MonoBehaviour
     {
@@ -21,11 +22,13 @@ namespace Start
         {
             "Story_Step_Updated", "Inventory_Opened", "Inventory_Closed", "Player_Pick_An_Item", "CameraPositionSensor",
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
+            "BIKER_NPC_HURT", "BIKER_NPC_DEAD",
         };
 
         string _settings;
         bool _listening;
         string _walk;
+        string _bike;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
 
         /// <summary>Adds the log to the scene being built, once: it survives scene loads.</summary>
@@ -41,11 +44,13 @@ namespace Start
         {
             System.Console.WriteLine("[Start] scene loaded: " + scene.name);
             _listening = false;
+            _walk = null;
         }
 
         static void Raised(Outriders.Events.Event e)
         {
             string data = e.data == null || e.data is Object ? "" : " " + JsonUtility.ToJson(e.data);
+            if (e.data is GameCharacter character) data = " " + character.characterName + " life " + character.GetCurrentLife();
             System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? " " + e.data : data));
         }
 
@@ -74,6 +79,24 @@ namespace Start
                 _states[machine] = state;
                 System.Console.WriteLine("[Start] " + machine.name + ": " + state);
             }
+            Bike();
+        }
+
+        /// <summary>The bike map's shown destinations and the title of the selected one; the bike fight's rider riding, speeding or still.</summary>
+        void Bike()
+        {
+            string bike = null;
+            var map = FindObjectOfType<BikeMapElementsUI>();
+            if (map != null && map.parentElementsUI != null && map.parentElementsUI.activeSelf)
+            {
+                var shown = System.Array.ConvertAll(map.GetComponentsInChildren<UnityEngine.UI.Button>(), b => b.name);
+                bike = "the bike map shows " + string.Join(", ", shown) + "; at " + map.locationInfo.text;
+            }
+            var rider = FindObjectOfType<BikeFightMovement>();
+            var body = rider != null && rider.isActiveAndEnabled ? SelectorsManager.Player.RigidBody2D : null;
+            if (body != null) bike = "the rider " + (body.velocity == Vector2.zero ? "holds" : rider.IsRunning ? "speeds" : "rides");
+            if (bike != null && bike != _bike) System.Console.WriteLine("[Start] " + bike + (body != null ? " at " + body.transform.position : ""));
+            _bike = bike;
         }
     }
 }

@@ -13,7 +13,8 @@ namespace Start
     /// loads SCENE through EngineLoop.Start and runs it for SECONDS of game time, or, with no
     /// SCENE, starts the game from its first scene. Each line typed on standard input names keys
     /// to tap one after another (KeyCode names such as Return, DownArrow, Escape, or single
-    /// characters), each held for a few frames; a line "hold KEY S" holds one key for S seconds;
+    /// characters), each held for a few frames; a line "hold KEY S" holds one key for S seconds
+    /// ("hold KEY+KEY S" holds them together);
     /// a line "wait S" waits S seconds of game time.
     /// </summary>
     public static class Program
@@ -74,7 +75,7 @@ namespace Start
 
         static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
         static readonly Queue<string> keys = new Queue<string>();
-        static KeyCode held;
+        static readonly List<KeyCode> held = new List<KeyCode>();
         static int frameCount;
         static int holdFrames;
 
@@ -88,10 +89,10 @@ namespace Start
         static void TypeKeys()
         {
             if (frameCount > 0 && --frameCount > 0) return;
-            if (held != KeyCode.None)
+            if (held.Count > 0)
             {
-                Input.Release(held);
-                held = KeyCode.None;
+                held.ForEach(Input.Release);
+                held.Clear();
                 frameCount = 1;
                 return;
             }
@@ -111,14 +112,18 @@ namespace Start
                 else foreach (var word in words) keys.Enqueue(word);
             }
             if (keys.Count == 0) return;
-            var key = keys.Dequeue();
-            if (key.Length == 1 && char.IsDigit(key[0])) key = "Alpha" + key;
-            if (!Enum.TryParse(key, true, out held) || held == KeyCode.None)
+            foreach (var part in keys.Dequeue().Split('+'))
             {
-                Console.Error.WriteLine("Unknown key: " + key);
-                return;
+                var key = part.Length == 1 && char.IsDigit(part[0]) ? "Alpha" + part : part;
+                if (!Enum.TryParse(key, true, out KeyCode code) || code == KeyCode.None)
+                {
+                    Console.Error.WriteLine("Unknown key: " + key);
+                    continue;
+                }
+                held.Add(code);
+                Input.Press(code);
             }
-            Input.Press(held);
+            if (held.Count == 0) return;
             frameCount = holdFrames > 0 ? holdFrames : 3;
             holdFrames = 0;
         }

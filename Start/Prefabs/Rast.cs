@@ -34,6 +34,7 @@ namespace Start.Prefabs
             player.AddComponent<AIDestinationSetter>();
             var states = Child(player, "States");
             Exploration(states);
+            BikeRide(states);
             return player.AddComponent<PlayerStatesMachine>();
         }
 
@@ -60,6 +61,7 @@ namespace Start.Prefabs
             Child(explore, PlayerExploreStatesManager.States.ExploreFreeMove).AddComponent<PlayerExploreFreeMove>();
             Child(explore, PlayerExploreStatesManager.States.AutoMove).AddComponent<PlayerExploreAutoMove>();
             Interaction(explore);
+            BikeMap(explore);
         }
 
         /// <summary>The interaction machine: the look, touch and talk menu, the walk to the talk position, the conversation and the choices.</summary>
@@ -78,6 +80,34 @@ namespace Start.Prefabs
             Child(conversation, "ConversationEndingState").AddComponent<ConversationEndingState>();
             Gameplay.Nested<BasicInteractionTextingState>(texting).initialState = init;
             Gameplay.Nested<BasicinteractionStateMachine>(interaction).initialState = menu;
+        }
+
+        /// <summary>The bike map machine: walk to the bike and mount it, ride on the map, dismount.</summary>
+        static void BikeMap(GameObject explore)
+        {
+            var bikeMap = Child(explore, PlayerExploreStatesManager.States.BikeMap);
+            var states = Child(bikeMap, "States");
+            Child(states, nameof(BikeMapEnter)).AddComponent<BikeMapEnter>();
+            Child(states, nameof(BikeMapOn)).AddComponent<BikeMapOn>();
+            Child(states, nameof(BikeMapExit)).AddComponent<BikeMapExit>();
+            Gameplay.Nested<BikeMapStateMachine>(bikeMap);
+        }
+
+        /// <summary>The bike fight ride: the rider "Rast" (movement, sprite and arm, life box, muzzles) and its free move state.</summary>
+        static void BikeRide(GameObject states)
+        {
+            var ride = Child(states, PlayerStatesMachine.States.BIKEFIGHT);
+            var rider = Child(ride, "Rast");
+            var movement = rider.AddComponent<BikeFightMovement>();
+            movement.speed = 5f;
+            movement.runMultiplier = 2f;
+            var sprite = Vehicles.Sprite(rider, "Sprite", "Idle", "IdleBack");
+            Vehicles.Sprite(sprite, "ArmBike", "BrazoNormal", "BrazoRight", "BrazoLeft");
+            Vehicles.LifeBox(rider);
+            var freeMove = Child(Child(ride, "States"), nameof(BikeFightFreeMove)).AddComponent<BikeFightFreeMove>();
+            freeMove.spawnProyectileRight = Vehicles.Muzzle(rider, "ShootRight", 1);
+            freeMove.spawnProyectileLeft = Vehicles.Muzzle(rider, "ShootLeft", -1);
+            Gameplay.Nested<BikeRide>(ride);
         }
 
         /// <summary>A collection of clips with the given names, each four blank frames at 12 fps, looping.</summary>

@@ -1,0 +1,122 @@
+using Game.Scripts.Components.SpriteAnimations;
+using Game.Vehicles;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using static Start.Scenes.Logo;
+
+namespace Start.Prefabs
+{
+    /// <summary>
+    /// Rast's bike where a gameplay scene keeps it: the bike "InteractiveElement-RastBike" with its
+    /// mount and dismount clips; under Triggers the "LaunchBikeMap" spawner (the point the player
+    /// walks to before mounting and arrives at by the map, whose scene change the map's
+    /// destinations use) and "StartBikeMap", a sensor before the bike that starts the bike map when
+    /// the player walks into it; and the "BikeMap" UI.
+    /// </summary>
+    public static class Bikes
+    {
+        /// <summary>The mount clip's frame that seats the rider, as RastBike listens for it.</summary>
+        const string Mounted = "Rast_Mounted_In_Bike";
+
+        /// <summary>The map's destinations, as BikeMapElementsUI names their buttons, top to bottom.</summary>
+        static readonly string[] destinations =
+        {
+            "SRBaseDesert", "BakersDumpFarm", "ClayBarDesert", "UberCityGates", "UberCityIronPinUps", "UberCityVikings",
+            "UberCityAIRS", "BlackWarriorsEntrance", "Exit",
+        };
+
+        /// <summary>The bike at the given point; the player mounts from one unit to its left, and starts the map two units further left.</summary>
+        public static RastBike Stop(Vector3 at)
+        {
+            var bike = new GameObject("InteractiveElement-RastBike");
+            bike.transform.position = at;
+            var sprite = Child(bike, "Sprite");
+            sprite.AddComponent<SpriteRenderer>();
+            var animator = sprite.AddComponent<SpriteAnimator>();
+            animator.collection = Rast.Animations("Empty", "MountBike", "DismountBike");
+            animator.initialAnimation = "Empty";
+            foreach (var clip in animator.collection.animations)
+                if (clip.name != "Empty") clip.loopSettings.loopType = SpriteAnimator.LoopSettings.LoopType.Once;
+            animator.collection.GetAnimationByName("MountBike").frames[2].triggers =
+                new[] { new SpriteAnimator.AnimationTrigger { frame = 2, stringValue = Mounted } };
+
+            var triggers = GameObject.Find("Triggers");
+            var launch = Child(triggers, "LaunchBikeMap");
+            launch.transform.position = at + Vector3.left;
+            var spawner = launch.AddComponent<CauseAndEffect>();
+            spawner.id = "LaunchBikeMap";
+            spawner.mySensors = new Sensor[0];
+            var change = launch.AddComponent<EffectChangeScene>();
+            change.transitionId = "LaunchBikeMap";
+            change.positionToSpawn = launch.transform;
+            spawner.effects = new Effect[] { change };
+            launch.SetActive(false);
+
+            var start = Child(triggers, "StartBikeMap");
+            start.transform.position = at + 3f * Vector3.left;
+            var zone = start.AddComponent<BoxCollider2D>();
+            zone.isTrigger = true;
+            zone.size = new Vector2(0.5f, 3f);
+            var sensor = start.AddComponent<SensorColliderDetects>();
+            sensor.detectionMode = SensorColliderDetects.DetectMode.GameCharacterTeam;
+            sensor.idToDetect = "Player";
+            var cause = start.AddComponent<CauseAndEffect>();
+            cause.id = "StartBikeMap";
+            cause.mySensors = new Sensor[] { sensor };
+            // Fires again only once the player has left the zone and walks back in.
+            cause.autoResetAfterEffect = false;
+            cause.effects = new Effect[] { start.AddComponent<EffectStartBikeMap>() };
+
+            Map();
+            return bike.AddComponent<RastBike>();
+        }
+
+        /// <summary>
+        /// "BikeMap": under ParentElementsUI its event system, a button for each destination under
+        /// Locations (choosing one travels), the travel hint under Buttons/Submit and the
+        /// destination's title.
+        /// </summary>
+        public static BikeMapElementsUI Map()
+        {
+            var map = new GameObject("BikeMap");
+            map.AddComponent<Canvas>();
+            var ui = map.AddComponent<BikeMapElementsUI>();
+            var parent = Child(map, "ParentElementsUI");
+            var events = Child(parent, "EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<StandaloneInputModule>();
+            var locations = Child(parent, "Locations");
+            for (int i = 0; i < destinations.Length; i++)
+            {
+                var location = Child(locations, destinations[i]);
+                location.AddComponent<RectTransform>().anchoredPosition = new Vector2(0f, -60f * i);
+                var button = location.AddComponent<Button>();
+                // Exit has no scene: the map is left with the cancel key.
+                if (destinations[i] != "Exit") button.onClick.AddListener(ui.ChangeScene);
+            }
+            var submit = Child(Child(parent, "Buttons"), "Submit");
+            submit.AddComponent<Image>();
+            Child(submit, "Label").AddComponent<TextMeshProUGUI>().text = "Travel";
+            ui.locationInfo = Child(parent, "LocationInfo").AddComponent<TextMeshProUGUI>();
+            return ui;
+        }
+
+        /// <summary>
+        /// The cause and effect that the map's "effect_animation_ending_demo" destination turns on:
+        /// the demo's ending, back to the main menu.
+        /// </summary>
+        public static void EndingDemo()
+        {
+            var ending = Child(GameObject.Find("Triggers"), "EndingDemo");
+            var cause = ending.AddComponent<CauseAndEffect>();
+            cause.id = "animation_ending_demo";
+            cause.mySensors = new Sensor[0];
+            var change = ending.AddComponent<EffectChangeScene>();
+            change.sceneToLoad = "MainMenu";
+            cause.effects = new Effect[] { change };
+            ending.SetActive(false);
+        }
+    }
+}
