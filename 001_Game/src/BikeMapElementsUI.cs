@@ -173,7 +173,7 @@ public class BikeMapElementsUI : MonoBehaviour
 
         // Button visibility is recomputed on each opening, because story progress may have changed
         // since the last time.
-        var buttons = GetComponentsInChildren<UnityEngine.UI.Button>();
+        var buttons = GetComponentsInChildren<UnityEngine.UI.Button>(true);
         var hasVisibleLocations = 0;
         for (var i = 0; i < buttons.Length; i++)
         {
