@@ -362,11 +362,20 @@ namespace UnityEngine
             if (ReferenceEquals(obj, null) || obj.destroyed) return;
             if (obj is GameObject go)
             {
-                foreach (var child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (var c in go.components.ToArray()) DestroyComponent(c);
+                // As in the engine, the hierarchy is disabled and told of its end from the root down
+                // before any of it goes, so an OnDestroy still finds the objects below and above it.
+                var all = new List<GameObject>();
+                Collect(go, all);
+                var components = all.SelectMany(g => g.components.ToArray()).ToList();
+                foreach (var c in components) if (c is Behaviour b) CallDisable(b);
+                foreach (var c in components) if (awakened.Remove(c)) Call(c, "OnDestroy");
+                foreach (var c in components) DestroyComponent(c);
                 go.transform.parent?.children.Remove(go.transform);
-                go.destroyed = true;
-                objects.Remove(go);
+                foreach (var g in all)
+                {
+                    g.destroyed = true;
+                    objects.Remove(g);
+                }
             }
             else if (obj is Transform tr) DestroyNow(tr.gameObject);
             else if (obj is Component c)
@@ -377,11 +386,19 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
+        /// <summary>The object and all below it, each before its children.</summary>
+        static void Collect(GameObject go, List<GameObject> all)
+        {
+            all.Add(go);
+            foreach (var child in go.transform.children) Collect(child.gameObject, all);
+        }
+
+        /// <summary>Disables the component, tells it of its end (once: a hierarchy's are told first) and forgets it.</summary>
         static void DestroyComponent(Component c)
         {
             if (c.destroyed) return;
             if (c is Behaviour b) CallDisable(b);
-            if (awakened.Contains(c)) Call(c, "OnDestroy");
+            if (awakened.Remove(c)) Call(c, "OnDestroy");
             if (c is MonoBehaviour mb) { StopCoroutines(mb, x => true); CancelInvoke(mb, null); }
             c.destroyed = true;
             awakened.Remove(c); started.Remove(c); awaiting.Remove(c);
