@@ -114,9 +114,9 @@ namespace GameGUI.Combat
                         _npcLifeBar.ResetBarsTo(progressBeforeHit);
                     }
 
-                    // Animates only when the target is new; later hits on the same target snap to
-                    // the new value.
-                    _npcLifeBar.UpdateProgress(gameCharacter.RemainingLifePercentage, resetFill: sameTargetAsBefore);
+                    // The bar moves to the new value; a new target's bar moves from its fill before
+                    // this hit.
+                    _npcLifeBar.UpdateProgress(gameCharacter.RemainingLifePercentage);
 
                     _npcIconImage.color = Color.white;
                     _barGameObject.SetActive(true);
@@ -247,7 +247,7 @@ namespace GameGUI.Combat
         {
             float currentPercentage = SelectorsManager.Player.Character.RemainingLifePercentage;
 
-            _playerLifeBar.UpdateProgress(currentPercentage, resetFill: true);
+            _playerLifeBar.UpdateProgress(currentPercentage);
         }
 
         private void InstantiateLifeBar()
@@ -306,9 +306,8 @@ namespace GameGUI.Combat
         {
             float currentPercentage = SelectorsManager.Player.Character.RemainingLifePercentage;
 
-            // Sets the value without animation before Show, so the bar never appears with an old
-            // fill.
-            _playerLifeBar.UpdateProgress(currentPercentage, resetFill: true);
+            // Moves the bar to the current value (in 0.1 s) before Show.
+            _playerLifeBar.UpdateProgress(currentPercentage);
 
             _playerLifeBar.Show();
         }

@@ -16,7 +16,7 @@ namespace Game.Combat.Common
             float shakeForce = 10, bool withSound = true)
         {
             var attackId = AttackRegistry.GenerateAttackId(attackName);
-            var desc = new HitDescriptor(attackId, damage, direction: 1, isStrong: true, isGore: true,
+            var desc = new HitDescriptor(attackId, damage, direction: 1, isStrong: true, isGore: false,
                 attackerPosition: position, hitPosition: position, attackForce: new Vector2(.5f, .5f), type: HitDescriptor.Type.EXPLOSION);
             int hitAmount = Physics2D.BoxCastNonAlloc(position, size, 0, Vector2.zero, Hits, 100f, CombatLayers.HURTBOX_MASK);
             var newLength = 0;

@@ -97,7 +97,8 @@ namespace Game.Combat.Common.States
                 Notify();
             }
 
-            // The on-ground clip loops as its own loop settings say while the blink or darken runs.
+            // The on-ground clip plays while the blink or darken runs; it loops only if its own
+            // loop settings say so.
             _clipAnimator.PlayAnimation(_inTheGroundAnimation);
             _selectedAnimation = _inTheGroundAnimation;
         }

@@ -84,7 +84,7 @@ namespace Game.Combat.Player.States
         
         void PlayAnimation()
         {
-            _clipAnimator.PlayAnimation(_clip, restart: true);
+            _clipAnimator.PlayAnimation(_clip);
         }
     }
 }

@@ -69,7 +69,7 @@ namespace Game.Combat.Player.States
     
         void PlayHurtAnimation()
         {
-            _clipAnimator.PlayAnimation(_clip, restart: true);
+            _clipAnimator.PlayAnimation(_clip);
         }
 
         void Shake()

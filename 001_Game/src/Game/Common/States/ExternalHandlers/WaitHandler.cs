@@ -22,8 +22,8 @@ namespace Game.Common.States.ExternalHandlers
 
         public void OnEnter(Selector selector, IClipAnimator clipAnimator)
         {
-            // The "Wait" animation's own loop settings make it loop. The animator argument is ignored
-            // in favour of the one stored at construction.
+            // The "Wait" animation loops only if its own loop settings say so. The animator argument
+            // is ignored in favour of the one stored at construction.
             _clipAnimator.Play("Wait");
         }
 

@@ -55,7 +55,7 @@ namespace Game.Characters.RussianBoss.Combat.States {
             // Mirroring is off while the shadow shows the JumpDown frame. It is turned back on at
             // landing and again on exit.
             _spriteMirroring.enabled = false;
-            SetCurrentState(States.POSITION_SHADOW, DataBundle.Create(), restartIfTheSame: true);
+            SetCurrentState(States.POSITION_SHADOW, DataBundle.Create());
         }
 
         public override void PerformExit() {

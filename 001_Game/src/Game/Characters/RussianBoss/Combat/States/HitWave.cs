@@ -65,7 +65,7 @@ namespace Game.Characters.RussianBoss.Combat.States {
             if (hitSuccessfully) {
                 ((RussianBossCombatFSM)_selector.CombatStateMachine).SetNextStateAfterHitThePlayer();
             } else {
-                _selector.CombatStateMachine.SetCurrentState("BulletRain", DataBundle.Create(), restartIfTheSame: true);
+                _selector.CombatStateMachine.SetCurrentState("BulletRain", DataBundle.Create());
             }
         }
 

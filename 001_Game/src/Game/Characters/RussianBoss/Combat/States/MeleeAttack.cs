@@ -27,7 +27,7 @@ namespace Game.Characters.RussianBoss.Combat.States {
             
             // The miss counter restarts on every entry into the melee phase.
             _attackCount = 0;
-            SetCurrentState(States.FOLLOWING_TARGET, DataBundle.Create(), restartIfTheSame: true);
+            SetCurrentState(States.FOLLOWING_TARGET, DataBundle.Create());
         }
 
         public void Configure(IClipAnimator dependency) {

@@ -90,8 +90,8 @@ namespace Game.Combat.Player.States.Grab
     {
       base.PerformEnter(bundle);
       _attacked = false;
-      // The clip repeats, but _attacked limits each entry to a single hit.
-      _clipAnimator.PlayAnimation(_clip, restart: true);
+      // _attacked limits each entry to a single hit.
+      _clipAnimator.PlayAnimation(_clip);
     }
 
     public override void PerformUpdate()

@@ -266,7 +266,7 @@ namespace Game.Scenario.UberCity.Tabern.Scripts
             
             void FollowPlayerWithCameraLimits(CameraGroup _cameraGroup, Vector3 desiredPos)
             {
-                var boundsMask = ScreenBounds.Get(shakeIndependent: true);
+                var boundsMask = ScreenBounds.Get();
                 // Lerp factor is speed times frame time; at 3 and 60 fps the camera covers about
                 // 5% of the gap per frame.
                 var cameraPosition = _cameraGroup.LerpTo(desiredPos, followSpeed * Time.deltaTime);

@@ -80,9 +80,9 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             {
                 OnOpenSceneNormally(startingRoom: centralRoom);
             }
-            // The normal state is set without events even when the terminal path is about to
-            // switch to the door state; that switch runs later, from a tween callback.
-            _fsm.SetCurrentState(name: _normalState.Name, restartIfTheSame: false);
+            // The normal state is set even when the terminal path is about to switch to the door
+            // state; that switch runs later, from a tween callback.
+            _fsm.SetCurrentState(name: _normalState.Name);
         }
 
         private void OnOpenSceneNormally(Room startingRoom)
@@ -137,8 +137,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
                     {
                         _managingCentralDoorOpened.colorToAnimate =
                             _centralRoomCustomBehaviour.GetColorBasedOnDifference(currentLightStatus: changes);
-                        _fsm.SetCurrentState(name: "ManagingDoorOpened",
-                            restartIfTheSame: false);
+                        _fsm.SetCurrentState(name: "ManagingDoorOpened");
                         _centralRoomCustomBehaviour.OnOpenedCentralDoorPart();
                     }
 
@@ -177,7 +176,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             PlayerStatesMachine player = SelectorsManager.Player;
             SelectorsManager.InteractionElementsUI.SetParentElementsActive(isActive: false);
             _map.Hide();
-            player.SetCombatMode(notify: true);
+            player.SetCombatMode();
             // The current room is activated first; SetCurrentRoom later leaves only the linked
             // door's room active.
             door.room.gameObject.SetActive(value: true);
@@ -267,8 +266,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
         /// </summary>
         public void MoveCameraToCentralRoomAnimationFinished()
         {
-            _fsm.SetCurrentState(name: "NORMAL",
-                restartIfTheSame: false);
+            _fsm.SetCurrentState(name: "NORMAL");
         }
     }
 }

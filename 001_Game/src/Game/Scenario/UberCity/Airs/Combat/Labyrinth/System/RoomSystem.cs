@@ -59,7 +59,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
                     }
                     
                     roomSystem.ToggleActiveRoomInteractions(true);
-                    SelectorsManager.Player.SetCombatMode(notify: true);
+                    SelectorsManager.Player.SetCombatMode();
                     Services.Audio.AudioService.PlaySound(soundName: roomSystem.explorationMusic.Name);
                     roomSystem.mapTipUi.SetActive(value: true);
                 };
@@ -101,7 +101,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
 
                     roomSystem.ActiveRoom.customBehaviour.OnCombatStarted();
                     roomSystem.ToggleActiveRoomInteractions(false);
-                    SelectorsManager.Player.SetCombatMode(notify: true);
+                    SelectorsManager.Player.SetCombatMode();
                     Services.Audio.AudioService.PlaySound(soundName: roomSystem.combatMusic
                         .Name);
                     roomSystem.mapTipUi.SetActive(value: false);
@@ -123,8 +123,8 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
                         return;
                     }
 
-                    // Switching to exploring without events means its OnEnter, and with it marking
-                    // the room completed, does not run here.
+                    // Switching to exploring runs its OnEnter: the room may be marked completed and
+                    // its doors and terminals reopen.
                     roomSystem.OnCombatFinished();
                 };
             }
@@ -411,8 +411,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
             Scripts.Camera.CameraGroup mainCamera = SelectorsManager.CameraGroup;
             FollowingGameCharacterState cameraStdState = SelectorsManager.CameraStatesManager
                 .GetState<FollowingGameCharacterState>(stateName: nameof(FollowingGameCharacterState));
-            mainCamera.Position = cameraStdState.ClampPositionInsideCameraLimits(finalPos: cameraPosition,
-                applyFollowDeltaGap: true);
+            mainCamera.Position = cameraStdState.ClampPositionInsideCameraLimits(finalPos: cameraPosition);
             mainCamera.OrthographicSize = newRoom.cameraOrthographicSize;
 
             // With completed forced to true, SetStatus always chooses exploring here.
@@ -514,8 +513,7 @@ namespace Game.Scenario.UberCity.Airs.Combat.Labyrinth.System
 
         private void OnCombatFinished()
         {
-            _inlineFsm.SetCurrentState(name: Exploring.NAME,
-                restartIfTheSame: false);
+            _inlineFsm.SetCurrentState(name: Exploring.NAME);
         }
 
         public Room FindRoomByName(string roomName)
