@@ -12,7 +12,8 @@ namespace UnityEngine
         /// <summary>Where the log goes; standard output unless the start or a test points it elsewhere.</summary>
         public static Action<LogType, string> logMessageReceived = (type, text) => Console.WriteLine(text);
 
-        public static bool isDebugBuild { get { return true; } }
+        /// <summary>A release build unless UNITY_DEVELOPMENT_BUILD=1 asks for a development build.</summary>
+        public static bool isDebugBuild { get { return Environment.GetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD") == "1"; } }
         public static ILogger unityLogger { get; } = new Logger();
 
         static void Write(LogType type, object message)
