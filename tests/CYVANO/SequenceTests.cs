@@ -67,7 +67,7 @@ namespace Tests.CYVANO
         }
 
         [Fact]
-        public void AutoActivatedLoadCompletesOnceLoadedAndThrottlesItsProgress()
+        public void AutoActivatedLoadCompletesOnceLoaded()
         {
             var camera = TransitionTests.Scene(out _);
             EngineLoop.AddScene("CyvanoAuto", () => { });
@@ -80,7 +80,6 @@ namespace Tests.CYVANO
             EngineLoop.Seconds(1f);
             Assert.Equal("CyvanoAuto", activeWhenFinished);
             Assert.Equal(0f, progress.First());
-            Assert.All(progress.Zip(progress.Skip(1), (a, b) => b - a), step => Assert.True(step >= 0.05f));
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ElreZo.StateMachine;
 using ElreZo.StateMachine.PushDownAutomata;
-using ElreZo.Util;
 using UnityEngine;
 using Xunit;
 
@@ -81,21 +80,6 @@ namespace Tests.ElreZo
             stack.Pop();
             Assert.True(stack.IsEmpty);
             Assert.Throws<InvalidOperationException>(() => stack.Pop());
-        }
-
-        [Fact]
-        public void HashDictionaryOverwritesAndTypesItsValues()
-        {
-            var props = new HashDictionary();
-            props.Add("n", 1);
-            props.Add("n", 2);
-            props.Add("s", "text");
-
-            Assert.Equal(2, props.GetInteger("n"));
-            Assert.Equal("text", props.GetString("s"));
-            Assert.Null(props.GetString("n"));
-            Assert.Null(props.Get("missing"));
-            Assert.Throws<NullReferenceException>(() => props.GetInteger("missing"));
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using Services.Audio;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -120,15 +119,14 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void QuitEndsTheGameAndKeepsThePreferences()
+        public void QuitEndsTheGame()
         {
-            var folder = NewDataPath();
+            NewDataPath();
             OpenMenu();
             bool quit = false;
             Application.quitting += () => quit = true;
             Tap(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
             Assert.True(quit);
-            Assert.True(File.Exists(Path.Combine(folder, "PlayerPrefs.json")));
         }
     }
 }

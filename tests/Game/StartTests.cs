@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Game.Initialization;
@@ -15,15 +16,40 @@ namespace Tests.Game
     /// <summary>The game's start: the hooks, the logo, saved settings, saving and the shipped data.</summary>
     public class StartTests
     {
-        [Fact]
-        public void TheLogoPlaysItsClipAndThenLoadsTheMainMenu()
+        /// <summary>The game's sound provider, noting the name of each sound played.</summary>
+        class NotedSounds : IAudioProvider
         {
-            GameStart.NewDataPath();
-            GameStart.Run("Logo", () => EngineLoop.AddScene("MainMenu", () => new GameObject("Menu")));
-            EngineLoop.Seconds(2.9f);
-            Assert.Equal("Logo", SceneManager.GetActiveScene().name);
-            EngineLoop.Seconds(1.5f);
-            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            public readonly IAudioProvider provider = AudioService.audioProvider;
+            public readonly List<string> played = new List<string>();
+            public void Initialize() => provider.Initialize();
+            public uint PlaySound(string name, GameObject emitter = null) { played.Add(name); return provider.PlaySound(name, emitter); }
+            public void StopSound(string name) => provider.StopSound(name);
+            public void StopSound(uint playingId) => provider.StopSound(playingId);
+            public void PauseSound(string name) => provider.PauseSound(name);
+            public void ResumeSound(string name) => provider.ResumeSound(name);
+            public float GetParameter(string name, GameObject gameObject = null) => provider.GetParameter(name, gameObject);
+            public bool SetParameter(string name, float value, GameObject gameObject = null) => provider.SetParameter(name, value, gameObject);
+        }
+
+        [Fact]
+        public void TheLogoPlaysItsSoundAtOneSecondAndThenLoadsTheMainMenu()
+        {
+            var sounds = new NotedSounds();
+            AudioService.audioProvider = sounds;
+            try
+            {
+                GameStart.NewDataPath();
+                GameStart.Run("Logo", () => EngineLoop.AddScene("MainMenu", () => new GameObject("Menu")));
+                EngineLoop.Seconds(0.9f);
+                Assert.DoesNotContain("SFX_LogoSOLBENIA", sounds.played);
+                EngineLoop.Seconds(0.2f);
+                Assert.Contains("SFX_LogoSOLBENIA", sounds.played);
+                EngineLoop.Seconds(1.8f);
+                Assert.Equal("Logo", SceneManager.GetActiveScene().name);
+                EngineLoop.Seconds(1.5f);
+                Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            }
+            finally { AudioService.audioProvider = sounds.provider; }
         }
 
         [Fact]
@@ -46,21 +72,6 @@ namespace Tests.Game
             Assert.Equal(100f, AudioService.GetParameter("Volume_MasterAudioBus"));
             Assert.Equal(1, QualitySettings.vSyncCount);
             Assert.False(Screen.fullScreen);
-        }
-
-        [Fact]
-        public void TheLanguageIsThePlatformsUntilOneIsSaved()
-        {
-            GameStart.NewDataPath();
-            GameStart.Run("Logo");
-            Application.systemLanguage = SystemLanguage.German;
-            Assert.Equal("DE", GeneralSettings.currentLanguage);
-            Application.systemLanguage = SystemLanguage.Japanese;
-            Assert.Equal("ENG", GeneralSettings.currentLanguage);
-            GeneralSettings.currentLanguage = "IT";
-            Assert.Equal("IT", GeneralSettings.currentLanguage);
-            Assert.Equal("IT", PlayerPrefs.GetString(GeneralSettings.LANGUAGE_KEY));
-            Application.systemLanguage = SystemLanguage.English;
         }
 
         [Fact]

@@ -39,6 +39,7 @@ namespace UnityEngine
             Runtime.Reset();
             Time.Reset();
             SceneManager.Reset();
+            PlayerPrefs.Reset();
             Application.quitRequested = false;
             Runtime.loading = 0;
             var hooks = scripts.Distinct().SelectMany(a => SafeTypes(a))

@@ -16,6 +16,7 @@ namespace UnityEngine
         public EmissionModule emission { get { return new EmissionModule(this); } }
         public ShapeModule shape { get { return new ShapeModule(this); } }
 
+        public int particleCount { get { return particles; } }
         public void Play() { playing = true; }
         public void Emit(int count) { particles = Mathf.Min(particles + Mathf.Max(count, 0), maxParticles); }
 

@@ -54,6 +54,9 @@ namespace UnityEngine
         public static void DeleteKey(string key) { Remove(key); }
         public static void DeleteAll() { Values.ints.Clear(); Values.floats.Clear(); Values.strings.Clear(); }
 
+        /// <summary>A new run of the player reads the values from the file again.</summary>
+        internal static void Reset() { _store = null; }
+
         public static void Save()
         {
             if (_store != null) File.WriteAllText(_path, JsonSerializer.Serialize(_store));
