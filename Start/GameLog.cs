@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using ElreZo.StateMachine;
 using Game.Initialization;
+using Game.Player;
+using Game.Scripts.Camera;
 using Outriders.Events;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,7 +13,8 @@ namespace Start
     /// Prints what the game does that it does not log itself, read from the game's own state
     /// after each frame: each scene loaded; the volumes, vsync and full screen as
     /// GamePropertiesInitializer reads them back, whenever they change; each state machine's
-    /// current state when it changes; and the game's events that the jobs raise.
+    /// current state when it changes; the game's events that the jobs raise; and, in exploration,
+    /// where the director placed the player, where the camera settles and the story objects shown.
     /// </summary>
     public class GameLog : MonoBehaviour
     {
@@ -41,11 +44,14 @@ namespace Start
         {
             System.Console.WriteLine("[Start] scene loaded: " + scene.name);
             _listening = false;
+            _placed = false;
+            _cameraState = null;
+            _shown.Clear();
         }
 
         static void Raised(Outriders.Events.Event e)
         {
-            string data = e.data == null || e.data is Object ? "" : " " + JsonUtility.ToJson(e.data);
+            string data = e.data == null ? "" : e.data is Object o ? " " + o.name : " " + JsonUtility.ToJson(e.data);
             System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? " " + e.data : data));
         }
 
@@ -73,6 +79,49 @@ namespace Start
                 if (_states.TryGetValue(machine, out var last) ? last == state : state == "") continue;
                 _states[machine] = state;
                 System.Console.WriteLine("[Start] " + machine.name + ": " + state);
+            }
+            Exploration();
+        }
+
+        bool _placed;
+        string _cameraState;
+        Vector3 _camera;
+        int _still;
+        readonly Dictionary<GameObject, bool> _shown = new Dictionary<GameObject, bool>();
+
+        /// <summary>
+        /// Once the director has initialised the player, where it stands and faces; then the camera
+        /// group's position once it has held still for 10 frames after moving or after a camera
+        /// state change; each story object shown or hidden.
+        /// </summary>
+        void Exploration()
+        {
+            if (!_placed)
+            {
+                var player = FindObjectOfType<PlayerStatesMachine>();
+                if (player == null || player.stateMachine == null) return;
+                bool right = Game.Combat.Facing.IsFacingRight(player.transform);
+                System.Console.WriteLine("[Start] the player is placed at " + player.transform.position + " facing " + (right ? "right" : "left"));
+                _placed = true;
+            }
+            var group = FindObjectOfType<CameraGroup>();
+            var cameras = FindObjectOfType<CameraStatesManager>();
+            if (group != null && cameras != null && cameras.stateMachine != null)
+            {
+                if (cameras.currentStateName != _cameraState || group.Position != _camera) _still = 0;
+                else if (++_still == 10) System.Console.WriteLine("[Start] the camera settles at " + group.Position + " (" + _cameraState + ")");
+                _cameraState = cameras.currentStateName;
+                _camera = group.Position;
+            }
+            var story = FindObjectOfType<StoryStepManager>();
+            if (story == null || story.storyObjects == null) return;
+            foreach (var storyObject in story.storyObjects)
+            {
+                if (storyObject.myObject == null) continue;
+                bool shown = storyObject.myObject.activeSelf;
+                if (_shown.TryGetValue(storyObject.myObject, out var was) && was == shown) continue;
+                _shown[storyObject.myObject] = shown;
+                System.Console.WriteLine("[Start] story object " + storyObject.myObject.name + (shown ? " shown" : " hidden"));
             }
         }
     }

@@ -1,5 +1,8 @@
+using System.Linq;
+using Game.CauseEffect;
 using Start.Prefabs;
 using UnityEngine;
+using static Start.Scenes.Logo;
 
 namespace Start.Scenes
 {
@@ -15,7 +18,69 @@ namespace Start.Scenes
             {
                 Gameplay.Root();
                 Rast.Build(Vector3.zero);
+                CameraStoryAndDoor();
             });
+        }
+
+        /// <summary>
+        /// The room's camera and story: a camera sensor at x 3 (the camera moves to x 0 or 6 by the
+        /// side the player leaves it on), the window (x -5) that holds the camera at a fixed view,
+        /// the rug (y -3) where it follows the player, and back to the sensors outside both; the
+        /// desk (y 3) that sets the story step "main" to 1, which swaps the letter for the open
+        /// letter and, read by a sensor, saves the game; the door to the hall at x 8.
+        /// </summary>
+        static void CameraStoryAndDoor()
+        {
+            var scenario = new GameObject("Scenario");
+            var sensor = Child(scenario, "CameraSensor");
+            sensor.transform.position = new Vector3(3f, 0f);
+            var box = sensor.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(1f, 10f);
+            var positioner = sensor.AddComponent<CameraPositionerSensor>();
+            positioner.leftPos = Point(scenario, "CameraLeft", 0f, 0f);
+            positioner.rightPos = Point(scenario, "CameraRight", 6f, 0f);
+
+            var window = Zones.Area("WindowArea", new Vector2(-5f, 0f), new Vector2(2f, 4f));
+            var fixedView = Zones.Effect<EffectCameraToFixedPosition>(Zones.Cause("WindowView", window));
+            fixedView.positionCamera = Point(scenario, "WindowView", -6f, 2f);
+            fixedView.zoomValue = 6;
+            var rug = Zones.Area("RugArea", new Vector2(0f, -3f), new Vector2(4f, 1.5f));
+            var follow = Zones.Effect<EffectFsmChangeState>(Zones.Cause("RugFollow", rug));
+            follow.fsm = Object.FindObjectOfType<CameraStatesManager>();
+            follow.state = CameraStatesManager.FOLLOWING_CHARACTER_STATE;
+            var back = Zones.Cause("BackToSensors", window, rug);
+            back.sensorType = CauseAndEffect.typeSensors.OR;
+            back.inverse = true;
+            Zones.Effect<EffectCameraDependingOnSensor>(back);
+
+            var step = Zones.Effect<EffectSetStoryStep>(Zones.Cause("ReadLetter", Zones.Area("DeskArea", new Vector2(0f, 3f), new Vector2(2f, 1f))));
+            step.storyLine = "main";
+            step.step = 1;
+            var letterRead = Child(GameObject.Find("Triggers"), "LetterRead").AddComponent<SensorStoryStep>();
+            letterRead.sensorStoryMode = SensorStoryStep.StoryStepMode.moreThan;
+            letterRead.line_step = "main_0";
+            Zones.Effect<EffectSaveGameStatus>(Zones.Cause("SaveAfterLetter", letterRead));
+            var manager = Object.FindObjectOfType<StoryStepManager>();
+            manager.storyObjects = manager.storyObjects.Append(Prop(scenario, "Letter", 0, 0)).Append(Prop(scenario, "OpenLetter", 1, 9)).ToArray();
+
+            Zones.Door(Hall.Door, Hall.Name, new Vector2(8f, 0f), new Vector2(6f, 0f), false);
+        }
+
+        static Transform Point(GameObject parent, string name, float x, float y)
+        {
+            var point = Child(parent, name).transform;
+            point.position = new Vector3(x, y);
+            return point;
+        }
+
+        /// <summary>A sprite on the desk, sorted by its height, shown while the story line "main" is between min and max.</summary>
+        static StoryObject Prop(GameObject parent, string name, int min, int max)
+        {
+            var prop = Point(parent, name, 0f, 3.5f).gameObject;
+            prop.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Scenario/" + name);
+            prop.AddComponent<ZIndexSingle>();
+            return new StoryObject { myObject = prop, storyLine = "main", minValue = min, maxValue = max };
         }
     }
 }
