@@ -40,14 +40,14 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void NewGameSavesTheCheckpointAndLoadsItsSceneWhichStartReportsMissing()
+        public void NewGameSavesTheCheckpointAndLoadsItsScene()
         {
             NewDataPath();
             OpenMenu();
             Assert.Equal("NewGame", Selected);
             Tap(KeyCode.Return);
-            var missing = Assert.Throws<EngineException>(() => EngineLoop.Seconds(2f));
-            Assert.Contains("'RastRoom'", missing.Message);
+            EngineLoop.Seconds(2f);
+            Assert.Equal("RastRoom", SceneManager.GetActiveScene().name);
             Assert.Equal("RastRoom", SavedScene());
         }
 
@@ -69,7 +69,7 @@ namespace Tests.Game
             Tap(KeyCode.Return);
             EngineLoop.Seconds(0.5f);
             Tap(KeyCode.DownArrow, KeyCode.Return);
-            Assert.Throws<EngineException>(() => EngineLoop.Seconds(2f));
+            EngineLoop.Seconds(2f);
             Assert.Equal("RastRoom", SavedScene());
         }
 
