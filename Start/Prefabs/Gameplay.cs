@@ -76,8 +76,6 @@ namespace Start.Prefabs
         static void Cameras()
         {
             var group = new GameObject("CameraGroup");
-            // The group keeps its depth (CameraGroup.Position); at -10 what lies at z 0 is in view.
-            group.transform.position = new Vector3(0f, 0f, -10f);
             var main = Child(group, "Main Camera");
             main.tag = "MainCamera";
             main.AddComponent<Camera>().orthographic = true;

@@ -19,6 +19,9 @@ namespace Start.Scenes
             EngineLoop.AddScene("BikeFight", () =>
             {
                 Gameplay.Root();
+                // The camera group keeps its depth (CameraGroup.Position): at -10 the fight at z 0 is in
+                // view, which the projectiles and the bikers' wander read.
+                GameObject.Find("CameraGroup").transform.position = new Vector3(0f, 0f, -10f);
                 Rast.Build(new Vector3(-4f, 0f, 0f));
                 Vehicles.Pool();
                 var melee = Vehicles.Biker("BikerMelee", new Vector3(5f, 2f, 0f), true, false);
