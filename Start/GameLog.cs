@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ElreZo.StateMachine;
 using Game.Initialization;
 using Outriders.Events;
@@ -11,7 +12,8 @@ namespace Start
     /// Prints what the game does that it does not log itself, read from the game's own state
     /// after each frame: each scene loaded; the volumes, vsync and full screen as
     /// GamePropertiesInitializer reads them back, whenever they change; each state machine's
-    /// current state when it changes; and the game's events that the jobs raise.
+    /// current state when it changes; the game's events that the jobs raise; what the exploration
+    /// UI shows; and the actions of each story action node run.
     /// </summary>
     public class GameLog : MonoBehaviour
     {
@@ -35,8 +37,18 @@ namespace Start
             DontDestroyOnLoad(new GameObject("GameLog").AddComponent<GameLog>().gameObject);
         }
 
-        void Awake() { SceneManager.sceneLoaded += Loaded; }
-        void OnDestroy() { SceneManager.sceneLoaded -= Loaded; }
+        void Awake()
+        {
+            SceneManager.sceneLoaded += Loaded;
+            StoryNodesEventManager.StartListening("ExecutedActionNode", Actions);
+        }
+
+        void OnDestroy()
+        {
+            SceneManager.sceneLoaded -= Loaded;
+            StoryNodesEventManager.StopListening("ExecutedActionNode", Actions);
+        }
+
         void Loaded(Scene scene, LoadSceneMode mode)
         {
             System.Console.WriteLine("[Start] scene loaded: " + scene.name);
@@ -74,6 +86,57 @@ namespace Start
                 _states[machine] = state;
                 System.Console.WriteLine("[Start] " + machine.name + ": " + state);
             }
+            Exploration();
+        }
+
+        readonly Dictionary<InteractionIcon, string> _icons = new Dictionary<InteractionIcon, string>();
+        readonly HashSet<CommentText> _comments = new HashSet<CommentText>();
+        string _menu, _line, _choice, _interaction;
+
+        /// <summary>
+        /// What the exploration UI shows, when it changes: each element's icon (seen, or detected
+        /// with its label), the interaction menu and the actions it offers, where the player's walk
+        /// to a talk position ends, each line of a conversation with its speaker, the options of a
+        /// choice (grey when already taken) and each comment.
+        /// </summary>
+        void Exploration()
+        {
+            foreach (var icon in FindObjectsOfType<InteractionIcon>())
+            {
+                string state = !icon.iconImage.enabled ? "hidden" : icon.iconImage.color == Color.yellow ? "detected, label \"" + icon.text.text + "\"" : "seen";
+                if ((_icons.TryGetValue(icon, out var last) ? last : "hidden") == state) continue;
+                _icons[icon] = state;
+                var element = FindObjectsOfType<InteractiveElement>().OrderBy(e => Vector3.Distance(e.transform.Find(e.parentUIObject).position, icon.transform.position)).FirstOrDefault();
+                System.Console.WriteLine("[Start] the icon of " + element?.id + ": " + state);
+            }
+            var ui = SelectorsManager.InteractionElementsUI;
+            string menu = ui == null || !ui.parentElementsUI.activeInHierarchy ? "closed" : "open: " + string.Join(", ",
+                new[] { ("L look", ui.GetLookAtIcon()), ("F touch", ui.GetTouchIcon()), ("T talk", ui.GetTalkIcon()) }
+                    .Where(a => a.Item2.GetComponent<UnityEngine.UI.Image>().color.a == 1f).Select(a => a.Item1)) + ", Escape close";
+            if (menu != (_menu ?? "closed")) System.Console.WriteLine("[Start] the interaction menu is " + menu);
+            _menu = menu;
+            var interaction = FindObjectOfType<BasicinteractionStateMachine>()?.currentStateName;
+            if (_interaction == "BasicInteractionAutoMoveState" && interaction != _interaction)
+                System.Console.WriteLine("[Start] the player walked to " + SelectorsManager.Player.transform.position);
+            _interaction = interaction;
+            var conversation = SelectorsManager.ConversationElementsUI;
+            string line = conversation == null || !conversation.parentElementsUI.activeInHierarchy || conversation.conversationText.text == "" ? "" : conversation.speakerText.text + ": " + conversation.conversationText.text;
+            if (line != "" && line != _line) System.Console.WriteLine("[Start] " + line);
+            _line = line;
+            var choice = SelectorsManager.ChoiceElementsUI;
+            string options = choice == null || !choice.transform.Find("ParentElementsUI").gameObject.activeInHierarchy ? "" : string.Join(", ", choice.options
+                .Where(o => o.text != "").Select((o, i) => (i + 1) + " \"" + o.text + "\"" + (o.color == Color.grey ? " (taken)" : "")));
+            if (options != "" && options != _choice) System.Console.WriteLine("[Start] choice: " + options);
+            _choice = options;
+            foreach (var comment in FindObjectsOfType<CommentText>())
+                if (_comments.Add(comment)) System.Console.WriteLine("[Start] comment: " + comment.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        }
+
+        /// <summary>Prints the actions of each story action node run (the game's functions and the variables it sets).</summary>
+        static void Actions(StoryNodesEvent e)
+        {
+            var actions = (List<StoryNodesTool.StoryNodeAction>)e.eventInfo;
+            System.Console.WriteLine("[Start] story actions: " + string.Join(", ", actions.Select(a => a.variableName + " " + a.variableValue.Trim('"'))));
         }
     }
 }

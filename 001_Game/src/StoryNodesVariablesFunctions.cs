@@ -97,7 +97,8 @@ public class StoryNodesVariablesFunctions : MonoBehaviour
 
     /// <summary>
     /// Only the first condition that holds is reported. It is written to the "function" variable as
-    /// "function_Name@arg@arg" and the method returns. If none holds, nothing is written.
+    /// "function_Name@arg@arg" and the method returns. If none holds, "0" is written, so that no
+    /// condition of an earlier switch is taken as holding.
     /// </summary>
     void PreviousSwitch(StoryNodesEvent switchNodeEvent)
     {
@@ -180,6 +181,7 @@ public class StoryNodesVariablesFunctions : MonoBehaviour
 
             }
         }
+        StoryNodesVariables.instance.SetVariable("function", result);
     }
 
     void ActionSetStoryStep(string storyLine, int storyStep)

@@ -32,10 +32,12 @@ namespace Start.Prefabs
             storyNodes.AddComponent<StoryNodesImporter>().jsonFiles = new TextAsset[0];
             storyNodes.AddComponent<StoryNodesExecutionManager>();
             storyNodes.AddComponent<StoryNodesVariables>();
+            storyNodes.AddComponent<StoryNodesVariablesFunctions>();
             new GameObject("NpcGroup");
             new GameObject("Triggers");
             new GameObject("InteractiveElementsGroup");
             Cameras();
+            InteractionUI.Build();
             var grid = (GridGraph)new GameObject("Pathfinding").AddComponent<AstarPath>().data.AddGraph(typeof(GridGraph));
             grid.SetDimensions(40, 20, 0.5f);
             return director;

@@ -32,6 +32,7 @@ namespace Start.Prefabs
             player.AddComponent<Seeker>();
             player.AddComponent<AILerp>().enabled = false;
             player.AddComponent<AIDestinationSetter>();
+            Child(player, "UIParent").transform.localPosition = new Vector3(0f, 2f);
             var states = Child(player, "States");
             Exploration(states);
             return player.AddComponent<PlayerStatesMachine>();

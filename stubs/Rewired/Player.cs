@@ -1,5 +1,6 @@
-// Stand-in for Rewired's Player: the actions' button and axis values, worked out once a frame from
-// the enabled maps of the player's controllers, with the configuration's digital axis behaviour.
+// Stand-in for Rewired's Player: the actions' button and axis values, worked out once a frame (and
+// once a fixed step for FixedUpdate) from the enabled maps of the player's controllers, with the
+// configuration's digital axis behaviour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +12,9 @@ namespace Rewired
     public class Player
     {
         static readonly HashSet<string> _reportedUnknown = new HashSet<string>();
-        readonly Dictionary<int, ActionValue> _values = new Dictionary<int, ActionValue>();
+        readonly Dictionary<int, ActionValue> _frameValues = new Dictionary<int, ActionValue>();
+        readonly Dictionary<int, ActionValue> _fixedValues = new Dictionary<int, ActionValue>();
+        Dictionary<int, ActionValue> _values { get { return Time.inFixedTimeStep ? _fixedValues : _frameValues; } }
         internal readonly bool acceptsJoysticks;
 
         public int id { get; }
@@ -52,8 +55,9 @@ namespace Rewired
         }
 
         /// <summary>Reads the enabled maps: each held key adds its pole (+1 or -1) to its action.</summary>
-        internal void Sample(float deltaTime)
+        internal void Sample(float deltaTime, bool fixedLoop)
         {
+            var values = fixedLoop ? _fixedValues : _frameValues;
             var sums = new Dictionary<int, float>();
             foreach (var map in controllers.maps.all)
             {
@@ -68,7 +72,7 @@ namespace Rewired
             var data = ReInput.userData;
             foreach (var action in data.actions)
             {
-                if (!_values.TryGetValue(action.id, out var v)) _values[action.id] = v = new ActionValue();
+                if (!values.TryGetValue(action.id, out var v)) values[action.id] = v = new ActionValue();
                 sums.TryGetValue(action.id, out var raw);
                 v.previous = v.raw;
                 v.raw = Mathf.Clamp(raw, -1f, 1f);
@@ -80,6 +84,7 @@ namespace Rewired
                     v.axis = Mathf.MoveTowards(v.axis, v.raw, data.digitalAxisSensitivity * deltaTime);
                 }
             }
+            if (fixedLoop) return;
             var active = controllers.assigned.LastOrDefault(c => c.AnyDown());
             if (active != null) controllers.SetLastActive(active);
         }

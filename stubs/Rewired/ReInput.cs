@@ -22,6 +22,7 @@ namespace Rewired
         static InputManager _manager;
         static int _sampledFrame;
         static float _sampledTime;
+        static float _sampledFixedTime;
 
         internal static UserData userData;
         internal static readonly List<Player> allPlayers = new List<Player>();
@@ -62,6 +63,7 @@ namespace Rewired
             }
             _sampledFrame = -1;
             _sampledTime = Time.unscaledTime;
+            _sampledFixedTime = -1f;
         }
 
         internal static void Shutdown(InputManager manager)
@@ -69,16 +71,29 @@ namespace Rewired
             if (ReferenceEquals(_manager, manager)) _manager = null;
         }
 
-        /// <summary>Reads every device once a frame and updates each player's action values.</summary>
+        /// <summary>
+        /// Reads every device once a frame and updates each player's action values; inside
+        /// FixedUpdate, the players' values of the fixed loop once a fixed step, as Rewired's
+        /// update loop does with FixedUpdate on, so a press is "down" in the first fixed step
+        /// that sees it.
+        /// </summary>
         internal static void Update()
         {
-            if (!isReady || _sampledFrame == Time.frameCount) return;
-            float dt = Time.unscaledTime - _sampledTime;
-            _sampledFrame = Time.frameCount;
-            _sampledTime = Time.unscaledTime;
-            keyboard.Sample();
-            foreach (var j in joysticks) j.Sample();
-            foreach (var p in allPlayers) p.Sample(dt);
+            if (!isReady) return;
+            if (_sampledFrame != Time.frameCount)
+            {
+                float dt = Time.unscaledTime - _sampledTime;
+                _sampledFrame = Time.frameCount;
+                _sampledTime = Time.unscaledTime;
+                keyboard.Sample();
+                foreach (var j in joysticks) j.Sample();
+                foreach (var p in allPlayers) p.Sample(dt, false);
+            }
+            if (Time.inFixedTimeStep && _sampledFixedTime != Time.fixedTime)
+            {
+                _sampledFixedTime = Time.fixedTime;
+                foreach (var p in allPlayers) p.Sample(Time.fixedDeltaTime, true);
+            }
         }
 
         internal static void Connect(Joystick joystick)
