@@ -68,10 +68,9 @@ public class BikeMapEnter : State, IConfigurable<PlayerMovementXY>, IConfigurabl
     {
         base.PerformEnter(bundle);
 
-        // Player movement, the interaction sensor and input are all turned off, and the body
-        // stopped, so nothing interrupts the scripted walk.
+        // Player movement, the interaction sensor and input are all turned off so nothing
+        // interrupts the scripted walk.
         movementXY.enabled = false;
-        SelectorsManager.Player.RigidBody2D.velocity = Vector2.zero;
         sensor.enabled = false;
         _input.SetActiveState(false);
         

@@ -9,11 +9,11 @@ using static Start.Scenes.Logo;
 namespace Start.Prefabs
 {
     /// <summary>
-    /// Rast's bike where a gameplay scene keeps it: the bike "InteractiveElement-RastBike" with its
-    /// mount and dismount clips; under Triggers the "LaunchBikeMap" spawner (the point the player
-    /// walks to before mounting and arrives at by the map, whose scene change the map's
-    /// destinations use) and "StartBikeMap", a sensor before the bike that starts the bike map when
-    /// the player walks into it; and the "BikeMap" UI.
+    /// Rast's bike where a gameplay scene keeps it: the interactive element
+    /// "InteractiveElement-RastBike" (id "RastBike") with its mount and dismount clips, whose direct
+    /// action (the interaction key by the bike) starts the bike map; under Triggers that action and
+    /// the "LaunchBikeMap" spawner (the point the player walks to before mounting and arrives at by
+    /// the map, whose scene change the map's destinations use); and the "BikeMap" UI.
     /// </summary>
     public static class Bikes
     {
@@ -27,11 +27,15 @@ namespace Start.Prefabs
             "UberCityAIRS", "BlackWarriorsEntrance", "Exit",
         };
 
-        /// <summary>The bike at the given point; the player mounts from one unit to its left, and starts the map two units further left.</summary>
+        /// <summary>The bike at the given point; the player mounts from one unit to its left.</summary>
         public static RastBike Stop(Vector3 at)
         {
             var bike = new GameObject("InteractiveElement-RastBike");
+            bike.transform.SetParent(GameObject.Find("InteractiveElementsGroup").transform, false);
             bike.transform.position = at;
+            var box = bike.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(1.5f, 1f);
             var sprite = Child(bike, "Sprite");
             sprite.AddComponent<SpriteRenderer>();
             var animator = sprite.AddComponent<SpriteAnimator>();
@@ -54,20 +58,14 @@ namespace Start.Prefabs
             spawner.effects = new Effect[] { change };
             launch.SetActive(false);
 
-            var start = Child(triggers, "StartBikeMap");
-            start.transform.position = at + 3f * Vector3.left;
-            var zone = start.AddComponent<BoxCollider2D>();
-            zone.isTrigger = true;
-            zone.size = new Vector2(0.5f, 3f);
-            var sensor = start.AddComponent<SensorColliderDetects>();
-            sensor.detectionMode = SensorColliderDetects.DetectMode.GameCharacterTeam;
-            sensor.idToDetect = "Player";
+            var start = Child(triggers, "RastBike_StartBikeMap");
             var cause = start.AddComponent<CauseAndEffect>();
-            cause.id = "StartBikeMap";
-            cause.mySensors = new Sensor[] { sensor };
-            // Fires again only once the player has left the zone and walks back in.
-            cause.autoResetAfterEffect = false;
+            cause.id = "RastBike_StartBikeMap";
+            cause.mySensors = new Sensor[0];
+            cause.autoDisableAfterEffect = true;
             cause.effects = new Effect[] { start.AddComponent<EffectStartBikeMap>() };
+            start.SetActive(false);
+            InteractionUI.Element(bike, "RastBike", new Vector3(-1f, 0f)).directAction = start;
 
             Map();
             return bike.AddComponent<RastBike>();

@@ -33,11 +33,18 @@ namespace Tests.Game
             foreach (var key in keys) Input.Release(key);
         }
 
-        /// <summary>Walks right into the sensor before the bike; the player walks to the bike, mounts and the map opens.</summary>
+        /// <summary>Walks right to the bike and presses the interaction key by it: the player walks to the bike, mounts and the map opens.</summary>
         static void RideToTheMap()
         {
             EngineLoop.Seconds(0.5f);
-            Hold(0.6f, KeyCode.RightArrow);
+            Hold(1.1f, KeyCode.RightArrow);
+            EngineLoop.Seconds(0.3f);
+            OpenTheMap();
+        }
+
+        static void OpenTheMap()
+        {
+            Tap(KeyCode.E);
             EngineLoop.Seconds(2.5f);
             Assert.Equal(PlayingStateMachine.States.BIKEMAP, Playing.currentStateName);
         }
@@ -95,8 +102,7 @@ namespace Tests.Game
             Tap(KeyCode.Escape);
             EngineLoop.Seconds(1f);
             StoryStepManager.instance.SetStoryStep("main", 360);
-            Hold(0.5f, KeyCode.LeftArrow);
-            EngineLoop.Seconds(2.5f);
+            OpenTheMap();
             Assert.Equal(new[] { "SRBaseDesert", "BakersDumpFarm", "ClayBarDesert", "Exit" }, Shown);
         }
 
