@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ElreZo.StateMachine;
 using Game.Initialization;
 using Outriders.Events;
@@ -11,7 +12,8 @@ namespace Start
     /// Prints what the game does that it does not log itself, read from the game's own state
     /// after each frame: each scene loaded; the volumes, vsync and full screen as
     /// GamePropertiesInitializer reads them back, whenever they change; each state machine's
-    /// current state when it changes; and the game's events that the jobs raise.
+    /// current state when it changes; the game's events that the jobs raise; and in a gameplay scene
+    /// what the player holds and the item the open inventory shows.
     /// </summary>
     public class GameLog : MonoBehaviour
     {
@@ -26,6 +28,7 @@ namespace Start
         string _settings;
         bool _listening;
         string _walk;
+        string _inventory;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
 
         /// <summary>Adds the log to the scene being built, once: it survives scene loads.</summary>
@@ -66,6 +69,7 @@ namespace Start
             string walk = walker == null || !walker.IsMoving ? "stands" : walker.IsRunning ? "runs" : "walks";
             if (walker != null && walk != _walk) System.Console.WriteLine("[Start] the player " + walk + " at " + SelectorsManager.Player.transform.position);
             _walk = walker == null ? null : walk;
+            Inventory();
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;
@@ -74,6 +78,22 @@ namespace Start
                 _states[machine] = state;
                 System.Console.WriteLine("[Start] " + machine.name + ": " + state);
             }
+        }
+
+        /// <summary>Prints what the player holds when it changes, and the item the open inventory shows (its title and description).</summary>
+        void Inventory()
+        {
+            var held = InventoryManager.GetCurrentInventory()?.current_objects;
+            var ui = FindObjectOfType<InventoryElementsUI>();
+            var selected = ui == null ? null : ui.GetCurrentSelected();
+            string inventory = ui == null || held == null ? null : "holds " + (held.Count == 0 ? "nothing" : string.Join(", ", held.Select(o => o.id + " x" + o.amount)));
+            if (selected != null)
+            {
+                var detail = ui.transform.Find("ParentElementsUI/ObjectsGroup/ObjectDetail");
+                inventory += "; shows " + detail.Find("Title").GetComponent<TMPro.TMP_Text>().text + ": " + detail.Find("Description").GetComponent<TMPro.TMP_Text>().text;
+            }
+            if (inventory != null && inventory != _inventory) System.Console.WriteLine("[Start] inventory " + inventory);
+            _inventory = inventory;
         }
     }
 }

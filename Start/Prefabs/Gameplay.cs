@@ -35,6 +35,8 @@ namespace Start.Prefabs
             new GameObject("NpcGroup");
             new GameObject("Triggers");
             new GameObject("InteractiveElementsGroup");
+            InventoryUI.Build();
+            Notifications.Build();
             Cameras();
             var grid = (GridGraph)new GameObject("Pathfinding").AddComponent<AstarPath>().data.AddGraph(typeof(GridGraph));
             grid.SetDimensions(40, 20, 0.5f);

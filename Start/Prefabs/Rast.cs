@@ -60,6 +60,7 @@ namespace Start.Prefabs
             Child(explore, PlayerExploreStatesManager.States.ExploreFreeMove).AddComponent<PlayerExploreFreeMove>();
             Child(explore, PlayerExploreStatesManager.States.AutoMove).AddComponent<PlayerExploreAutoMove>();
             Interaction(explore);
+            InventoryUI.States(explore);
         }
 
         /// <summary>The interaction machine: the look, touch and talk menu, the walk to the talk position, the conversation and the choices.</summary>

@@ -1,5 +1,6 @@
-// Stand-in for Rewired's Player: the actions' button and axis values, worked out once a frame from
-// the enabled maps of the player's controllers, with the configuration's digital axis behaviour.
+// Stand-in for Rewired's Player: the actions' button and axis values, worked out once a frame (and
+// apart, once a fixed step, for the scripts' FixedUpdate) from the enabled maps of the player's
+// controllers, with the configuration's digital axis behaviour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +13,7 @@ namespace Rewired
     {
         static readonly HashSet<string> _reportedUnknown = new HashSet<string>();
         readonly Dictionary<int, ActionValue> _values = new Dictionary<int, ActionValue>();
+        readonly Dictionary<int, ActionValue> _fixedValues = new Dictionary<int, ActionValue>();
         internal readonly bool acceptsJoysticks;
 
         public int id { get; }
@@ -48,11 +50,21 @@ namespace Rewired
         ActionValue Value(int actionId)
         {
             ReInput.Update();
-            return _values.TryGetValue(actionId, out var v) ? v : new ActionValue();
+            return (Time.inFixedTimeStep ? _fixedValues : _values).TryGetValue(actionId, out var v) ? v : new ActionValue();
+        }
+
+        /// <summary>The values read in fixed steps, from the devices as the frame read them.</summary>
+        internal void SampleFixed() { Sample(_fixedValues, Time.fixedDeltaTime); }
+
+        internal void Sample(float deltaTime)
+        {
+            Sample(_values, deltaTime);
+            var active = controllers.assigned.LastOrDefault(c => c.AnyDown());
+            if (active != null) controllers.SetLastActive(active);
         }
 
         /// <summary>Reads the enabled maps: each held key adds its pole (+1 or -1) to its action.</summary>
-        internal void Sample(float deltaTime)
+        void Sample(Dictionary<int, ActionValue> values, float deltaTime)
         {
             var sums = new Dictionary<int, float>();
             foreach (var map in controllers.maps.all)
@@ -68,7 +80,7 @@ namespace Rewired
             var data = ReInput.userData;
             foreach (var action in data.actions)
             {
-                if (!_values.TryGetValue(action.id, out var v)) _values[action.id] = v = new ActionValue();
+                if (!values.TryGetValue(action.id, out var v)) values[action.id] = v = new ActionValue();
                 sums.TryGetValue(action.id, out var raw);
                 v.previous = v.raw;
                 v.raw = Mathf.Clamp(raw, -1f, 1f);
@@ -80,8 +92,6 @@ namespace Rewired
                     v.axis = Mathf.MoveTowards(v.axis, v.raw, data.digitalAxisSensitivity * deltaTime);
                 }
             }
-            var active = controllers.assigned.LastOrDefault(c => c.AnyDown());
-            if (active != null) controllers.SetLastActive(active);
         }
 
         class ActionValue

@@ -1,7 +1,9 @@
 // Stand-in for Rewired's ReInput: the input system's entry point. It is ready once an InputManager
 // has loaded the game's input configuration (Resources/Input/RewiredInput.json) and stays ready
 // while that InputManager lives. The devices are read once a frame, on the first query of the
-// frame, as Rewired reads them before the scripts run.
+// frame, as Rewired reads them before the scripts run; and, as Rewired's update loop does in
+// FixedUpdate, the actions are read again in each fixed step with their own previous values, so a
+// button pressed between two fixed steps is down in the next one.
 //
 // The device: the keyboard reads its keys from the engine's Input (pressed with the stand-in-only
 // UnityEngine.Input.Press(KeyCode)); a press is seen from the next frame's query on, so hold a key
@@ -22,6 +24,7 @@ namespace Rewired
         static InputManager _manager;
         static int _sampledFrame;
         static float _sampledTime;
+        static float _sampledFixedTime;
 
         internal static UserData userData;
         internal static readonly List<Player> allPlayers = new List<Player>();
@@ -61,6 +64,7 @@ namespace Rewired
                 allPlayers.Add(player);
             }
             _sampledFrame = -1;
+            _sampledFixedTime = -1f;
             _sampledTime = Time.unscaledTime;
         }
 
@@ -72,13 +76,19 @@ namespace Rewired
         /// <summary>Reads every device once a frame and updates each player's action values.</summary>
         internal static void Update()
         {
-            if (!isReady || _sampledFrame == Time.frameCount) return;
-            float dt = Time.unscaledTime - _sampledTime;
-            _sampledFrame = Time.frameCount;
-            _sampledTime = Time.unscaledTime;
-            keyboard.Sample();
-            foreach (var j in joysticks) j.Sample();
-            foreach (var p in allPlayers) p.Sample(dt);
+            if (!isReady) return;
+            if (_sampledFrame != Time.frameCount)
+            {
+                float dt = Time.unscaledTime - _sampledTime;
+                _sampledFrame = Time.frameCount;
+                _sampledTime = Time.unscaledTime;
+                keyboard.Sample();
+                foreach (var j in joysticks) j.Sample();
+                foreach (var p in allPlayers) p.Sample(dt);
+            }
+            if (!Time.inFixedTimeStep || _sampledFixedTime == Time.fixedTime) return;
+            _sampledFixedTime = Time.fixedTime;
+            foreach (var p in allPlayers) p.SampleFixed();
         }
 
         internal static void Connect(Joystick joystick)
