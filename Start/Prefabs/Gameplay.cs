@@ -74,13 +74,14 @@ namespace Start.Prefabs
             return machine;
         }
 
-        /// <summary>The camera group: the main camera with its ScenarioCamera, the camera states and the camera's target.</summary>
+        /// <summary>The camera group: the main camera with its shaker and ScenarioCamera, the camera states and the camera's target.</summary>
         static void Cameras()
         {
             var group = new GameObject("CameraGroup");
             var main = Child(group, "Main Camera");
             main.tag = "MainCamera";
             main.AddComponent<Camera>().orthographic = true;
+            main.AddComponent<EZCameraShake.CameraShaker>();
             Child(main, "ScenarioCamera").AddComponent<Camera>().orthographic = true;
             group.AddComponent<CameraGroup>();
             var settings = new GameObject("CameraSettings").AddComponent<CameraSettings>();
@@ -90,6 +91,7 @@ namespace Start.Prefabs
             Child(states, "DependingOnSensorsState").AddComponent<DependingOnSensorsState>();
             Child(states, CameraStatesManager.FOLLOWING_CHARACTER_STATE).AddComponent<FollowingGameCharacterState>();
             Child(states, "FixedPositionState").AddComponent<FixedPositionState>();
+            Child(states, "IngameCinematicState").AddComponent<IngameCinematicState>();
             manager.AddComponent<CameraStatesManager>();
         }
     }

@@ -1,7 +1,7 @@
 // Stand-in for Rewired's InputManager: the component of the "Rewired Input Manager" object. In
 // Awake it loads the input configuration (the TextAsset Resources/Input/RewiredInput) and
 // initializes ReInput; it survives scene loads, a second one destroys itself, and ReInput stops
-// being ready when it is destroyed.
+// being ready when it is destroyed. It reads the devices each frame and each fixed step.
 using Rewired.Data;
 using UnityEngine;
 
@@ -29,6 +29,10 @@ namespace Rewired
             }
             ReInput.Initialize(this, UserData.FromJson(file.text));
         }
+
+        /// <summary>Input is read each frame and each fixed step, whether or not the game asks.</summary>
+        void Update() { ReInput.Update(); }
+        void FixedUpdate() { ReInput.Update(); }
 
         void OnDestroy()
         {

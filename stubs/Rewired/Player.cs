@@ -1,6 +1,6 @@
 // Stand-in for Rewired's Player: the actions' button and axis values, worked out once a frame (and
-// apart, once a fixed step, for the scripts' FixedUpdate) from the enabled maps of the player's
-// controllers, with the configuration's digital axis behaviour.
+// once a fixed step for FixedUpdate) from the enabled maps of the player's controllers, with the
+// configuration's digital axis behaviour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,8 +12,9 @@ namespace Rewired
     public class Player
     {
         static readonly HashSet<string> _reportedUnknown = new HashSet<string>();
-        readonly Dictionary<int, ActionValue> _values = new Dictionary<int, ActionValue>();
+        readonly Dictionary<int, ActionValue> _frameValues = new Dictionary<int, ActionValue>();
         readonly Dictionary<int, ActionValue> _fixedValues = new Dictionary<int, ActionValue>();
+        Dictionary<int, ActionValue> _values { get { return Time.inFixedTimeStep ? _fixedValues : _frameValues; } }
         internal readonly bool acceptsJoysticks;
 
         public int id { get; }
@@ -50,22 +51,13 @@ namespace Rewired
         ActionValue Value(int actionId)
         {
             ReInput.Update();
-            return (Time.inFixedTimeStep ? _fixedValues : _values).TryGetValue(actionId, out var v) ? v : new ActionValue();
-        }
-
-        /// <summary>The values read in fixed steps, from the devices as the frame read them.</summary>
-        internal void SampleFixed() { Sample(_fixedValues, Time.fixedDeltaTime); }
-
-        internal void Sample(float deltaTime)
-        {
-            Sample(_values, deltaTime);
-            var active = controllers.assigned.LastOrDefault(c => c.AnyDown());
-            if (active != null) controllers.SetLastActive(active);
+            return _values.TryGetValue(actionId, out var v) ? v : new ActionValue();
         }
 
         /// <summary>Reads the enabled maps: each held key adds its pole (+1 or -1) to its action.</summary>
-        void Sample(Dictionary<int, ActionValue> values, float deltaTime)
+        internal void Sample(float deltaTime, bool fixedLoop)
         {
+            var values = fixedLoop ? _fixedValues : _frameValues;
             var sums = new Dictionary<int, float>();
             foreach (var map in controllers.maps.all)
             {
@@ -92,6 +84,9 @@ namespace Rewired
                     v.axis = Mathf.MoveTowards(v.axis, v.raw, data.digitalAxisSensitivity * deltaTime);
                 }
             }
+            if (fixedLoop) return;
+            var active = controllers.assigned.LastOrDefault(c => c.AnyDown());
+            if (active != null) controllers.SetLastActive(active);
         }
 
         class ActionValue

@@ -1,9 +1,7 @@
 // Stand-in for Rewired's ReInput: the input system's entry point. It is ready once an InputManager
 // has loaded the game's input configuration (Resources/Input/RewiredInput.json) and stays ready
 // while that InputManager lives. The devices are read once a frame, on the first query of the
-// frame, as Rewired reads them before the scripts run; and, as Rewired's update loop does in
-// FixedUpdate, the actions are read again in each fixed step with their own previous values, so a
-// button pressed between two fixed steps is down in the next one.
+// frame, as Rewired reads them before the scripts run.
 //
 // The device: the keyboard reads its keys from the engine's Input (pressed with the stand-in-only
 // UnityEngine.Input.Press(KeyCode)); a press is seen from the next frame's query on, so hold a key
@@ -64,8 +62,8 @@ namespace Rewired
                 allPlayers.Add(player);
             }
             _sampledFrame = -1;
-            _sampledFixedTime = -1f;
             _sampledTime = Time.unscaledTime;
+            _sampledFixedTime = -1f;
         }
 
         internal static void Shutdown(InputManager manager)
@@ -73,7 +71,12 @@ namespace Rewired
             if (ReferenceEquals(_manager, manager)) _manager = null;
         }
 
-        /// <summary>Reads every device once a frame and updates each player's action values.</summary>
+        /// <summary>
+        /// Reads every device once a frame and updates each player's action values; inside
+        /// FixedUpdate, the players' values of the fixed loop once a fixed step, as Rewired's
+        /// update loop does with FixedUpdate on, so a press is "down" in the first fixed step
+        /// that sees it.
+        /// </summary>
         internal static void Update()
         {
             if (!isReady) return;
@@ -84,11 +87,13 @@ namespace Rewired
                 _sampledTime = Time.unscaledTime;
                 keyboard.Sample();
                 foreach (var j in joysticks) j.Sample();
-                foreach (var p in allPlayers) p.Sample(dt);
+                foreach (var p in allPlayers) p.Sample(dt, false);
             }
-            if (!Time.inFixedTimeStep || _sampledFixedTime == Time.fixedTime) return;
-            _sampledFixedTime = Time.fixedTime;
-            foreach (var p in allPlayers) p.SampleFixed();
+            if (Time.inFixedTimeStep && _sampledFixedTime != Time.fixedTime)
+            {
+                _sampledFixedTime = Time.fixedTime;
+                foreach (var p in allPlayers) p.Sample(Time.fixedDeltaTime, true);
+            }
         }
 
         internal static void Connect(Joystick joystick)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -15,14 +16,15 @@ namespace Tests.Game
         static string Selected => SelectorsManager.InventoryElementsUi.GetCurrentSelected().name;
         static string Held => string.Join(" ", InventoryManager.GetCurrentInventory().current_objects.Select(o => o.id));
 
-        /// <summary>RastRoom as New Game opens it (the new_game checkpoint's status), in exploration.</summary>
-        internal static void Room()
+        /// <summary>RastRoom as New Game opens it (the new_game checkpoint's status), in exploration; returns what the code logs.</summary>
+        internal static List<string> Room()
         {
             NewDataPath();
             GeneralSettings.currentGameStatus = JsonUtility.FromJson<CurrentGameStatus>(File.ReadAllText(Application.streamingAssetsPath + "/CheckPoints/new_game.json"));
             GeneralSettings.profileLoaded = true;
-            Run("RastRoom");
+            var log = Run("RastRoom");
             EngineLoop.Seconds(1f);
+            return log;
         }
 
         static void Give(params string[] items)
