@@ -1,3 +1,5 @@
+using System.Linq;
+using Game.CauseEffect;
 using Start.Prefabs;
 using TMPro;
 using UnityEngine;
@@ -18,64 +20,106 @@ namespace Start.Scenes
             {
                 Gameplay.Root();
                 Rast.Build(Vector3.zero);
-                Triggers();
+                CameraStoryAndDoor();
+                Items();
             });
         }
 
         /// <summary>
-        /// The room's item puzzle: walking onto the tools at x 3 picks up the screwdriver and the
-        /// empty flashlight, once; the screwdriver used on the locker at x -2.5 opens it (the
-        /// screwdriver goes, a battery comes); once the flashlight is made, the game saves.
+        /// The room's camera and story: a camera sensor at x 3 (the camera moves to x 0 or 6 by the
+        /// side the player leaves it on), the window (x -5) that holds the camera at a fixed view,
+        /// the rug (y -3) where it follows the player, and back to the sensors outside both; the
+        /// desk (y 3) that sets the story step "main" to 1, which swaps the letter for the open
+        /// letter and, read by a sensor, saves the game; the door to the hall at x 8.
         /// </summary>
-        static void Triggers()
+        static void CameraStoryAndDoor()
         {
-            var triggers = GameObject.Find("Triggers");
-            var tools = CauseEffect(triggers, "PickUpTools", new Vector3(3f, 0f, 0f));
-            tools.AddComponent<BoxCollider2D>().isTrigger = true;
-            var player = tools.AddComponent<SensorColliderDetects>();
-            player.idToDetect = "Rast";
-            tools.GetComponent<CauseAndEffect>().mySensors = new Sensor[] { player };
-            Effects(tools, Add(tools, "Screwdriver"), Add(tools, "EmptyFlashlight"));
+            var scenario = new GameObject("Scenario");
+            var sensor = Child(scenario, "CameraSensor");
+            sensor.transform.position = new Vector3(3f, 0f);
+            var box = sensor.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(1f, 10f);
+            var positioner = sensor.AddComponent<CameraPositionerSensor>();
+            positioner.leftPos = Point(scenario, "CameraLeft", 0f, 0f);
+            positioner.rightPos = Point(scenario, "CameraRight", 6f, 0f);
 
-            var locker = CauseEffect(triggers, "OpenLocker", Vector3.zero);
-            var screwdriver = locker.AddComponent<EffectRemoveObjectFromInventory>();
+            var window = Zones.Area("WindowArea", new Vector2(-5f, 0f), new Vector2(2f, 4f));
+            var fixedView = Zones.Effect<EffectCameraToFixedPosition>(Zones.Cause("WindowView", window));
+            fixedView.positionCamera = Point(scenario, "WindowView", -6f, 2f);
+            fixedView.zoomValue = 6;
+            var rug = Zones.Area("RugArea", new Vector2(0f, -3f), new Vector2(4f, 1.5f));
+            var follow = Zones.Effect<EffectFsmChangeState>(Zones.Cause("RugFollow", rug));
+            follow.fsm = Object.FindObjectOfType<CameraStatesManager>();
+            follow.state = CameraStatesManager.FOLLOWING_CHARACTER_STATE;
+            var back = Zones.Cause("BackToSensors", window, rug);
+            back.sensorType = CauseAndEffect.typeSensors.OR;
+            back.inverse = true;
+            Zones.Effect<EffectCameraDependingOnSensor>(back);
+
+            var step = Zones.Effect<EffectSetStoryStep>(Zones.Cause("ReadLetter", Zones.Area("DeskArea", new Vector2(0f, 3f), new Vector2(2f, 1f))));
+            step.storyLine = "main";
+            step.step = 1;
+            var letterRead = Child(GameObject.Find("Triggers"), "LetterRead").AddComponent<SensorStoryStep>();
+            letterRead.sensorStoryMode = SensorStoryStep.StoryStepMode.moreThan;
+            letterRead.line_step = "main_0";
+            Zones.Effect<EffectSaveGameStatus>(Zones.Cause("SaveAfterLetter", letterRead));
+            var manager = Object.FindObjectOfType<StoryStepManager>();
+            manager.storyObjects = manager.storyObjects.Append(Prop(scenario, "Letter", 0, 0)).Append(Prop(scenario, "OpenLetter", 1, 9)).ToArray();
+
+            Zones.Door(Hall.Door, Hall.Name, new Vector2(8f, 0f), new Vector2(6f, 0f), false);
+        }
+
+        static Transform Point(GameObject parent, string name, float x, float y)
+        {
+            var point = Child(parent, name).transform;
+            point.position = new Vector3(x, y);
+            return point;
+        }
+
+        /// <summary>A sprite on the desk, sorted by its height, shown while the story line "main" is between min and max.</summary>
+        static StoryObject Prop(GameObject parent, string name, int min, int max)
+        {
+            var prop = Point(parent, name, 0f, 3.5f).gameObject;
+            prop.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Scenario/" + name);
+            prop.AddComponent<ZIndexSingle>();
+            return new StoryObject { myObject = prop, storyLine = "main", minValue = min, maxValue = max };
+        }
+
+        /// <summary>
+        /// The room's items: walking onto the tools at x 3 picks up the screwdriver and the empty
+        /// flashlight, once; the screwdriver used on the locker at x -2.5 opens it (the screwdriver
+        /// goes, a battery comes); once the flashlight is made, the game saves.
+        /// </summary>
+        static void Items()
+        {
+            var tools = Zones.Cause("PickUpTools", Zones.Area("ToolsArea", new Vector2(3f, 0f), Vector2.one));
+            tools.autoDisableAfterEffect = true;
+            Add(tools, "Screwdriver");
+            Add(tools, "EmptyFlashlight");
+
+            var locker = Zones.Cause("OpenLocker");
+            locker.autoDisableAfterEffect = true;
+            var screwdriver = Zones.Effect<EffectRemoveObjectFromInventory>(locker);
             screwdriver.object_id = "Screwdriver";
             screwdriver.amount = 1;
-            Effects(locker, screwdriver, Add(locker, "Battery"));
-            locker.SetActive(false);
-            Element("Locker", new Vector3(-2.5f, 0f, 0f)).objectsToUseHere = new[] { new InvetoryObjectToUse { name = "Screwdriver", causeAndEffect = locker.GetComponent<CauseAndEffect>() } };
+            Add(locker, "Battery");
+            locker.gameObject.SetActive(false);
+            Element("Locker", new Vector3(-2.5f, 0f, 0f)).objectsToUseHere = new[] { new InvetoryObjectToUse { name = "Screwdriver", causeAndEffect = locker } };
 
-            var flashlight = CauseEffect(triggers, "FlashlightMade", Vector3.zero);
-            var made = flashlight.AddComponent<SensorAvailabilityInCurrentInventory>();
+            var made = Child(GameObject.Find("Triggers"), "FlashlightInHand").AddComponent<SensorAvailabilityInCurrentInventory>();
             made.item = "Flashlight";
             made.amount = 1;
-            flashlight.GetComponent<CauseAndEffect>().mySensors = new Sensor[] { made };
-            Effects(flashlight, flashlight.AddComponent<EffectSaveGameStatus>());
-
-            Effect Add(GameObject go, string item)
-            {
-                var add = go.AddComponent<EffectAddObjectToInventory>();
-                add.object_id = item;
-                add.amount = 1;
-                return add;
-            }
+            var save = Zones.Cause("FlashlightMade", made);
+            save.autoDisableAfterEffect = true;
+            Zones.Effect<EffectSaveGameStatus>(save);
         }
 
-        /// <summary>A cause and effect under Triggers that fires once and switches itself off; sensors and effects are set after.</summary>
-        static GameObject CauseEffect(GameObject triggers, string id, Vector3 position)
+        static void Add(CauseAndEffect cause, string item)
         {
-            var go = Child(triggers, id);
-            go.transform.position = position;
-            var cause = go.AddComponent<CauseAndEffect>();
-            cause.id = id;
-            cause.mySensors = new Sensor[0];
-            cause.autoDisableAfterEffect = true;
-            return go;
-        }
-
-        static void Effects(GameObject go, params Effect[] effects)
-        {
-            go.GetComponent<CauseAndEffect>().effects = effects;
+            var add = Zones.Effect<EffectAddObjectToInventory>(cause);
+            add.object_id = item;
+            add.amount = 1;
         }
 
         /// <summary>An interactive element under InteractiveElementsGroup: its trigger, the UIParent and TalkPosition it finds, and its interaction icon.</summary>
