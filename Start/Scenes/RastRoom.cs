@@ -1,9 +1,8 @@
 using System.Linq;
 using Game.CauseEffect;
 using Start.Prefabs;
-using TMPro;
+using StoryNodesTool;
 using UnityEngine;
-using UnityEngine.UI;
 using static Start.Scenes.Logo;
 
 namespace Start.Scenes
@@ -21,6 +20,7 @@ namespace Start.Scenes
                 Gameplay.Root();
                 Rast.Build(Vector3.zero);
                 CameraStoryAndDoor();
+                Interactions();
                 Items();
             });
         }
@@ -88,8 +88,8 @@ namespace Start.Scenes
 
         /// <summary>
         /// The room's items: walking onto the tools at x 3 picks up the screwdriver and the empty
-        /// flashlight, once; the screwdriver used on the locker at x -2.5 opens it (the screwdriver
-        /// goes, a battery comes); once the flashlight is made, the game saves.
+        /// flashlight, once; the screwdriver used on the locker at (-2.5, 1.5) opens it (the
+        /// screwdriver goes, a battery comes); once the flashlight is made, the game saves.
         /// </summary>
         static void Items()
         {
@@ -98,14 +98,15 @@ namespace Start.Scenes
             Add(tools, "Screwdriver");
             Add(tools, "EmptyFlashlight");
 
-            var locker = Zones.Cause("OpenLocker");
-            locker.autoDisableAfterEffect = true;
-            var screwdriver = Zones.Effect<EffectRemoveObjectFromInventory>(locker);
+            var locker = CauseEffect("RastRoom_OpenLocker", typeof(EffectRemoveObjectFromInventory), typeof(EffectAddObjectToInventory));
+            var screwdriver = locker.GetComponent<EffectRemoveObjectFromInventory>();
             screwdriver.object_id = "Screwdriver";
             screwdriver.amount = 1;
-            Add(locker, "Battery");
-            locker.gameObject.SetActive(false);
-            Element("Locker", new Vector3(-2.5f, 0f, 0f)).objectsToUseHere = new[] { new InvetoryObjectToUse { name = "Screwdriver", causeAndEffect = locker } };
+            var battery = locker.GetComponent<EffectAddObjectToInventory>();
+            battery.object_id = "Battery";
+            battery.amount = 1;
+            var open = new InvetoryObjectToUse { name = "Screwdriver", causeAndEffect = locker.GetComponent<CauseAndEffect>() };
+            InteractionUI.Element("RastRoom_Locker", new Vector3(-2.5f, 1.5f), Vector2.one).objectsToUseHere = new[] { open };
 
             var made = Child(GameObject.Find("Triggers"), "FlashlightInHand").AddComponent<SensorAvailabilityInCurrentInventory>();
             made.item = "Flashlight";
@@ -122,23 +123,50 @@ namespace Start.Scenes
             add.amount = 1;
         }
 
-        /// <summary>An interactive element under InteractiveElementsGroup: its trigger, the UIParent and TalkPosition it finds, and its interaction icon.</summary>
-        static InteractiveElement Element(string id, Vector3 position)
+        /// <summary>
+        /// The room's story nodes (Resources/StoryNodes/RastRoom.json, imported as the editor does)
+        /// and what the player looks at, touches and talks to, along y -2: the poster (look and
+        /// touch), the closet (a direct action: its cause and effect comments that it is locked)
+        /// and the mechanic (a conversation; lending the screwdriver saves the game).
+        /// </summary>
+        static void Interactions()
         {
-            var go = Child(GameObject.Find("InteractiveElementsGroup"), id);
-            go.transform.position = position;
-            go.AddComponent<BoxCollider2D>().isTrigger = true;
-            Child(go, "UIParent");
-            Child(go, "TalkPosition");
-            var element = go.AddComponent<InteractiveElement>();
-            element.id = id;
-            var icon = new GameObject("InteractionIcon");
-            var view = icon.AddComponent<InteractionIcon>();
-            view.iconImage = icon.AddComponent<Image>();
-            view.text = Child(icon, "Text").AddComponent<TextMeshProUGUI>();
-            EngineLoop.AddResource("InteractionIcon", icon);
-            element._interactionIconGO = icon;
-            return element;
+            var storyNodes = GameObject.Find("StoryNodes").transform;
+            var importer = storyNodes.GetComponent<StoryNodesImporter>();
+            importer.jsonFiles = new[] { Resources.Load<TextAsset>("StoryNodes/RastRoom") };
+            importer.Import();
+            GameObject Node(string name) => storyNodes.Find("RastRoom_" + name).gameObject;
+
+            var poster = InteractionUI.Element("RastRoom_Poster", new Vector3(-3f, -2f), new Vector2(1.5f, 1f));
+            poster.lookAt = Node("poster_look");
+            poster.interactWith = Node("poster_touch");
+
+            var closet = InteractionUI.Element("RastRoom_Closet", new Vector3(2f, -2f), new Vector2(1f, 1f));
+            closet.directAction = CauseEffect("RastRoom_ClosetLocked", typeof(EffectPlayerFreeMove), typeof(EffectLaunchComment));
+            var comment = closet.directAction.GetComponent<EffectLaunchComment>();
+            comment.commentPrefab = InteractionUI.Comment();
+            comment.commentPosition = closet.transform.Find("UIParent");
+            comment.commentText = "Locked. The key is long gone.";
+            CauseEffect("RastRoom_SaveAfterTalk", typeof(EffectSaveGameStatus));
+
+            ExploreNpc.Build("Mechanic", new Vector3(5.5f, -2.25f)).talkTo = Node("mechanic_start");
+        }
+
+        /// <summary>
+        /// An inactive cause and effect under Triggers with no sensors: once enabled it runs the
+        /// given effects, in order, at its next update, then disables itself.
+        /// </summary>
+        static GameObject CauseEffect(string id, params System.Type[] effects)
+        {
+            var go = new GameObject(id);
+            go.transform.SetParent(GameObject.Find("Triggers").transform, false);
+            var causeEffect = go.AddComponent<CauseAndEffect>();
+            causeEffect.id = id;
+            causeEffect.mySensors = new Sensor[0];
+            causeEffect.autoDisableAfterEffect = true;
+            causeEffect.effects = effects.Select(type => (Effect)go.AddComponent(type)).ToArray();
+            go.SetActive(false);
+            return go;
         }
     }
 }

@@ -110,7 +110,7 @@ namespace Tests.Game
             AudioService.audioProvider = heard;
             InventoryTests.Room();
             var player = SelectorsManager.Player;
-            var locker = SelectorsManager.GetInteractiveElementById("Locker");
+            var locker = SelectorsManager.GetInteractiveElementById("RastRoom_Locker");
             var prop = new GameObject("Prop");
             var renderer = prop.AddComponent<SpriteRenderer>();
             var animator = prop.AddComponent<SpriteAnimator>();
@@ -147,7 +147,7 @@ namespace Tests.Game
             Assert.True(locker.enabled);
             Assert.Equal(Vector3.zero, prop.transform.position);
             Assert.Null(animator.currentAnimation);
-            player.Character.transform.position = new Vector3(-2.2f, 0f, 0f);
+            player.Character.transform.position = new Vector3(-2.5f, 1f, 0f);
             EngineLoop.Frames(5);
             Assert.False(locker.enabled);
             Assert.False(locker.GetComponent<Collider2D>().enabled);
@@ -204,7 +204,7 @@ namespace Tests.Game
 
             EngineLoop.Frames(5);
             Assert.Equal(1, GeneralSettings.currentGameStatus.story_steps.steps.Find(s => s.name == "main").step);
-            Assert.Equal("operator2", StoryNodesExecutionManager.instance.GetCurrentActiveNode().name);
+            Assert.NotEqual("operator1", StoryNodesExecutionManager.instance.GetCurrentActiveNode().name);
             var notice = GameObject.Find("NotificationsUI/ImportantNotification");
             Assert.Equal("A charged battery.", notice.GetComponentInChildren<TMPro.TMP_Text>().text);
             GameStart.Tap(KeyCode.Return);

@@ -60,7 +60,7 @@ namespace Tests.Game
         {
             Room();
             Give("EmptyFlashlight", "Screwdriver");
-            Player.Character.transform.position = new Vector3(-2.2f, 0f, 0f);
+            Player.Character.transform.position = new Vector3(-2.5f, 1f, 0f);
             EngineLoop.Seconds(0.5f);
             Tap(KeyCode.I, KeyCode.Return);
             Assert.Equal("InventoryNormalState", InventoryState);
