@@ -9,8 +9,8 @@ namespace Start.Prefabs
     /// <summary>
     /// A character the player meets while exploring, under NpcGroup: the root with its
     /// GameCharacter, body, box collider and path agent, the "NpcSprite", and the NpcFSM whose
-    /// "Exploring" state is the NpcExploreSateMachine with its idle, talk, move and custom
-    /// animation states. The root is an interactive element too, so the player can talk to it.
+    /// "Exploring" state is the NpcExploreSateMachine with its idle, talk, move, custom animation
+    /// and patrol (its waypoints set by the scene) states. The root is an interactive element too, so the player can talk to it.
     /// </summary>
     public static class ExploreNpc
     {
@@ -46,6 +46,7 @@ namespace Start.Prefabs
             Child(states, "NpcExploreTalk").AddComponent<NpcExploreTalk>();
             Child(states, "NpcExploreMove").AddComponent<NpcExploreMove>();
             Child(states, "NpcExploreCustomAnimation").AddComponent<NpcExploreCustomAnimation>();
+            Child(states, "NpcExplorePatrol").AddComponent<NpcExplorePatrol>();
             var machine = Gameplay.Nested<NpcExploreSateMachine>(explore);
             machine.animationsCollection = animations;
             machine.initialState = idle;

@@ -48,14 +48,6 @@ namespace Tests.Game
             return counter;
         }
 
-        static GameObject Active(GameObject cause, bool active = true)
-        {
-            var target = new GameObject(cause.name + "Target");
-            target.SetActive(!active);
-            Add<EffectSetGameObjectActive>(cause, e => { e.gameobjects = new[] { target }; e.setActive = active; });
-            return target;
-        }
-
         [Fact]
         public void AndOrAndInverseFireTheirEffectsOnceEachTimeTheirSensorsAreMet()
         {
@@ -129,6 +121,8 @@ namespace Tests.Game
             Add<EffectSetEnableInteractiveElement>(near, e => e.interactiveElements = new[] { locker });
             Add<EffectMoveGameObjectTo>(near, e => { e.objectToMove = prop; e.moveToVector = spot; });
             Add<EffectSendAudioEvent>(near, e => { e.audioEvent = "SFX_Locker"; e.emmiter = prop; });
+            var lid = new GameObject("Lid");
+            Add<EffectSetGameObjectActive>(near, e => e.gameobjects = new[] { lid });
             var far = Cause("FarFromTheSpot");
             Add<SensorGameObjectsFurther>(far, s => { s.object1 = player.transform; s.object2 = spot; s.distance = 3f; s.isNegated = true; });
             Add<SensorIsActiveComponent>(far, s => { s.componentsToDetect = new MonoBehaviour[] { tk2d }; s.isNegated = true; });
@@ -153,6 +147,7 @@ namespace Tests.Game
             Assert.False(locker.GetComponent<Collider2D>().enabled);
             Assert.Equal(spot.position, prop.transform.position);
             Assert.Contains("SFX_Locker@Prop", heard.sounds);
+            Assert.False(lid.activeSelf);
             Assert.True(animator.enabled);
             player.Character.transform.position = new Vector3(4f, 0f, 0f);
             EngineLoop.Frames(5);
@@ -347,6 +342,60 @@ namespace Tests.Game
             EngineLoop.Seconds(2f);
             Assert.Equal("Terminal", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal("MailOfTheDay", global::Game.Scene.Management.ConsumeCurrentRequest.arguments.stringValue);
+        }
+
+        [Fact]
+        public void CharacterEffectsDriveAnNpcsExploreStatesAndCombatOnesAndItsDeathIsSensed()
+        {
+            InventoryTests.Room();
+            var mechanic = SelectorsManager.GetGameCharacterByName("Mechanic");
+            var npc = mechanic.GetComponentInChildren<NonPlayableCharacters.NpcFSM>();
+            var explore = mechanic.GetComponentInChildren<NpcExploreSateMachine>();
+            Placeholder(npc, "Combat");
+            var spot = new GameObject("Spot").transform;
+            spot.position = new Vector3(3.5f, -2.25f, 0f);
+            mechanic.GetComponentInChildren<NpcExplorePatrol>().waypoints = new[] { new NPCWaypoint { target = spot } };
+            var pose = Waiting("Pose");
+            Add<EffectChangeTalkIdleAnimation>(pose, e => { e.characterName = "Mechanic"; e.talkAnim = "Idle1"; e.idleAnim = "Talk1"; e.walkAnim = "Talk1"; });
+            Add<EffectCharacterCustomAnimation>(pose, e => { e.characterName = "Mechanic"; e.animationName = "Talk1"; });
+            var walk = Waiting("Walk");
+            Add<EffectCharacterAutoMove>(walk, e => { e.characterName = "Mechanic"; e.targetToMove = spot; e.causseEffectToActivateAtFinish = "Arrived"; });
+            var arrived = Waiting("Arrived");
+            Add<EffectCharacterIdle>(arrived, e => e.characterName = "Mechanic");
+            Add<EffectCharacterLookTo>(arrived, e => { e.characterName = "Mechanic"; e.targetToLook = SelectorsManager.Player.transform; });
+            var patrol = Waiting("Patrol");
+            Add<EffectCharacterPatrol>(patrol, e => e.characterName = "Mechanic");
+            var fight = Waiting("Fight");
+            Add<EffectGameCharacterToCombat>(fight, e => e.characterName = "Mechanic");
+            var revive = Cause("Revive");
+            Add<SensorCharacterDead>(revive, s => s.charName = "Mechanic");
+            Add<EffectNpcCombatResurrect>(revive, e => e.characterName = "Mechanic");
+            SelectorsManager.UpdateInfo();
+
+            Fire(pose);
+            Assert.Equal("NpcExploreCustomAnimation", explore.currentStateName);
+            Assert.Equal("Idle1", mechanic.GetComponentInChildren<NpcExploreTalk>().animationName);
+            Assert.Equal("Talk1 Talk1", mechanic.GetComponentInChildren<NpcExploreMove>().IdleAnimationName + " " + mechanic.GetComponentInChildren<NpcExploreMove>().WalkAnimationName);
+            Assert.Equal("Talk1", mechanic.GetComponentInChildren<NpcExploreIdle>().animationName);
+            Fire(walk);
+            Assert.Equal("NpcExploreMove", explore.currentStateName);
+            EngineLoop.Seconds(2f);
+            Assert.Equal("NpcExploreIdle", explore.currentStateName);
+            Assert.InRange(mechanic.transform.position.x, 3.25f, 3.75f);
+            Assert.Equal(-1f, mechanic.transform.localScale.x);
+            Fire(patrol);
+            Assert.Equal("NpcExplorePatrol", explore.currentStateName);
+            Fire(fight);
+            Assert.Equal("Combat", npc.currentStateName);
+
+            // Combat's NpcCombatFSM raises the death; the NPC's side of the resurrection (active, full
+            // life) is checked, its combat machine's side belongs to combat.
+            mechanic.Damage(mechanic.maxLife);
+            var death = new global::Game.Events.NpcDeath();
+            typeof(global::Game.Events.NpcDeath).GetMethod("SetProperties", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(death, new object[] { npc });
+            Outriders.Events.EventQueue.instance.NotifyEvent("NPC_DEAD", death);
+            EngineLoop.Frames(2);
+            Assert.Equal(mechanic.maxLife, mechanic.GetCurrentLife());
         }
     }
 }
