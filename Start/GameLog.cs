@@ -15,9 +15,9 @@ namespace Start
     /// after each frame: each scene loaded; the volumes, vsync and full screen as
     /// GamePropertiesInitializer reads them back, whenever they change; each state machine's
     /// current state when it changes; the game's events that the jobs raise; in exploration, where
-    /// the director placed the player, where the camera settles, the story objects shown and what
-    /// the exploration UI shows; the actions of each story action node run; and the bike map's
-    /// destinations and the bike fight's rider.
+    /// the director placed the player, where the camera settles, the story objects shown, what the
+    /// exploration UI shows, the actions of each story action node run, what the player holds and
+    /// the item the open inventory shows; and the bike map's destinations and the bike fight's rider.
     /// </summary>
     public class GameLog : MonoBehaviour
     {
@@ -34,6 +34,7 @@ namespace Start
         bool _listening;
         string _walk;
         string _bike;
+        string _inventory;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
 
         /// <summary>Adds the log to the scene being built, once: it survives scene loads.</summary>
@@ -88,6 +89,7 @@ namespace Start
             string walk = walker == null || !walker.IsMoving ? "stands" : walker.IsRunning ? "runs" : "walks";
             if (walker != null && walk != _walk) System.Console.WriteLine("[Start] the player " + walk + " at " + SelectorsManager.Player.transform.position);
             _walk = walker == null ? null : walk;
+            Inventory();
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;
@@ -97,8 +99,8 @@ namespace Start
                 System.Console.WriteLine("[Start] " + machine.name + ": " + state);
             }
             Placement();
-            Exploration();
             Bike();
+            Interaction();
         }
 
         bool _placed;
@@ -143,6 +145,22 @@ namespace Start
             }
         }
 
+        /// <summary>Prints what the player holds when it changes, and the item the open inventory shows (its title and description).</summary>
+        void Inventory()
+        {
+            var held = InventoryManager.GetCurrentInventory()?.current_objects;
+            var ui = FindObjectOfType<InventoryElementsUI>();
+            var selected = ui == null ? null : ui.GetCurrentSelected();
+            string inventory = ui == null || held == null ? null : "holds " + (held.Count == 0 ? "nothing" : string.Join(", ", held.Select(o => o.id + " x" + o.amount)));
+            if (selected != null)
+            {
+                var detail = ui.transform.Find("ParentElementsUI/ObjectsGroup/ObjectDetail");
+                inventory += "; shows " + detail.Find("Title").GetComponent<TMPro.TMP_Text>().text + ": " + detail.Find("Description").GetComponent<TMPro.TMP_Text>().text;
+            }
+            if (inventory != null && inventory != _inventory) System.Console.WriteLine("[Start] inventory " + inventory);
+            _inventory = inventory;
+        }
+
         readonly Dictionary<InteractionIcon, string> _icons = new Dictionary<InteractionIcon, string>();
         readonly HashSet<CommentText> _comments = new HashSet<CommentText>();
         string _menu, _line, _choice, _interaction;
@@ -153,7 +171,7 @@ namespace Start
         /// to a talk position ends, each line of a conversation with its speaker, the options of a
         /// choice (grey when already taken) and each comment.
         /// </summary>
-        void Exploration()
+        void Interaction()
         {
             foreach (var icon in FindObjectsOfType<InteractionIcon>())
             {

@@ -22,6 +22,7 @@ namespace Start.Scenes
                 Rast.Build(Vector3.zero);
                 CameraStoryAndDoor();
                 Interactions();
+                Items();
             });
         }
 
@@ -87,6 +88,43 @@ namespace Start.Scenes
         }
 
         /// <summary>
+        /// The room's items: walking onto the tools at x 3 picks up the screwdriver and the empty
+        /// flashlight, once; the screwdriver used on the locker at (-2.5, 1.5) opens it (the
+        /// screwdriver goes, a battery comes); once the flashlight is made, the game saves.
+        /// </summary>
+        static void Items()
+        {
+            var tools = Zones.Cause("PickUpTools", Zones.Area("ToolsArea", new Vector2(3f, 0f), Vector2.one));
+            tools.autoDisableAfterEffect = true;
+            Add(tools, "Screwdriver");
+            Add(tools, "EmptyFlashlight");
+
+            var locker = CauseEffect("RastRoom_OpenLocker", typeof(EffectRemoveObjectFromInventory), typeof(EffectAddObjectToInventory));
+            var screwdriver = locker.GetComponent<EffectRemoveObjectFromInventory>();
+            screwdriver.object_id = "Screwdriver";
+            screwdriver.amount = 1;
+            var battery = locker.GetComponent<EffectAddObjectToInventory>();
+            battery.object_id = "Battery";
+            battery.amount = 1;
+            var open = new InvetoryObjectToUse { name = "Screwdriver", causeAndEffect = locker.GetComponent<CauseAndEffect>() };
+            InteractionUI.Element("RastRoom_Locker", new Vector3(-2.5f, 1.5f), Vector2.one).objectsToUseHere = new[] { open };
+
+            var made = Child(GameObject.Find("Triggers"), "FlashlightInHand").AddComponent<SensorAvailabilityInCurrentInventory>();
+            made.item = "Flashlight";
+            made.amount = 1;
+            var save = Zones.Cause("FlashlightMade", made);
+            save.autoDisableAfterEffect = true;
+            Zones.Effect<EffectSaveGameStatus>(save);
+        }
+
+        static void Add(CauseAndEffect cause, string item)
+        {
+            var add = Zones.Effect<EffectAddObjectToInventory>(cause);
+            add.object_id = item;
+            add.amount = 1;
+        }
+
+        /// <summary>
         /// The room's story nodes (Resources/StoryNodes/RastRoom.json, imported as the editor does)
         /// and what the player looks at, touches and talks to, along y -2: the poster (look and
         /// touch), the closet (a direct action: its cause and effect comments that it is locked)
@@ -119,7 +157,7 @@ namespace Start.Scenes
         /// An inactive cause and effect under Triggers with no sensors: once enabled it runs the
         /// given effects, in order, at its next update, then disables itself.
         /// </summary>
-        static GameObject CauseEffect(string id, params Type[] effects)
+        static GameObject CauseEffect(string id, params System.Type[] effects)
         {
             var go = new GameObject(id);
             go.transform.SetParent(GameObject.Find("Triggers").transform, false);
