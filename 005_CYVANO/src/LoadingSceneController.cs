@@ -53,8 +53,8 @@ public class LoadingSceneController : MonoBehaviour
             val = 3;
         }
 
-        // Substring throws when the text is shorter than val, e.g. "7.5" is fine, but a value
-        // printed as "5" fails.
-        loadingText.text = Mathf.Min(100f, progressValue).ToString().Substring(0, val) + " %";
+        // A value printed shorter than val, such as "5", is shown whole.
+        string text = Mathf.Min(100f, progressValue).ToString();
+        loadingText.text = text.Substring(0, Mathf.Min(val, text.Length)) + " %";
     }
 }
