@@ -34,6 +34,7 @@ namespace Start.Prefabs
             player.AddComponent<AIDestinationSetter>();
             var states = Child(player, "States");
             Exploration(states);
+            Combat(states);
             return player.AddComponent<PlayerStatesMachine>();
         }
 
@@ -61,6 +62,9 @@ namespace Start.Prefabs
             Child(explore, PlayerExploreStatesManager.States.AutoMove).AddComponent<PlayerExploreAutoMove>();
             Interaction(explore);
         }
+
+        /// <summary>The combat machine, RastCombat, under "States/Combat" (see RastFighting).</summary>
+        static void Combat(GameObject states) => RastFighting.Build(states);
 
         /// <summary>The interaction machine: the look, touch and talk menu, the walk to the talk position, the conversation and the choices.</summary>
         static void Interaction(GameObject explore)

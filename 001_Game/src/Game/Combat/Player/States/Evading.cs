@@ -14,7 +14,7 @@ namespace Game.Combat.Player.States
     /// Parent state for the evade directions. It passes dependencies down to the child states and
     /// returns to Idle when a child dash finishes.
     /// </summary>
-    public class Evading : StateMachineMB, IConfigurable<IClipAnimator>, IConfigurable<Land>, IConfigurable<InputWrapper>,
+    public class Evading : StateMachineMB, IConfigurable<IClipAnimator>, IConfigurable<Game.Events.Land>, IConfigurable<InputWrapper>,
         IConfigurable<Selector>, IConfigurable<GhostTrail>, IDashListener
     {
         public enum Direction
@@ -60,7 +60,7 @@ namespace Game.Combat.Player.States
             this.ConfigureHierarchy(dependency);
         }
 
-        public void Configure(Land dependency)
+        public void Configure(Game.Events.Land dependency)
         {
             this.ConfigureHierarchy(dependency);
         }

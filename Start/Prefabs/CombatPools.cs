@@ -1,0 +1,54 @@
+using EZObjectPools;
+using Game.Combat.Selectors;
+using Game.Common.Helpers;
+using Game.Scripts.Components.SpriteAnimations;
+using UnityEngine;
+using static Start.Scenes.Logo;
+
+namespace Start.Prefabs
+{
+    /// <summary>
+    /// The pools a combat scene holds: "Pools" with the hit effects (normal, strong, bloody) that
+    /// Selectors.Pools finds by name, and "EnemyPools" with a pool of each enemy the waves spawn.
+    /// </summary>
+    public static class CombatPools
+    {
+        public static GameObject Build(params GameObject[] enemies)
+        {
+            var pools = new GameObject("Pools");
+            foreach (var name in new[] { "Effects", "StrongEffects", "BloodEffects" })
+            {
+                var effects = Child(pools, name);
+                Pool(effects, "Hit", Effect(name), 4);
+                effects.AddComponent<HitEffectPool>();
+            }
+
+            var enemyPools = new GameObject("EnemyPools");
+            foreach (var enemy in enemies) Pool(enemyPools, enemy.name, enemy, 3);
+            return pools;
+        }
+
+        /// <summary>A pool of copies of the template, made as the scene wakes.</summary>
+        public static EZObjectPool Pool(GameObject parent, string name, GameObject template, int size)
+        {
+            var pool = Child(parent, name).AddComponent<EZObjectPool>();
+            pool.Template = template;
+            pool.PoolSize = size;
+            pool.InstantiateOnAwake = true;
+            return pool;
+        }
+
+        /// <summary>A hit effect: a sprite whose clip plays once as it appears and then hides it.</summary>
+        static GameObject Effect(string name)
+        {
+            var effect = new GameObject(name + "Hit");
+            RastFighting.Renderer(effect);
+            var animator = effect.AddComponent<SpriteAnimator>();
+            animator.collection = Clips.Collection(Clips.Once("Hit", 3));
+            animator.playAnimationOnStart = "Hit";
+            effect.AddComponent<DisableAfterAnimationFinish>();
+            EngineLoop.AddResource("Combat/" + effect.name, effect);
+            return effect;
+        }
+    }
+}

@@ -1,0 +1,252 @@
+using Game.Audio;
+using Game.Combat;
+using Game.Combat.Common;
+using Game.Combat.Player;
+using Game.Combat.Player.Scripts.AutoHandled;
+using Game.Combat.Player.Scripts.ComboSystem;
+using Game.Combat.Player.Scripts.States;
+using Game.Combat.Player.Scripts.States.ChargedAttack;
+using Game.Combat.Player.Scripts.States.MeleeWeapon;
+using Game.Combat.Player.Shooting.States;
+using Game.Combat.Player.States;
+using Game.Scripts.Components;
+using Game.Scripts.Components.GhostSprite;
+using Game.Scripts.Components.SpriteAnimations;
+using UnityEngine;
+using static Start.Scenes.Logo;
+using Land = Game.Combat.Player.States.Land;
+
+namespace Start.Prefabs
+{
+    /// <summary>
+    /// Rast's combat machine under the player's "States/Combat": RastCombat with its "Sprite"
+    /// (hurt box, hit boxes, melee weapon anchors), "Shadow" and "Trails", and its states: the
+    /// melee machine (moves, ground and air combo trees, charged attack, grab), the shooting
+    /// machine, and the hurt, fall, get up and death states. The attacks' AttackDefinition data
+    /// is created here, as the prefab sets it.
+    /// </summary>
+    public static class RastFighting
+    {
+        /// <summary>The hit boxes that the attack clips turn on: name, local centre and size.</summary>
+        static readonly (string name, Vector2 center, Vector2 size)[] hitBoxes =
+        {
+            ("Punch", new Vector2(1f, 1.2f), new Vector2(1.4f, 0.8f)),
+            ("Kick", new Vector2(1.2f, 0.8f), new Vector2(1.8f, 0.8f)),
+            ("Uppercut", new Vector2(0.9f, 1.6f), new Vector2(1.2f, 1.4f)),
+            ("AirKick", new Vector2(1f, 0.6f), new Vector2(1.6f, 1.2f)),
+        };
+
+        public static RastCombat Build(GameObject states)
+        {
+            LayerSettings.Define();
+            var player = states.transform.parent.gameObject;
+            player.GetComponent<GameCharacter>().combatTeam = Team.Player;
+            var feet = Child(player, "Feet");
+            feet.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.3f);
+            feet.AddComponent<Feet>();
+
+            var combat = Child(states, "Combat");
+            var sprite = Child(combat, "Sprite");
+            var library = Library();
+            Renderer(sprite);
+            sprite.AddComponent<SpriteAnimator>().collection = library;
+            HurtBox(sprite, new Vector2(1f, 2.4f));
+            var boxes = Child(sprite, "HitBoxes");
+            foreach (var (name, center, size) in hitBoxes) HitBox(boxes, name, center, size);
+            Anchors(sprite);
+            Renderer(Child(combat, "Shadow")).gameObject.AddComponent<CombatShadow>();
+            Child(combat, "Trails");
+
+            var machine = Gameplay.Nested<RastCombat>(combat);
+            machine.animationsLibrary = library;
+            machine.ghostTrailPrefab = GhostTrail();
+            var fight = Child(combat, "States");
+            Melee(fight, library);
+            var shooting = Child(fight, RastCombat.States.SHOOTING);
+            Gameplay.Nested<ShootingFSM>(shooting).animationCollection = library;
+            var shot = Child(Child(shooting, "States"), ShootingFSM.States.SHOOTING);
+            shot.AddComponent<Shot>();
+            Child(shot, "BulletSpawnPoint").transform.localPosition = new Vector3(1.5f, 1.3f);
+
+            Child(fight, RastCombat.States.HURT).AddComponent<Hurt>();
+            Child(fight, RastCombat.States.NEW_AIR_HURT).AddComponent<HurtInTheAir>();
+            Child(fight, RastCombat.States.ELECTROCUTED_HURT).AddComponent<Game.Combat.Common.Scripts.States.HurtElectrocuted>();
+            Child(fight, RastCombat.States.FIRE_HURT).AddComponent<Game.Combat.Common.Scripts.States.HurtFire>();
+            Child(fight, RastCombat.States.FALL_DOWN).AddComponent<FallDown>();
+            Child(fight, RastCombat.States.GET_UP).AddComponent<Game.Combat.Player.States.GetUp>();
+            Child(fight, RastCombat.States.DEAD).AddComponent<Dead>().behaviourAfterDeath = Game.Combat.Common.States.Death.BehaviourAfterDeath.KEEP;
+            Child(fight, RastCombat.States.AUTO_HANDLED).AddComponent<AutoHandled>();
+            Child(fight, RastCombat.States.FALLING_IN_CLIFF).AddComponent<Game.Combat.Player.Scripts.States.FallingInCliff>();
+            Child(fight, RastCombat.States.RECOVERING_AFTER_CLIFF_FALL).AddComponent<RecoverAfterCliffFall>();
+            return machine;
+        }
+
+        /// <summary>The melee machine and its states; Idle is where it starts.</summary>
+        static void Melee(GameObject fight, AnimationsCollection library)
+        {
+            var melee = Child(fight, RastCombat.States.MELEE);
+            var meleeFsm = Gameplay.Nested<MeleeFSM>(melee);
+            meleeFsm.animationsLibrary = library;
+            meleeFsm.initialStateName = "Idle";
+            var states = Child(melee, "States");
+            var idle = Child(states, "Idle");
+            idle.AddComponent<Idle>();
+            var walking = Child(states, "Walking");
+            walking.AddComponent<Walking>();
+            Child(states, nameof(Running)).AddComponent<Running>();
+            Child(states, nameof(SlideAfterRun)).AddComponent<SlideAfterRun>().curve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+
+            var evading = Child(states, "Evading");
+            Gameplay.Nested<Evading>(evading);
+            var directions = Child(evading, "States");
+            foreach (var (name, speed) in new[] { ("Up", 10f), ("Down", -10f) })
+            {
+                var dash = Child(directions, name).AddComponent<Dash>();
+                dash.animationName = "JumpAir";
+                dash.dashSound = new AudioEventDescriptor { soundEvent = "SFX_Whoosh" };
+                dash.speed = new Vector2(0f, speed);
+            }
+
+            var fast = Combo(states, "FastCombo", Attack("Punch1", 2));
+            var second = Combo(Child(fast.gameObject, "States"), "Punch2", Attack("Punch2", 2));
+            fast.Button1AttackState = second;
+            var secondNext = Child(second.gameObject, "States");
+            second.Button1AttackState = Combo(secondNext, "Punch3", Attack("Punch3", 4, strong: true));
+            second.Button1PlusUpAttackState = Combo(secondNext, "Uppercut", Attack("Uppercut", 4, strong: true));
+            fast.Button2AttackState = Combo(Child(fast.gameObject, "States"), "ComboKick", Attack("ComboKick", 3, strong: true));
+            Combo(states, "StrongCombo", Attack("Kick", 3, strong: true));
+            Combo(states, "RunPunch", Attack("RunPunch", 3));
+            Combo(states, "RunAttack", Attack("RunKick", 4, strong: true));
+
+            var air = Child(states, "AirCombo");
+            var airCombo = Gameplay.Nested<AirComboTree>(air);
+            airCombo.attackDefinition = Attack("Jump", 0);
+            var inAir = Child(air, "States");
+            airCombo.fastAttack = Combo(inAir, "JumpKick", Attack("JumpKick", 2)).gameObject;
+            airCombo.topDownAttack = Combo(inAir, "JumpDownPunch", Attack("JumpDownPunch", 2)).gameObject;
+            airCombo.topDownKickAttack = Combo(inAir, "JumpDownKick", Attack("JumpDownKick", 3, strong: true)).gameObject;
+            airCombo.strongAttack = Combo(inAir, "JumpStrongKick", Attack("JumpStrongKick", 3, strong: true)).gameObject;
+            var land = Child(inAir, "Land").AddComponent<Land>();
+            land.animationName = "Land";
+            land.stateMachine = meleeFsm;
+            land.idleState = idle;
+            land.walkState = walking;
+            land.jumpState = air;
+            land.staticAttackState = fast.gameObject;
+            land.weaponAttack = Child(states, "AttackWithMeleeWeapon");
+            land.weaponAttack.AddComponent<AttackWithMeleeWeapon>();
+            Child(states, "ThrowMeleeWeapon").AddComponent<ThrowMeleeWeapon>();
+
+            var charging = Child(states, "ChargingAttack");
+            Gameplay.Nested<ChargingAttack>(charging);
+            var charge = Child(charging, "States");
+            Child(charge, "Charging").AddComponent<Charging>();
+            Combo(charge, "ThrowingPunch", Attack("ChargePunch", 5, strong: true));
+
+            var grab = Child(states, "GrabAttempt");
+            grab.AddComponent<GrabAttempt>();
+            var grabBox = Child(grab, "GrabBox").AddComponent<BoxCollider2D>();
+            grabBox.isTrigger = true;
+            grabBox.size = new Vector2(1.2f, 1f);
+            grabBox.offset = new Vector2(1f, 1f);
+            Child(states, "Picking").AddComponent<Picking>();
+        }
+
+        /// <summary>A combo tree node: the attack its definition names, then the nodes under its "States".</summary>
+        static ComboTree Combo(GameObject states, string name, AttackDefinition definition)
+        {
+            var node = Gameplay.Nested<ComboTree>(Child(states, name));
+            node.attackDefinition = definition;
+            node.onStartAttackSound = "SFX_Whoosh";
+            return node;
+        }
+
+        /// <summary>An attack's data: its clip, damage and whether it is strong (a strong hit throws through the air).</summary>
+        static AttackDefinition Attack(string animation, int damage, bool strong = false)
+        {
+            var definition = ScriptableObject.CreateInstance<AttackDefinition>();
+            definition.name = animation;
+            definition.animationName = animation;
+            definition.damage = damage;
+            definition.isStrong = strong;
+            definition.hitTheSameTeamCharacters = false;
+            definition.attackForce = strong ? new Vector2(12f, 12f) : new Vector2(0.3f, 0.5f);
+            definition.animationTriggers = new Game.Combat.Player.AnimationTriggers.AnimationTrigger[0];
+            return definition;
+        }
+
+        /// <summary>Every clip that the combat states play.</summary>
+        static AnimationsCollection Library()
+        {
+            return Clips.Collection(
+                Clips.Loop("Idle"), Clips.Loop("Walk"), Clips.Loop("Walk_With_Weapon"), Clips.Loop("Run"), Clips.Loop("Dash"),
+                Clips.Loop("JumpAir"), Clips.Loop("Jump"), Clips.Loop("Weapon_Melee_Jump"), Clips.Once("EvadingBack", 6, (2, "Dodge", true)),
+                Clips.Loop("Charging_NotCharged"), Clips.Loop("Charging_Charged"), Clips.Loop("Grabbed"),
+                Clips.Attack("Punch1", "Punch"), Clips.Attack("Punch2", "Punch"), Clips.Attack("Punch3", "Punch", 5),
+                Clips.Attack("Uppercut", "Uppercut", 5), Clips.Attack("ComboKick", "Kick", 5), Clips.Attack("Kick", "Kick", 5),
+                Clips.Attack("RunPunch", "Punch"), Clips.Attack("RunKick", "Kick", 5), Clips.Attack("ChargePunch", "Punch", 6),
+                Clips.Attack("JumpKick", "AirKick"), Clips.Attack("JumpDownPunch", "AirKick"), Clips.Attack("JumpDownKick", "AirKick"),
+                Clips.Attack("JumpStrongKick", "AirKick"),
+                Clips.Once("Land", 2), Clips.Once("Hurt", 4), Clips.Once("Hurt_Electrocuted", 6), Clips.Once("Hurt_Fire", 6),
+                Clips.Once("FallDown", 6, (3, "Floor", true)), Clips.Once("GetUp", 4), Clips.Once("Death"), Clips.Once("DeathGore"),
+                Clips.Once("InTheGround", 4), Clips.Once("GrabAttempt", 4, (1, "Grab", true)), Clips.Once("Grab_Throw", 4),
+                Clips.Once("Pick", 3), Clips.Once("Shot", 4), Clips.Once("SpecialAttack_StopMovement", 3),
+                Clips.Once("Attack_Jump_Hold", 3), Clips.Once("Released", 3));
+        }
+
+        /// <summary>A sprite renderer with the default sprite material.</summary>
+        public static SpriteRenderer Renderer(GameObject go)
+        {
+            var renderer = go.AddComponent<SpriteRenderer>();
+            renderer.sharedMaterial = new Material(Shader.Find("Sprites/Default"));
+            return renderer;
+        }
+
+        /// <summary>The hurt box: the HitReceiver the enemies' hit boxes find on the HurtBox layer.</summary>
+        public static HitReceiver HurtBox(GameObject sprite, Vector2 size)
+        {
+            var hurt = Child(sprite, "HurtBox");
+            hurt.layer = LayerSettings.Layer("HurtBox");
+            var box = hurt.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = size;
+            box.offset = new Vector2(0f, size.y / 2f);
+            return hurt.AddComponent<HitReceiver>();
+        }
+
+        /// <summary>A hit box under "HitBoxes", off until an attack clip turns it on.</summary>
+        public static BoxCollider2D HitBox(GameObject boxes, string name, Vector2 center, Vector2 size)
+        {
+            var hit = Child(boxes, name);
+            hit.transform.localPosition = center;
+            var box = hit.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = size;
+            hit.SetActive(false);
+            return box;
+        }
+
+        /// <summary>Where a held melee weapon sits in each move.</summary>
+        static void Anchors(GameObject sprite)
+        {
+            var anchors = Child(sprite, "MeleeWeaponAnchors");
+            foreach (var name in new[] { "Idle", "Walking", "Evading" }) Child(anchors, name).transform.localPosition = new Vector3(0.6f, 1f);
+            Child(Child(anchors, "Jumping"), "Preparation").transform.localPosition = new Vector3(-0.4f, 1.6f);
+            var attack = Child(anchors, "Attack");
+            foreach (var name in new[] { "Preparation", "Transition", "Performed", "Back" }) Child(attack, name).transform.localPosition = new Vector3(0.8f, 1.2f);
+            var thrown = Child(anchors, "Throw");
+            foreach (var name in new[] { "Preparation", "Performed" }) Child(thrown, name).transform.localPosition = new Vector3(0.8f, 1.4f);
+        }
+
+        /// <summary>The ghost trail prefab RastCombat instantiates: a few ghost sprites under "Sprites".</summary>
+        static GameObject GhostTrail()
+        {
+            var trail = new GameObject("GhostTrail");
+            trail.AddComponent<GhostTrail>();
+            var sprites = Child(trail, "Sprites");
+            for (int i = 0; i < 4; i++) Child(sprites, "Ghost" + i).AddComponent<GhostSprite>();
+            EngineLoop.AddResource("Combat/GhostTrail", trail);
+            return trail;
+        }
+    }
+}
