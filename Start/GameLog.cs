@@ -21,12 +21,15 @@ namespace Start
         {
             "Story_Step_Updated", "Inventory_Opened", "Inventory_Closed", "Player_Pick_An_Item", "CameraPositionSensor",
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
+            "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
+            "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
         };
 
         string _settings;
         bool _listening;
         string _walk;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
+        readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
 
         /// <summary>Adds the log to the scene being built, once: it survives scene loads.</summary>
         public static void Follow()
@@ -46,7 +49,21 @@ namespace Start
         static void Raised(Outriders.Events.Event e)
         {
             string data = e.data == null || e.data is Object ? "" : " " + JsonUtility.ToJson(e.data);
-            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? " " + e.data : data));
+            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data));
+        }
+
+        /// <summary>The event data's public properties of plain types (objects by name), e.g. " Damage=2 IsStrong=False".</summary>
+        static string Describe(object data)
+        {
+            string text = "";
+            foreach (var property in data.GetType().GetProperties())
+            {
+                var value = property.GetIndexParameters().Length == 0 ? property.GetValue(data) : null;
+                if (value is Object named) value = named ? named.name : null;
+                if (value != null && (value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is Object))
+                    text += " " + property.Name + "=" + value;
+            }
+            return text;
         }
 
         void LateUpdate()
@@ -66,6 +83,13 @@ namespace Start
             string walk = walker == null || !walker.IsMoving ? "stands" : walker.IsRunning ? "runs" : "walks";
             if (walker != null && walk != _walk) System.Console.WriteLine("[Start] the player " + walk + " at " + SelectorsManager.Player.transform.position);
             _walk = walker == null ? null : walk;
+            foreach (var character in FindObjectsOfType<GameCharacter>())
+            {
+                int life = character.GetCurrentLife();
+                if (_lives.TryGetValue(character, out var lastLife) && lastLife != life)
+                    System.Console.WriteLine("[Start] " + character.name + "'s life: " + life + "/" + character.GetMaxLife() + " at " + character.transform.position);
+                _lives[character] = life;
+            }
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;

@@ -30,10 +30,10 @@ namespace Start.Prefabs
         /// <summary>The hit boxes that the attack clips turn on: name, local centre and size.</summary>
         static readonly (string name, Vector2 center, Vector2 size)[] hitBoxes =
         {
-            ("Punch", new Vector2(1f, 1.2f), new Vector2(1.4f, 0.8f)),
-            ("Kick", new Vector2(1.2f, 0.8f), new Vector2(1.8f, 0.8f)),
-            ("Uppercut", new Vector2(0.9f, 1.6f), new Vector2(1.2f, 1.4f)),
-            ("AirKick", new Vector2(1f, 0.6f), new Vector2(1.6f, 1.2f)),
+            ("Punch", new Vector2(1.4f, 1.2f), new Vector2(2.2f, 1f)),
+            ("Kick", new Vector2(1.6f, 0.8f), new Vector2(2.6f, 1f)),
+            ("Uppercut", new Vector2(1.2f, 1.6f), new Vector2(1.8f, 1.6f)),
+            ("AirKick", new Vector2(1.4f, 0.6f), new Vector2(2.2f, 1.4f)),
         };
 
         public static RastCombat Build(GameObject states)
@@ -170,7 +170,7 @@ namespace Start.Prefabs
             definition.damage = damage;
             definition.isStrong = strong;
             definition.hitTheSameTeamCharacters = false;
-            definition.attackForce = strong ? new Vector2(12f, 12f) : new Vector2(0.3f, 0.5f);
+            definition.attackForce = strong ? new Vector2(0.5f, 0.6f) : new Vector2(0.3f, 0.5f);
             definition.animationTriggers = new Game.Combat.Player.AnimationTriggers.AnimationTrigger[0];
             return definition;
         }

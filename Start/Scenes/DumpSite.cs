@@ -17,6 +17,11 @@ namespace Start.Scenes
                 Rast.Build(new Vector3(-6f, 0f));
                 Arena.Build(-20f, 20f, -6f, 6f);
                 CombatPools.Build();
+                Bully.Build(new Vector3(-2f, 0f)).transform.SetParent(GameObject.Find("NpcGroup").transform);
+                var toCombat = GameObject.Find("EnterCombat").AddComponent<EffectGameCharacterToCombat>();
+                toCombat.characterName = "BW_Bully";
+                var causeAndEffect = GameObject.Find("EnterCombat").GetComponent<CauseAndEffect>();
+                causeAndEffect.effects = new Effect[] { causeAndEffect.effects[0], toCombat };
             });
         }
     }
