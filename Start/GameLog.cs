@@ -30,6 +30,8 @@ namespace Start
         string _walk;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
         readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
+        string _hud, _hudLastFrame;
+        int _hudSteadyFrames;
 
         /// <summary>Adds the log to the scene being built, once: it survives scene loads.</summary>
         public static void Follow()
@@ -50,6 +52,24 @@ namespace Start
         {
             string data = e.data == null || e.data is Object ? "" : " " + JsonUtility.ToJson(e.data);
             System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data));
+        }
+
+        static string Hud()
+        {
+            var lifeBar = FindObjectOfType<GameGUI.Combat.PlayerLifeBar>();
+            if (lifeBar == null) return null;
+            var container = lifeBar.transform.Find("Canvas/Elements/Container");
+            string Fill(string path) => container.Find(path).GetComponent<UnityEngine.UI.Image>().fillAmount.ToString("0.00");
+            string hud = (container.gameObject.activeInHierarchy ? "life bar " + Fill("Life/Bar") : "life bar hidden") + ", special attack bar " + Fill("SpecialAttack/Segments/Fill")
+                + ", bullets " + container.Find("Bullets/Text").GetComponent<TMPro.TMP_Text>().text;
+            var counter = FindObjectOfType<Game.Combat.ComboCounter.ComboCounter>();
+            if (counter == null) return hud;
+            foreach (var label in new[] { "Text", "Break", "Summary/Level", "Summary/Damage" })
+            {
+                var text = counter.transform.Find("Canvas/Components/" + label);
+                if (text.gameObject.activeInHierarchy) hud += ", combo " + text.GetComponent<TMPro.TMP_Text>().text;
+            }
+            return hud;
         }
 
         /// <summary>The event data's public properties of plain types (objects by name), e.g. " Damage=2 IsStrong=False".</summary>
@@ -83,6 +103,11 @@ namespace Start
             string walk = walker == null || !walker.IsMoving ? "stands" : walker.IsRunning ? "runs" : "walks";
             if (walker != null && walk != _walk) System.Console.WriteLine("[Start] the player " + walk + " at " + SelectorsManager.Player.transform.position);
             _walk = walker == null ? null : walk;
+            // The combat HUD, once its bars have stopped moving: life bar, special attack bar, bullets and combo counter.
+            string hud = Hud();
+            _hudSteadyFrames = hud == _hudLastFrame ? _hudSteadyFrames + 1 : 0;
+            if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
+            _hudLastFrame = hud;
             foreach (var character in FindObjectsOfType<GameCharacter>())
             {
                 int life = character.GetCurrentLife();
@@ -96,7 +121,9 @@ namespace Start
                 string state = machine.currentStateName;
                 if (_states.TryGetValue(machine, out var last) ? last == state : state == "") continue;
                 _states[machine] = state;
-                System.Console.WriteLine("[Start] " + machine.name + ": " + state);
+                // An enemy's machines are named after it, since every enemy has its "Combat".
+                var npc = machine.GetComponentInParent<NonPlayableCharacters.NpcFSM>(true);
+                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : "") + machine.name + ": " + state);
             }
         }
     }

@@ -75,7 +75,7 @@ namespace Start.Prefabs
             feet.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.3f);
             feet.AddComponent<Feet>();
 
-            var fsm = Child(body, "FSM");
+            var fsm = Child(body, "BW_BullyFSM");
             var states = Child(fsm, "States");
             var exploring = Child(states, NpcFSM.States.Exploration);
             Gameplay.Nested<NpcExploreSateMachine>(exploring).animationsCollection = exploreClips;

@@ -17,6 +17,7 @@ namespace Start.Scenes
                 Rast.Build(new Vector3(-6f, 0f));
                 Arena.Build(-20f, 20f, -6f, 6f);
                 CombatPools.Build();
+                CombatHud.Build();
                 Bully.Build(new Vector3(-2f, 0f)).transform.SetParent(GameObject.Find("NpcGroup").transform);
                 var toCombat = GameObject.Find("EnterCombat").AddComponent<EffectGameCharacterToCombat>();
                 toCombat.characterName = "BW_Bully";
