@@ -1,4 +1,6 @@
 using EZObjectPools;
+using Game.Combat.Bullets;
+using Game.Combat.Common;
 using Game.Combat.Selectors;
 using Game.Common.Helpers;
 using Game.Scripts.Components.SpriteAnimations;
@@ -23,6 +25,10 @@ namespace Start.Prefabs
                 effects.AddComponent<HitEffectPool>();
             }
 
+            var bullets = Child(pools, "Bullets");
+            Pool(bullets, "Bullet", Bullet(), 6);
+            bullets.AddComponent<BulletPool>();
+
             var enemyPools = new GameObject("EnemyPools");
             foreach (var enemy in enemies) Pool(enemyPools, enemy.name, enemy, 3);
             return pools;
@@ -36,6 +42,19 @@ namespace Start.Prefabs
             pool.PoolSize = size;
             pool.InstantiateOnAwake = true;
             return pool;
+        }
+
+        /// <summary>A bullet: its sprite with the hit box under "HitBoxes", and its shadow.</summary>
+        static GameObject Bullet()
+        {
+            var bullet = new GameObject("Bullet");
+            var sprite = Child(bullet, "Sprite");
+            RastFighting.Renderer(sprite);
+            RastFighting.HitBox(Child(sprite, "HitBoxes"), "Bullet", Vector2.zero, new Vector2(0.6f, 0.3f)).gameObject.SetActive(true);
+            RastFighting.Renderer(Child(bullet, "Shadow")).gameObject.AddComponent<CombatShadow>();
+            bullet.AddComponent<Bullet>();
+            EngineLoop.AddResource("Combat/Bullet", bullet);
+            return bullet;
         }
 
         /// <summary>A hit effect: a sprite whose clip plays once as it appears and then hides it.</summary>

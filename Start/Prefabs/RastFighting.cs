@@ -7,6 +7,9 @@ using Game.Combat.Player.Scripts.ComboSystem;
 using Game.Combat.Player.Scripts.States;
 using Game.Combat.Player.Scripts.States.ChargedAttack;
 using Game.Combat.Player.Scripts.States.MeleeWeapon;
+using Game.Combat.Player.Scripts.States.SpecialAttackParts;
+using Game.Combat.Player.Scripts.States.SpecialAttackParts.Air;
+using Game.Combat.Player.Scripts.States.SpecialAttackParts.Ground;
 using Game.Combat.Player.Shooting.States;
 using Game.Combat.Player.States;
 using Game.Scripts.Components;
@@ -34,6 +37,7 @@ namespace Start.Prefabs
             ("Kick", new Vector2(1.6f, 0.8f), new Vector2(2.6f, 1f)),
             ("Uppercut", new Vector2(1.2f, 1.6f), new Vector2(1.8f, 1.6f)),
             ("AirKick", new Vector2(1.4f, 0.6f), new Vector2(2.2f, 1.4f)),
+            ("Special", new Vector2(1.6f, 1.2f), new Vector2(3.2f, 2.4f)),
         };
 
         public static RastCombat Build(GameObject states)
@@ -150,6 +154,49 @@ namespace Start.Prefabs
             grabBox.size = new Vector2(1.2f, 1f);
             grabBox.offset = new Vector2(1f, 1f);
             Child(states, "Picking").AddComponent<Picking>();
+            Special(states);
+        }
+
+        /// <summary>
+        /// The special attacks, each a sequence of parts: on the ground a rush, a shot and a
+        /// finishing blow; in the air going up, holding, shooting, going down and smashing.
+        /// </summary>
+        static void Special(GameObject states)
+        {
+            var ground = Child(states, "SpecialAttack");
+            var groundParts = Child(ground, "States");
+            Gameplay.Nested<SpecialAttack>(ground).attackSequence = new ElreZo.StateMachine.State[]
+            {
+                Part<Attack1>(groundParts, "Attack1", "SpecialAttack_1", 4),
+                Part<Attack2>(groundParts, "Attack2", "SpecialAttack_2", 4),
+                Part<Attack3>(groundParts, "Attack3", "SpecialAttack_3", 8),
+            };
+            Child(groundParts.transform.Find("Attack2").gameObject, "ShotPos").transform.localPosition = new Vector3(1.5f, 1.3f);
+
+            var air = Child(states, "SpecialAttackAir");
+            var airParts = Child(air, "States");
+            var smash = Part<Smash>(airParts, "Smash", "SpecialAttackAir_Smash", 10);
+            var bolt = Child(smash.gameObject, "Bolt");
+            for (int i = 0; i < 3; i++) Renderer(Child(bolt, "Bolt" + i));
+            Gameplay.Nested<SpecialAttack>(air).attackSequence = new ElreZo.StateMachine.State[]
+            {
+                Part<GoingUp>(airParts, "GoingUp", "SpecialAttackAir_Up", 0),
+                Part<HoldInAir>(airParts, "HoldInAir", "SpecialAttackAir_Hold", 0),
+                Part<Shooting>(airParts, "Shooting", "SpecialAttackAir_Shoot", 4),
+                Part<GoingDown>(airParts, "GoingDown", "SpecialAttackAir_Down", 4),
+                smash,
+            };
+        }
+
+        /// <summary>A part of a special attack: its clip, and the damage its hits on the "Special" hit box deal.</summary>
+        static T Part<T>(GameObject states, string name, string clip, int damage) where T : SpecialAttackPart
+        {
+            var part = Child(states, name).AddComponent<T>();
+            part.animationName = clip;
+            part.hitBoxName = "Special";
+            part.damage = damage;
+            part.attackForce = new Vector2(0.6f, 0.6f);
+            return part;
         }
 
         /// <summary>A combo tree node: the attack its definition names, then the nodes under its "States".</summary>
@@ -191,7 +238,12 @@ namespace Start.Prefabs
                 Clips.Once("FallDown", 6, (3, "Floor", true)), Clips.Once("GetUp", 4), Clips.Once("Death"), Clips.Once("DeathGore"),
                 Clips.Once("InTheGround", 4), Clips.Once("GrabAttempt", 4, (1, "Grab", true)), Clips.Once("Grab_Throw", 4),
                 Clips.Once("Pick", 3), Clips.Once("Shot", 4), Clips.Once("SpecialAttack_StopMovement", 3),
-                Clips.Once("Attack_Jump_Hold", 3), Clips.Once("Released", 3));
+                Clips.Once("Attack_Jump_Hold", 3), Clips.Once("Released", 3),
+                Clips.Loop("HurtAirMoving", 2), Clips.Loop("HurtAirFalling", 2), Clips.Once("Hurt_Air", 3), Clips.Loop("Falling", 2),
+                Clips.Once("SpecialAttack_1", 4, (1, "Attack_1", true)), Clips.Once("SpecialAttack_2", 4, (0, "StartMovement", true)),
+                Clips.Once("SpecialAttack_3", 5, (2, "Attack_3", true)), Clips.Loop("SpecialAttackAir_Up", 2),
+                Clips.Loop("SpecialAttackAir_Hold", 2), Clips.Once("SpecialAttackAir_Shoot", 3), Clips.Loop("SpecialAttackAir_Down", 2),
+                Clips.Once("SpecialAttackAir_Smash", 4));
         }
 
         /// <summary>A sprite renderer with the default sprite material.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Game.Combat.Player;
 using Game.Player;
@@ -18,13 +19,21 @@ namespace Tests.Game.Combat
         public static RastCombat Machine => Player.CombatFSM;
         public static string Melee => Player.MeleeFSM.currentStateName;
 
+        /// <summary>What the code logged since Begin.</summary>
+        public static List<string> Log { get; private set; }
+
+        /// <summary>Fails on any exception or error the code logged.</summary>
+        public static void NoErrors() => Xunit.Assert.Empty(Log.FindAll(line => (line.StartsWith("Exception") || line.StartsWith("Error")) && !line.Contains("Steam")));
+
         public static void Begin(Action build = null, float playerX = 0f)
         {
             GameStart.NewDataPath();
+            // A new process starts without the last run's fighters.
+            typeof(global::Game.Combat.Common.Scripts.FighterSet.FighterSet).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             GeneralSettings.currentGameStatus = JsonUtility.FromJson<CurrentGameStatus>(
                 File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/CheckPoints/new_game.json")));
             GeneralSettings.profileLoaded = true;
-            GameStart.Run("Fight", () => EngineLoop.AddScene("Fight", () =>
+            Log = GameStart.Run("Fight", () => EngineLoop.AddScene("Fight", () =>
             {
                 Gameplay.Root();
                 Rast.Build(new Vector3(playerX, 0f));
@@ -46,6 +55,14 @@ namespace Tests.Game.Combat
             var causeAndEffect = toCombat.GetComponent<CauseAndEffect>();
             causeAndEffect.effects = new Effect[] { causeAndEffect.effects[0], toCombat };
             return body.GetComponentInChildren<NpcFSM>();
+        }
+
+        /// <summary>Gives the enemy the combat tutorial's passive brain: it waits, facing the player.</summary>
+        public static NpcFSM Passive(NpcFSM enemy)
+        {
+            enemy.CombatFsm.OverrideBrain(new global::Game.CombatTutorial.NewTutorial.Helpers.PassiveBrain(enemy.CombatFsm.Selector));
+            enemy.CombatFsm.SetCurrentState("Wait");
+            return enemy;
         }
 
         /// <summary>Holds a key down for the given seconds of game time.</summary>

@@ -1,4 +1,3 @@
-using Game.CombatTutorial.NewTutorial.Helpers;
 using UnityEngine;
 using Xunit;
 using static Tests.Game.Combat.Fight;
@@ -37,6 +36,7 @@ namespace Tests.Game.Combat
             GameStart.Tap(KeyCode.W);
             Assert.Equal("Evading", Melee);
             Assert.Equal("Up", Player.MeleeFSM.GetState<global::ElreZo.StateMachine.StateMachineMB>("Evading").currentStateName);
+            NoErrors();
         }
 
         [Fact]
@@ -44,7 +44,7 @@ namespace Tests.Game.Combat
         {
             NonPlayableCharacters.NpcFSM enemy = null;
             Begin(() => enemy = Enemy(new Vector3(1.5f, 0f)));
-            enemy.CombatFsm.OverrideBrain(new PassiveBrain(enemy.CombatFsm.Selector));
+            Passive(enemy);
             var life = enemy.GameCharacter.GetCurrentLife();
             foreach (var _ in new[] { 1, 2, 3 })
             {
@@ -56,6 +56,7 @@ namespace Tests.Game.Combat
             Assert.Equal("HurtInTheAir", enemy.CombatFsm.currentStateName);
             var counter = GameObject.Find("ComboCounter").transform.Find("Canvas/Components/Text");
             Assert.Equal("x3", counter.GetComponent<TMPro.TMP_Text>().text);
+            NoErrors();
         }
     }
 }
