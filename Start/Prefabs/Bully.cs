@@ -127,11 +127,11 @@ namespace Start.Prefabs
             Child(states, "InGround").AddComponent<InGround>().timeToWaitMax = 1.5f;
             Child(states, "GetUp").AddComponent<GetUp>();
             Child(states, "Dead").AddComponent<Death>();
-            Child(states, "Thrown").AddComponent<Thrown>();
+            Child(states, "Thrown").AddComponent<Thrown>().throwSoundEvent = new AK.Wwise.Event();
             Child(states, "FallingInCliff").AddComponent<FallingInCliff>();
 
             var grabbed = Child(states, "Grabbed");
-            Gameplay.Nested<Grabbed>(grabbed);
+            Gameplay.Nested<Grabbed>(grabbed).onGrabbedSoundEvent = new AK.Wwise.Event();
             var held = Child(grabbed, "States");
             var idle = Child(held, "Idle");
             var grabbedHurt = Child(held, "Hurt").AddComponent<CommonHurt>();

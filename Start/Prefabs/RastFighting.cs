@@ -12,6 +12,8 @@ using Game.Combat.Player.Scripts.States.SpecialAttackParts.Air;
 using Game.Combat.Player.Scripts.States.SpecialAttackParts.Ground;
 using Game.Combat.Player.Shooting.States;
 using Game.Combat.Player.States;
+using Game.Combat.Player.States.Grab;
+using Game.Combat.Player.Scripts.States.Grabbing;
 using Game.Scripts.Components;
 using Game.Scripts.Components.GhostSprite;
 using Game.Scripts.Components.SpriteAnimations;
@@ -154,7 +156,37 @@ namespace Start.Prefabs
             grabBox.size = new Vector2(1.2f, 1f);
             grabBox.offset = new Vector2(1f, 1f);
             Child(states, "Picking").AddComponent<Picking>();
+            Grabbing(states);
             Special(states);
+        }
+
+        /// <summary>
+        /// Holding a grabbed enemy: the attack button knees it (a combo of grab attacks), the
+        /// strong attack button head-butts it, the grab button throws it.
+        /// </summary>
+        static void Grabbing(GameObject states)
+        {
+            var grabbing = Child(states, "Grabbing");
+            var machine = Gameplay.Nested<Grabbing>(grabbing);
+            machine.animationName = "Grab_Idle";
+            machine.triggerFirstAttackAutomatically = false;
+            machine.timeToCancelCombo = 2f;
+            var attacks = Child(grabbing, "States");
+            machine.attacks = new ElreZo.StateMachine.State[] { GrabAttack(attacks, "GrabKnee1", 2, false), GrabAttack(attacks, "GrabKnee2", 2, false) };
+            machine.strongAttack = GrabAttack(attacks, "GrabHeadbutt", 4, true);
+            Child(attacks, "ThrowEnemy").AddComponent<ThrowEnemy>();
+        }
+
+        static GrabAttack GrabAttack(GameObject states, string name, int damage, bool strong)
+        {
+            var attack = Child(states, name).AddComponent<GrabAttack>();
+            attack.attackAnimation = name;
+            attack.damage = damage;
+            attack.attackAtFrame = 1;
+            attack.isStrong = strong;
+            attack.attackForce = strong ? new Vector3(0.5f, 0.6f) : new Vector3(0.3f, 0.2f);
+            attack.hitTransform = attack.transform;
+            return attack;
         }
 
         /// <summary>
@@ -236,14 +268,15 @@ namespace Start.Prefabs
                 Clips.Attack("JumpStrongKick", "AirKick"),
                 Clips.Once("Land", 2), Clips.Once("Hurt", 4), Clips.Once("Hurt_Electrocuted", 6), Clips.Once("Hurt_Fire", 6),
                 Clips.Once("FallDown", 6, (3, "Floor", true)), Clips.Once("GetUp", 4), Clips.Once("Death"), Clips.Once("DeathGore"),
-                Clips.Once("InTheGround", 4), Clips.Once("GrabAttempt", 4, (1, "Grab", true)), Clips.Once("Grab_Throw", 4),
+                Clips.Once("InTheGround", 4), Clips.Once("GrabAttempt", 4, (1, "Grab", true)), Clips.Once("Grab_Throw", 4, (2, "Throw", true)),
                 Clips.Once("Pick", 3), Clips.Once("Shot", 4), Clips.Once("SpecialAttack_StopMovement", 3),
                 Clips.Once("Attack_Jump_Hold", 3), Clips.Once("Released", 3),
                 Clips.Loop("HurtAirMoving", 2), Clips.Loop("HurtAirFalling", 2), Clips.Once("Hurt_Air", 3), Clips.Loop("Falling", 2),
                 Clips.Once("SpecialAttack_1", 4, (1, "Attack_1", true)), Clips.Once("SpecialAttack_2", 4, (0, "StartMovement", true)),
                 Clips.Once("SpecialAttack_3", 5, (2, "Attack_3", true)), Clips.Loop("SpecialAttackAir_Up", 2),
                 Clips.Loop("SpecialAttackAir_Hold", 2), Clips.Once("SpecialAttackAir_Shoot", 3), Clips.Loop("SpecialAttackAir_Down", 2),
-                Clips.Once("SpecialAttackAir_Smash", 4));
+                Clips.Once("SpecialAttackAir_Smash", 4), Clips.Loop("Grab_Idle", 2), Clips.Once("GrabKnee1", 3), Clips.Once("GrabKnee2", 3),
+                Clips.Once("GrabHeadbutt", 4));
         }
 
         /// <summary>A sprite renderer with the default sprite material.</summary>

@@ -58,5 +58,22 @@ namespace Tests.Game.Combat
             Assert.Equal("x3", counter.GetComponent<TMPro.TMP_Text>().text);
             NoErrors();
         }
+
+        [Fact]
+        public void AJumpKickHitsFromTheAirAndTheJumpEndsLanding()
+        {
+            NonPlayableCharacters.NpcFSM enemy = null;
+            Begin(() => enemy = Enemy(new Vector3(1.5f, 0f)));
+            Passive(enemy);
+            GameStart.Tap(KeyCode.Space);
+            GameStart.Tap(KeyCode.J);
+            var air = Player.MeleeFSM.GetState<global::ElreZo.StateMachine.StateMachineMB>("AirCombo");
+            Assert.Equal("JumpKick", air.currentStateName);
+            EngineLoop.Seconds(0.4f);
+            Assert.Equal(10, enemy.GameCharacter.GetCurrentLife());
+            EngineLoop.Seconds(1f);
+            Assert.Equal("Idle", Melee);
+            NoErrors();
+        }
     }
 }
