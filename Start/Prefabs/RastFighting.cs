@@ -153,8 +153,8 @@ namespace Start.Prefabs
             grab.AddComponent<GrabAttempt>();
             var grabBox = Child(grab, "GrabBox").AddComponent<BoxCollider2D>();
             grabBox.isTrigger = true;
-            grabBox.size = new Vector2(1.2f, 1f);
-            grabBox.offset = new Vector2(1f, 1f);
+            grabBox.size = new Vector2(2.4f, 1f);
+            grabBox.offset = new Vector2(1.6f, 1f);
             Child(states, "Picking").AddComponent<Picking>();
             Grabbing(states);
             Special(states);
