@@ -1,3 +1,6 @@
+using Assets.Game.Combat.Common.LifeRecover;
+using Game.Combat.Common;
+using Game.Combat.Common.PickableBullet;
 using UnityEngine;
 using static Start.Scenes.Logo;
 
@@ -19,6 +22,35 @@ namespace Start.Prefabs
             box.size = size;
             Child(cliff, "RecoverPoint").transform.position = recoverPoint;
             return box;
+        }
+
+        /// <summary>Something on the floor that the grab button picks up: a box on the Pickable layer.</summary>
+        static GameObject Pickable(string name, Vector3 position)
+        {
+            var pickable = new GameObject(name) { layer = LayerSettings.Layer("Pickable") };
+            pickable.transform.position = position;
+            var box = pickable.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(1f, 0.6f);
+            return pickable;
+        }
+
+        /// <summary>A bullet to pick up: its sprite, particles and shadow.</summary>
+        public static PickableBullet Bullet(Vector3 position)
+        {
+            var bullet = Pickable("PickableBullet", position);
+            RastFighting.Renderer(Child(bullet, "Sprite"));
+            Child(bullet, "Particle System").AddComponent<ParticleSystem>();
+            RastFighting.Renderer(Child(bullet, "Shadow"));
+            return bullet.AddComponent<PickableBullet>();
+        }
+
+        /// <summary>Food that gives back a quarter of the player's life.</summary>
+        public static LifeRecover Life(Vector3 position)
+        {
+            var food = Pickable("LifeRecover", position);
+            RastFighting.Renderer(food);
+            return food.AddComponent<LifeRecover>();
         }
     }
 }

@@ -1,6 +1,7 @@
 using EZObjectPools;
 using Game.Combat.Bullets;
 using Game.Combat.Common;
+using Game.Combat.Common.PickableBullet;
 using Game.Combat.Selectors;
 using Game.Common.Helpers;
 using Game.Scripts.Components.SpriteAnimations;
@@ -28,6 +29,12 @@ namespace Start.Prefabs
             var bullets = Child(pools, "Bullets");
             Pool(bullets, "Bullet", Bullet(), 6);
             bullets.AddComponent<BulletPool>();
+
+            var pickable = Child(pools, "PickableBullets");
+            var bullet = CombatElements.Bullet(Vector3.zero).gameObject;
+            EngineLoop.AddResource("Combat/PickableBullet", bullet);
+            Pool(pickable, "Bullets", bullet, 3);
+            pickable.AddComponent<PickableBulletPool>();
 
             var enemyPools = new GameObject("EnemyPools");
             foreach (var enemy in enemies) Pool(enemyPools, enemy.name, enemy, 3);
