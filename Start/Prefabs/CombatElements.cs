@@ -1,6 +1,7 @@
 using Assets.Game.Combat.Common.LifeRecover;
 using Game.Combat.Common;
 using Game.Combat.Common.PickableBullet;
+using Game.Combat.MeleeWeapons;
 using UnityEngine;
 using static Start.Scenes.Logo;
 
@@ -43,6 +44,32 @@ namespace Start.Prefabs
             Child(bullet, "Particle System").AddComponent<ParticleSystem>();
             RastFighting.Renderer(Child(bullet, "Shadow"));
             return bullet.AddComponent<PickableBullet>();
+        }
+
+        /// <summary>
+        /// A pipe to pick up and fight with: its sprite with the swing, throw and air hit boxes, and
+        /// the pickable collider; it breaks after a few hits.
+        /// </summary>
+        public static MeleeWeapon Pipe(Vector3 position)
+        {
+            var pipe = new GameObject("Pipe");
+            pipe.transform.position = position;
+            var sprite = Child(pipe, "Sprite");
+            RastFighting.Renderer(sprite);
+            RastFighting.HitBox(sprite, "HitBox", new Vector2(0.8f, 0f), new Vector2(2f, 1.2f)).gameObject.SetActive(true);
+            RastFighting.HitBox(sprite, "ThrowHitBox", Vector2.zero, new Vector2(1.2f, 0.8f)).gameObject.SetActive(true);
+            RastFighting.HitBox(sprite, "AirAttackHitBox", new Vector2(0.8f, -0.4f), new Vector2(2f, 1.6f)).gameObject.SetActive(true);
+            var collider = Pickable("PickableCollider", position);
+            collider.transform.SetParent(pipe.transform, true);
+            collider.AddComponent<PickableMeleeWeapon>();
+            pipe.AddComponent<ZIndexSingle>();
+            var weapon = pipe.AddComponent<MeleeWeapon>();
+            weapon.durability = 3;
+            weapon.attackTransitionEventSound = new AK.Wwise.Event("SFX_Whoosh");
+            weapon.hitEventSound = new AK.Wwise.Event("SFX_Pipe_Hit");
+            weapon.breakSound = new AK.Wwise.Event("SFX_Pipe_Break");
+            weapon.enemyDeadEvent = new AK.Wwise.Event("SFX_Pipe_Hit");
+            return weapon;
         }
 
         /// <summary>Food that gives back a quarter of the player's life.</summary>

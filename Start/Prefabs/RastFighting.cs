@@ -276,7 +276,10 @@ namespace Start.Prefabs
                 Clips.Once("SpecialAttack_3", 5, (2, "Attack_3", true)), Clips.Loop("SpecialAttackAir_Up", 2),
                 Clips.Loop("SpecialAttackAir_Hold", 2), Clips.Once("SpecialAttackAir_Shoot", 3), Clips.Loop("SpecialAttackAir_Down", 2),
                 Clips.Once("SpecialAttackAir_Smash", 4), Clips.Loop("Grab_Idle", 2), Clips.Once("GrabKnee1", 3), Clips.Once("GrabKnee2", 3),
-                Clips.Once("GrabHeadbutt", 4));
+                Clips.Once("GrabHeadbutt", 4),
+                Clips.Once("Weapon_Melee_Attack", 6, (0, "Melee_Attack_Prepared", true), (1, "Melee_Attack_Started", true),
+                    (2, "Melee_Attack_Performed", true), (4, "Melee_Attack_Back", true)),
+                Clips.Once("Weapon_Melee_Throw", 4, (0, "Melee_Weapon_Throw_Attack_Prepared", true), (2, "Melee_Weapon_Throw_Attack_Performed", true)));
         }
 
         /// <summary>A sprite renderer with the default sprite material.</summary>

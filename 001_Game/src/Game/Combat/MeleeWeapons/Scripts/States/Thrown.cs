@@ -15,7 +15,7 @@ namespace Game.Combat.MeleeWeapons.Scripts.States
         private const float RANGE = 25f;
 
         private readonly MeleeWeapon.Configuration _configuration;
-        private readonly RaycastHit2D[] _hits = new RaycastHit2D[1];
+        private readonly RaycastHit2D[] _hits = new RaycastHit2D[5];
 
         private Selector _thrower;
         private int _direction;
@@ -60,6 +60,10 @@ namespace Game.Combat.MeleeWeapons.Scripts.States
             _flown = 0;
             var transform = _configuration.transform;
             transform.SetParent(null, true);
+            // It flies on the thrower's ground, the sprite at the hand's height, as Detached keeps it.
+            var position = transform.position;
+            _configuration.spriteRenderer.transform.localPosition = new Vector3(0f, position.y - _thrower.Position.y);
+            transform.position = new Vector3(position.x, _thrower.Position.y, position.z);
             var scale = transform.localScale;
             scale.x = Mathf.Abs(scale.x) * _direction;
             transform.localScale = scale;
@@ -76,7 +80,7 @@ namespace Game.Combat.MeleeWeapons.Scripts.States
             var weapon = _configuration.weapon;
             var options = CollisionOptions.Default;
             options.attackerTeam = _thrower.combatTeam;
-            if (HitBox.OverlappingHurtBoxesFor(weapon.throwHitBox, _thrower, _hits, options) > 0)
+            if (HitBox.OverlappingHurtBoxesFor(weapon.throwHitBox, _configuration.selector, _hits, options) > 0)
             {
                 var hit = new HitDescriptor(AttackRegistry.GenerateAttackId(weapon.Id), weapon.ThrowDamage,
                     _direction, true, false, weapon.throwHitBox.bounds.center, _configuration.transform,
