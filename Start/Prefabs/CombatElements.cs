@@ -2,6 +2,14 @@ using Assets.Game.Combat.Common.LifeRecover;
 using Game.Combat.Common;
 using Game.Combat.Common.PickableBullet;
 using Game.Combat.MeleeWeapons;
+using Game.Audio;
+using Game.Combat.Common.DestructibleContainer;
+using Game.Combat.Common.Elements.DestructibleElement;
+using Game.Combat.ExploitableElement;
+using Game.Combat.ExploitableElement.Mine;
+using Game.Common.Helpers;
+using Game.Scenario.Common.PickUp.Scripts;
+using Game.Scripts.Components.SpriteAnimations;
 using UnityEngine;
 using static Start.Scenes.Logo;
 
@@ -70,6 +78,84 @@ namespace Start.Prefabs
             weapon.breakSound = new AK.Wwise.Event("SFX_Pipe_Break");
             weapon.enemyDeadEvent = new AK.Wwise.Event("SFX_Pipe_Hit");
             return weapon;
+        }
+
+        /// <summary>A container that breaks at the first hit and leaves a can of food.</summary>
+        public static DestructibleContainer Container(Vector3 position)
+        {
+            var container = new GameObject("Crate");
+            container.transform.position = position;
+            var sprite = Child(container, "Sprite");
+            RastFighting.Renderer(sprite);
+            RastFighting.HurtBox(sprite, new Vector2(1.4f, 1.4f));
+            var breaks = container.AddComponent<DestructibleContainer>();
+            breaks.destroyedSprite = Resources.Load<Sprite>("Combat/ContainerDestroyed");
+            breaks.onHitSound = new AK.Wwise.Event("SFX_Punch_Car");
+            var can = Life(Vector3.zero).gameObject;
+            can.name = "Can";
+            EngineLoop.AddResource("Combat/Can", can);
+            breaks.canTemplate = can;
+            return breaks;
+        }
+
+        /// <summary>A fence that a hit knocks down: its base stays, its middle and hit box go, its particles burst.</summary>
+        public static DestructibleElement Fence(Vector3 position)
+        {
+            var fence = new GameObject("Fence");
+            fence.transform.position = position;
+            var particles = Child(Child(fence, "Particles"), "Splinters");
+            particles.AddComponent<ParticleSystem>();
+            particles.AddComponent<ParticleSystemRenderer>();
+            Child(particles, "Floor");
+            RastFighting.Renderer(Child(fence, "Base"));
+            RastFighting.Renderer(Child(fence, "Middle"));
+            RastFighting.HurtBox(Child(fence, "HitBox"), new Vector2(2f, 1.6f));
+            return fence.AddComponent<DestructibleElement>();
+        }
+
+        /// <summary>A deposit that shakes at hits and only an explosion blows up.</summary>
+        public static PickUpAct1 Deposit(Vector3 position)
+        {
+            var deposit = new GameObject("Deposit");
+            deposit.transform.position = position;
+            var sprite = Child(deposit, "Sprite");
+            RastFighting.Renderer(sprite);
+            sprite.AddComponent<SpriteAnimator>().collection = Clips.Collection(Clips.Loop("Idle"), Clips.Once("Explode", 6));
+            var element = Child(deposit, "Exploitable");
+            RastFighting.HurtBox(element, new Vector2(2f, 2f));
+            element.AddComponent<ExploitableElement>();
+            var pickUp = deposit.AddComponent<PickUpAct1>();
+            pickUp.onHitButNotExplodingSound = new AudioEventDescriptor { soundEvent = "SFX_Punch_Car" };
+            pickUp.disableOnExplodeAnimationEnded = true;
+            return pickUp;
+        }
+
+        /// <summary>A mine that counts down (or goes off under feet) and blows up what stands around it.</summary>
+        public static ExplosiveMine Mine(Vector3 position, bool countingDown)
+        {
+            var mine = new GameObject("Mine");
+            mine.transform.position = position;
+            RastFighting.Renderer(mine);
+            var trigger = mine.AddComponent<BoxCollider2D>();
+            trigger.isTrigger = true;
+            trigger.size = new Vector2(0.8f, 0.4f);
+            var explosive = mine.AddComponent<ExplosiveMine>();
+            explosive.countingDownEnabled = countingDown;
+            explosive.explosionPrefab = Explosion();
+            return explosive;
+        }
+
+        /// <summary>An explosion: its clip plays as it appears and then hides it.</summary>
+        static GameObject Explosion()
+        {
+            var explosion = new GameObject("Explosion");
+            RastFighting.Renderer(explosion);
+            var animator = explosion.AddComponent<SpriteAnimator>();
+            animator.collection = Clips.Collection(Clips.Once("Explosion", 6));
+            animator.playAnimationOnStart = "Explosion";
+            explosion.AddComponent<DisableAfterAnimationFinish>();
+            EngineLoop.AddResource("Combat/Explosion", explosion);
+            return explosion;
         }
 
         /// <summary>Food that gives back a quarter of the player's life.</summary>
