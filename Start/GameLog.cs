@@ -28,6 +28,8 @@ namespace Start
             "Story_Step_Updated", "Inventory_Opened", "Inventory_Closed", "Player_Pick_An_Item", "CameraPositionSensor",
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
             "BIKER_NPC_HURT", "BIKER_NPC_DEAD",
+            "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
+            "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
         };
 
         string _settings;
@@ -36,6 +38,9 @@ namespace Start
         string _bike;
         string _inventory;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
+        readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
+        string _hud, _hudLastFrame;
+        int _hudSteadyFrames;
 
         /// <summary>Adds the log to the scene being built, once: it survives scene loads.</summary>
         public static void Follow()
@@ -69,7 +74,39 @@ namespace Start
         {
             string data = e.data == null ? "" : e.data is Object o ? " " + o.name : " " + JsonUtility.ToJson(e.data);
             if (e.data is GameCharacter character) data += " life " + character.GetCurrentLife();
-            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? " " + e.data : data));
+            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data));
+        }
+
+        static string Hud()
+        {
+            var lifeBar = FindObjectOfType<GameGUI.Combat.PlayerLifeBar>();
+            if (lifeBar == null) return null;
+            var container = lifeBar.transform.Find("Canvas/Elements/Container");
+            string Fill(string path) => container.Find(path).GetComponent<UnityEngine.UI.Image>().fillAmount.ToString("0.00");
+            string hud = (container.gameObject.activeInHierarchy ? "life bar " + Fill("Life/Bar") : "life bar hidden") + ", special attack bar " + Fill("SpecialAttack/Segments/Fill")
+                + ", bullets " + container.Find("Bullets/Text").GetComponent<TMPro.TMP_Text>().text;
+            var counter = FindObjectOfType<Game.Combat.ComboCounter.ComboCounter>();
+            if (counter == null) return hud;
+            foreach (var label in new[] { "Text", "Break", "Summary/Level", "Summary/Damage" })
+            {
+                var text = counter.transform.Find("Canvas/Components/" + label);
+                if (text.gameObject.activeInHierarchy) hud += ", combo " + text.GetComponent<TMPro.TMP_Text>().text;
+            }
+            return hud;
+        }
+
+        /// <summary>The event data's public properties of plain types (objects by name), e.g. " Damage=2 IsStrong=False".</summary>
+        static string Describe(object data)
+        {
+            string text = "";
+            foreach (var property in data.GetType().GetProperties())
+            {
+                var value = property.GetIndexParameters().Length == 0 ? property.GetValue(data) : null;
+                if (value is Object named) value = named ? named.name : null;
+                if (value != null && (value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is Object))
+                    text += " " + property.Name + "=" + value;
+            }
+            return text;
         }
 
         void LateUpdate()
@@ -90,13 +127,27 @@ namespace Start
             if (walker != null && walk != _walk) System.Console.WriteLine("[Start] the player " + walk + " at " + SelectorsManager.Player.transform.position);
             _walk = walker == null ? null : walk;
             Inventory();
+            // The combat HUD, once its bars have stopped moving: life bar, special attack bar, bullets and combo counter.
+            string hud = Hud();
+            _hudSteadyFrames = hud == _hudLastFrame ? _hudSteadyFrames + 1 : 0;
+            if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
+            _hudLastFrame = hud;
+            foreach (var character in FindObjectsOfType<GameCharacter>())
+            {
+                int life = character.GetCurrentLife();
+                if (_lives.TryGetValue(character, out var lastLife) && lastLife != life)
+                    System.Console.WriteLine("[Start] " + character.name + "'s life: " + life + "/" + character.GetMaxLife() + " at " + character.transform.position);
+                _lives[character] = life;
+            }
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;
                 string state = machine.currentStateName;
                 if (_states.TryGetValue(machine, out var last) ? last == state : state == "") continue;
                 _states[machine] = state;
-                System.Console.WriteLine("[Start] " + machine.name + ": " + state);
+                // An enemy's machines are named after it, since every enemy has its "Combat".
+                var npc = machine.GetComponentInParent<NonPlayableCharacters.NpcFSM>(true);
+                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : "") + machine.name + ": " + state);
             }
             Placement();
             Bike();
