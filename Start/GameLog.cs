@@ -11,7 +11,8 @@ namespace Start
     /// Prints what the game does that it does not log itself, read from the game's own state
     /// after each frame: each scene loaded; the volumes, vsync and full screen as
     /// GamePropertiesInitializer reads them back, whenever they change; each state machine's
-    /// current state when it changes; and the game's events that the jobs raise.
+    /// current state when it changes; the game's events that the jobs raise; the texts the terminal
+    /// and the notifications show; and each file the game saves under Saves/ when it changes.
     /// </summary>
     public class GameLog : MonoBehaviour
     {
@@ -21,12 +22,16 @@ namespace Start
         {
             "Story_Step_Updated", "Inventory_Opened", "Inventory_Closed", "Player_Pick_An_Item", "CameraPositionSensor",
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
+            "Terminal:Loaded", "Terminal_News_Opened",
         };
 
         string _settings;
         bool _listening;
         string _walk;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
+        Dictionary<TMPro.TMP_Text, string> _texts = new Dictionary<TMPro.TMP_Text, string>();
+        readonly Dictionary<string, string> _saves = new Dictionary<string, string>();
+        bool _saving;
 
         /// <summary>Adds the log to the scene being built, once: it survives scene loads.</summary>
         public static void Follow()
@@ -60,6 +65,7 @@ namespace Start
             if (!_listening)
             {
                 foreach (var key in Events) EventQueue.instance.AddListener(key, Raised, true);
+                EventQueue.instance.AddListener(Game.Save.GameSaver<object>.BEFORE_SAVE_EVENT, Saving, true);
                 _listening = true;
             }
             var walker = FindObjectOfType<PlayerMovementXY>();
@@ -73,6 +79,41 @@ namespace Start
                 if (_states.TryGetValue(machine, out var last) ? last == state : state == "") continue;
                 _states[machine] = state;
                 System.Console.WriteLine("[Start] " + machine.name + ": " + state);
+            }
+            Texts();
+            Saves();
+        }
+
+        /// <summary>Prints each text of the terminal's screen and of the notifications as it shows or changes.</summary>
+        void Texts()
+        {
+            var shown = new Dictionary<TMPro.TMP_Text, string>();
+            foreach (var text in FindObjectsOfType<TMPro.TMP_Text>())
+            {
+                string where = text.GetComponentInParent<Assets.Game.Terminal.Terminal>() ? "terminal " : text.GetComponentInParent<Game.Notifications.NotificationsManager>() ? "notification " : null;
+                if (where == null || !text.isActiveAndEnabled || text.text == "") continue;
+                shown[text] = text.text;
+                if (!_texts.TryGetValue(text, out var last) || last != text.text)
+                    System.Console.WriteLine("[Start] " + where + text.transform.parent.name + "/" + text.name + ": " + text.text);
+            }
+            _texts = shown;
+        }
+
+        void Saving(Outriders.Events.Event e) { _saving = true; }
+
+        /// <summary>After the game saves, prints each saved file under Saves/ whose content changed.</summary>
+        void Saves()
+        {
+            if (!_saving) return;
+            _saving = false;
+            string folder = Game.Save.GameSaver<object>.GetSavesFolderPath, persistent = System.IO.Path.GetDirectoryName(folder);
+            foreach (var file in System.IO.Directory.GetFiles(folder, "*.dat", System.IO.SearchOption.AllDirectories))
+            {
+                string path = System.IO.Path.GetRelativePath(persistent, file).Replace('\\', '/');
+                string content = Services.Files.FileService.File.BinaryRead(path);
+                if (_saves.TryGetValue(path, out var last) && last == content) continue;
+                _saves[path] = content;
+                System.Console.WriteLine("[Start] saved " + path + " " + content);
             }
         }
     }

@@ -162,13 +162,16 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        /// <summary>Depth first: this object, then its children in order; inactive ones only when asked.</summary>
+        /// <summary>
+        /// Depth first: this object, always searched, then its children in order; children set
+        /// inactive themselves (and theirs) only when asked, so a hidden window's own parts are found.
+        /// </summary>
         internal static IEnumerable<GameObject> Descendants(GameObject root, bool includeInactive)
         {
-            if (!includeInactive && !root.activeInHierarchy) yield break;
             yield return root;
             foreach (var child in root.transform.children.ToArray())
-                foreach (var g in Descendants(child.gameObject, includeInactive)) yield return g;
+                if (includeInactive || child.gameObject.activeSelf)
+                    foreach (var g in Descendants(child.gameObject, includeInactive)) yield return g;
         }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)

@@ -67,12 +67,6 @@ namespace Assets.Game.Terminal
 			SetupTerminalScreenSprite();
 			_screenCamera = GameObject.Find("TerminalScreenCamera").GetComponent<Camera>();
 			transform.Find("Logo").GetComponent<SpriteRenderer>().sprite = content.terminalLogo;
-			// Content, camera and buttons must be set before the base call adds child states,
-			// since OnStateAdded passes them on.
-			base.Initialize(parent, objectTr);
-			// Loaded before any state runs, so hacked and opened-file checks read this terminal's
-			// data.
-			Save.LoadForTerminal(content.name);
 			LocalizationManager.Init();
 			LocalizationManager.LoadLocalizedText(GameGeneralStringsFilePath());
 			LocalizationManager.LoadLocalizedText(GeneralStringsFilePath());
@@ -81,6 +75,13 @@ namespace Assets.Game.Terminal
 			LocalizationManager.LoadLocalizedText(TerminalContentFilePath());
 			LocalizationManager.LoadLocalizedText(ContentSpecificStringsFilePath(content,
 				GeneralSettings.currentLanguage));
+			// Content, camera and buttons must be set before the base call adds child states,
+			// since OnStateAdded passes them on; the strings too, as the login screen localizes
+			// the user name then.
+			base.Initialize(parent, objectTr);
+			// Loaded before any state runs, so hacked and opened-file checks read this terminal's
+			// data.
+			Save.LoadForTerminal(content.name);
 			// Sent after the strings load so listeners can read localized text.
 			EventQueue.instance.NotifyEvent(LOAD_FINISHED_EVENT);
 			SetCurrentState(States.StartingUp);
