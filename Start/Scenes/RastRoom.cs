@@ -1,7 +1,9 @@
+using System.Linq;
 using Game.CauseEffect;
 using Start.Prefabs;
 using Start.Prefabs.Terminal;
 using UnityEngine;
+using static Start.Scenes.Logo;
 
 namespace Start.Scenes
 {
@@ -17,38 +19,92 @@ namespace Start.Scenes
             {
                 Gameplay.Root();
                 Rast.Build(Vector3.zero);
+                CameraStoryAndDoor();
                 Terminals();
             });
         }
 
         /// <summary>
-        /// The room's two terminals, each a cause and effect under "Triggers": walking into the
-        /// sensor 4 units to the right opens RastRoomTerminal, 4 units to the left StorageTerminal;
-        /// back from the terminal, the player stands at the effect's spawner, a step nearer the room's middle.
+        /// The room's camera and story: a camera sensor at x 3 (the camera moves to x 0 or 6 by the
+        /// side the player leaves it on), the window (x -5) that holds the camera at a fixed view,
+        /// the rug (y -3) where it follows the player, and back to the sensors outside both; the
+        /// desk (y 3) that sets the story step "main" to 1, which swaps the letter for the open
+        /// letter and, read by a sensor, saves the game; the door to the hall at x 8.
+        /// </summary>
+        static void CameraStoryAndDoor()
+        {
+            var scenario = new GameObject("Scenario");
+            var sensor = Child(scenario, "CameraSensor");
+            sensor.transform.position = new Vector3(3f, 0f);
+            var box = sensor.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(1f, 10f);
+            var positioner = sensor.AddComponent<CameraPositionerSensor>();
+            positioner.leftPos = Point(scenario, "CameraLeft", 0f, 0f);
+            positioner.rightPos = Point(scenario, "CameraRight", 6f, 0f);
+
+            var window = Zones.Area("WindowArea", new Vector2(-5f, 0f), new Vector2(2f, 4f));
+            var fixedView = Zones.Effect<EffectCameraToFixedPosition>(Zones.Cause("WindowView", window));
+            fixedView.positionCamera = Point(scenario, "WindowView", -6f, 2f);
+            fixedView.zoomValue = 6;
+            var rug = Zones.Area("RugArea", new Vector2(0f, -3f), new Vector2(4f, 1.5f));
+            var follow = Zones.Effect<EffectFsmChangeState>(Zones.Cause("RugFollow", rug));
+            follow.fsm = Object.FindObjectOfType<CameraStatesManager>();
+            follow.state = CameraStatesManager.FOLLOWING_CHARACTER_STATE;
+            var back = Zones.Cause("BackToSensors", window, rug);
+            back.sensorType = CauseAndEffect.typeSensors.OR;
+            back.inverse = true;
+            Zones.Effect<EffectCameraDependingOnSensor>(back);
+
+            var step = Zones.Effect<EffectSetStoryStep>(Zones.Cause("ReadLetter", Zones.Area("DeskArea", new Vector2(0f, 3f), new Vector2(2f, 1f))));
+            step.storyLine = "main";
+            step.step = 1;
+            var letterRead = Child(GameObject.Find("Triggers"), "LetterRead").AddComponent<SensorStoryStep>();
+            letterRead.sensorStoryMode = SensorStoryStep.StoryStepMode.moreThan;
+            letterRead.line_step = "main_0";
+            Zones.Effect<EffectSaveGameStatus>(Zones.Cause("SaveAfterLetter", letterRead));
+            var manager = Object.FindObjectOfType<StoryStepManager>();
+            manager.storyObjects = manager.storyObjects.Append(Prop(scenario, "Letter", 0, 0)).Append(Prop(scenario, "OpenLetter", 1, 9)).ToArray();
+
+            Zones.Door(Hall.Door, Hall.Name, new Vector2(8f, 0f), new Vector2(6f, 0f), false);
+        }
+
+        static Transform Point(GameObject parent, string name, float x, float y)
+        {
+            var point = Child(parent, name).transform;
+            point.position = new Vector3(x, y);
+            return point;
+        }
+
+        /// <summary>A sprite on the desk, sorted by its height, shown while the story line "main" is between min and max.</summary>
+        static StoryObject Prop(GameObject parent, string name, int min, int max)
+        {
+            var prop = Point(parent, name, 0f, 3.5f).gameObject;
+            prop.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Scenario/" + name);
+            prop.AddComponent<ZIndexSingle>();
+            return new StoryObject { myObject = prop, storyLine = "main", minValue = min, maxValue = max };
+        }
+
+        /// <summary>
+        /// The room's two terminals, below its middle: walking into the box at (3, -6.5) opens
+        /// RastRoomTerminal, at (-3, -6.5) StorageTerminal (EffectOpenTerminal passes the content's
+        /// name); back from the terminal, the player stands at the effect's spawner, 1.5 nearer the
+        /// middle.
         /// </summary>
         static void Terminals()
         {
             var contents = TerminalContents.Index().contents;
-            var triggers = GameObject.Find("Triggers");
-            for (int side = -1; side <= 1; side += 2)
+            for (int i = 0; i < 2; i++)
             {
-                var content = contents[side > 0 ? 0 : 1];
-                var trigger = Logo.Child(triggers, content.name);
-                trigger.transform.position = new Vector3(4f * side, 0f);
-                trigger.AddComponent<BoxCollider2D>().isTrigger = true;
-                var sensor = trigger.AddComponent<SensorColliderDetects>();
-                sensor.detectionMode = SensorColliderDetects.DetectMode.GameCharacterTeam;
-                sensor.idToDetect = "Player";
-                var effect = trigger.AddComponent<EffectOpenTerminal>();
-                effect.terminalContent = content;
-                effect.transitionId = content.name;
-                effect.lookRight = side < 0;
-                effect.positionToSpawn = Logo.Child(trigger, "Spawner").transform;
-                effect.positionToSpawn.localPosition = new Vector3(-1.5f * side, 0f);
-                var causeAndEffect = trigger.AddComponent<CauseAndEffect>();
-                causeAndEffect.id = content.name;
-                causeAndEffect.mySensors = new Sensor[] { sensor };
-                causeAndEffect.effects = new Effect[] { effect };
+                float side = i == 0 ? 1f : -1f;
+                var content = contents[i];
+                var area = Zones.Area(content.name + "Area", new Vector2(3f * side, -6.5f), Vector2.one);
+                var terminal = Zones.Effect<EffectOpenTerminal>(Zones.Cause(content.name, area));
+                terminal.terminalContent = content;
+                terminal.transitionId = content.name;
+                terminal.lookRight = side < 0;
+                terminal.positionToSpawn = Child(terminal.gameObject, "Spawn").transform;
+                terminal.positionToSpawn.position = new Vector2(1.5f * side, -6.5f);
             }
         }
     }
