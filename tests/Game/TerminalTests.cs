@@ -187,7 +187,7 @@ namespace Tests.Game
         public void TheLabyrinthProgramsCallbackGoesBackWithTheOpenedDoorPart()
         {
             NewGame();
-            Management.Load("Terminal", new ChangeSceneParameters { stringValue = "LabyrinthTerminal" }, "RastRoomTerminal", Management.TransitionType.None);
+            Management.Load("Terminal", new ChangeSceneParameters { stringValue = "LabyrinthTerminal04" }, "RastRoomTerminal", Management.TransitionType.None);
             EngineLoop.Seconds(4f);
             Assert.Equal("MainScreen", Terminal.currentStateName);
             OpenFile(0);

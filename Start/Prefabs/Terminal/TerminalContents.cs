@@ -12,17 +12,19 @@ namespace Start.Prefabs.Terminal
     /// The terminal content index and its contents, the ScriptableObjects a built game holds:
     /// "RastRoomTerminal" (locked, hacked without a time limit; two emails; an image, a video, a
     /// news file, a program and the hacking game), "StorageTerminal" (locked, hacked against 10
-    /// seconds; no emails, no files) and "LabyrinthTerminal" (open; the program that opens a part
-    /// of the labyrinth's big door). Their texts are in StreamingAssets ENG_&lt;content name&gt;.json.
+    /// seconds; no emails, no files) and the labyrinth's "LabyrinthTerminal01" to "04" (open; the
+    /// program that sets the terminal's story step "terminal_labyrinth_0N" to 2 and goes back to
+    /// open that part of the labyrinth's big door). Their texts are in StreamingAssets
+    /// ENG_Terminal_Content.json and ENG_&lt;content name&gt;.json.
     /// </summary>
     public static class TerminalContents
     {
-        public const string RastRoom = "RastRoomTerminal", Storage = "StorageTerminal", Labyrinth = "LabyrinthTerminal";
+        public const string RastRoom = "RastRoomTerminal", Storage = "StorageTerminal";
 
         public static TerminalContentIndex Index()
         {
             var index = ScriptableObject.CreateInstance<TerminalContentIndex>();
-            index.contents = new[] { RastRoomTerminal(), StorageTerminal(), LabyrinthTerminal() };
+            index.contents = new[] { RastRoomTerminal(), StorageTerminal(), LabyrinthTerminal(1), LabyrinthTerminal(2), LabyrinthTerminal(3), LabyrinthTerminal(4) };
             return index;
         }
 
@@ -54,10 +56,10 @@ namespace Start.Prefabs.Terminal
             return content;
         }
 
-        static TerminalContent LabyrinthTerminal()
+        static TerminalContent LabyrinthTerminal(int number)
         {
-            var content = Content(Labyrinth, Hacking(false, 0));
-            var program = File(FileType.Executable, "labyrinth_file_door", Event(0, "terminal_labyrinth_04", 2));
+            var content = Content("LabyrinthTerminal0" + number, Hacking(false, 0));
+            var program = File(FileType.Executable, "labyrinth_file_door", Event(0, "terminal_labyrinth_0" + number, 2));
             program.strParam = "labyrinth_door_part_opened";
             program.fileCallbacks = ScriptableObject.CreateInstance<OpenBigDoorPart>();
             content.files = new[] { program };
