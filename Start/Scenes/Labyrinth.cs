@@ -46,7 +46,9 @@ namespace Start.Scenes
         static void Build()
         {
             Child(GameObject.Find("CameraGroup/CameraStatesManager/States"), "Managed").AddComponent<Game.Scripts.Camera.StateMachine.Managed>();
-            Child(new GameObject("Scenario"), "FreeCameraLimits").AddComponent<StaticLimits>();
+            var limits = Child(new GameObject("Scenario"), "FreeCameraLimits");
+            foreach (var side in new[] { "Left", "Right", "Top", "Bottom" }) Child(limits, side);
+            limits.AddComponent<StaticLimits>();
             var enterCombat = Zones.Cause("EnterCombat");
             Zones.Effect<EffectGameDirectorChangeState>(enterCombat).targetState = EffectGameDirectorChangeState.DirectorStates.CombatState;
             enterCombat.autoDisableAfterEffect = true;
