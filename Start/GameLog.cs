@@ -15,8 +15,9 @@ namespace Start
     /// GamePropertiesInitializer reads them back, whenever they change; each state machine's
     /// current state when it changes; the game's events that the jobs raise; in exploration, where
     /// the director placed the player, where the camera settles and the story objects shown; the
-    /// texts the terminal and the notifications show; and each file the game saves under Saves/
-    /// when it changes.
+    /// texts the terminal and the notifications show; the labyrinth's rooms entered, its map and
+    /// the bars its doors and terminals fill; and each file the game saves under Saves/ when it
+    /// changes.
     /// </summary>
     public class GameLog : MonoBehaviour
     {
@@ -89,7 +90,23 @@ namespace Start
             }
             Texts();
             Saves();
+            Labyrinth();
             Exploration();
+        }
+
+        string _room;
+        bool _map;
+
+        /// <summary>In the labyrinth: each room the player enters, and the map shown or hidden.</summary>
+        void Labyrinth()
+        {
+            var rooms = FindObjectOfType<Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.RoomSystem>();
+            string room = rooms != null && rooms.ActiveRoom ? rooms.ActiveRoom.name : null;
+            if (room != null && room != _room) System.Console.WriteLine("[Start] labyrinth room " + room + ", the player at " + SelectorsManager.Player.transform.position);
+            _room = room;
+            var map = FindObjectOfType<Game.Scenario.UberCity.Airs.Combat.Labyrinth.Map.LabyrinthMap>(true);
+            if (map != null && map.IsVisible != _map) System.Console.WriteLine("[Start] labyrinth map " + (map.IsVisible ? "shown" : "hidden"));
+            _map = map != null && map.IsVisible;
         }
 
         /// <summary>Prints each text of the terminal's screen and of the notifications as it shows or changes.</summary>
@@ -98,7 +115,8 @@ namespace Start
             var shown = new Dictionary<TMPro.TMP_Text, string>();
             foreach (var text in FindObjectsOfType<TMPro.TMP_Text>())
             {
-                string where = text.GetComponentInParent<Assets.Game.Terminal.Terminal>() ? "terminal " : text.GetComponentInParent<Game.Notifications.NotificationsManager>() ? "notification " : null;
+                string where = text.GetComponentInParent<Assets.Game.Terminal.Terminal>() ? "terminal " : text.GetComponentInParent<Game.Notifications.NotificationsManager>() ? "notification "
+                    : text.GetComponentInParent<Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.RoomSystem>() ? "labyrinth " + text.transform.parent.parent.parent.name + " " : null;
                 if (where == null || !text.isActiveAndEnabled || text.text == "") continue;
                 shown[text] = text.text;
                 if (!_texts.TryGetValue(text, out var last) || last != text.text)
