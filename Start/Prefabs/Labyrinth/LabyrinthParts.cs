@@ -56,11 +56,11 @@ namespace Start.Prefabs.Labyrinth
             return component;
         }
 
-        /// <summary>A terminal at the top of the room: standing at it opens the content's terminal.</summary>
+        /// <summary>A terminal in the middle of the room, 1 above its doors' row: standing at it opens the content's terminal.</summary>
         public static LabyrinthComputerInteractiveElement Computer(Room room, TerminalContent content, LabyrinthSystem system)
         {
             var computer = Child(room.gameObject, "Computer");
-            computer.transform.localPosition = new Vector3(0f, 3f);
+            computer.transform.localPosition = new Vector3(0f, -1f);
             HoldToUse(computer);
             var effect = computer.AddComponent<EffectOpenTerminal>();
             effect.terminalContent = content;
