@@ -49,9 +49,6 @@ namespace Start.Scenes
             var limits = Child(new GameObject("Scenario"), "FreeCameraLimits");
             foreach (var side in new[] { "Left", "Right", "Top", "Bottom" }) Child(limits, side);
             limits.AddComponent<StaticLimits>();
-            var enterCombat = Zones.Cause("EnterCombat");
-            Zones.Effect<EffectGameDirectorChangeState>(enterCombat).targetState = EffectGameDirectorChangeState.DirectorStates.CombatState;
-            enterCombat.autoDisableAfterEffect = true;
 
             var labyrinth = new GameObject("LabyrinthSystem");
             var roomSystem = labyrinth.AddComponent<RoomSystem>();
@@ -139,7 +136,7 @@ namespace Start.Scenes
         static CentralRoomCustomBehaviour Central(Room room)
         {
             var bossDoor = Child(Child(room.gameObject, "Doors"), "Boss_Door");
-            bossDoor.transform.localPosition = new Vector3(0f, 5f);
+            bossDoor.transform.localPosition = new Vector3(0f, -1f);
             var closed = Child(bossDoor, "ClosedDoor");
             closed.AddComponent<SpriteRenderer>();
             var open = Rast.Animations("Open");
