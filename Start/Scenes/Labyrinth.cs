@@ -106,7 +106,7 @@ namespace Start.Scenes
             behaviour.lastRowTrigger = Child(room.gameObject, "LastRow").AddComponent<TriggerEmitter>();
         }
 
-        /// <summary>Room39: the conveyor belts' room, whose mines spawn at its right side until the player passes its limit.</summary>
+        /// <summary>Room39: the conveyor belts' room, whose mines spawn at its right side until the player passes its limit, and the feet that set them off, out of the player's way.</summary>
         static void Room39(Room room, RoomSystem roomSystem)
         {
             var elements = Child(room.gameObject, "Elements");
@@ -122,7 +122,7 @@ namespace Start.Scenes
             var behaviour = room.gameObject.AddComponent<Room39CustomBehaviour>();
             behaviour.minesSpawnPoints = new[] { Point(room.gameObject, "MinesSpawn", 15f, -5f) };
             behaviour.limitPointToNotSpawnMines = Point(room.gameObject, "MinesLimit", -10f, 0f);
-            var exploder = Child(room.gameObject, "MinesExploder");
+            var exploder = Point(room.gameObject, "MinesExploder", -15f, 8f).gameObject;
             exploder.AddComponent<BoxCollider2D>().isTrigger = true;
             behaviour.minesExploder = exploder.AddComponent<Feet>();
             behaviour.roomSystem = roomSystem;
