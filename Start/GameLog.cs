@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ElreZo.StateMachine;
 using Game.Initialization;
 using Game.Player;
@@ -14,10 +15,12 @@ namespace Start
     /// after each frame: each scene loaded; the volumes, vsync and full screen as
     /// GamePropertiesInitializer reads them back, whenever they change; each state machine's
     /// current state when it changes; the game's events that the jobs raise; in exploration, where
-    /// the director placed the player, where the camera settles and the story objects shown; the
-    /// texts the terminal and the notifications show; the labyrinth's rooms entered, its map and
-    /// the bars its doors and terminals fill; and each file the game saves under Saves/ when it
-    /// changes.
+    /// the director placed the player, where the camera settles, the story objects shown, what the
+    /// exploration UI shows, the actions of each story action node run, what the player holds and
+    /// the item the open inventory shows; the bike map's destinations and the bike fight's rider;
+    /// the texts the terminal and the notifications show; the labyrinth's rooms entered, its map
+    /// and the bars its doors and terminals fill; and each file the game saves under Saves/ when
+    /// it changes.
     /// </summary>
     public class GameLog : MonoBehaviour
     {
@@ -27,12 +30,14 @@ namespace Start
         {
             "Story_Step_Updated", "Inventory_Opened", "Inventory_Closed", "Player_Pick_An_Item", "CameraPositionSensor",
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
-            "Terminal:Loaded", "Terminal_News_Opened",
+            "BIKER_NPC_HURT", "BIKER_NPC_DEAD", "Terminal:Loaded", "Terminal_News_Opened",
         };
 
         string _settings;
         bool _listening;
         string _walk;
+        string _bike;
+        string _inventory;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
         Dictionary<TMPro.TMP_Text, string> _texts = new Dictionary<TMPro.TMP_Text, string>();
         readonly Dictionary<string, string> _saves = new Dictionary<string, string>();
@@ -45,8 +50,18 @@ namespace Start
             DontDestroyOnLoad(new GameObject("GameLog").AddComponent<GameLog>().gameObject);
         }
 
-        void Awake() { SceneManager.sceneLoaded += Loaded; }
-        void OnDestroy() { SceneManager.sceneLoaded -= Loaded; }
+        void Awake()
+        {
+            SceneManager.sceneLoaded += Loaded;
+            StoryNodesEventManager.StartListening("ExecutedActionNode", Actions);
+        }
+
+        void OnDestroy()
+        {
+            SceneManager.sceneLoaded -= Loaded;
+            StoryNodesEventManager.StopListening("ExecutedActionNode", Actions);
+        }
+
         void Loaded(Scene scene, LoadSceneMode mode)
         {
             System.Console.WriteLine("[Start] scene loaded: " + scene.name);
@@ -59,6 +74,7 @@ namespace Start
         static void Raised(Outriders.Events.Event e)
         {
             string data = e.data == null ? "" : e.data is Object o ? " " + o.name : " " + JsonUtility.ToJson(e.data);
+            if (e.data is GameCharacter character) data += " life " + character.GetCurrentLife();
             System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? " " + e.data : data));
         }
 
@@ -80,6 +96,7 @@ namespace Start
             string walk = walker == null || !walker.IsMoving ? "stands" : walker.IsRunning ? "runs" : "walks";
             if (walker != null && walk != _walk) System.Console.WriteLine("[Start] the player " + walk + " at " + SelectorsManager.Player.transform.position);
             _walk = walker == null ? null : walk;
+            Inventory();
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;
@@ -91,9 +108,10 @@ namespace Start
             Texts();
             Saves();
             Labyrinth();
-            Exploration();
+            Placement();
+            Bike();
+            Interaction();
         }
-
         string _room;
         bool _map;
 
@@ -143,6 +161,7 @@ namespace Start
             }
         }
 
+
         bool _placed;
         string _cameraState;
         Vector3 _camera;
@@ -154,7 +173,7 @@ namespace Start
         /// group's position once it has held still for 10 frames after moving or after a camera
         /// state change; each story object shown or hidden.
         /// </summary>
-        void Exploration()
+        void Placement()
         {
             if (!_placed)
             {
@@ -183,6 +202,89 @@ namespace Start
                 _shown[storyObject.myObject] = shown;
                 System.Console.WriteLine("[Start] story object " + storyObject.myObject.name + (shown ? " shown" : " hidden"));
             }
+        }
+
+        /// <summary>Prints what the player holds when it changes, and the item the open inventory shows (its title and description).</summary>
+        void Inventory()
+        {
+            var held = InventoryManager.GetCurrentInventory()?.current_objects;
+            var ui = FindObjectOfType<InventoryElementsUI>();
+            var selected = ui == null ? null : ui.GetCurrentSelected();
+            string inventory = ui == null || held == null ? null : "holds " + (held.Count == 0 ? "nothing" : string.Join(", ", held.Select(o => o.id + " x" + o.amount)));
+            if (selected != null)
+            {
+                var detail = ui.transform.Find("ParentElementsUI/ObjectsGroup/ObjectDetail");
+                inventory += "; shows " + detail.Find("Title").GetComponent<TMPro.TMP_Text>().text + ": " + detail.Find("Description").GetComponent<TMPro.TMP_Text>().text;
+            }
+            if (inventory != null && inventory != _inventory) System.Console.WriteLine("[Start] inventory " + inventory);
+            _inventory = inventory;
+        }
+
+        readonly Dictionary<InteractionIcon, string> _icons = new Dictionary<InteractionIcon, string>();
+        readonly HashSet<CommentText> _comments = new HashSet<CommentText>();
+        string _menu, _line, _choice, _interaction;
+
+        /// <summary>
+        /// What the exploration UI shows, when it changes: each element's icon (seen, or detected
+        /// with its label), the interaction menu and the actions it offers, where the player's walk
+        /// to a talk position ends, each line of a conversation with its speaker, the options of a
+        /// choice (grey when already taken) and each comment.
+        /// </summary>
+        void Interaction()
+        {
+            foreach (var icon in FindObjectsOfType<InteractionIcon>())
+            {
+                string state = !icon.iconImage.enabled ? "hidden" : icon.iconImage.color == Color.yellow ? "detected, label \"" + icon.text.text + "\"" : "seen";
+                if ((_icons.TryGetValue(icon, out var last) ? last : "hidden") == state) continue;
+                _icons[icon] = state;
+                var element = FindObjectsOfType<InteractiveElement>().OrderBy(e => Vector3.Distance(e.transform.Find(e.parentUIObject).position, icon.transform.position)).FirstOrDefault();
+                System.Console.WriteLine("[Start] the icon of " + element?.id + ": " + state);
+            }
+            var ui = SelectorsManager.InteractionElementsUI;
+            string menu = ui == null || !ui.parentElementsUI.activeInHierarchy ? "closed" : "open: " + string.Join(", ",
+                new[] { ("L look", ui.GetLookAtIcon()), ("F touch", ui.GetTouchIcon()), ("T talk", ui.GetTalkIcon()) }
+                    .Where(a => a.Item2.GetComponent<UnityEngine.UI.Image>().color.a == 1f).Select(a => a.Item1)) + ", Escape close";
+            if (menu != (_menu ?? "closed")) System.Console.WriteLine("[Start] the interaction menu is " + menu);
+            _menu = menu;
+            var interaction = FindObjectOfType<BasicinteractionStateMachine>()?.currentStateName;
+            if (_interaction == "BasicInteractionAutoMoveState" && interaction != _interaction)
+                System.Console.WriteLine("[Start] the player walked to " + SelectorsManager.Player.transform.position);
+            _interaction = interaction;
+            var conversation = SelectorsManager.ConversationElementsUI;
+            string line = conversation == null || !conversation.parentElementsUI.activeInHierarchy || conversation.conversationText.text == "" ? "" : conversation.speakerText.text + ": " + conversation.conversationText.text;
+            if (line != "" && line != _line) System.Console.WriteLine("[Start] " + line);
+            _line = line;
+            var choice = SelectorsManager.ChoiceElementsUI;
+            string options = choice == null || !choice.transform.Find("ParentElementsUI").gameObject.activeInHierarchy ? "" : string.Join(", ", choice.options
+                .Where(o => o.text != "").Select((o, i) => (i + 1) + " \"" + o.text + "\"" + (o.color == Color.grey ? " (taken)" : "")));
+            if (options != "" && options != _choice) System.Console.WriteLine("[Start] choice: " + options);
+            _choice = options;
+            foreach (var comment in FindObjectsOfType<CommentText>())
+                if (_comments.Add(comment)) System.Console.WriteLine("[Start] comment: " + comment.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        }
+
+        /// <summary>Prints the actions of each story action node run (the game's functions and the variables it sets).</summary>
+        static void Actions(StoryNodesEvent e)
+        {
+            var actions = (List<StoryNodesTool.StoryNodeAction>)e.eventInfo;
+            System.Console.WriteLine("[Start] story actions: " + string.Join(", ", actions.Select(a => a.variableName + " " + a.variableValue.Trim('"'))));
+        }
+
+        /// <summary>The bike map's shown destinations and the title of the selected one; the bike fight's rider riding, speeding or still.</summary>
+        void Bike()
+        {
+            string bike = null;
+            var map = FindObjectOfType<BikeMapElementsUI>();
+            if (map != null && map.parentElementsUI != null && map.parentElementsUI.activeSelf)
+            {
+                var shown = System.Array.ConvertAll(map.GetComponentsInChildren<UnityEngine.UI.Button>(), b => b.name);
+                bike = "the bike map shows " + string.Join(", ", shown) + "; at " + map.locationInfo.text;
+            }
+            var rider = FindObjectOfType<BikeFightMovement>();
+            var body = rider != null && rider.isActiveAndEnabled ? SelectorsManager.Player.RigidBody2D : null;
+            if (body != null) bike = "the rider " + (body.velocity == Vector2.zero ? "holds" : rider.IsRunning ? "speeds" : "rides");
+            if (bike != null && bike != _bike) System.Console.WriteLine("[Start] " + bike + (body != null ? " at " + body.transform.position : ""));
+            _bike = bike;
         }
     }
 }
