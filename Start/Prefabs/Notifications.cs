@@ -14,7 +14,7 @@ namespace Start.Prefabs
     /// </summary>
     public static class Notifications
     {
-        public static void Build()
+        public static GameObject Build()
         {
             var ui = new GameObject("NotificationsUI");
             ui.AddComponent<Canvas>();
@@ -35,6 +35,7 @@ namespace Start.Prefabs
                 notification.AddComponent<MinorNotification>();
             }
             ui.AddComponent<NotificationsManager>();
+            return ui;
         }
     }
 }

@@ -49,7 +49,8 @@ namespace Start.Prefabs.Terminal
 
             var machine = terminal.AddComponent<TerminalMachine>();
             machine.contentIndex = index;
-            machine.NotificationsUIPrefab = NotificationsUI.Prefab();
+            machine.NotificationsUIPrefab = Notifications.Build();
+            EngineLoop.AddResource("NotificationsUI", machine.NotificationsUIPrefab);
             return machine;
         }
 
