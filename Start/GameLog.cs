@@ -17,7 +17,10 @@ namespace Start
     /// current state when it changes; the game's events that the jobs raise; in exploration, where
     /// the director placed the player, where the camera settles, the story objects shown, what the
     /// exploration UI shows, the actions of each story action node run, what the player holds and
-    /// the item the open inventory shows; and the bike map's destinations and the bike fight's rider.
+    /// the item the open inventory shows; the bike map's destinations and the bike fight's rider;
+    /// the texts the terminal and the notifications show; the labyrinth's rooms entered, its map
+    /// and the bars its doors and terminals fill; and each file the game saves under Saves/ when
+    /// it changes.
     /// </summary>
     public class GameLog : MonoBehaviour
     {
@@ -27,7 +30,7 @@ namespace Start
         {
             "Story_Step_Updated", "Inventory_Opened", "Inventory_Closed", "Player_Pick_An_Item", "CameraPositionSensor",
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
-            "BIKER_NPC_HURT", "BIKER_NPC_DEAD",
+            "BIKER_NPC_HURT", "BIKER_NPC_DEAD", "Terminal:Loaded", "Terminal_News_Opened",
             "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
             "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
         };
@@ -41,6 +44,9 @@ namespace Start
         readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
         string _hud, _hudLastFrame;
         int _hudSteadyFrames;
+        Dictionary<TMPro.TMP_Text, string> _texts = new Dictionary<TMPro.TMP_Text, string>();
+        readonly Dictionary<string, string> _saves = new Dictionary<string, string>();
+        bool _saving;
 
         /// <summary>Adds the log to the scene being built, once: it survives scene loads.</summary>
         public static void Follow()
@@ -120,6 +126,7 @@ namespace Start
             if (!_listening)
             {
                 foreach (var key in Events) EventQueue.instance.AddListener(key, Raised, true);
+                EventQueue.instance.AddListener(Game.Save.GameSaver<object>.BEFORE_SAVE_EVENT, Saving, true);
                 _listening = true;
             }
             var walker = FindObjectOfType<PlayerMovementXY>();
@@ -149,10 +156,62 @@ namespace Start
                 var npc = machine.GetComponentInParent<NonPlayableCharacters.NpcFSM>(true);
                 System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : "") + machine.name + ": " + state);
             }
+            Texts();
+            Saves();
+            Labyrinth();
             Placement();
             Bike();
             Interaction();
         }
+        string _room;
+        bool _map;
+
+        /// <summary>In the labyrinth: each room the player enters, and the map shown or hidden.</summary>
+        void Labyrinth()
+        {
+            var rooms = FindObjectOfType<Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.RoomSystem>();
+            string room = rooms != null && rooms.ActiveRoom ? rooms.ActiveRoom.name : null;
+            if (room != null && room != _room) System.Console.WriteLine("[Start] labyrinth room " + room + ", the player at " + SelectorsManager.Player.transform.position);
+            _room = room;
+            var map = FindObjectOfType<Game.Scenario.UberCity.Airs.Combat.Labyrinth.Map.LabyrinthMap>(true);
+            if (map != null && map.IsVisible != _map) System.Console.WriteLine("[Start] labyrinth map " + (map.IsVisible ? "shown" : "hidden"));
+            _map = map != null && map.IsVisible;
+        }
+
+        /// <summary>Prints each text of the terminal's screen and of the notifications as it shows or changes.</summary>
+        void Texts()
+        {
+            var shown = new Dictionary<TMPro.TMP_Text, string>();
+            foreach (var text in FindObjectsOfType<TMPro.TMP_Text>())
+            {
+                string where = text.GetComponentInParent<Assets.Game.Terminal.Terminal>() ? "terminal " : text.GetComponentInParent<Game.Notifications.NotificationsManager>() ? "notification "
+                    : text.GetComponentInParent<Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.RoomSystem>() ? "labyrinth " + text.transform.parent.parent.parent.name + " " : null;
+                if (where == null || !text.isActiveAndEnabled || text.text == "") continue;
+                shown[text] = text.text;
+                if (!_texts.TryGetValue(text, out var last) || last != text.text)
+                    System.Console.WriteLine("[Start] " + where + text.transform.parent.name + "/" + text.name + ": " + text.text);
+            }
+            _texts = shown;
+        }
+
+        void Saving(Outriders.Events.Event e) { _saving = true; }
+
+        /// <summary>After the game saves, prints each saved file under Saves/ whose content changed.</summary>
+        void Saves()
+        {
+            if (!_saving) return;
+            _saving = false;
+            string folder = Game.Save.GameSaver<object>.GetSavesFolderPath, persistent = System.IO.Path.GetDirectoryName(folder);
+            foreach (var file in System.IO.Directory.GetFiles(folder, "*.dat", System.IO.SearchOption.AllDirectories))
+            {
+                string path = System.IO.Path.GetRelativePath(persistent, file).Replace('\\', '/');
+                string content = Services.Files.FileService.File.BinaryRead(path);
+                if (_saves.TryGetValue(path, out var last) && last == content) continue;
+                _saves[path] = content;
+                System.Console.WriteLine("[Start] saved " + path + " " + content);
+            }
+        }
+
 
         bool _placed;
         string _cameraState;
