@@ -86,6 +86,28 @@ namespace Start
             return text;
         }
 
+        /// <summary>A boss's machines are named after the boss ("RussianBoss/Charge"); others go unnamed.</summary>
+        static string Boss(StateMachineMB machine)
+        {
+            var boss = machine.GetComponentInParent<Game.Characters.RussianBoss.RussianBossFSM>(true);
+            return boss != null && boss != machine ? boss.name + "/" : "";
+        }
+
+        readonly Dictionary<string, (string shown, string seen, int frames)> _bossBars = new Dictionary<string, (string, string, int)>();
+
+        /// <summary>Each boss's life bar, once it has stopped moving after a hit.</summary>
+        void Bosses()
+        {
+            foreach (var boss in FindObjectsOfType<Game.Characters.RussianBoss.RussianBossElements>())
+            {
+                string fill = boss.transform.Find("UI/Canvas/Elements/Bar").GetComponent<UnityEngine.UI.Image>().fillAmount.ToString("0.00");
+                var (shown, seen, frames) = _bossBars.TryGetValue(boss.name, out var bar) ? bar : (fill, fill, 0);
+                frames = fill == seen ? frames + 1 : 0;
+                if (frames == 8 && fill != shown) System.Console.WriteLine("[Start] " + boss.name + "'s life bar: " + (shown = fill));
+                _bossBars[boss.name] = (shown, fill, frames);
+            }
+        }
+
         void LateUpdate()
         {
             string settings = "";
@@ -115,6 +137,7 @@ namespace Start
                     System.Console.WriteLine("[Start] " + character.name + "'s life: " + life + "/" + character.GetMaxLife() + " at " + character.transform.position);
                 _lives[character] = life;
             }
+            Bosses();
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;
@@ -123,7 +146,7 @@ namespace Start
                 _states[machine] = state;
                 // An enemy's machines are named after it, since every enemy has its "Combat".
                 var npc = machine.GetComponentInParent<NonPlayableCharacters.NpcFSM>(true);
-                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : "") + machine.name + ": " + state);
+                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : Boss(machine)) + machine.name + ": " + state);
             }
         }
     }

@@ -1,14 +1,12 @@
 using Start.Prefabs;
 using Start.Prefabs.Bosses;
 using UnityEngine;
-using static Start.Scenes.Logo;
 
 namespace Start.Scenes
 {
     /// <summary>
-    /// The Russian boss's fight: the combat scene's root, the player and the boss with its
-    /// minions; the boss's death turns on "OnRussianBossDeath", which puts the director back in
-    /// exploration.
+    /// The Russian boss's fight: the combat scene's root, the player, and the boss with its
+    /// minions and surroundings.
     /// </summary>
     public static class RussianBossCombat
     {
@@ -22,13 +20,7 @@ namespace Start.Scenes
                 CombatPools.Build();
                 CombatHud.Build();
                 RussianBoss.Build(new Vector3(4f, 0f));
-                var end = Child(GameObject.Find("Triggers"), "OnRussianBossDeath");
-                end.SetActive(false);
-                var causeAndEffect = end.AddComponent<CauseAndEffect>();
-                causeAndEffect.id = "OnRussianBossDeath";
-                causeAndEffect.mySensors = new Sensor[0];
-                causeAndEffect.autoDisableAfterEffect = true;
-                causeAndEffect.effects = new Effect[] { end.AddComponent<EffectGameDirectorChangeState>() };
+                RussianBoss.Surroundings();
             });
         }
     }

@@ -11,7 +11,6 @@ using Game.Combat.Common;
 using WaitExactTimeAndChangeState = Game.Combat.Common.States.WaitExactTimeAndChangeState;
 using ChangeStateOnAnimationFinish = Game.Combat.Player.States.ChangeStateOnAnimationFinish;
 using Game.Scripts.Components.SpriteAnimations;
-using Game.Scripts.Components.Sprites;
 using UnityEngine;
 using UnityEngine.UI;
 using static Start.Scenes.Logo;
@@ -44,7 +43,7 @@ namespace Start.Prefabs.Bosses
                 Clips.Loop("TakeOutArmAttempt", 4), Clips.Once("DamageFront", 2), Clips.Once("DamageBack", 2), Clips.Once("TakeOutArm", 6),
                 Clips.Once("EnergyPunch", 6, (3, "MeleeAttack", true)), Clips.Once("Laugh", 12), Clips.Once("Death", 12));
             var sprite = Child(boss, "Sprite");
-            var renderer = RastFighting.Renderer(sprite);
+            RastFighting.Renderer(sprite);
             sprite.AddComponent<SpriteAnimator>().collection = clips;
             sprite.AddComponent<ZIndexSingle>();
             RastFighting.HurtBox(sprite, new Vector2(2f, 3.6f)).team = Team.Enemy;
@@ -52,10 +51,7 @@ namespace Start.Prefabs.Bosses
             RastFighting.HitBox(boxes, "HitGround", new Vector2(0f, 1f), new Vector2(4f, 2f));
             RastFighting.HitBox(boxes, "MeleeAttack", new Vector2(2f, 1.5f), new Vector2(3f, 2f));
             Child(sprite, "Feet");
-            var shadow = Child(boss, "Shadow");
-            RastFighting.Renderer(shadow);
-            shadow.AddComponent<CombatShadow>();
-            shadow.AddComponent<ReflectMimetizerSpriteRenderer>().parentSprite = renderer;
+            RastFighting.Renderer(Child(boss, "Shadow")).gameObject.AddComponent<CombatShadow>();
 
             var states = Child(boss, "States");
             Child(states, "Exploration");
@@ -69,7 +65,12 @@ namespace Start.Prefabs.Bosses
             Child(elements, "Bar").AddComponent<Image>();
             Child(elements, "Fill").AddComponent<Image>();
             var enemies = Child(root, "Enemies");
-            for (int i = 0; i < minions; i++) Bully.Build(Vector3.zero).transform.SetParent(enemies.transform);
+            for (int i = 0; i < minions; i++)
+            {
+                var minion = Bully.Build(Vector3.zero);
+                minion.name = "Minion" + (i + 1);
+                minion.transform.SetParent(enemies.transform);
+            }
             var bullets = Child(root, "Bullets");
             for (int i = 0; i < 5; i++) RainBullet(bullets, "Bullet" + i);
             var trails = Child(root, "Trails");
@@ -77,6 +78,24 @@ namespace Start.Prefabs.Bosses
             Wave(root);
             Effect(root, "HitWaveBaseEffect");
             return root.AddComponent<RussianBossElements>();
+        }
+
+        /// <summary>
+        /// What the boss's scene adds around it: the main camera's blink that the hit wave flashes,
+        /// and "OnRussianBossDeath", which the death turns on: it puts the director back in exploration.
+        /// </summary>
+        public static void Surroundings()
+        {
+            var blink = GameObject.Find("CameraGroup/Main Camera").AddComponent<BlinkCamera>();
+            blink.BlinkMaterial = new Material(Shader.Find("Sprites/Default"));
+            blink.enabled = false;
+            var end = Child(GameObject.Find("Triggers"), "OnRussianBossDeath");
+            end.SetActive(false);
+            var causeAndEffect = end.AddComponent<CauseAndEffect>();
+            causeAndEffect.id = "OnRussianBossDeath";
+            causeAndEffect.mySensors = new Sensor[0];
+            causeAndEffect.autoDisableAfterEffect = true;
+            causeAndEffect.effects = new Effect[] { end.AddComponent<EffectGameDirectorChangeState>() };
         }
 
         /// <summary>The combat machine and its states, each going on as the boss's scene sets it.</summary>
@@ -176,8 +195,10 @@ namespace Start.Prefabs.Bosses
             hitBox.size = new Vector2(2f, 1.5f);
             Child(bullet, "Line").AddComponent<LineRenderer>();
             var states = Child(bullet, "States");
-            Child(states, "GoingDown").AddComponent<BulletRainStates.GoingDown>();
-            Child(states, "Exploding").AddComponent<BulletRainStates.Exploding>();
+            var goingDown = Child(states, "GoingDown").AddComponent<BulletRainStates.GoingDown>();
+            goingDown.spawnTargetSound = new AK.Wwise.Event("SFX_Russian_Bullet_Target");
+            goingDown.whooshSound = new AK.Wwise.Event("SFX_Whoosh");
+            Child(states, "Exploding").AddComponent<BulletRainStates.Exploding>().explosionSound = new AK.Wwise.Event("SFX_Explosion");
             bullet.AddComponent<Bullet>();
         }
 
@@ -190,7 +211,7 @@ namespace Start.Prefabs.Bosses
             wave.GetComponent<SpriteAnimator>().playAnimationOnStart = "Wave";
             var box = RastFighting.HitBox(Child(wave, "HitBoxes"), "HitBox", Vector2.zero, new Vector2(1.5f, 3f));
             box.gameObject.SetActive(true);
-            wave.AddComponent<Wave>().onHitSound = new AK.Wwise.Event();
+            wave.AddComponent<Wave>().onHitSound = new AK.Wwise.Event("SFX_Electric_Hit");
         }
 
         /// <summary>An effect that plays its clip once where the boss spawns it.</summary>
