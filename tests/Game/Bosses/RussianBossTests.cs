@@ -83,5 +83,28 @@ namespace Tests.Game.Bosses
             Assert.Equal("ExplorationState", Object.FindObjectOfType<PlayingStateMachine>().currentStateName);
             NoErrors();
         }
+    
+        [Fact]
+        public void TheHitWaveRunsAlongTheGroundAndHitsThePlayerInItsLine()
+        {
+            Fight();
+            Boss.SetCurrentState("HitWave");
+            var hitWave = Boss.GetState<global::ElreZo.StateMachine.StateMachineMB>("HitWave");
+            for (int frame = 0; frame < 300 && hitWave.currentStateName != "FiringWave"; frame++) EngineLoop.Frame();
+            Player.transform.position = new Vector3(-4f, Boss.transform.parent.parent.position.y);
+            Assert.Equal(new[] { "HitWave", "Laughing" }, RunUntil("Laughing", 3f));
+            Assert.Equal(90, Player.Character.GetCurrentLife());
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheMeleeAttackFollowsThePlayerAndPunches()
+        {
+            Fight();
+            Boss.SetCurrentState("MeleeAttack");
+            Assert.Equal(new[] { "MeleeAttack", "Laughing" }, RunUntil("Laughing", 4f));
+            Assert.Equal(90, Player.Character.GetCurrentLife());
+            NoErrors();
+        }
     }
 }
