@@ -31,7 +31,7 @@ namespace Start.Prefabs.Bosses
     /// </summary>
     public static class RussianBoss
     {
-        public static RussianBossElements Build(Vector3 position, int minions = 4)
+        public static RussianBossElements Build(Vector3 position)
         {
             LayerSettings.Define();
             var root = new GameObject("RussianBossCombat");
@@ -50,7 +50,6 @@ namespace Start.Prefabs.Bosses
             var boxes = Child(sprite, "HitBoxes");
             RastFighting.HitBox(boxes, "HitGround", new Vector2(0f, 1f), new Vector2(4f, 2f));
             RastFighting.HitBox(boxes, "MeleeAttack", new Vector2(2f, 1.5f), new Vector2(3f, 2f));
-            Child(sprite, "Feet");
             RastFighting.Renderer(Child(boss, "Shadow")).gameObject.AddComponent<CombatShadow>();
 
             var states = Child(boss, "States");
@@ -65,7 +64,7 @@ namespace Start.Prefabs.Bosses
             Child(elements, "Bar").AddComponent<Image>();
             Child(elements, "Fill").AddComponent<Image>();
             var enemies = Child(root, "Enemies");
-            for (int i = 0; i < minions; i++)
+            for (int i = 0; i < 4; i++)
             {
                 var minion = Bully.Build(Vector3.zero);
                 minion.name = "Minion" + (i + 1);
@@ -127,8 +126,9 @@ namespace Start.Prefabs.Bosses
             var melee = Child(states, RussianBossCombatFSM.States.MELEE_ATTACK);
             waitBeforeCharge.meleeAttackState = Gameplay.Nested<MeleeAttack>(melee);
             var meleeStates = Child(melee, "States");
-            Child(Child(meleeStates, "FollowingTarget"), "Feet");
-            meleeStates.transform.Find("FollowingTarget").gameObject.AddComponent<FollowingTarget>();
+            var following = Child(meleeStates, "FollowingTarget");
+            Child(following, "Feet");
+            following.AddComponent<FollowingTarget>();
             Child(meleeStates, "Attacking").AddComponent<Attacking>();
 
             var rain = Child(states, RussianBossCombatFSM.States.BULLET_RAIN);
