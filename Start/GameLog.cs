@@ -86,6 +86,20 @@ namespace Start
             return text;
         }
 
+        string _tutorial;
+
+        /// <summary>The combat tutorial's text as it changes: the step's label, or "check" once its objective is done.</summary>
+        void Tutorial()
+        {
+            var manager = FindObjectOfType<Game.CombatTutorial.VrTutorialManager>();
+            if (manager == null) return;
+            string text = manager.check.activeInHierarchy ? "check" : null;
+            foreach (var label in manager.GetComponentsInChildren<TMPro.TMP_Text>())
+                if (text == null && label.text != "") text = "\"" + label.text + "\"";
+            if (text != null && text != _tutorial) System.Console.WriteLine("[Start] tutorial: " + text);
+            _tutorial = text ?? _tutorial;
+        }
+
         void LateUpdate()
         {
             string settings = "";
@@ -108,6 +122,7 @@ namespace Start
             _hudSteadyFrames = hud == _hudLastFrame ? _hudSteadyFrames + 1 : 0;
             if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
             _hudLastFrame = hud;
+            Tutorial();
             foreach (var character in FindObjectsOfType<GameCharacter>())
             {
                 int life = character.GetCurrentLife();

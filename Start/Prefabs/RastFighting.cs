@@ -269,7 +269,7 @@ namespace Start.Prefabs
                 Clips.Once("Land", 2), Clips.Once("Hurt", 4), Clips.Once("Hurt_Electrocuted", 6), Clips.Once("Hurt_Fire", 6),
                 Clips.Once("FallDown", 6, (3, "Floor", true)), Clips.Once("GetUp", 4), Clips.Once("Death"), Clips.Once("DeathGore"),
                 Clips.Once("InTheGround", 4), Clips.Once("GrabAttempt", 4, (1, "Grab", true)), Clips.Once("Grab_Throw", 4, (2, "Throw", true)),
-                Clips.Once("Pick", 3), Clips.Once("Shot", 4), Clips.Once("SpecialAttack_StopMovement", 3),
+                Clips.Once("Pick", 3, (1, "Pick", true)), Clips.Once("Shot", 4), Clips.Once("SpecialAttack_StopMovement", 3),
                 Clips.Once("Attack_Jump_Hold", 3), Clips.Once("Released", 3),
                 Clips.Loop("HurtAirMoving", 2), Clips.Loop("HurtAirFalling", 2), Clips.Once("Hurt_Air", 3), Clips.Loop("Falling", 2),
                 Clips.Once("SpecialAttack_1", 4, (1, "Attack_1", true)), Clips.Once("SpecialAttack_2", 4, (0, "StartMovement", true)),

@@ -74,8 +74,8 @@ namespace NonPlayableCharacters.TutorialDroids
         /// </summary>
         public override void Resurrect()
         {
-            if (currentStateName == "Appearing") return;
-            GameCharacter.RestoreAllHealthPoints();
+            if (CombatFsm.currentStateName == "Appearing") return;
+            base.Resurrect();
             // The hologram type travels as an int in the bundle; Appearing reads it back with
             // GetInt and casts it to HologramType.
             CombatFsm.SetCurrentState("Appearing", DataBundle.Create()
