@@ -51,8 +51,14 @@ namespace Start
         static void Raised(Outriders.Events.Event e)
         {
             string data = e.data == null || e.data is Object ? "" : " " + JsonUtility.ToJson(e.data);
-            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data));
+            string line = "[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data);
+            // The tutorial keeps the special attack bar full each frame: its level is printed as it changes.
+            if (e.key == "Special_Attack_Charge_Changed" && line == _charge) return;
+            if (e.key == "Special_Attack_Charge_Changed") _charge = line;
+            System.Console.WriteLine(line);
         }
+
+        static string _charge;
 
         static string Hud()
         {

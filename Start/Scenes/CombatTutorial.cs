@@ -87,7 +87,7 @@ namespace Start.Scenes
             Pointer(Step<LifeBarStep>(steps, "LifeBar", ""));
             Pointer(Step<PresentSpecialAttack>(steps, "PresentSpecialAttack", ""));
             var ground = Step<PerformGroundSpecialAttack>(steps, "GroundSpecialAttack", "step_ground_special_attack");
-            ground.attackState = Melee("SpecialAttack/States/Attack3");
+            ground.attackState = Melee("SpecialAttack/States/Attack2");
             ground.spawnEnemyPositions = new[] { Point(ground, 0f) };
             var air = Step<PerformAirSpecialAttackStep>(steps, "AirSpecialAttack", "step_air_special_attack");
             air.attackState = Melee("SpecialAttackAir/States/Smash");
