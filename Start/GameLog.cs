@@ -106,6 +106,27 @@ namespace Start
             _tutorial = text ?? _tutorial;
         }
 
+        string _arena;
+
+        /// <summary>
+        /// The VR arena as it changes: the miniature selected (locked when its story step is not
+        /// reached, completed when saved so), the arena shown, and the labels on screen.
+        /// </summary>
+        void VrArena()
+        {
+            var machine = FindObjectOfType<Game.VrCombat.VrCombat>();
+            if (machine == null || !machine.isActiveAndEnabled) return;
+            string text = machine.SelectedScene ? "arena " + machine.SelectedScene.name + " shown" : "";
+            var selecting = machine.GetComponentInChildren<Game.VrCombat.SelectingScene>();
+            foreach (var miniature in selecting != null ? selecting.canvas.GetComponentsInChildren<Game.VrCombat.Scripts.Components.Miniature>() : new Game.VrCombat.Scripts.Components.Miniature[0])
+                if (miniature.transform.localScale.x > 1f)
+                    text += "arena " + miniature.name + " selected" + (miniature.IsSelectable ? "" : " (locked)") + (miniature.transform.Find("CompletedTick").gameObject.activeSelf ? " (completed)" : "");
+            foreach (var label in machine.GetComponentsInChildren<TMPro.TMP_Text>())
+                if (label.text != "") text += ", \"" + label.text + "\"";
+            if (text != _arena) System.Console.WriteLine("[Start] VR " + text);
+            _arena = text;
+        }
+
         void LateUpdate()
         {
             string settings = "";
@@ -129,6 +150,7 @@ namespace Start
             if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
             _hudLastFrame = hud;
             Tutorial();
+            VrArena();
             foreach (var character in FindObjectsOfType<GameCharacter>())
             {
                 int life = character.GetCurrentLife();

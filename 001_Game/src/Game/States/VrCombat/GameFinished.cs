@@ -129,10 +129,13 @@ namespace Game.States.VrCombat
 
         private void SaveState()
         {
+            // Keeps the saved best, as WaveDone does: a later run that fails neither lowers the
+            // waves passed nor clears the completed flag.
+            var sceneState = SaveOperation.LoadState(_director.SelectedScene.name);
             SaveOperation.Perform(
                     _director.SelectedScene.name,
-                    _director.CurrentWave,
-                    _director.IsScenarioCompleted);
+                    Mathf.Max(_director.WavesPassed, sceneState.wavesPassed),
+                    _director.IsScenarioCompleted || sceneState.completed);
         }
 
         private void UnblockAchievement()

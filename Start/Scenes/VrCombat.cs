@@ -1,0 +1,151 @@
+using Game.Combat.Common.Scripts.CombatCorridorFlow;
+using Game.GUIComponents.Menus.OptionsMenu;
+using Game.NonPlayableCharacters.Scripts.Combat.States;
+using Game.NonPlayableCharacters.Spawning;
+using Game.States.VrCombat;
+using Game.VrCombat;
+using Game.VrCombat.Components;
+using Game.VrCombat.Scripts.Components;
+using Game.VrCombat.States;
+using Game.VrCombat.States.FightingStates;
+using Start.Prefabs;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using static Start.Scenes.Logo;
+
+namespace Start.Scenes
+{
+    /// <summary>
+    /// The VR training arena: the combat scene's root, player, pools (bullies that run in) and HUD,
+    /// and the VrCombat machine with its states: selecting one of the four arenas (each unlocked
+    /// by a step of the "main" story line), showing and hiding its background, preparing, the
+    /// fight (fighting its waves, paused), each wave done and the game finished. Each arena's
+    /// "EnemySet" holds its waves of enemy definitions.
+    /// </summary>
+    public static class VrCombat
+    {
+        /// <summary>The arenas: name and the "main" story step that unlocks it, and its waves' sizes.</summary>
+        static readonly (string name, int step, int[] waves)[] arenas =
+        {
+            ("Desert", 0, new[] { 1, 1 }), ("ShimaiSisters", 0, new[] { 2 }), ("Airs", 3, new[] { 2 }), ("Vikings", 6, new[] { 3 }),
+        };
+
+        public static void Register()
+        {
+            EngineLoop.AddScene("VrCombat", () => Build());
+        }
+
+        public static Game.VrCombat.VrCombat Build()
+        {
+            Gameplay.Root();
+            Rast.Build(Vector3.zero);
+            Arena.Build(-20f, 20f, -6f, 6f);
+            var bully = Bully.Prefab();
+            Spawning(bully);
+            CombatPools.Build(bully);
+            var lifeBar = CombatHud.Build();
+            var pool = GameObject.Find("EnemyPools").transform.Find("BW_Bully").GetComponent<EZObjectPools.EZObjectPool>();
+
+            var go = new GameObject("VrCombat");
+            go.SetActive(false);
+            var states = Child(go, "States");
+            var selecting = Child(states, Game.VrCombat.VrCombat.States.SELECTING_SCENE).AddComponent<SelectingScene>();
+            Child(selecting.gameObject, "PlayerInitialPos").transform.position = new Vector3(-4f, 0f);
+            selecting.canvas = Child(selecting.gameObject, "Canvas").AddComponent<Canvas>();
+            selecting.notKnownSceneSprite = Resources.Load<Sprite>("VrCombat/NotKnownScene");
+            var bg = Child(go, "BgContainers");
+            selecting.bgContainers = bg.transform;
+            RastFighting.Renderer(Child(bg, "VrBackground"));
+            var backgrounds = Child(bg, "Backgrounds");
+            var miniatures = Child(selecting.canvas.gameObject, "Miniatures");
+            foreach (var (name, step, waves) in arenas)
+            {
+                var arena = Child(backgrounds, name);
+                RastFighting.Renderer(Child(arena, "Background"));
+                var set = Child(arena, "EnemySet");
+                for (int w = 0; w < waves.Length; w++)
+                {
+                    var wave = Child(set, "Wave" + (w + 1));
+                    wave.AddComponent<EnemySequence>().maxConcurrentEnemies = 2;
+                    for (int e = 0; e < waves[w]; e++) Child(wave, "Enemy" + (e + 1)).AddComponent<EnemyDefinition>().pool = pool;
+                }
+                set.AddComponent<EnemySet>();
+                var miniature = Child(miniatures, name);
+                Child(miniature, "Scene").AddComponent<Image>().sprite = Resources.Load<Sprite>("VrCombat/" + name);
+                Child(miniature, "CompletedTick");
+                miniature.AddComponent<Miniature>().storyLineToUnblock = new Miniature.StoryLineToUnblock { storyLine = "main", stepValue = step };
+            }
+
+            Child(states, Game.VrCombat.VrCombat.States.SHOWING_BACKGROUND).AddComponent<ShowingTheBackground>().mode = ShowingTheBackground.Mode.Show;
+            Child(states, Game.VrCombat.VrCombat.States.HIDING_BACKGROUND).AddComponent<ShowingTheBackground>().mode = ShowingTheBackground.Mode.Hide;
+            var preparing = Child(states, Game.VrCombat.VrCombat.States.PREPARING).AddComponent<Preparing>();
+            preparing.canvas = Label(preparing.gameObject);
+            preparing.desertSceneTr = backgrounds.transform.Find("Desert");
+            preparing.shimaiSceneTr = backgrounds.transform.Find("ShimaiSisters");
+            preparing.airsSceneTr = backgrounds.transform.Find("Airs");
+            preparing.vikingsSceneTr = backgrounds.transform.Find("Vikings");
+
+            var fight = Child(states, Game.VrCombat.VrCombat.States.FIGHTING);
+            Gameplay.Nested<Fight>(fight);
+            var inFight = Child(fight, "States");
+            var fighting = Child(inFight, "Fighting").AddComponent<Fighting>();
+            var points = Child(fighting.gameObject, "SpawnPoints");
+            Child(points, "Left").transform.position = new Vector3(-12f, 0f);
+            fighting.spawnPoints = points.transform;
+            var paused = Child(inFight, "Paused").AddComponent<Paused>();
+            paused._pauseMenu = Child(paused.gameObject, "PauseMenu");
+            paused.optionsMenu = Menu(paused._pauseMenu, "Resume", "SelectScene", "Exit");
+
+            Child(states, Game.VrCombat.VrCombat.States.WAVE_DONE).AddComponent<WaveDone>().canvas = Label(states.transform.Find("WaveDone").gameObject);
+            var finished = Child(states, Game.VrCombat.VrCombat.States.GAME_FINISHED).AddComponent<GameFinished>();
+            finished.canvas = Label(finished.gameObject);
+            var bar = Child(finished.canvas.gameObject, "Bar");
+            var delimiters = Child(bar, "Delimiters").AddComponent<RectTransform>();
+            delimiters.sizeDelta = new Vector2(300f, 20f);
+            for (int i = 0; i < 4; i++) Child(delimiters.gameObject, "Delimiter" + i);
+            Child(bar, "Fill").AddComponent<Image>().material = new Material(Shader.Find("Sprites/Default"));
+            Menu(Child(finished.canvas.gameObject, "Menu"), "Retry", "Exit");
+
+            var machine = go.AddComponent<Game.VrCombat.VrCombat>();
+            machine.scenesTr = backgrounds.transform;
+            machine.playerLifeBar = lifeBar;
+            go.SetActive(true);
+            return machine;
+        }
+
+        /// <summary>A canvas with one label.</summary>
+        static Canvas Label(GameObject parent)
+        {
+            var canvas = Child(parent, "Canvas").AddComponent<Canvas>();
+            Child(canvas.gameObject, "Label").AddComponent<TextMeshProUGUI>();
+            return canvas;
+        }
+
+        /// <summary>An options menu: its "Selector" and its labelled "Options".</summary>
+        static OptionsMenu Menu(GameObject go, params string[] options)
+        {
+            Child(go, "Selector").AddComponent<RectTransform>();
+            var list = Child(go, "Options");
+            foreach (var option in options)
+            {
+                var label = Child(list, option);
+                label.AddComponent<RectTransform>();
+                label.AddComponent<TextMeshProUGUI>().text = option;
+            }
+            return go.AddComponent<OptionsMenu>();
+        }
+
+        /// <summary>
+        /// The enemies' "Spawning" state that the arena's waves enter them by: running in from
+        /// where they spawn, then seeking the player.
+        /// </summary>
+        public static void Spawning(GameObject enemy)
+        {
+            var combat = enemy.GetComponentInChildren<NonPlayableCharacters.Combat.NpcCombatFSM>(true).gameObject;
+            var spawning = Child(combat.transform.Find("States").gameObject, "Spawning");
+            Gameplay.Nested<SpawningState>(spawning);
+            Child(Child(spawning, "States"), SpawningState.States.EntranceRunning).AddComponent<EntranceRunning>();
+        }
+    }
+}
