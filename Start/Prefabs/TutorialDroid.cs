@@ -46,8 +46,9 @@ namespace Start.Prefabs
                 Clips.Once("Hurt", 3), Clips.Once("Hurt_Air", 3), Clips.Loop("HurtAirMoving", 2), Clips.Loop("HurtAirFalling", 2),
                 Clips.Once("InTheGround", 4), Clips.Once("GetUp", 3), Clips.Once("Death", 4), Clips.Loop("Falling", 2), Clips.Once("Land", 2));
             var sprite = Child(body, "NpcSprite");
-            RastFighting.Renderer(sprite);
-            sprite.AddComponent<SpriteAnimator>().collection = clips;
+            var animator = sprite.AddComponent<SpriteAnimator>();
+            animator.spriteRenderer = RastFighting.Renderer(sprite);
+            animator.collection = clips;
             RastFighting.HurtBox(sprite, new Vector2(1f, 2f));
             Child(sprite, "HitBoxes");
             RastFighting.Renderer(Child(body, "Shadow")).gameObject.AddComponent<CombatShadow>();
