@@ -43,7 +43,8 @@ namespace Start.Scenes
             Arena.Build(-20f, 20f, -6f, 6f);
             var bully = Bully.Prefab();
             Spawning(bully);
-            CombatPools.Build(bully);
+            // Hiding an arena hides the bullets left on its floor.
+            Child(CombatPools.Build(bully), "PickableBullets");
             var lifeBar = CombatHud.Build();
             var pool = GameObject.Find("EnemyPools").transform.Find("BW_Bully").GetComponent<EZObjectPools.EZObjectPool>();
 
