@@ -80,8 +80,14 @@ namespace Start
         {
             string data = e.data == null ? "" : e.data is Object o ? " " + o.name : " " + JsonUtility.ToJson(e.data);
             if (e.data is GameCharacter character) data += " life " + character.GetCurrentLife();
-            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data));
+            string line = "[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data);
+            // The tutorial keeps the special attack bar full each frame: its level is printed as it changes.
+            if (e.key == "Special_Attack_Charge_Changed" && line == _charge) return;
+            if (e.key == "Special_Attack_Charge_Changed") _charge = line;
+            System.Console.WriteLine(line);
         }
+
+        static string _charge;
 
         static string Hud()
         {
@@ -137,6 +143,41 @@ namespace Start
             }
         }
 
+        string _tutorial;
+
+        /// <summary>The combat tutorial's text as it changes: the step's label, or "check" once its objective is done.</summary>
+        void Tutorial()
+        {
+            var manager = FindObjectOfType<Game.CombatTutorial.VrTutorialManager>();
+            if (manager == null) return;
+            string text = manager.check.activeInHierarchy ? "check" : null;
+            foreach (var label in manager.GetComponentsInChildren<TMPro.TMP_Text>())
+                if (text == null && label.text != "") text = "\"" + label.text + "\"";
+            if (text != null && text != _tutorial) System.Console.WriteLine("[Start] tutorial: " + text);
+            _tutorial = text ?? _tutorial;
+        }
+
+        string _arena;
+
+        /// <summary>
+        /// The VR arena as it changes: the miniature selected (locked when its story step is not
+        /// reached, completed when saved so), the arena shown, and the labels on screen.
+        /// </summary>
+        void VrArena()
+        {
+            var machine = FindObjectOfType<Game.VrCombat.VrCombat>();
+            if (machine == null || !machine.isActiveAndEnabled) return;
+            string text = machine.SelectedScene ? "arena " + machine.SelectedScene.name + " shown" : "";
+            var selecting = machine.GetComponentInChildren<Game.VrCombat.SelectingScene>();
+            foreach (var miniature in selecting != null ? selecting.canvas.GetComponentsInChildren<Game.VrCombat.Scripts.Components.Miniature>() : new Game.VrCombat.Scripts.Components.Miniature[0])
+                if (miniature.transform.localScale.x > 1f)
+                    text += "arena " + miniature.name + " selected" + (miniature.IsSelectable ? "" : " (locked)") + (miniature.transform.Find("CompletedTick").gameObject.activeSelf ? " (completed)" : "");
+            foreach (var label in machine.GetComponentsInChildren<TMPro.TMP_Text>())
+                if (label.text != "") text += ", \"" + label.text + "\"";
+            if (text != _arena) System.Console.WriteLine("[Start] VR " + text);
+            _arena = text;
+        }
+
         void LateUpdate()
         {
             string settings = "";
@@ -161,6 +202,8 @@ namespace Start
             _hudSteadyFrames = hud == _hudLastFrame ? _hudSteadyFrames + 1 : 0;
             if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
             _hudLastFrame = hud;
+            Tutorial();
+            VrArena();
             foreach (var character in FindObjectsOfType<GameCharacter>())
             {
                 int life = character.GetCurrentLife();
