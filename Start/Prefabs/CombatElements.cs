@@ -2,6 +2,15 @@ using Assets.Game.Combat.Common.LifeRecover;
 using Game.Combat.Common;
 using Game.Combat.Common.PickableBullet;
 using Game.Combat.MeleeWeapons;
+using Assets.Game.Combat.EffectPuddle.Poison;
+using Game.Combat;
+using Game.Combat.Common.Elements.EnvironmentTrap;
+using Game.Combat.Common.Scripts;
+using Game.Scenario.Common.ConveyorBelt;
+using Game.Scenario.Common.ElectroGround;
+using Game.Scenario.Common.SawTrap;
+using Game.Scenario.Common.SlowGround.Scripts;
+using Game.Scripts.Components.GhostSprite;
 using Game.Audio;
 using Game.Combat.Common.DestructibleContainer;
 using Game.Combat.Common.Elements.DestructibleElement;
@@ -156,6 +165,116 @@ namespace Start.Prefabs
             explosion.AddComponent<DisableAfterAnimationFinish>();
             EngineLoop.AddResource("Combat/Explosion", explosion);
             return explosion;
+        }
+
+        /// <summary>
+        /// An environment trap taking turns between its groups: a vertical electric beam, then a
+        /// saw emitter that drops a saw from above.
+        /// </summary>
+        public static EnvironmentTrap Trap(Vector3 position, float seconds)
+        {
+            var trap = new GameObject("EnvironmentTrap");
+            trap.transform.position = position;
+            var beam = Child(trap, "Beam");
+            var beamCollider = beam.AddComponent<BoxCollider2D>();
+            beamCollider.isTrigger = true;
+            beamCollider.size = new Vector2(0.7f, 8f);
+            Renderer(Child(beam, "Sprite"), Clips.Loop("Prepared_Vertical", 2));
+            var toggle = Child(trap, "Laser").AddComponent<TrapToggle>();
+            toggle.colliders = new Collider2D[] { beamCollider };
+            toggle.orientation = EnvironmentTrap.Orientation.Vertical;
+            toggle.hitType = HitDescriptor.Type.ELECTRICITY;
+
+            var emitter = Child(trap, "SawEmitter");
+            emitter.transform.localPosition = new Vector3(4f, 0f);
+            var saws = emitter.AddComponent<SawEmitter>();
+            saws.spawnPosition = Child(emitter, "Spawn").transform;
+            saws.spawnPosition.localPosition = new Vector3(0f, 10f);
+            saws.preparedPosition = Child(emitter, "Prepared").transform;
+            saws.preparedPosition.localPosition = new Vector3(0f, 6f);
+            saws.sawPrefab = Saw();
+
+            var environmentTrap = trap.AddComponent<EnvironmentTrap>();
+            environmentTrap._trapGroups = new[]
+            {
+                new TrapGroup { elements = new TrapElement[] { toggle }, duration = (int)seconds },
+                new TrapGroup { elements = new TrapElement[] { saws }, duration = (int)seconds },
+            };
+            return environmentTrap;
+        }
+
+        /// <summary>A saw: its spinning sprite, hit box, ghost trail and shadow.</summary>
+        static GameObject Saw()
+        {
+            var saw = new GameObject("Saw");
+            Renderer(Child(saw, "Sprite"), Clips.Loop("Stopped", 2), Clips.Loop("Launched", 2));
+            var hitBox = Child(saw, "HitBox");
+            hitBox.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
+            hitBox.AddComponent<HitBoxComponent>().isStrong = true;
+            var trail = Child(saw, "GhostTrail");
+            trail.AddComponent<GhostTrail>();
+            Child(Child(trail, "Sprites"), "Ghost").AddComponent<GhostSprite>();
+            RastFighting.Renderer(Child(saw, "Shadow"));
+            var component = saw.AddComponent<Saw>();
+            component.spawnSound = new AK.Wwise.Event("SFX_Saw_Spawn");
+            component.hitSound = new AK.Wwise.Event("SFX_Saw_Hit");
+            EngineLoop.AddResource("Combat/Saw", saw);
+            return saw;
+        }
+
+        /// <summary>Electrified ground: feet on its hit box get an electric hit, every two seconds.</summary>
+        public static ElectroGroundHandler ElectroGround(Vector3 position, Vector2 size)
+        {
+            var ground = new GameObject("ElectroGround");
+            ground.transform.position = position;
+            var box = Child(ground, "HitBox").AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = size;
+            return ground.AddComponent<ElectroGroundHandler>();
+        }
+
+        /// <summary>Mud that halves the speed of the feet in it.</summary>
+        public static SlowArea SlowArea(Vector3 position, Vector2 size)
+        {
+            var area = new GameObject("SlowArea");
+            area.transform.position = position;
+            var box = area.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = size;
+            return area.AddComponent<SlowArea>();
+        }
+
+        /// <summary>A conveyor belt carrying the feet on it to the right.</summary>
+        public static ConveyorBelt ConveyorBelt(Vector3 position, Vector2 size)
+        {
+            var belt = new GameObject("ConveyorBelt");
+            belt.transform.position = position;
+            var box = belt.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = size;
+            Renderer(Child(belt, "Sprite"), Clips.Loop("Left", 2), Clips.Loop("Right", 2));
+            return belt.AddComponent<ConveyorBelt>();
+        }
+
+        /// <summary>A poison puddle: the feet in it slow down and are poisoned until they leave.</summary>
+        public static PoisonPuddle Puddle(Vector3 position)
+        {
+            var puddle = new GameObject("PoisonPuddle");
+            puddle.transform.position = position;
+            Renderer(puddle, Clips.Loop("Idle1", 2), Clips.Loop("Idle2", 2));
+            var box = puddle.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(3f, 1f);
+            return puddle.AddComponent<PoisonPuddle>();
+        }
+
+        /// <summary>A sprite renderer with an animator of the given clips.</summary>
+        static SpriteAnimator Renderer(GameObject go, params SpriteAnimator.Animation[] clips)
+        {
+            RastFighting.Renderer(go);
+            var animator = go.AddComponent<SpriteAnimator>();
+            animator.collection = Clips.Collection(clips);
+            return animator;
         }
 
         /// <summary>Food that gives back a quarter of the player's life.</summary>
