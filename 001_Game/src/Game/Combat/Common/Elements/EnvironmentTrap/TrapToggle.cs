@@ -100,9 +100,7 @@ namespace Game.Combat.Common.Elements.EnvironmentTrap
                 Collider2D coll = colliders[i];
                 
                 coll.gameObject.SetActive(status);
-                // The renderer is looked up among inactive objects too, as switching off has just
-                // deactivated it.
-                SpriteRenderer spriteRenderer = coll.transform.GetComponentInChildren<SpriteRenderer>(true);
+                SpriteRenderer spriteRenderer = coll.transform.GetComponentInChildren<SpriteRenderer>();
                 // Switching off clears the sprite, so the element is invisible until the next
                 // Prepare or activation.
                 spriteRenderer.sprite = status ? activatedSprite : null;
