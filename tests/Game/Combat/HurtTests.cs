@@ -49,5 +49,21 @@ namespace Tests.Game.Combat
             Assert.Equal(1f, Player.transform.position.x, 1);
             NoErrors();
         }
+
+        [Fact]
+        public void ThePlayersDeathRaisesPlayerDeadAndTheLifeBarEmpties()
+        {
+            Begin(() => Start.Prefabs.CombatElements.Cliff(new Vector3(4f, 0f), new Vector2(2f, 2f), new Vector3(1f, 0f)));
+            var dead = 0;
+            Outriders.Events.EventQueue.instance.AddListener("Player_Dead", e => dead++);
+            Player.Character.Damage(88);
+            Hold(KeyCode.D, 0.9f);
+            EngineLoop.Seconds(1.5f);
+            Assert.Equal("Dead", Machine.currentStateName);
+            Assert.Equal(1, dead);
+            Assert.Equal("GameOver", GameObject.Find("GameDirector").GetComponent<global::ElreZo.StateMachine.StateMachineMB>().currentStateName);
+            var bar = GameObject.Find("PlayerLifeBar").transform.Find("Canvas/Elements/Container/Life/Bar");
+            Assert.Equal(0f, bar.GetComponent<UnityEngine.UI.Image>().fillAmount);
+        }
     }
 }
