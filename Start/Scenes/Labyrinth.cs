@@ -11,7 +11,6 @@ using Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.CustomBehaviours.Room3
 using Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.CustomBehaviours.Room5;
 using Game.Scripts.Camera.FreeCameraLimits;
 using Game.Scripts.Components;
-using ScrapRiders.GameGUI.Inventory;
 using Start.Prefabs;
 using Start.Prefabs.Labyrinth;
 using Start.Prefabs.Terminal;
@@ -83,8 +82,7 @@ namespace Start.Scenes
             roomSystem.mapKeyPadSetter = LabyrinthHud.MapTip();
             roomSystem.mapTipUi = roomSystem.mapKeyPadSetter.transform.parent.gameObject;
             LabyrinthMapView.Build(roomSystem, new[] { room5, central, room14, room33, room39 }, doors);
-            Child(new GameObject("CustomInventoryBehaviours"), "LabyrinthMap").AddComponent<MapItemCustomBehaviour>()._labyrinthSystem = system;
-            GameObject.Find("CustomInventoryBehaviours").AddComponent<CustomInventoryBehaviours>();
+            Child(GameObject.Find("CustomInventoryBehaviours"), "LabyrinthMap").AddComponent<MapItemCustomBehaviour>()._labyrinthSystem = system;
         }
 
         /// <summary>Room14: the glass over its right side and the fake enemies seen through it from the left.</summary>
