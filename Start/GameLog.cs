@@ -31,6 +31,8 @@ namespace Start
             "Story_Step_Updated", "Inventory_Opened", "Inventory_Closed", "Player_Pick_An_Item", "CameraPositionSensor",
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
             "BIKER_NPC_HURT", "BIKER_NPC_DEAD", "Terminal:Loaded", "Terminal_News_Opened",
+            "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
+            "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
         };
 
         string _settings;
@@ -39,6 +41,9 @@ namespace Start
         string _bike;
         string _inventory;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
+        readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
+        string _hud, _hudLastFrame;
+        int _hudSteadyFrames;
         Dictionary<TMPro.TMP_Text, string> _texts = new Dictionary<TMPro.TMP_Text, string>();
         readonly Dictionary<string, string> _saves = new Dictionary<string, string>();
         bool _saving;
@@ -75,7 +80,61 @@ namespace Start
         {
             string data = e.data == null ? "" : e.data is Object o ? " " + o.name : " " + JsonUtility.ToJson(e.data);
             if (e.data is GameCharacter character) data += " life " + character.GetCurrentLife();
-            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? " " + e.data : data));
+            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data));
+        }
+
+        static string Hud()
+        {
+            var lifeBar = FindObjectOfType<GameGUI.Combat.PlayerLifeBar>();
+            if (lifeBar == null) return null;
+            var container = lifeBar.transform.Find("Canvas/Elements/Container");
+            string Fill(string path) => container.Find(path).GetComponent<UnityEngine.UI.Image>().fillAmount.ToString("0.00");
+            string hud = (container.gameObject.activeInHierarchy ? "life bar " + Fill("Life/Bar") : "life bar hidden") + ", special attack bar " + Fill("SpecialAttack/Segments/Fill")
+                + ", bullets " + container.Find("Bullets/Text").GetComponent<TMPro.TMP_Text>().text;
+            var counter = FindObjectOfType<Game.Combat.ComboCounter.ComboCounter>();
+            if (counter == null) return hud;
+            foreach (var label in new[] { "Text", "Break", "Summary/Level", "Summary/Damage" })
+            {
+                var text = counter.transform.Find("Canvas/Components/" + label);
+                if (text.gameObject.activeInHierarchy) hud += ", combo " + text.GetComponent<TMPro.TMP_Text>().text;
+            }
+            return hud;
+        }
+
+        /// <summary>The event data's public properties of plain types (objects by name), e.g. " Damage=2 IsStrong=False".</summary>
+        static string Describe(object data)
+        {
+            string text = "";
+            foreach (var property in data.GetType().GetProperties())
+            {
+                var value = property.GetIndexParameters().Length == 0 ? property.GetValue(data) : null;
+                if (value is Object named) value = named ? named.name : null;
+                if (value != null && (value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is Object))
+                    text += " " + property.Name + "=" + value;
+            }
+            return text;
+        }
+
+        /// <summary>A boss's machines are named after the boss ("RussianBoss/Charge"); others go unnamed.</summary>
+        static string Boss(StateMachineMB machine)
+        {
+            var boss = machine.GetComponentInParent<Game.Characters.RussianBoss.RussianBossFSM>(true);
+            return boss != null && boss != machine ? boss.name + "/" : "";
+        }
+
+        readonly Dictionary<string, (string shown, string seen, int frames)> _bossBars = new Dictionary<string, (string, string, int)>();
+
+        /// <summary>Each boss's life bar, once it has stopped moving after a hit.</summary>
+        void Bosses()
+        {
+            foreach (var boss in FindObjectsOfType<Game.Characters.RussianBoss.RussianBossElements>())
+            {
+                string fill = boss.transform.Find("UI/Canvas/Elements/Bar").GetComponent<UnityEngine.UI.Image>().fillAmount.ToString("0.00");
+                var (shown, seen, frames) = _bossBars.TryGetValue(boss.name, out var bar) ? bar : (fill, fill, 0);
+                frames = fill == seen ? frames + 1 : 0;
+                if (frames == 8 && fill != shown) System.Console.WriteLine("[Start] " + boss.name + "'s life bar: " + (shown = fill));
+                _bossBars[boss.name] = (shown, fill, frames);
+            }
         }
 
         void LateUpdate()
@@ -97,13 +156,28 @@ namespace Start
             if (walker != null && walk != _walk) System.Console.WriteLine("[Start] the player " + walk + " at " + SelectorsManager.Player.transform.position);
             _walk = walker == null ? null : walk;
             Inventory();
+            // The combat HUD, once its bars have stopped moving: life bar, special attack bar, bullets and combo counter.
+            string hud = Hud();
+            _hudSteadyFrames = hud == _hudLastFrame ? _hudSteadyFrames + 1 : 0;
+            if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
+            _hudLastFrame = hud;
+            foreach (var character in FindObjectsOfType<GameCharacter>())
+            {
+                int life = character.GetCurrentLife();
+                if (_lives.TryGetValue(character, out var lastLife) && lastLife != life)
+                    System.Console.WriteLine("[Start] " + character.name + "'s life: " + life + "/" + character.GetMaxLife() + " at " + character.transform.position);
+                _lives[character] = life;
+            }
+            Bosses();
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;
                 string state = machine.currentStateName;
                 if (_states.TryGetValue(machine, out var last) ? last == state : state == "") continue;
                 _states[machine] = state;
-                System.Console.WriteLine("[Start] " + machine.name + ": " + state);
+                // An enemy's machines are named after it, since every enemy has its "Combat".
+                var npc = machine.GetComponentInParent<NonPlayableCharacters.NpcFSM>(true);
+                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : Boss(machine)) + machine.name + ": " + state);
             }
             Texts();
             Saves();

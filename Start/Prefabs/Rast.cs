@@ -36,6 +36,7 @@ namespace Start.Prefabs
             var states = Child(player, "States");
             Exploration(states);
             BikeRide(states);
+            Combat(states);
             return player.AddComponent<PlayerStatesMachine>();
         }
 
@@ -65,6 +66,9 @@ namespace Start.Prefabs
             BikeMap(explore);
             InventoryUI.States(explore);
         }
+
+        /// <summary>The combat machine, RastCombat, under "States/Combat" (see RastFighting).</summary>
+        static void Combat(GameObject states) => RastFighting.Build(states);
 
         /// <summary>The interaction machine: the look, touch and talk menu, the walk to the talk position, the conversation and the choices.</summary>
         static void Interaction(GameObject explore)
