@@ -86,6 +86,38 @@ namespace Start
             return text;
         }
 
+        readonly Dictionary<Object, string> _bosses = new Dictionary<Object, string>();
+
+        /// <summary>
+        /// The boss fights: where a boss stands (and how high its sprite is) as its combat state
+        /// changes, each in-game dialog line as it shows, and each cut-scene timeline as it starts.
+        /// </summary>
+        void Bosses()
+        {
+            foreach (var boss in FindObjectsOfType<NonPlayableCharacters.Combat.NpcCombatFSM>())
+            {
+                if (boss is NonPlayableCharacters.MeleeBlackWarrior1.Combat.Scripts.MeleeEnemy || !boss.isActiveAndEnabled || boss.Selector == null) continue;
+                string state = boss.currentStateName;
+                if (_bosses.TryGetValue(boss, out var last) && last == state) continue;
+                _bosses[boss] = state;
+                var at = boss.Selector.Position;
+                System.Console.WriteLine("[Start] boss " + boss.Selector.RootTr.name + " " + state + " at (" + at.x.ToString("0.0") + ", " + at.y.ToString("0.0") + ") height " + boss.Selector.spriteTr.localPosition.y.ToString("0.0"));
+            }
+            foreach (var box in FindObjectsOfType<Game.Combat.DialogBox.Scripts.InGameDialogBox>())
+            {
+                if (box.text.text == "" || _bosses.TryGetValue(box, out var shown) && shown == box.text.text) continue;
+                _bosses[box] = box.text.text;
+                System.Console.WriteLine("[Start] dialog: " + box.text.text);
+            }
+            foreach (var timeline in FindObjectsOfType<UnityEngine.Playables.PlayableDirector>())
+            {
+                string played = timeline.state + " " + (timeline.time >= timeline.duration);
+                if (_bosses.TryGetValue(timeline, out var was) && was == played) continue;
+                _bosses[timeline] = played;
+                if (timeline.state == UnityEngine.Playables.PlayState.Playing) System.Console.WriteLine("[Start] timeline " + timeline.name + (timeline.time >= timeline.duration ? " ended" : " plays"));
+            }
+        }
+
         void LateUpdate()
         {
             string settings = "";
@@ -115,6 +147,7 @@ namespace Start
                     System.Console.WriteLine("[Start] " + character.name + "'s life: " + life + "/" + character.GetMaxLife() + " at " + character.transform.position);
                 _lives[character] = life;
             }
+            Bosses();
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;

@@ -140,7 +140,7 @@ namespace Start.Prefabs
         }
 
         /// <summary>A combo of attack states played one after another, each turning the punch hit box on.</summary>
-        static GameObject Attacking(GameObject states, string name, params (string clip, int damage, bool strong)[] attacks)
+        public static GameObject Attacking(GameObject states, string name, params (string clip, int damage, bool strong)[] attacks)
         {
             var go = Child(states, name);
             var attacking = Gameplay.Nested<Attacking>(go);
@@ -166,7 +166,7 @@ namespace Start.Prefabs
         }
 
         /// <summary>A sound as the prefab serialises one: its event name, and an empty asset event.</summary>
-        static AudioEventDescriptor Sound(string name)
+        public static AudioEventDescriptor Sound(string name)
         {
             return new AudioEventDescriptor { soundEvent = name, soundAssetEvent = new AK.Wwise.Event() };
         }
