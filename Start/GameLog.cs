@@ -23,6 +23,7 @@ namespace Start
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
             "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
             "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
+            "NPC_DEAD_COMPLETED", "TriggerSmoke",
         };
 
         string _settings;
@@ -115,6 +116,12 @@ namespace Start
                 if (_bosses.TryGetValue(timeline, out var was) && was == played) continue;
                 _bosses[timeline] = played;
                 if (timeline.state == UnityEngine.Playables.PlayState.Playing) System.Console.WriteLine("[Start] timeline " + timeline.name + (timeline.time >= timeline.duration ? " ended" : " plays"));
+            }
+            var bwDirector = FindObjectOfType<Game.Scenario.UberCity.BlackWarriorsBoss.Scripts.BWBossCombatDirector>();
+            if (bwDirector != null && bwDirector.afterFightGameObject.activeSelf && !_bosses.ContainsKey(bwDirector))
+            {
+                _bosses[bwDirector] = "";
+                System.Console.WriteLine("[Start] after the fight: " + bwDirector.afterFightGameObject.name + " shown, the player " + (SelectorsManager.Player.gameObject.activeSelf ? "shown" : "hidden"));
             }
         }
 

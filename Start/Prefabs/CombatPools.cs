@@ -45,7 +45,7 @@ namespace Start.Prefabs
         }
 
         /// <summary>A bullet: its sprite with the hit box under "HitBoxes", and its shadow.</summary>
-        static GameObject Bullet()
+        public static GameObject Bullet()
         {
             var bullet = new GameObject("Bullet");
             var sprite = Child(bullet, "Sprite");

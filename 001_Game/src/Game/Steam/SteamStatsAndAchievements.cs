@@ -130,6 +130,9 @@ namespace Game.Steam
 
         public void UnBlockAchievement(AchievementsLogic.AchievementId achievementId)
         {
+            if (!SteamManager.Initialized)
+                return;
+
             _achievementChecker.UnblockAchievement(achievementId);
             // Upload is attempted on the next Update.
             _needsToStoreStats = true;

@@ -73,6 +73,16 @@ namespace Game.NonPlayableCharacters.BW_Boss.BossStates
             _brain = dependency;
         }
 
+        /// <summary>The jump lands where the target stands as it starts.</summary>
+        public override void PerformEnter(DataBundle bundle)
+        {
+            base.PerformEnter(bundle);
+            _targetPointer.position = _brain.GetTarget().transform.position;
+            _jumpToPoint.destinationPoint = _targetPointer;
+            _jumpToPoint.OnEnter(_selector, _clipAnimator);
+            _fsm.SetCurrentState(Jumping.NAME);
+        }
+
         public override void PerformUpdate()
         {
             base.PerformUpdate();
@@ -83,6 +93,14 @@ namespace Game.NonPlayableCharacters.BW_Boss.BossStates
         {
             base.PerformFixedUpdate();
             _fsm.FixedUpdate();
+            _jumpToPoint.OnUpdate(_selector, _clipAnimator);
+        }
+
+        public override void PerformExit()
+        {
+            base.PerformExit();
+            _jumpToPoint.OnExit(_selector, _clipAnimator);
+            _fsm.UnsetState();
         }
 
         /// <summary>
@@ -101,6 +119,7 @@ namespace Game.NonPlayableCharacters.BW_Boss.BossStates
 
         private void OnJumpLand(Selector selector)
         {
+            _fsm.SetCurrentState(Smash.NAME);
             AudioService.PlaySound(landSound, _selector.gameObject);
         }
 
