@@ -33,6 +33,7 @@ namespace Start
             "BIKER_NPC_HURT", "BIKER_NPC_DEAD", "Terminal:Loaded", "Terminal_News_Opened",
             "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
             "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
+            "NPC_DEAD_COMPLETED", "TriggerSmoke",
         };
 
         string _settings;
@@ -178,6 +179,44 @@ namespace Start
             _arena = text;
         }
 
+        readonly Dictionary<Object, string> _bosses = new Dictionary<Object, string>();
+
+        /// <summary>
+        /// The boss fights: where a boss stands (and how high its sprite is) as its combat state
+        /// changes, each in-game dialog line as it shows, and each cut-scene timeline as it starts.
+        /// </summary>
+        void BossFights()
+        {
+            foreach (var boss in FindObjectsOfType<NonPlayableCharacters.Combat.NpcCombatFSM>())
+            {
+                if (boss is NonPlayableCharacters.MeleeBlackWarrior1.Combat.Scripts.MeleeEnemy || !boss.isActiveAndEnabled || boss.Selector == null) continue;
+                string state = boss.currentStateName;
+                if (_bosses.TryGetValue(boss, out var last) && last == state) continue;
+                _bosses[boss] = state;
+                var at = boss.Selector.Position;
+                System.Console.WriteLine("[Start] boss " + boss.Selector.RootTr.name + " " + state + " at (" + at.x.ToString("0.0") + ", " + at.y.ToString("0.0") + ") height " + boss.Selector.spriteTr.localPosition.y.ToString("0.0"));
+            }
+            foreach (var box in FindObjectsOfType<Game.Combat.DialogBox.Scripts.InGameDialogBox>())
+            {
+                if (box.text.text == "" || _bosses.TryGetValue(box, out var shown) && shown == box.text.text) continue;
+                _bosses[box] = box.text.text;
+                System.Console.WriteLine("[Start] dialog: " + box.text.text);
+            }
+            foreach (var timeline in FindObjectsOfType<UnityEngine.Playables.PlayableDirector>())
+            {
+                string played = timeline.state + " " + (timeline.time >= timeline.duration);
+                if (_bosses.TryGetValue(timeline, out var was) && was == played) continue;
+                _bosses[timeline] = played;
+                if (timeline.state == UnityEngine.Playables.PlayState.Playing) System.Console.WriteLine("[Start] timeline " + timeline.name + (timeline.time >= timeline.duration ? " ended" : " plays"));
+            }
+            var bwDirector = FindObjectOfType<Game.Scenario.UberCity.BlackWarriorsBoss.Scripts.BWBossCombatDirector>();
+            if (bwDirector != null && bwDirector.afterFightGameObject.activeSelf && !_bosses.ContainsKey(bwDirector))
+            {
+                _bosses[bwDirector] = "";
+                System.Console.WriteLine("[Start] after the fight: " + bwDirector.afterFightGameObject.name + " shown, the player " + (SelectorsManager.Player.gameObject.activeSelf ? "shown" : "hidden"));
+            }
+        }
+
         void LateUpdate()
         {
             string settings = "";
@@ -212,6 +251,7 @@ namespace Start
                 _lives[character] = life;
             }
             Bosses();
+            BossFights();
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;
