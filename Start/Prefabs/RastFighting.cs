@@ -66,6 +66,7 @@ namespace Start.Prefabs
             var machine = Gameplay.Nested<RastCombat>(combat);
             machine.animationsLibrary = library;
             machine.ghostTrailPrefab = GhostTrail();
+            machine.battleGridPrefab = BattleCircle.Prefab();
             var fight = Child(combat, "States");
             Melee(fight, library);
             var shooting = Child(fight, RastCombat.States.SHOOTING);

@@ -6,8 +6,11 @@ using UnityEngine;
 namespace Game.Combat.KungFuCircle
 {
     /// <summary>
-    /// Keeps each attacker in the circle of its target's grid: gives it the nearest free slot, and
-    /// each frame grants the attacks that fit in the grid's free attack points.
+    /// Keeps each attacker in the circle of its target's grid: while it can move it holds the
+    /// nearest free slot, and each frame the attacks that fit in the grid's free attack points are
+    /// granted. Leaving the circle (when hit or killed) gives the slot back; the attacker stays
+    /// with its grid and takes a slot again once it can move, until it joins another grid or is
+    /// destroyed.
     /// </summary>
     public class StageManager : MonoBehaviour
     {
@@ -26,13 +29,12 @@ namespace Game.Combat.KungFuCircle
             var grid = FindObjectsOfType<BattleGrid>().FirstOrDefault(g => g.Id == gridId);
             if (!grid) return;
             _circles[attacker] = grid;
-            TakeNearestFreeSlot(attacker, grid);
+            if (attacker.Selector.CanMove) TakeNearestFreeSlot(attacker, grid);
         }
 
         public void LeaveCircle(NpcCombatFSM attacker)
         {
             ReleaseSlot(attacker);
-            _circles.Remove(attacker);
         }
 
         public void ReleaseSlot(NpcCombatFSM attacker)
@@ -72,6 +74,12 @@ namespace Game.Combat.KungFuCircle
                     continue;
                 }
 
+                // Out of the fight for now: inactive, dead, hurt, grabbed, in the ground or in the air.
+                if (!attacker.isActiveAndEnabled || !attacker.Active || !attacker.Selector.CanMove)
+                {
+                    if (attacker.IsDead) ReleaseSlot(attacker);
+                    continue;
+                }
                 if (!attacker.attachedSlot) TakeNearestFreeSlot(attacker, grid);
                 var attack = attacker.GetRequestForAttack(grid);
                 if (!attack.Valid || grid.usedPoints + attack.Weight > grid.attackPoints) continue;

@@ -115,6 +115,9 @@ namespace Game.Combat.Player
 
             // The selector is built before any state is added, because OnStateAdded hands it to
             // each state during base.Initialize.
+            // The circle its attackers take their slots in follows the player.
+            if (battleGridPrefab && !_battleGrid)
+                _battleGrid = Instantiate(battleGridPrefab, characterTransform.parent.parent).GetComponent<BattleGrid>();
             _selector = new Game.Player.PlayerSelector(characterTransform.parent.parent, spriteTransform, characterTransform.Find("Shadow"), _battleGrid);
             ConfigureHurtBoxTeam();
 

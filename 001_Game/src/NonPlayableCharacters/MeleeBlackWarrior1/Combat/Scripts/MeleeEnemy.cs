@@ -28,7 +28,8 @@ namespace NonPlayableCharacters.MeleeBlackWarrior1.Combat.Scripts
 			base.Initialize(parent, objectTr);
 			Seeker seeker = GetComponentInParent<Seeker>();
 			global::Assets.Game.NonPlayableCharacters.Scripts.Combat.TargetDetector targetDetector = GetComponentInChildren<global::Assets.Game.NonPlayableCharacters.Scripts.Combat.TargetDetector>();
-			_brain = new Brain(this, targetDetector, _selector);
+			// A melee enemy with a FollowSlot state fights from a slot of its target's battle circle.
+			_brain = HasState("FollowSlot") ? new BattleCircleBrain(this, targetDetector, _selector) : new Brain(this, targetDetector, _selector);
 			BW_BullyFSM npcFsm = (BW_BullyFSM)_selector.RootStateMachine;
 			// The Armored type also lands here and gets the black set. That is the set used once
 			// the armor is broken.
