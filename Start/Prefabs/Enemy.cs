@@ -231,6 +231,24 @@ namespace Start.Prefabs
             return new AudioEventDescriptor { soundEvent = name, soundAssetEvent = new AK.Wwise.Event() };
         }
 
+        /// <summary>
+        /// Places a built enemy under the scene's "NpcGroup", named apart from the others there,
+        /// and has the scene's "EnterCombat" cause put it in combat as the scene starts.
+        /// </summary>
+        public static NpcFSM Place(GameObject body, Vector3 position)
+        {
+            var group = GameObject.Find("NpcGroup").transform;
+            if (group.Find(body.name)) body.name += group.childCount;
+            body.GetComponent<GameCharacter>().characterName = body.name;
+            body.transform.position = position;
+            body.transform.SetParent(group);
+            var causeAndEffect = GameObject.Find("EnterCombat").GetComponent<CauseAndEffect>();
+            var toCombat = causeAndEffect.gameObject.AddComponent<EffectGameCharacterToCombat>();
+            toCombat.characterName = body.name;
+            causeAndEffect.effects = causeAndEffect.effects.Append(toCombat).ToArray();
+            return body.GetComponentInChildren<NpcFSM>();
+        }
+
         /// <summary>Registers the body as the prefab the enemy pools copy (an asset: it never wakes itself).</summary>
         public static GameObject Prefab(GameObject body)
         {
