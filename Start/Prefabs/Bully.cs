@@ -1,5 +1,4 @@
 using Game.Combat.Common.States;
-using Game.Combat.Player.AnimationTriggers;
 using Game.NonPlayableCharacters.Scripts.Combat.States;
 using Game.Scripts.Components.SpriteAnimations;
 using NonPlayableCharacters.BW_Bully;
@@ -54,13 +53,8 @@ namespace Start.Prefabs
             var prepareCharge = Enemy.State<PlayAnimationAndActLater>(machine, "PrepareCharge");
             prepareCharge.animationName = "PrepareCharge";
             prepareCharge.decisionTopic = "PreparedForCharge";
-            var charge = Enemy.Attacking(machine, "ChargePunch", ("ChargePunch", 3, true));
             // The charge runs at the target while the punch is out, and stops as it ends.
-            charge.attacks[0].GetComponent<Game.Combat.Common.States.Attack.Attack>().animationTriggers = new[]
-            {
-                new AnimationTrigger { frame = 1, type = TriggerType.SetPhysicForce, vector3Value = new Vector3(14f, 0f) },
-                new AnimationTrigger { frame = 7, type = TriggerType.SetPhysicForce, vector3Value = Vector3.zero },
-            };
+            Enemy.Rush(Enemy.Attacking(machine, "ChargePunch", ("ChargePunch", 3, true)), 14f, 1, 7);
             if (inCircle)
             {
                 Enemy.State<FollowSlot>(machine, "FollowSlot");

@@ -113,6 +113,20 @@ namespace Start.Prefabs
             return machine;
         }
 
+        /// <summary>
+        /// Sizes the combat machine's target detector (the area where the target counts as near);
+        /// without this it makes itself a 25 by 20 one.
+        /// </summary>
+        public static void Detector(NpcCombatFSM machine, Vector2 size, string name = "TargetDetector")
+        {
+            var detector = machine.transform.Find(name)?.gameObject ?? Child(machine.gameObject, name);
+            var area = detector.AddComponent<CapsuleCollider2D>();
+            area.isTrigger = true;
+            area.direction = CapsuleDirection2D.Horizontal;
+            area.size = size;
+            if (!detector.GetComponent<TargetDetector>()) detector.AddComponent<TargetDetector>();
+        }
+
         /// <summary>The root machine on the body's "NAMEFSM", added last as the prefab's inspector order has it.</summary>
         public static T Root<T>(GameObject body) where T : NpcFSM
         {
@@ -125,7 +139,10 @@ namespace Start.Prefabs
             return Child(machine.transform.Find("States").gameObject, name).AddComponent<T>();
         }
 
-        /// <summary>Seeking (anywhere and within a radius), waiting, and the moves towards, around and away from the target.</summary>
+        /// <summary>
+        /// Seeking (anywhere and within a radius), waiting, and the moves towards, around and away
+        /// from the target, keeping a distance, and back into the screen.
+        /// </summary>
         public static void Moves(NpcCombatFSM machine, float approach = 6f, float chase = 2f)
         {
             State<SeekingTarget>(machine, NpcCombatFSM.States.SeekingTarget);
@@ -136,14 +153,38 @@ namespace Start.Prefabs
             State<Roam>(machine, "Roam");
             State<MoveAround>(machine, "MoveAround");
             State<MoveBack>(machine, "MoveBack");
+            State<KeepDistance>(machine, "KeepDistance");
+            State<ApproachScreenCenter>(machine, "ApproachScreenCenter");
+        }
+
+        /// <summary>"FollowingTarget": walking after the target, running when it is far.</summary>
+        public static FollowingTarget Following(NpcCombatFSM machine, string name = "FollowingTarget")
+        {
+            var following = Gameplay.Nested<FollowingTarget>(Child(machine.transform.Find("States").gameObject, name));
+            Child(following.gameObject, "States");
+            State<Game.Combat.Common.Scripts.States.FollowingSubStates.Walking>(following, "Walking");
+            State<Game.Combat.Common.Scripts.States.FollowingSubStates.Running>(following, "Running");
+            return following;
+        }
+
+        /// <summary>"Idle": standing for a second or two facing the target, then seeking again.</summary>
+        public static Idle Idle(NpcCombatFSM machine)
+        {
+            var idle = State<Idle>(machine, NpcCombatFSM.States.Idle);
+            idle.minTime = 1f;
+            idle.maxTime = 2f;
+            idle.animationName = "Idle";
+            idle.stateMachine = machine;
+            idle.stateToGo = machine.transform.Find("States/" + NpcCombatFSM.States.SeekingTarget).GetComponent<ElreZo.StateMachine.State>();
+            return idle;
         }
 
         /// <summary>The states the hit handler sends the enemy to: hurt, in the air, in the ground, up, dead, thrown, into a cliff, grabbed.</summary>
-        public static void HitStates(NpcCombatFSM machine, float timeInGround = 1.5f)
+        public static void HitStates(NpcCombatFSM machine, bool inGround = true)
         {
             State<CommonHurt>(machine, NpcCombatFSM.States.Hurt).stateMachine = machine;
             State<EnemyHurtInTheAir>(machine, NpcCombatFSM.States.HurtInTheAir);
-            State<InGround>(machine, NpcCombatFSM.States.InGround).timeToWaitMax = timeInGround;
+            if (inGround) State<InGround>(machine, NpcCombatFSM.States.InGround).timeToWaitMax = 1.5f;
             State<GetUp>(machine, NpcCombatFSM.States.GetUp);
             State<Death>(machine, NpcCombatFSM.States.Dead);
             State<Thrown>(machine, NpcCombatFSM.States.Thrown).throwSoundEvent = new AK.Wwise.Event();
@@ -212,6 +253,17 @@ namespace Start.Prefabs
             attack.onHitSound = Sound("");
             attack.onHitWithDeadSound = Sound("");
             return attack;
+        }
+
+        /// <summary>Has the combo's first attack rush forward at the speed between two frames of its clip.</summary>
+        public static Attacking Rush(Attacking attacking, float speed, int from, int to)
+        {
+            attacking.attacks[0].GetComponent<Attack>().animationTriggers = new[]
+            {
+                new AnimationTrigger { frame = from, type = TriggerType.SetPhysicForce, vector3Value = new Vector3(speed, 0f) },
+                new AnimationTrigger { frame = to, type = TriggerType.SetPhysicForce, vector3Value = Vector3.zero },
+            };
+            return attacking;
         }
 
         /// <summary>A state that plays a clip and then goes to another state of the machine.</summary>

@@ -30,7 +30,8 @@ namespace Game.NonPlayableCharacters.Scripts.Combat.States
         public override void PerformEnter(DataBundle bundle)
         {
             base.PerformEnter(bundle);
-            _clipAnimator.PlayAnimation(animationName);
+            // Played from its start even when the brain enters this state again right after it.
+            _clipAnimator.PlayAnimation(animationName, 0, -1, true);
         }
 
         private void OnAnimationFinished(string finishedAnimation)
