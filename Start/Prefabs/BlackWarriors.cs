@@ -115,6 +115,7 @@ namespace Start.Prefabs
             var machine = Enemy.Machine<BWGemelierCombatFsm>(body, clips, poisoner ? NpcCombatFSM.EnemyType.GemelierPoison : NpcCombatFSM.EnemyType.GemelierNormal);
             machine.type = type;
             Enemy.Moves(machine);
+            machine.GetComponentInChildren<KeepDistance>().attackStateName = "PreparePunchAttack";
             Enemy.HitStates(machine, inGround: false);
             Enemy.Spawning(machine);
             Enemy.Idle(machine);
@@ -192,6 +193,7 @@ namespace Start.Prefabs
             area.isTrigger = true;
             area.size = new Vector2(2.5f, 1f);
             puddle.AddComponent<PoisonPuddle>();
+            EngineLoop.AddResource("Combat/PoisonPuddle", puddle);
             CombatPools.Pool(puddles, "Poison", puddle, 4);
             puddles.AddComponent<EffectsPuddlePool>();
         }

@@ -149,7 +149,10 @@ namespace Start.Prefabs
             State<SeekingTargetRadius>(machine, NpcCombatFSM.States.SeekingTargetInRadius);
             State<Wait>(machine, "Wait");
             State<Chase>(machine, "Approach").personalDistance = new Vector2(approach, 0f);
-            State<Chase>(machine, "Chase").personalDistance = new Vector2(chase, 0f);
+            // Chasing to strike, it comes to the target's plane.
+            var chasing = State<Chase>(machine, "Chase");
+            chasing.personalDistance = new Vector2(chase, 0f);
+            chasing.offsetVerticalRange = new Vector2(-0.2f, 0.2f);
             State<Roam>(machine, "Roam");
             State<MoveAround>(machine, "MoveAround");
             State<MoveBack>(machine, "MoveBack");

@@ -17,8 +17,7 @@ namespace Start.Prefabs
     {
         public static MinionSpawner Build(int maxMinions, bool startAutomatically, params GameObject[] prefabs)
         {
-            // The walkable grid spans the whole arena, where the entrances run and walk in.
-            GameObject.Find("Pathfinding").GetComponent<NavigationGraph>().SetDimensions(new Vector2(40f, 12f));
+            Stage();
             var pools = GameObject.Find("EnemyPools") ?? new GameObject("EnemyPools");
             var go = new GameObject("MinionSpawner");
             var spawner = go.AddComponent<MinionSpawner>();
@@ -37,6 +36,18 @@ namespace Start.Prefabs
             Point(go, SpawningState.StatesEnum.EntranceJumpFromBehind, new Vector3(-1f, 3f));
             Point(go, SpawningState.StatesEnum.EntranceRunning, new Vector3(-9f, -1f));
             return spawner;
+        }
+
+        /// <summary>
+        /// What the enemies need of a combat scene, as a combat corridor sets it: the walkable grid
+        /// over the whole arena (where the entrances run and walk in), the camera's combat size,
+        /// and the poison puddles' pool.
+        /// </summary>
+        public static void Stage()
+        {
+            GameObject.Find("Pathfinding").GetComponent<NavigationGraph>().SetDimensions(new Vector2(40f, 12f));
+            GameObject.Find("CameraGroup").GetComponentInChildren<Camera>().orthographicSize = 11.25f;
+            BlackWarriors.PoisonPuddles();
         }
 
         /// <summary>A spawn point facing the middle of the scene, with the place its entrance leads to.</summary>

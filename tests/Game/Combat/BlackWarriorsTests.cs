@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using Game.Combat.Enemy.Shooter;
+using Game.NonPlayableCharacters.BW_Gemelier.Scripts;
+using NonPlayableCharacters.BW_Bully;
+using Start.Prefabs;
+using UnityEngine;
+using Xunit;
+using static Tests.Game.Combat.EnemyTests;
+using static Tests.Game.Combat.Fight;
+
+namespace Tests.Game.Combat
+{
+    /// <summary>The Black Warriors against the player.</summary>
+    public class BlackWarriorsTests
+    {
+        static readonly Dictionary<string, Func<GameObject>> Warriors = new Dictionary<string, Func<GameObject>>
+        {
+            ["Bully"] = () => Bully.Build(Vector3.zero),
+            ["Masked"] = () => Bully.Build(Vector3.zero, BW_BullyFSM.Type.Black),
+            ["Armored"] = () => Bully.Build(Vector3.zero, BW_BullyFSM.Type.Armored),
+            ["Shooter"] = () => BlackWarriors.Shooter(Vector3.zero),
+            ["Tank"] = () => BlackWarriors.Tank(Vector3.zero),
+            ["Gemelier"] = () => BlackWarriors.Gemelier(Vector3.zero),
+            ["Poisoner"] = () => BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner),
+            ["Biker"] = () => BlackWarriors.Biker(Vector3.zero),
+        };
+
+        [Theory]
+        [InlineData("Bully")] [InlineData("Masked")] [InlineData("Armored")] [InlineData("Shooter")]
+        [InlineData("Tank")] [InlineData("Gemelier")] [InlineData("Poisoner")] [InlineData("Biker")]
+        public void SeeksApproachesAndHurtsThePlayer(string warrior)
+        {
+            Place(Warriors[warrior], 6f);
+            Assert.True(HurtsThePlayer(45f));
+            NoErrors();
+        }
+
+        [Theory]
+        [InlineData("Bully")] [InlineData("Masked")] [InlineData("Shooter")] [InlineData("Tank")] [InlineData("Gemelier")]
+        public void IsHitThrownAndDies(string warrior)
+        {
+            HitThrownAndKilled(Place(Warriors[warrior], 1.5f));
+        }
+
+        [Fact]
+        public void TheTurretShootsThePlayerFromAfar()
+        {
+            var turret = Place(() => BlackWarriors.Shooter(Vector3.zero, ShooterEnemy.Mode.Turret), 8f);
+            int shots = 0;
+            turret.CombatFsm.AddCallbackForStateStarted("Shot", () => shots++);
+            Assert.True(HurtsThePlayer(6f));
+            Assert.Equal(1, shots);
+            EngineLoop.Seconds(0.5f);
+            Assert.True(Player.transform.position.x < -1f);
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheArmourTakesAKillingHitAndBreaks()
+        {
+            var armored = Passive(Place(() => Bully.Build(Vector3.zero, BW_BullyFSM.Type.Armored), 1.5f));
+            armored.CombatFsm.Selector.HitReceiver.Hit(global::Game.Combat.HitDescriptor.HugeDamage("Test", 1, Player.transform));
+            Assert.Equal(6, armored.GameCharacter.GetCurrentLife());
+            Assert.True(armored.RootTr.Find("NpcSprite/BrokenArmor").gameObject.activeSelf);
+            NoErrors();
+        }
+
+        [Fact]
+        public void HitOffItsBikeTheRiderFightsOnFootAndTheBikeBlowsUp()
+        {
+            var bike = Place(() => BlackWarriors.Biker(Vector3.zero), 8f);
+            var rider = bike.RootTr.GetComponentsInChildren<NonPlayableCharacters.NpcFSM>()[1];
+            EngineLoop.Seconds(1f);
+            var punch = new global::Game.Combat.HitDescriptor("Punch", 2, 1, false, false, Player.transform.position, Player.transform, new Vector2(0.5f, 0.3f));
+            rider.CombatFsm.Selector.HitReceiver.Hit(punch);
+            Assert.Equal("Drifting", bike.CombatFsm.currentStateName);
+            Assert.Equal(GameObject.Find("NpcGroup").transform, rider.RootTr.parent);
+            EngineLoop.Seconds(6f);
+            Assert.False(bike.RootTr.gameObject.activeSelf);
+            Assert.True(HurtsThePlayer(10f));
+            NoErrors();
+        }
+
+        [Fact]
+        public void ThePoisonersAuraLeavesPoisonPuddles()
+        {
+            Passive(Place(() => BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner), 3f));
+            EngineLoop.Seconds(5.5f);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Assets.Game.Combat.EffectPuddle.Poison.PoisonPuddle>());
+            NoErrors();
+        }
+    }
+}
