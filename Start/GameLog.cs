@@ -23,6 +23,7 @@ namespace Start
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
             "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
             "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
+            "NPC_DEAD_COMPLETED", "NPC_RESURRECTED",
         };
 
         string _settings;
@@ -30,6 +31,7 @@ namespace Start
         string _walk;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
         readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
+        readonly Dictionary<NonPlayableCharacters.Combat.NpcCombatFSM, Object> _slots = new Dictionary<NonPlayableCharacters.Combat.NpcCombatFSM, Object>();
         string _hud, _hudLastFrame;
         int _hudSteadyFrames;
 
@@ -114,6 +116,13 @@ namespace Start
                 if (_lives.TryGetValue(character, out var lastLife) && lastLife != life)
                     System.Console.WriteLine("[Start] " + character.name + "'s life: " + life + "/" + character.GetMaxLife() + " at " + character.transform.position);
                 _lives[character] = life;
+            }
+            // The slot of its target's battle circle each enemy holds.
+            foreach (var enemy in FindObjectsOfType<NonPlayableCharacters.Combat.NpcCombatFSM>())
+            {
+                if (_slots.TryGetValue(enemy, out var slot) ? slot == enemy.attachedSlot : !enemy.attachedSlot) continue;
+                _slots[enemy] = enemy.attachedSlot;
+                System.Console.WriteLine("[Start] " + enemy.transform.parent.parent.parent.name + (enemy.attachedSlot ? " takes " + enemy.attachedSlot.name : " leaves its slot"));
             }
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {

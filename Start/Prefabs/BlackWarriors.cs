@@ -162,7 +162,6 @@ namespace Start.Prefabs
                 .Append(Clips.Loop("Riding", 2)).Append(Clips.Loop("Riding_Idle", 2)).ToArray();
 
             Enemy.HitStates(machine);
-            Enemy.Spawning(machine);
             Child(machine.transform.Find("States").gameObject, EnemyBikerCombat.States.IDLE);
             Enemy.State<ApproachingSide>(machine, EnemyBikerCombat.States.APPROACHING_SIDE);
             var riding = Enemy.State<RidingCharge>(machine, EnemyBikerCombat.States.RIDING);
