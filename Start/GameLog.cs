@@ -33,7 +33,7 @@ namespace Start
             "BIKER_NPC_HURT", "BIKER_NPC_DEAD", "Terminal:Loaded", "Terminal_News_Opened",
             "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
             "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
-            "NPC_DEAD_COMPLETED", "TriggerSmoke",
+            "NPC_DEAD_COMPLETED", "TriggerSmoke", "NPC_RESURRECTED",
         };
 
         string _settings;
@@ -43,6 +43,7 @@ namespace Start
         string _inventory;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
         readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
+        readonly Dictionary<NonPlayableCharacters.Combat.NpcCombatFSM, Object> _slots = new Dictionary<NonPlayableCharacters.Combat.NpcCombatFSM, Object>();
         string _hud, _hudLastFrame;
         int _hudSteadyFrames;
         Dictionary<TMPro.TMP_Text, string> _texts = new Dictionary<TMPro.TMP_Text, string>();
@@ -252,6 +253,13 @@ namespace Start
             }
             Bosses();
             BossFights();
+            // The slot of its target's battle circle each enemy holds.
+            foreach (var enemy in FindObjectsOfType<NonPlayableCharacters.Combat.NpcCombatFSM>())
+            {
+                if (_slots.TryGetValue(enemy, out var slot) ? slot == enemy.attachedSlot : !enemy.attachedSlot) continue;
+                _slots[enemy] = enemy.attachedSlot;
+                System.Console.WriteLine("[Start] " + enemy.transform.parent.parent.parent.name + (enemy.attachedSlot ? " takes " + enemy.attachedSlot.name : " leaves its slot"));
+            }
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;

@@ -47,9 +47,9 @@ namespace Start.Prefabs.Bosses
             var machine = Gameplay.Nested<BWBossCombatFsm>(combat);
             machine.animationsCollection = clips;
             machine.initialStateName = States.SEEKING_TARGET;
-            machine.onHitSound = Bully.Sound("SFX_Punch");
-            machine.onDeadSound = Bully.Sound("SFX_Death_Human_Male");
-            machine.onGrabbedHitSound = Bully.Sound("SFX_Grab_Hit");
+            machine.onHitSound = Enemy.Sound("SFX_Punch");
+            machine.onDeadSound = Enemy.Sound("SFX_Death_Human_Male");
+            machine.onGrabbedHitSound = Enemy.Sound("SFX_Grab_Hit");
             Child(combat, "TargetDetector").AddComponent<TargetDetector>();
 
             var states = Child(combat, "States");
@@ -60,8 +60,8 @@ namespace Start.Prefabs.Bosses
             Child(states, States.ROAM).AddComponent<Roam>();
             Child(states, States.MOVE_AROUND).AddComponent<MoveAround>();
             Child(states, States.MOVE_BACK).AddComponent<MoveBack>();
-            Bully.Attacking(states, States.ATTACK_PUNCH, (States.ATTACK_PUNCH, 3, false));
-            Bully.Attacking(states, States.ATTACK_HOOK, (States.ATTACK_HOOK, 4, true));
+            Enemy.Attacking(machine, States.ATTACK_PUNCH, (States.ATTACK_PUNCH, 3, false));
+            Enemy.Attacking(machine, States.ATTACK_HOOK, (States.ATTACK_HOOK, 4, true));
 
             var charge = Child(states, States.ATTACK_CHARGE).AddComponent<ChargeAttack>();
             charge.prepareChargeSound = Sound("Charge_Prepare");

@@ -47,9 +47,9 @@ namespace Start.Prefabs.Bosses
             var machine = Gameplay.Nested<IPBossCombatFsm>(combat);
             machine.animationsCollection = clips;
             machine.initialStateName = StatesDefinition.SEEKING_TARGET;
-            machine.onHitSound = Bully.Sound("SFX_Punch");
-            machine.onDeadSound = Bully.Sound("SFX_Death_Human_Female");
-            machine.onGrabbedHitSound = Bully.Sound("SFX_Grab_Hit");
+            machine.onHitSound = Enemy.Sound("SFX_Punch");
+            machine.onDeadSound = Enemy.Sound("SFX_Death_Human_Female");
+            machine.onGrabbedHitSound = Enemy.Sound("SFX_Grab_Hit");
             Child(combat, "TargetDetector").AddComponent<TargetDetector>();
 
             var states = Child(combat, "States");
@@ -65,7 +65,7 @@ namespace Start.Prefabs.Bosses
             Child(states, StatesDefinition.MOVE_AROUND).AddComponent<MoveAround>();
             foreach (var (name, damage, strong) in new[] { (StatesDefinition.KATANA_ATTACK, 3, false), (StatesDefinition.SECOND_ATTACK, 4, true),
                 (StatesDefinition.AREA_ATTACK, 4, true), (StatesDefinition.AIR_AREA_ATTACK, 5, true), (StatesDefinition.RUN_ATTACK, 4, true), (StatesDefinition.SLIDE_ATTACK, 3, true) })
-                Bully.Attacking(states, name, (name, damage, strong));
+                Enemy.Attacking(machine, name, (name, damage, strong));
             // The run and slide attacks rush toward where the boss faces; the air attack falls from where the teleport left it.
             Trigger(states, StatesDefinition.RUN_ATTACK, TriggerType.Speed, new Vector3(14f, 0f));
             Trigger(states, StatesDefinition.SLIDE_ATTACK, TriggerType.Speed, new Vector3(10f, 0f));
