@@ -42,7 +42,6 @@ namespace Start.Scenes
             Rast.Build(Vector3.zero);
             Arena.Build(-20f, 20f, -6f, 6f);
             var bully = Bully.Prefab();
-            Spawning(bully);
             // Hiding an arena hides the bullets left on its floor.
             Child(CombatPools.Build(bully), "PickableBullets");
             var lifeBar = CombatHud.Build();
@@ -135,18 +134,6 @@ namespace Start.Scenes
                 label.AddComponent<TextMeshProUGUI>().text = option;
             }
             return go.AddComponent<OptionsMenu>();
-        }
-
-        /// <summary>
-        /// The enemies' "Spawning" state that the arena's waves enter them by: running in from
-        /// where they spawn, then seeking the player.
-        /// </summary>
-        public static void Spawning(GameObject enemy)
-        {
-            var combat = enemy.GetComponentInChildren<NonPlayableCharacters.Combat.NpcCombatFSM>(true).gameObject;
-            var spawning = Child(combat.transform.Find("States").gameObject, "Spawning");
-            Gameplay.Nested<SpawningState>(spawning);
-            Child(Child(spawning, "States"), SpawningState.States.EntranceRunning).AddComponent<EntranceRunning>();
         }
     }
 }
