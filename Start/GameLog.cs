@@ -27,6 +27,7 @@ namespace Start
         {
             "Story_Step_Updated", "Inventory_Opened", "Inventory_Closed", "Player_Pick_An_Item", "CameraPositionSensor",
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
+            "IMPORTANT_NOTIFICATION_TRIGGERED", "closedImportantNotification",
         };
 
         string _settings;
@@ -97,6 +98,7 @@ namespace Start
             }
             Exploration();
             Interaction();
+            Overlays();
         }
 
         bool _placed;
@@ -198,6 +200,69 @@ namespace Start
             _choice = options;
             foreach (var comment in FindObjectsOfType<CommentText>())
                 if (_comments.Add(comment)) System.Console.WriteLine("[Start] comment: " + comment.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        }
+
+        float _timeScale = 1f;
+        string _pause;
+
+        /// <summary>
+        /// The time scale when it changes; while the pause menu is open, its title, the entry
+        /// selected and, in the objectives, the quests listed and the focused quest's objectives.
+        /// </summary>
+        void Overlays()
+        {
+            if (Time.timeScale != _timeScale) System.Console.WriteLine("[Start] time scale " + Time.timeScale);
+            _timeScale = Time.timeScale;
+            var paused = GameObject.Find("PausedState");
+            var menu = paused != null && paused.GetComponent<Game.Scripts.GameDirector.Playing.PausedState>().enabled ? GameObject.Find("PausedState/PauseMenu") : null;
+            string pause = menu == null ? "closed" : "open: " + Text(menu.transform.Find("Title")) + ", selected " + Selected(menu.GetComponentInChildren<UnityEngine.EventSystems.EventSystem>());
+            var objectives = menu == null ? null : menu.transform.Find("Sections/Objectives");
+            if (objectives != null && objectives.Find("UIButtons").gameObject.activeSelf)
+            {
+                var quests = objectives.GetComponentsInChildren<Game.Scripts.GameDirector.Playing.OptionsMenus.CustomSections.Objectives.QuestElement>().Select(q => "\"" + Text(q.transform) + "\"");
+                var detail = objectives.Find("Elements/QuestDetail/Elements");
+                var rows = detail.GetComponentsInChildren<Game.Scripts.GameDirector.Playing.OptionsMenus.CustomSections.Objectives.ObjectiveElement>().Select(o => "\"" + Text(o.transform) + "\"");
+                pause += objectives.Find("Elements").gameObject.activeSelf ? "; quests " + string.Join(", ", quests) + "; " + Text(detail.Find("QuestInfo/Title")) + " (" + Text(detail.Find("QuestInfo/Description"))
+                    + "): objectives " + string.Join(", ", rows) + " (" + Text(detail.Find("Objectives/ObjectiveInformation")) + ")" : "; " + Text(objectives.Find("NoQuests"));
+            }
+            if (pause != (_pause ?? "closed")) System.Console.WriteLine("[Start] the pause menu is " + pause);
+            _pause = pause;
+            var overlay = FindObjectOfType<ScrapRiders.GameGUI.ControllerDisconnected.ControllerDisconnectedUI>();
+            string disconnected = overlay == null ? "hidden" : "shown: " + Text(overlay.transform);
+            if (disconnected != (_disconnected ?? "hidden")) System.Console.WriteLine("[Start] the controller-disconnected overlay is " + disconnected);
+            _disconnected = disconnected;
+            Notifications();
+        }
+
+        string _disconnected, _important;
+        readonly HashSet<Game.Notifications.MinorNotification> _toasts = new HashSet<Game.Notifications.MinorNotification>();
+
+        /// <summary>Each minor notification as it shows, with its text and sprite; the important one while it shows, with its text and the button that closes it.</summary>
+        void Notifications()
+        {
+            foreach (var toast in FindObjectsOfType<Game.Notifications.MinorNotification>(true))
+            {
+                if (!toast.gameObject.activeInHierarchy || toast.transform.parent.name != "Active") { _toasts.Remove(toast); continue; }
+                if (_toasts.Add(toast)) System.Console.WriteLine("[Start] minor notification \"" + Text(toast.transform) + "\" with sprite " + toast.transform.Find("Image").GetComponent<UnityEngine.UI.Image>().sprite?.name);
+            }
+            var modal = FindObjectOfType<Game.Notifications.ImportantNotification>();
+            if (modal != null && !modal.gameObject.activeInHierarchy) modal = null;
+            string important = modal == null ? "closed" : "open: \"" + Text(modal.transform) + "\", " + (modal.backLabel.activeSelf ? "Escape" : "Return") + " closes it";
+            if (important != (_important ?? "closed")) System.Console.WriteLine("[Start] the important notification is " + important);
+            _important = important;
+        }
+
+        static string Text(Transform t) { return t.GetComponentInChildren<TMPro.TMP_Text>().text; }
+
+        /// <summary>The label of the selected entry, or the confirm's answer that it points at.</summary>
+        static string Selected(UnityEngine.EventSystems.EventSystem events)
+        {
+            var selected = events == null ? null : events.currentSelectedGameObject;
+            if (selected == null) return "nothing";
+            if (selected.GetComponent<Game.GUIComponents.Confirm.Confirm>() != null)
+                return Text(selected.transform.Find(selected.transform.Find("Options/Yes").GetComponent<TMPro.TMP_Text>().color == Color.yellow ? "Options/Yes" : "Options/No"));
+            var label = selected.transform.parent.Find("Label");
+            return "\"" + Text(selected.name == "Control" && label != null ? label : selected.transform) + "\"";
         }
 
         /// <summary>Prints the actions of each story action node run (the game's functions and the variables it sets).</summary>

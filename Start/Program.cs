@@ -14,7 +14,8 @@ namespace Start
     /// SCENE, starts the game from its first scene. Each line typed on standard input names keys
     /// to tap one after another (KeyCode names such as Return, DownArrow, Escape, or single
     /// characters), each held for a few frames; a line "hold KEY S" holds one key for S seconds;
-    /// a line "wait S" waits S seconds of game time.
+    /// a line "wait S" waits S seconds of game time; "focus" and "joystick" lines work the other
+    /// devices (see Device).
     /// </summary>
     public static class Program
     {
@@ -84,6 +85,24 @@ namespace Start
             while ((line = Console.In.ReadLine()) != null) lines.Enqueue(line);
         }
 
+        static Rewired.Joystick joystick;
+
+        /// <summary>
+        /// The other devices: "focus off" / "focus on" (the window loses or regains focus),
+        /// "joystick plug" / "joystick press" / "joystick release" / "joystick unplug" (a gamepad
+        /// plugged in, its first button held or let go, unplugged).
+        /// </summary>
+        static bool Device(string device, string what)
+        {
+            if (device == "focus") EngineLoop.Focus(what == "on");
+            else if (device != "joystick") return false;
+            else if (what == "plug") joystick = Rewired.Joystick.Connect("Gamepad");
+            else if (what == "press") joystick.PressButton(0);
+            else if (what == "release") joystick.ReleaseButton(0);
+            else joystick.Disconnect();
+            return true;
+        }
+
         /// <summary>Holds a key for 3 frames and leaves 1 frame up before the next, so each tap is seen going down and up.</summary>
         static void TypeKeys()
         {
@@ -103,6 +122,7 @@ namespace Start
                     frameCount = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / Time.FrameLength);
                     return;
                 }
+                if (words.Length == 2 && Device(words[0], words[1])) return;
                 if (words.Length == 3 && words[0] == "hold")
                 {
                     keys.Enqueue(words[1]);

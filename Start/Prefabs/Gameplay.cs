@@ -40,6 +40,7 @@ namespace Start.Prefabs
             Notifications.Build();
             Cameras();
             InteractionUI.Build();
+            Overlays.Build(director);
             var grid = (GridGraph)new GameObject("Pathfinding").AddComponent<AstarPath>().data.AddGraph(typeof(GridGraph));
             grid.SetDimensions(40, 20, 0.5f);
             return director;

@@ -94,8 +94,15 @@ namespace Start.Scenes
             var events = Child(menu, "EventSystem");
             events.AddComponent<EventSystem>();
             events.AddComponent<StandaloneInputModule>();
-            var sections = Child(menu, "Sections");
-            var root = Section(sections, "Root", "options_title");
+            Options(Child(menu, "Sections"), "Root");
+            menu.SetActive(false);
+            return menu;
+        }
+
+        /// <summary>The options' sections under sections: the root, named rootName (audio, video), then the audio and video sections. The pause menu holds them too.</summary>
+        public static GameObject Options(GameObject sections, string rootName)
+        {
+            var root = Section(sections, rootName, "options_title");
             var audio = Section(sections, "Audio", "options_audio");
             var video = Section(sections, "Video", "options_video");
             Element<NavigationElement>(root, 0, "Audio", "options_audio").destination = audio.GetComponent<PropertySection>();
@@ -105,11 +112,10 @@ namespace Start.Scenes
             Volume(audio, 2, "options_sfx_volume", GameParameter.AUDIO_SFX_VOLUME);
             OnOff(video, 0, "options_vsync", GameParameter.VIDEO_VSYNC_ENABLED);
             OnOff(video, 1, "options_full_screen", GameParameter.VIDEO_FULL_SCREEN);
-            menu.SetActive(false);
-            return menu;
+            return root;
         }
 
-        static GameObject Section(GameObject sections, string name, string titleKey)
+        public static GameObject Section(GameObject sections, string name, string titleKey)
         {
             var section = Child(sections, name);
             section.AddComponent<PropertySection>().sectionNameKey = titleKey;
@@ -118,14 +124,14 @@ namespace Start.Scenes
         }
 
         /// <summary>A row of a section: its label, and the element with a control beside it.</summary>
-        static T Element<T>(GameObject section, int row, string name, string labelKey) where T : MenuElement
+        public static T Element<T>(GameObject section, int row, string name, string labelKey) where T : MenuElement
         {
             var line = Child(section.transform.Find("Elements").gameObject, name);
             Place(line, row);
             Label(line, "Label", labelKey);
             var element = Child(line, "Control");
             element.AddComponent<RectTransform>();
-            if (typeof(T) == typeof(NavigationElement)) element.AddComponent<Button>();
+            if (!typeof(PropertyElement).IsAssignableFrom(typeof(T))) element.AddComponent<Button>();
             return element.AddComponent<T>();
         }
 
@@ -175,7 +181,7 @@ namespace Start.Scenes
             return hint;
         }
 
-        static GameObject Label(GameObject parent, string name, string key)
+        public static GameObject Label(GameObject parent, string name, string key)
         {
             var label = Child(parent, name);
             label.AddComponent<TextMeshProUGUI>().text = key;
@@ -184,7 +190,7 @@ namespace Start.Scenes
         }
 
         /// <summary>Rows 120 apart, so the automatic navigation goes from each to the next.</summary>
-        static void Place(GameObject row, int index)
+        public static void Place(GameObject row, int index)
         {
             row.AddComponent<RectTransform>().anchoredPosition = new Vector2(0f, -120f * index);
         }

@@ -156,7 +156,7 @@ namespace Start.Scenes
         /// An inactive cause and effect under Triggers with no sensors: once enabled it runs the
         /// given effects, in order, at its next update, then disables itself.
         /// </summary>
-        static GameObject CauseEffect(string id, params System.Type[] effects)
+        public static GameObject CauseEffect(string id, params System.Type[] effects)
         {
             var go = new GameObject(id);
             go.transform.SetParent(GameObject.Find("Triggers").transform, false);

@@ -16,7 +16,7 @@ namespace UnityEngine
 
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
-        public static bool isFocused { get { return true; } }
+        public static bool isFocused { get; internal set; } = true;
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static string productName { get; set; } = "Game";
         public static string companyName { get; set; } = "Company";

@@ -1,6 +1,7 @@
 // Stand-in-only driver of the stand-in engine: what the Unity player does around the scripts.
 // Start runs the [RuntimeInitializeOnLoadMethod] hooks in the engine's order around loading the
-// first scene; Frame, Frames and Seconds run frames of 1/60 s of game time.
+// first scene; Frame, Frames and Seconds run frames of 1/60 s of game time; Focus tells the
+// behaviours that the window gained or lost focus.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,6 +42,7 @@ namespace UnityEngine
             SceneManager.Reset();
             PlayerPrefs.Reset();
             Application.quitRequested = false;
+            Application.isFocused = true;
             Runtime.loading = 0;
             var hooks = scripts.Distinct().SelectMany(a => SafeTypes(a))
                 .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -78,6 +80,13 @@ namespace UnityEngine
         {
             Runtime.Frame();
             SceneManager.EndOfFrame();
+        }
+
+        /// <summary>The player's window gains or loses focus: every running behaviour gets OnApplicationFocus.</summary>
+        public static void Focus(bool hasFocus)
+        {
+            Application.isFocused = hasFocus;
+            Runtime.SendToAll("OnApplicationFocus", hasFocus);
         }
 
         public static void Frames(int count)

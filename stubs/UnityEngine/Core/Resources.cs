@@ -85,6 +85,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Runtime.EmptySerializedCollections(so);
             Runtime.CallMessage(so, "Awake", null);
             Runtime.CallMessage(so, "OnEnable", null);
             return so;

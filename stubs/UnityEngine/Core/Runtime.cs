@@ -200,6 +200,14 @@ namespace UnityEngine
             return list;
         }
 
+        /// <summary>Sends a message with its argument to every running behaviour, as the player does for application events.</summary>
+        internal static void SendToAll(string name, object arg)
+        {
+            running++;
+            try { foreach (var mb in Behaviours()) if (Runs(mb)) CallMessage(mb, name, arg); }
+            finally { running--; }
+        }
+
         static void RunStarts()
         {
             foreach (var mb in Behaviours())
@@ -403,6 +411,11 @@ namespace UnityEngine
                 var copy = (Object)Activator.CreateInstance(original.GetType(), true);
                 CopyFields(original, copy, new Dictionary<Object, Object>());
                 copy.name = original.name + "(Clone)";
+                if (copy is ScriptableObject)
+                {
+                    CallMessage(copy, "Awake", null);
+                    CallMessage(copy, "OnEnable", null);
+                }
                 return copy;
             }
 
@@ -456,6 +469,18 @@ namespace UnityEngine
                 cc.transform.SetParent(t, false);
             }
             return go;
+        }
+
+        /// <summary>Sets the object's serialized arrays and lists that are null to empty ones, as the engine's serializer leaves a new object.</summary>
+        internal static void EmptySerializedCollections(object o)
+        {
+            for (var type = o.GetType(); type != null && type != typeof(Object); type = type.BaseType)
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Serialized(f) || f.GetValue(o) != null) continue;
+                    if (f.FieldType.IsArray) f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(f.FieldType));
+                }
         }
 
         internal static bool Serialized(FieldInfo f)

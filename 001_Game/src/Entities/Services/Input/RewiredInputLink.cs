@@ -94,10 +94,15 @@ namespace Entities.Services.Input
 
         /// <summary>
         /// The category name must match an action category known when Initialize ran. Otherwise
-        /// Find returns null and setting enabled throws.
+        /// Find returns null and setting enabled throws. No category sets every category.
         /// </summary>
         public void SetActiveState(bool state, string inputCategory = null)
         {
+            if (inputCategory == null)
+            {
+                foreach (var category in ReInput.mapping.ActionCategories) SetActiveState(state, category.name);
+                return;
+            }
             Debug.Log($"<color=green>[REWIRED MAP ENABLER]</color> Setting category {inputCategory} to state: {state}");
             ControllerMapEnabler mapEnabler = _player.controllers.maps.mapEnabler;
             // Exactly one of the two rule sets for a category is enabled at a time. Apply

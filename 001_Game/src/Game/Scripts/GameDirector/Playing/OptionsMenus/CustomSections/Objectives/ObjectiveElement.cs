@@ -42,7 +42,7 @@ namespace Game.Scripts.GameDirector.Playing.OptionsMenus.CustomSections.Objectiv
 			{
 				if (_label == null)
 				{
-					_label = GetComponentInChildren<TMP_Text>();
+					_label = GetComponentInChildren<TMP_Text>(true);
 				}
 
 				return _label;
