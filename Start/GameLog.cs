@@ -232,6 +232,31 @@ namespace Start
             if (disconnected != (_disconnected ?? "hidden")) System.Console.WriteLine("[Start] the controller-disconnected overlay is " + disconnected);
             _disconnected = disconnected;
             Notifications();
+            Cinematics();
+        }
+
+        string _cinematic, _demoEnd;
+        readonly Dictionary<UnityEngine.Playables.PlayableDirector, string> _timelines = new Dictionary<UnityEngine.Playables.PlayableDirector, string>();
+
+        /// <summary>The full-screen cinematic as it starts and ends, each timeline as it plays and reaches its end, and the demo end's screen with the button selected.</summary>
+        void Cinematics()
+        {
+            var sprite = GameObject.Find("CameraGroup/CinematicSprite");
+            var animator = sprite == null ? null : sprite.GetComponent<Game.Scripts.Components.SpriteAnimations.SpriteAnimator>();
+            string cinematic = sprite == null || !sprite.GetComponent<SpriteRenderer>().enabled ? "off" : (animator.IsPlaying ? "plays " : "holds the last frame of ") + animator.currentAnimation?.name;
+            if (cinematic != (_cinematic ?? "off")) System.Console.WriteLine("[Start] the full-screen cinematic " + (cinematic == "off" ? "ends" : cinematic));
+            _cinematic = cinematic;
+            foreach (var timeline in FindObjectsOfType<UnityEngine.Playables.PlayableDirector>())
+            {
+                string state = timeline.state != UnityEngine.Playables.PlayState.Playing ? "stops" : timeline.time < timeline.duration ? "plays" : "holds at its end, " + timeline.duration + " s";
+                if ((_timelines.TryGetValue(timeline, out var was) ? was : "stops") == state) continue;
+                _timelines[timeline] = state;
+                System.Console.WriteLine("[Start] the timeline " + timeline.name + " " + state);
+            }
+            var demoEnd = FindObjectOfType<DemoEnd>();
+            string shown = demoEnd == null ? null : "shows \"" + Text(demoEnd.transform.Find("Thanks")) + "\", selected " + Selected(UnityEngine.EventSystems.EventSystem.current);
+            if (shown != null && shown != _demoEnd) System.Console.WriteLine("[Start] the demo end " + shown);
+            _demoEnd = shown;
         }
 
         string _disconnected, _important;
@@ -243,7 +268,7 @@ namespace Start
             foreach (var toast in FindObjectsOfType<Game.Notifications.MinorNotification>(true))
             {
                 if (!toast.gameObject.activeInHierarchy || toast.transform.parent.name != "Active") { _toasts.Remove(toast); continue; }
-                if (_toasts.Add(toast)) System.Console.WriteLine("[Start] minor notification \"" + Text(toast.transform) + "\" with sprite " + toast.transform.Find("Image").GetComponent<UnityEngine.UI.Image>().sprite?.name);
+                if (_toasts.Add(toast)) System.Console.WriteLine("[Start] minor notification \"" + Text(toast.transform).Replace("\n", " ") + "\" with sprite " + toast.transform.Find("Image").GetComponent<UnityEngine.UI.Image>().sprite?.name);
             }
             var modal = FindObjectOfType<Game.Notifications.ImportantNotification>();
             if (modal != null && !modal.gameObject.activeInHierarchy) modal = null;

@@ -4,8 +4,9 @@ namespace Start.Prefabs
 {
     /// <summary>
     /// What every gameplay scene holds beside its director for the jobs that stop or cover play:
-    /// the pause menu, the quests and their notifier, and "load_last_game", the cause and effect
-    /// that the game over's modal enables once closed, which loads the last save.
+    /// the pause menu, the quests and their notifier, "load_last_game", the cause and effect
+    /// that the game over's modal enables once closed, which loads the last save, and the
+    /// full-screen cinematic's sprite and camera state.
     /// </summary>
     public static class Overlays
     {
@@ -15,6 +16,7 @@ namespace Start.Prefabs
             PauseMenu.Build(director, quests);
             Quests.Notifier(quests);
             Scenes.RastRoom.CauseEffect("load_last_game", typeof(EffectLoadLastGame));
+            Cinematics.Sprite();
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Start.Prefabs
             Label(Child(menu, "Title"), "Text", "pause_title");
             Child(menu, "Selector").AddComponent<RectTransform>();
             var events = Child(menu, "EventSystem");
-            events.AddComponent<EventSystem>();
+            events.AddComponent<EventSystem>().enabled = false;
             events.AddComponent<StandaloneInputModule>();
             var sections = Child(menu, "Sections");
             var actions = paused.AddComponent<GameDirectionOptionsMenuActions>();

@@ -9,8 +9,8 @@ namespace Start.Scenes
     /// <summary>
     /// The hall outside Rast's room: the gameplay root, the player, the free camera limits
     /// ("Scenario/FreeCameraLimits", x -10 to 20, y -2 to 14) inside which the camera follows the
-    /// player from the start, a skyline that scrolls at half the camera's pace, and the door back
-    /// to the room at x -8.
+    /// player from the start, a skyline that scrolls at half the camera's pace, the door back
+    /// to the room at x -8, and the cinematics at x 10 and 18 (Prefabs/Cinematics.cs).
     /// </summary>
     public static class Hall
     {
@@ -44,6 +44,7 @@ namespace Start.Scenes
                 parallax.parallaxElements = new[] { new ParallaxElement { name = "Skyline", image = skyline, variationX = 0.5f } };
 
                 Zones.Door(Door, "RastRoom", new Vector2(-8f, 0f), new Vector2(-6f, 0f), true);
+                Cinematics.Hall();
             });
         }
     }

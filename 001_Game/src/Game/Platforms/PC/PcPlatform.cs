@@ -8,8 +8,8 @@ using UnityEngine;
 namespace Game.Platforms.PC
 {
     /// <summary>
-    /// Desktop platform: native player prefs, the system file handler, Steam achievements and
-    /// quitting the app.
+    /// Desktop platform: native player prefs, the system file handler, Steam achievements (in-game
+    /// ones without Steam) and quitting the app.
     /// </summary>
     public class PcPlatform : IScrapRidersPlatform
     {
@@ -59,9 +59,12 @@ namespace Game.Platforms.PC
 
         public void Initialize()
         {
-            // The Steam script object is created before the achievements handler.
+            // The Steam script object is created before the achievements handler; without Steam the
+            // achievements are kept in game.
             new GameObject("SteamScript").AddComponent<SteamScript>();
-            achievementsHandler = new GameObject("SteamStatsAndAchievements").AddComponent<SteamStatsAndAchievements>();
+            achievementsHandler = SteamManager.Initialized
+                ? new GameObject("SteamStatsAndAchievements").AddComponent<SteamStatsAndAchievements>()
+                : (IAchievementsHandler)new GameObject(Game.Achievements.InGameAchievements.GameObjectName).AddComponent<Game.Achievements.InGameAchievements>();
             // Registered only once; OnApplicationWantsToQuit removes itself, so its callbacks run
             // at most once per registration.
             Application.wantsToQuit += OnApplicationWantsToQuit;
