@@ -207,7 +207,7 @@ namespace Tests.Game
             Assert.False(notice.activeSelf);
             Assert.Equal(0, InventoryManager.CheckItemAmount("Battery"));
             Assert.Contains(GameObject.Find("NotificationsUI/MinorNotifications/Active").GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Flashlight");
-            Assert.Contains(log, l => l.Contains("Steamworks is not initialized") && l.Contains("SetAchievement"));
+            Assert.Contains(log, l => l.Contains("Unblocking achievement THE_END"));
 
             var player = SelectorsManager.Player;
             player.Character.Damage(60);
