@@ -14,10 +14,13 @@ namespace Start
     /// Prints what the game does that it does not log itself, read from the game's own state
     /// after each frame: each scene loaded; the volumes, vsync and full screen as
     /// GamePropertiesInitializer reads them back, whenever they change; each state machine's
-    /// current state when it changes; the game's events that the jobs raise; and, in exploration,
-    /// where the director placed the player, where the camera settles, the story objects shown, what
-    /// the exploration UI shows, the actions of each story action node run, what the player holds
-    /// and the item the open inventory shows.
+    /// current state when it changes; the game's events that the jobs raise; in exploration, where
+    /// the director placed the player, where the camera settles, the story objects shown, what the
+    /// exploration UI shows, the actions of each story action node run, what the player holds and
+    /// the item the open inventory shows; the bike map's destinations and the bike fight's rider;
+    /// the texts the terminal and the notifications show; the labyrinth's rooms entered, its map
+    /// and the bars its doors and terminals fill; and each file the game saves under Saves/ when
+    /// it changes.
     /// </summary>
     public class GameLog : MonoBehaviour
     {
@@ -28,13 +31,23 @@ namespace Start
             "Story_Step_Updated", "Inventory_Opened", "Inventory_Closed", "Player_Pick_An_Item", "CameraPositionSensor",
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
             "IMPORTANT_NOTIFICATION_TRIGGERED", "closedImportantNotification",
+            "BIKER_NPC_HURT", "BIKER_NPC_DEAD", "Terminal:Loaded", "Terminal_News_Opened",
+            "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
+            "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
         };
 
         string _settings;
         bool _listening;
         string _walk;
+        string _bike;
         string _inventory;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
+        readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
+        string _hud, _hudLastFrame;
+        int _hudSteadyFrames;
+        Dictionary<TMPro.TMP_Text, string> _texts = new Dictionary<TMPro.TMP_Text, string>();
+        readonly Dictionary<string, string> _saves = new Dictionary<string, string>();
+        bool _saving;
 
         /// <summary>Adds the log to the scene being built, once: it survives scene loads.</summary>
         public static void Follow()
@@ -67,7 +80,62 @@ namespace Start
         static void Raised(Outriders.Events.Event e)
         {
             string data = e.data == null ? "" : e.data is Object o ? " " + o.name : " " + JsonUtility.ToJson(e.data);
-            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? " " + e.data : data));
+            if (e.data is GameCharacter character) data += " life " + character.GetCurrentLife();
+            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data));
+        }
+
+        static string Hud()
+        {
+            var lifeBar = FindObjectOfType<GameGUI.Combat.PlayerLifeBar>();
+            if (lifeBar == null) return null;
+            var container = lifeBar.transform.Find("Canvas/Elements/Container");
+            string Fill(string path) => container.Find(path).GetComponent<UnityEngine.UI.Image>().fillAmount.ToString("0.00");
+            string hud = (container.gameObject.activeInHierarchy ? "life bar " + Fill("Life/Bar") : "life bar hidden") + ", special attack bar " + Fill("SpecialAttack/Segments/Fill")
+                + ", bullets " + container.Find("Bullets/Text").GetComponent<TMPro.TMP_Text>().text;
+            var counter = FindObjectOfType<Game.Combat.ComboCounter.ComboCounter>();
+            if (counter == null) return hud;
+            foreach (var label in new[] { "Text", "Break", "Summary/Level", "Summary/Damage" })
+            {
+                var text = counter.transform.Find("Canvas/Components/" + label);
+                if (text.gameObject.activeInHierarchy) hud += ", combo " + text.GetComponent<TMPro.TMP_Text>().text;
+            }
+            return hud;
+        }
+
+        /// <summary>The event data's public properties of plain types (objects by name), e.g. " Damage=2 IsStrong=False".</summary>
+        static string Describe(object data)
+        {
+            string text = "";
+            foreach (var property in data.GetType().GetProperties())
+            {
+                var value = property.GetIndexParameters().Length == 0 ? property.GetValue(data) : null;
+                if (value is Object named) value = named ? named.name : null;
+                if (value != null && (value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is Object))
+                    text += " " + property.Name + "=" + value;
+            }
+            return text;
+        }
+
+        /// <summary>A boss's machines are named after the boss ("RussianBoss/Charge"); others go unnamed.</summary>
+        static string Boss(StateMachineMB machine)
+        {
+            var boss = machine.GetComponentInParent<Game.Characters.RussianBoss.RussianBossFSM>(true);
+            return boss != null && boss != machine ? boss.name + "/" : "";
+        }
+
+        readonly Dictionary<string, (string shown, string seen, int frames)> _bossBars = new Dictionary<string, (string, string, int)>();
+
+        /// <summary>Each boss's life bar, once it has stopped moving after a hit.</summary>
+        void Bosses()
+        {
+            foreach (var boss in FindObjectsOfType<Game.Characters.RussianBoss.RussianBossElements>())
+            {
+                string fill = boss.transform.Find("UI/Canvas/Elements/Bar").GetComponent<UnityEngine.UI.Image>().fillAmount.ToString("0.00");
+                var (shown, seen, frames) = _bossBars.TryGetValue(boss.name, out var bar) ? bar : (fill, fill, 0);
+                frames = fill == seen ? frames + 1 : 0;
+                if (frames == 8 && fill != shown) System.Console.WriteLine("[Start] " + boss.name + "'s life bar: " + (shown = fill));
+                _bossBars[boss.name] = (shown, fill, frames);
+            }
         }
 
         void LateUpdate()
@@ -81,6 +149,7 @@ namespace Start
             if (!_listening)
             {
                 foreach (var key in Events) EventQueue.instance.AddListener(key, Raised, true);
+                EventQueue.instance.AddListener(Game.Save.GameSaver<object>.BEFORE_SAVE_EVENT, Saving, true);
                 _listening = true;
             }
             var walker = FindObjectOfType<PlayerMovementXY>();
@@ -88,18 +157,86 @@ namespace Start
             if (walker != null && walk != _walk) System.Console.WriteLine("[Start] the player " + walk + " at " + SelectorsManager.Player.transform.position);
             _walk = walker == null ? null : walk;
             Inventory();
+            // The combat HUD, once its bars have stopped moving: life bar, special attack bar, bullets and combo counter.
+            string hud = Hud();
+            _hudSteadyFrames = hud == _hudLastFrame ? _hudSteadyFrames + 1 : 0;
+            if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
+            _hudLastFrame = hud;
+            foreach (var character in FindObjectsOfType<GameCharacter>())
+            {
+                int life = character.GetCurrentLife();
+                if (_lives.TryGetValue(character, out var lastLife) && lastLife != life)
+                    System.Console.WriteLine("[Start] " + character.name + "'s life: " + life + "/" + character.GetMaxLife() + " at " + character.transform.position);
+                _lives[character] = life;
+            }
+            Bosses();
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;
                 string state = machine.currentStateName;
                 if (_states.TryGetValue(machine, out var last) ? last == state : state == "") continue;
                 _states[machine] = state;
-                System.Console.WriteLine("[Start] " + machine.name + ": " + state);
+                // An enemy's machines are named after it, since every enemy has its "Combat".
+                var npc = machine.GetComponentInParent<NonPlayableCharacters.NpcFSM>(true);
+                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : Boss(machine)) + machine.name + ": " + state);
             }
-            Exploration();
+            Texts();
+            Saves();
+            Labyrinth();
+            Placement();
+            Bike();
             Interaction();
             Overlays();
         }
+        string _room;
+        bool _map;
+
+        /// <summary>In the labyrinth: each room the player enters, and the map shown or hidden.</summary>
+        void Labyrinth()
+        {
+            var rooms = FindObjectOfType<Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.RoomSystem>();
+            string room = rooms != null && rooms.ActiveRoom ? rooms.ActiveRoom.name : null;
+            if (room != null && room != _room) System.Console.WriteLine("[Start] labyrinth room " + room + ", the player at " + SelectorsManager.Player.transform.position);
+            _room = room;
+            var map = FindObjectOfType<Game.Scenario.UberCity.Airs.Combat.Labyrinth.Map.LabyrinthMap>(true);
+            if (map != null && map.IsVisible != _map) System.Console.WriteLine("[Start] labyrinth map " + (map.IsVisible ? "shown" : "hidden"));
+            _map = map != null && map.IsVisible;
+        }
+
+        /// <summary>Prints each text of the terminal's screen and of the notifications as it shows or changes.</summary>
+        void Texts()
+        {
+            var shown = new Dictionary<TMPro.TMP_Text, string>();
+            foreach (var text in FindObjectsOfType<TMPro.TMP_Text>())
+            {
+                string where = text.GetComponentInParent<Assets.Game.Terminal.Terminal>() ? "terminal " : text.GetComponentInParent<Game.Notifications.NotificationsManager>() ? "notification "
+                    : text.GetComponentInParent<Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.RoomSystem>() ? "labyrinth " + text.transform.parent.parent.parent.name + " " : null;
+                if (where == null || !text.isActiveAndEnabled || text.text == "") continue;
+                shown[text] = text.text;
+                if (!_texts.TryGetValue(text, out var last) || last != text.text)
+                    System.Console.WriteLine("[Start] " + where + text.transform.parent.name + "/" + text.name + ": " + text.text);
+            }
+            _texts = shown;
+        }
+
+        void Saving(Outriders.Events.Event e) { _saving = true; }
+
+        /// <summary>After the game saves, prints each saved file under Saves/ whose content changed.</summary>
+        void Saves()
+        {
+            if (!_saving) return;
+            _saving = false;
+            string folder = Game.Save.GameSaver<object>.GetSavesFolderPath, persistent = System.IO.Path.GetDirectoryName(folder);
+            foreach (var file in System.IO.Directory.GetFiles(folder, "*.dat", System.IO.SearchOption.AllDirectories))
+            {
+                string path = System.IO.Path.GetRelativePath(persistent, file).Replace('\\', '/');
+                string content = Services.Files.FileService.File.BinaryRead(path);
+                if (_saves.TryGetValue(path, out var last) && last == content) continue;
+                _saves[path] = content;
+                System.Console.WriteLine("[Start] saved " + path + " " + content);
+            }
+        }
+
 
         bool _placed;
         string _cameraState;
@@ -112,7 +249,7 @@ namespace Start
         /// group's position once it has held still for 10 frames after moving or after a camera
         /// state change; each story object shown or hidden.
         /// </summary>
-        void Exploration()
+        void Placement()
         {
             if (!_placed)
             {
@@ -262,18 +399,20 @@ namespace Start
         string _disconnected, _important;
         readonly HashSet<Game.Notifications.MinorNotification> _toasts = new HashSet<Game.Notifications.MinorNotification>();
 
-        /// <summary>Each minor notification as it shows, with its text and sprite; the important one while it shows, with its text and the button that closes it.</summary>
+        /// <summary>
+        /// Beside the notifications' texts (see Texts): the sprite of each minor notification as it
+        /// shows, and the button that closes the important one while it shows.
+        /// </summary>
         void Notifications()
         {
             foreach (var toast in FindObjectsOfType<Game.Notifications.MinorNotification>(true))
             {
                 if (!toast.gameObject.activeInHierarchy || toast.transform.parent.name != "Active") { _toasts.Remove(toast); continue; }
-                if (_toasts.Add(toast)) System.Console.WriteLine("[Start] minor notification \"" + Text(toast.transform).Replace("\n", " ") + "\" with sprite " + toast.transform.Find("Image").GetComponent<UnityEngine.UI.Image>().sprite?.name);
+                if (_toasts.Add(toast)) System.Console.WriteLine("[Start] notification MinorNotification/Image: " + toast.transform.Find("Image").GetComponent<UnityEngine.UI.Image>().sprite?.name);
             }
             var modal = FindObjectOfType<Game.Notifications.ImportantNotification>();
-            if (modal != null && !modal.gameObject.activeInHierarchy) modal = null;
-            string important = modal == null ? "closed" : "open: \"" + Text(modal.transform) + "\", " + (modal.backLabel.activeSelf ? "Escape" : "Return") + " closes it";
-            if (important != (_important ?? "closed")) System.Console.WriteLine("[Start] the important notification is " + important);
+            string important = modal == null || !modal.gameObject.activeInHierarchy ? null : modal.backLabel.activeSelf ? "Escape (back)" : "Return (continue)";
+            if (important != null && important != _important) System.Console.WriteLine("[Start] notification ImportantNotification closes with " + important);
             _important = important;
         }
 
@@ -295,6 +434,23 @@ namespace Start
         {
             var actions = (List<StoryNodesTool.StoryNodeAction>)e.eventInfo;
             System.Console.WriteLine("[Start] story actions: " + string.Join(", ", actions.Select(a => a.variableName + " " + a.variableValue.Trim('"'))));
+        }
+
+        /// <summary>The bike map's shown destinations and the title of the selected one; the bike fight's rider riding, speeding or still.</summary>
+        void Bike()
+        {
+            string bike = null;
+            var map = FindObjectOfType<BikeMapElementsUI>();
+            if (map != null && map.parentElementsUI != null && map.parentElementsUI.activeSelf)
+            {
+                var shown = System.Array.ConvertAll(map.GetComponentsInChildren<UnityEngine.UI.Button>(), b => b.name);
+                bike = "the bike map shows " + string.Join(", ", shown) + "; at " + map.locationInfo.text;
+            }
+            var rider = FindObjectOfType<BikeFightMovement>();
+            var body = rider != null && rider.isActiveAndEnabled ? SelectorsManager.Player.RigidBody2D : null;
+            if (body != null) bike = "the rider " + (body.velocity == Vector2.zero ? "holds" : rider.IsRunning ? "speeds" : "rides");
+            if (bike != null && bike != _bike) System.Console.WriteLine("[Start] " + bike + (body != null ? " at " + body.transform.position : ""));
+            _bike = bike;
         }
     }
 }

@@ -1,7 +1,9 @@
 using System.Linq;
 using Game.CauseEffect;
+using Type = System.Type;
 using Start.Prefabs;
 using StoryNodesTool;
+using Start.Prefabs.Terminal;
 using UnityEngine;
 using static Start.Scenes.Logo;
 
@@ -22,6 +24,7 @@ namespace Start.Scenes
                 CameraStoryAndDoor();
                 Interactions();
                 Items();
+                Terminals();
             });
         }
 
@@ -167,6 +170,29 @@ namespace Start.Scenes
             causeEffect.effects = effects.Select(type => (Effect)go.AddComponent(type)).ToArray();
             go.SetActive(false);
             return go;
+        }
+
+        /// <summary>
+        /// The room's two terminals, below its middle: walking into the box at (3, -6.5) opens
+        /// RastRoomTerminal, at (-3, -6.5) StorageTerminal (EffectOpenTerminal passes the content's
+        /// name); back from the terminal, the player stands at the effect's spawner, 1.5 nearer the
+        /// middle.
+        /// </summary>
+        static void Terminals()
+        {
+            var contents = TerminalContents.Index().contents;
+            for (int i = 0; i < 2; i++)
+            {
+                float side = i == 0 ? 1f : -1f;
+                var content = contents[i];
+                var area = Zones.Area(content.name + "Area", new Vector2(3f * side, -6.5f), Vector2.one);
+                var terminal = Zones.Effect<EffectOpenTerminal>(Zones.Cause(content.name, area));
+                terminal.terminalContent = content;
+                terminal.transitionId = content.name;
+                terminal.lookRight = side < 0;
+                terminal.positionToSpawn = Child(terminal.gameObject, "Spawn").transform;
+                terminal.positionToSpawn.position = new Vector2(1.5f * side, -6.5f);
+            }
         }
     }
 }
