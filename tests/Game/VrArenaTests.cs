@@ -17,7 +17,9 @@ namespace Tests.Game
         [Serializable]
         class SceneState { public string name; public int wavesPassed; public bool completed; }
 
-        static string Folder => "/Story/profile_1/VrCombat/";
+        /// <summary>The arenas' save folder as the game fixed it on first use (its profile then).</summary>
+        static string Folder => (string)typeof(GameSaver<SceneState>).Assembly.GetType("Game.States.VrCombat.SaveOperation")
+            .GetField("SAVE_FOLDER_NAME", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
         static string File(string arena) => Convert.ToBase64String(Encoding.UTF8.GetBytes(arena));
 
         /// <summary>RastRoom on the new game's save, then the arena loaded from it as a door would.</summary>
