@@ -24,14 +24,15 @@ namespace Tests.Game
         /// <summary>
         /// Registers Start's scenes (then what the test registers), and starts the engine on the
         /// scene with the game's hooks. The input service's cached link to the last run's device, the
-        /// event queue and the story nodes' listeners of the last run are dropped, as a new process
-        /// starts without them.
+        /// event queue and the story nodes' listeners of the last run are dropped, and the profile is
+        /// the first, as a new process starts.
         /// </summary>
         public static List<string> Run(string scene, Action register = null)
         {
             foreach (var type in new[] { typeof(InputService), typeof(Outriders.Events.EventQueue), typeof(StoryNodesEventManager) })
                 foreach (var f in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
                     if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+            GeneralSettings.currentProfile = 1;
             var log = new List<string>();
             Debug.logMessageReceived = (type, text) => log.Add(text);
             Start.Program.RegisterAll();
