@@ -59,17 +59,22 @@ namespace Start
         void Awake()
         {
             SceneManager.sceneLoaded += Loaded;
+            Application.quitting += Recordings;
+            _recordings = null;
+            Recordings();
             StoryNodesEventManager.StartListening("ExecutedActionNode", Actions);
         }
 
         void OnDestroy()
         {
             SceneManager.sceneLoaded -= Loaded;
+            Application.quitting -= Recordings;
             StoryNodesEventManager.StopListening("ExecutedActionNode", Actions);
         }
 
         void Loaded(Scene scene, LoadSceneMode mode)
         {
+            Recordings();
             System.Console.WriteLine("[Start] scene loaded: " + scene.name);
             _listening = false;
             _placed = false;
@@ -370,6 +375,38 @@ namespace Start
             _disconnected = disconnected;
             Notifications();
             Cinematics();
+            Glyph();
+        }
+
+        string _glyph;
+        static HashSet<string> _recordings;
+
+        /// <summary>The glyph shown on a press, with the key label written on it, when it changes.</summary>
+        void Glyph()
+        {
+            var shown = FindObjectOfType<Game.Scenes.Development.ShowGlyphOnPress>();
+            var label = shown == null ? null : shown.transform.Find("KeyLabel");
+            string glyph = shown == null ? null : shown.GetComponent<UnityEngine.UI.Image>().sprite?.name + (label != null && label.gameObject.activeSelf && !string.IsNullOrEmpty(Text(label)) ? " labelled \"" + Text(label) + "\"" : "");
+            if (glyph != null && glyph != _glyph && shown.GetComponent<UnityEngine.UI.Image>().sprite != null) System.Console.WriteLine("[Start] the glyph shows " + glyph);
+            _glyph = glyph;
+        }
+
+        /// <summary>Each gameplay recording written since the log started (the scene ends or the game quits), with its number of inputs and the fixed step of the last.</summary>
+        static void Recordings()
+        {
+            var folder = System.IO.Path.Combine(Application.dataPath, "Game", "GamePlayRecord", "RecorderGamePlays");
+            var files = System.IO.Directory.Exists(folder) ? System.IO.Directory.GetFiles(folder, "*.json").OrderBy(f => f).ToArray() : new string[0];
+            if (_recordings == null)
+            {
+                _recordings = new HashSet<string>(files);
+                return;
+            }
+            foreach (var file in files)
+            {
+                if (!_recordings.Add(file)) continue;
+                var session = JsonUtility.FromJson<Game.GamePlayRecord.RecordedGameplaySession>(System.IO.File.ReadAllText(file));
+                System.Console.WriteLine("[Start] gameplay recorded to " + System.IO.Path.GetFileName(file) + ": " + session.recordedInput.Values.Sum(f => f.inputs.Count) + " inputs, the last at fixed step " + session.lastFrame);
+            }
         }
 
         string _cinematic, _demoEnd;

@@ -104,8 +104,8 @@ public static class LocalizationManager
     }
 
     /// <summary>
-    /// Adds a key to the in-memory table and to the loaded data. The changed data is not written
-    /// back to disk here.
+    /// Adds a key to the in-memory table and to the language file (lang_file.json under the
+    /// streaming assets), which it writes back.
     /// </summary>
     public static void UpdateLanguageData(string key, string value, string lang, string file)
     {
@@ -118,11 +118,9 @@ public static class LocalizationManager
         
 		string fileName = lang + "_" + file;		
         string jsonPath = Application.streamingAssetsPath + "/" + lang + "_" + file + ".json";
-        // The file is checked with System.IO but read through FileService, so both must resolve
-        // the same streaming path.
         if (File.Exists(jsonPath))
         {
-			string jsonString = FileService.File.ReadAllText(jsonPath, IFileHandler.StorageRegion.STREAMING);
+			string jsonString = File.ReadAllText(jsonPath);
 			newValues = JsonUtility.FromJson<LocalizationData>(jsonString);
 		}
 		else
@@ -159,5 +157,6 @@ public static class LocalizationManager
 				newValues.items.Add(newItem);
 			}
 		}
+		File.WriteAllText(jsonPath, JsonUtility.ToJson(newValues));
 	}
 }

@@ -6,7 +6,7 @@ namespace Start.Prefabs
     /// What every gameplay scene holds beside its director for the jobs that stop or cover play:
     /// the pause menu, the quests and their notifier, "load_last_game", the cause and effect
     /// that the game over's modal enables once closed, which loads the last save, and the
-    /// full-screen cinematic's sprite and camera state.
+    /// full-screen cinematic's sprite and camera state, and the development tools.
     /// </summary>
     public static class Overlays
     {
@@ -17,6 +17,7 @@ namespace Start.Prefabs
             Quests.Notifier(quests);
             Scenes.RastRoom.CauseEffect("load_last_game", typeof(EffectLoadLastGame));
             Cinematics.Sprite();
+            DevelopmentTools.Build();
         }
     }
 }

@@ -121,9 +121,10 @@ namespace Services.Files
                     return UnityEngine.Application.persistentDataPath;
                 case IFileHandler.StorageRegion.STREAMING:
                     return UnityEngine.Application.streamingAssetsPath;
-                // An empty base makes the result just the relative segments joined together.
+                // The root of the data folder's drive, so an absolute path made relative points
+                // where it did.
                 case IFileHandler.StorageRegion.ABSOLUTE_PATH:
-                    return string.Empty;
+                    return Path.GetPathRoot(UnityEngine.Application.dataPath);
                 // Any unlisted region falls back to persistent storage.
                 default:
                     return UnityEngine.Application.persistentDataPath;
