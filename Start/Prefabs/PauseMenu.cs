@@ -34,7 +34,7 @@ namespace Start.Prefabs
             Label(Child(menu, "Title"), "Text", "pause_title");
             Child(menu, "Selector").AddComponent<RectTransform>();
             var events = Child(menu, "EventSystem");
-            events.AddComponent<EventSystem>().enabled = false;
+            events.AddComponent<EventSystem>();
             events.AddComponent<StandaloneInputModule>();
             var sections = Child(menu, "Sections");
             var actions = paused.AddComponent<GameDirectionOptionsMenuActions>();
@@ -55,8 +55,7 @@ namespace Start.Prefabs
             quit.optionsMenuActions = actions;
             quit.transform.parent.gameObject.AddComponent<DisableQuitGameIfPlatformDoesNotNeedIt>();
 
-            // The menu stays active until the first resume: the sections look up their parts when PausedState
-            // wakes, and hide them.
+            menu.SetActive(false);
             var state = paused.AddComponent<PausedState>();
             state.onPause = new UnityEvent();
             state.onResume = new UnityEvent();

@@ -16,7 +16,7 @@ namespace Game.Scripts.GameDirector.Playing.OptionsMenus.CustomSections
 		/// </summary>
 		public Action<bool> onConfirm
 		{
-			set { _optionsContainerTr.GetComponentInChildren<Confirm>(true).onConfirm = value; }
+			set { _optionsContainerTr.GetComponentInChildren<Confirm>().onConfirm = value; }
 		}
 
 		private void Awake()
@@ -31,7 +31,7 @@ namespace Game.Scripts.GameDirector.Playing.OptionsMenus.CustomSections
 		/// </summary>
 		public void Configure(string labelValue, Action<bool> onConfirmCallback)
 		{
-			var confirm = _optionsContainerTr.GetComponentInChildren<Confirm>(true);
+			var confirm = _optionsContainerTr.GetComponentInChildren<Confirm>();
 
 			_label.text = labelValue;
 			confirm.onConfirm = onConfirmCallback;

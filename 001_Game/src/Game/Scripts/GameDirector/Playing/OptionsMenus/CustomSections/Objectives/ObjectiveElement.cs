@@ -42,7 +42,7 @@ namespace Game.Scripts.GameDirector.Playing.OptionsMenus.CustomSections.Objectiv
 			{
 				if (_label == null)
 				{
-					_label = GetComponentInChildren<TMP_Text>(true);
+					_label = GetComponentInChildren<TMP_Text>();
 				}
 
 				return _label;

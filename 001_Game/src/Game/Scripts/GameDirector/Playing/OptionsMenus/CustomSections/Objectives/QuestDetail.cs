@@ -30,8 +30,8 @@ namespace Game.Scripts.GameDirector.Playing.OptionsMenus.CustomSections.Objectiv
 		protected override void OnConfigured()
 		{
 			var questInfoContainerTr = _optionsContainerTr.Find("QuestInfo");
-			_questNameLabel = questInfoContainerTr.Find("Title").GetComponentInChildren<TMP_Text>(true);
-			_questDescriptionLabel = questInfoContainerTr.Find("Description").GetComponentInChildren<TMP_Text>(true);
+			_questNameLabel = questInfoContainerTr.Find("Title").GetComponentInChildren<TMP_Text>();
+			_questDescriptionLabel = questInfoContainerTr.Find("Description").GetComponentInChildren<TMP_Text>();
 
 			var objectivesContainerTr = _optionsContainerTr.Find("Objectives");
 			var objectiveListTr = objectivesContainerTr.Find("ObjectiveList");
@@ -41,7 +41,7 @@ namespace Game.Scripts.GameDirector.Playing.OptionsMenus.CustomSections.Objectiv
 				objectiveListTr.Find("SelectedObjectiveBorder").GetComponent<RectTransform>();
 
 			var objectiveInformationTr = objectivesContainerTr.Find("ObjectiveInformation");
-			_objectiveDescLabel = objectiveInformationTr.Find("Description").GetComponentInChildren<TMP_Text>(true);
+			_objectiveDescLabel = objectiveInformationTr.Find("Description").GetComponentInChildren<TMP_Text>();
 
 			for (int i = _objectivesElements.Length - 1; i >= 0; i--)
 			{
