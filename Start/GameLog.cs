@@ -34,6 +34,7 @@ namespace Start
             "BIKER_NPC_HURT", "BIKER_NPC_DEAD", "Terminal:Loaded", "Terminal_News_Opened",
             "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
             "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
+            "NPC_DEAD_COMPLETED", "TriggerSmoke", "NPC_RESURRECTED",
         };
 
         string _settings;
@@ -43,6 +44,7 @@ namespace Start
         string _inventory;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
         readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
+        readonly Dictionary<NonPlayableCharacters.Combat.NpcCombatFSM, Object> _slots = new Dictionary<NonPlayableCharacters.Combat.NpcCombatFSM, Object>();
         string _hud, _hudLastFrame;
         int _hudSteadyFrames;
         Dictionary<TMPro.TMP_Text, string> _texts = new Dictionary<TMPro.TMP_Text, string>();
@@ -86,8 +88,14 @@ namespace Start
         {
             string data = e.data == null ? "" : e.data is Object o ? " " + o.name : " " + JsonUtility.ToJson(e.data);
             if (e.data is GameCharacter character) data += " life " + character.GetCurrentLife();
-            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data));
+            string line = "[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data);
+            // The tutorial keeps the special attack bar full each frame: its level is printed as it changes.
+            if (e.key == "Special_Attack_Charge_Changed" && line == _charge) return;
+            if (e.key == "Special_Attack_Charge_Changed") _charge = line;
+            System.Console.WriteLine(line);
         }
+
+        static string _charge;
 
         static string Hud()
         {
@@ -143,6 +151,79 @@ namespace Start
             }
         }
 
+        string _tutorial;
+
+        /// <summary>The combat tutorial's text as it changes: the step's label, or "check" once its objective is done.</summary>
+        void Tutorial()
+        {
+            var manager = FindObjectOfType<Game.CombatTutorial.VrTutorialManager>();
+            if (manager == null) return;
+            string text = manager.check.activeInHierarchy ? "check" : null;
+            foreach (var label in manager.GetComponentsInChildren<TMPro.TMP_Text>())
+                if (text == null && label.text != "") text = "\"" + label.text + "\"";
+            if (text != null && text != _tutorial) System.Console.WriteLine("[Start] tutorial: " + text);
+            _tutorial = text ?? _tutorial;
+        }
+
+        string _arena;
+
+        /// <summary>
+        /// The VR arena as it changes: the miniature selected (locked when its story step is not
+        /// reached, completed when saved so), the arena shown, and the labels on screen.
+        /// </summary>
+        void VrArena()
+        {
+            var machine = FindObjectOfType<Game.VrCombat.VrCombat>();
+            if (machine == null || !machine.isActiveAndEnabled) return;
+            string text = machine.SelectedScene ? "arena " + machine.SelectedScene.name + " shown" : "";
+            var selecting = machine.GetComponentInChildren<Game.VrCombat.SelectingScene>();
+            foreach (var miniature in selecting != null ? selecting.canvas.GetComponentsInChildren<Game.VrCombat.Scripts.Components.Miniature>() : new Game.VrCombat.Scripts.Components.Miniature[0])
+                if (miniature.transform.localScale.x > 1f)
+                    text += "arena " + miniature.name + " selected" + (miniature.IsSelectable ? "" : " (locked)") + (miniature.transform.Find("CompletedTick").gameObject.activeSelf ? " (completed)" : "");
+            foreach (var label in machine.GetComponentsInChildren<TMPro.TMP_Text>())
+                if (label.text != "") text += ", \"" + label.text + "\"";
+            if (text != _arena) System.Console.WriteLine("[Start] VR " + text);
+            _arena = text;
+        }
+
+        readonly Dictionary<Object, string> _bosses = new Dictionary<Object, string>();
+
+        /// <summary>
+        /// The boss fights: where a boss stands (and how high its sprite is) as its combat state
+        /// changes, each in-game dialog line as it shows, and each cut-scene timeline as it starts.
+        /// </summary>
+        void BossFights()
+        {
+            foreach (var boss in FindObjectsOfType<NonPlayableCharacters.Combat.NpcCombatFSM>())
+            {
+                if (boss is NonPlayableCharacters.MeleeBlackWarrior1.Combat.Scripts.MeleeEnemy || !boss.isActiveAndEnabled || boss.Selector == null) continue;
+                string state = boss.currentStateName;
+                if (_bosses.TryGetValue(boss, out var last) && last == state) continue;
+                _bosses[boss] = state;
+                var at = boss.Selector.Position;
+                System.Console.WriteLine("[Start] boss " + boss.Selector.RootTr.name + " " + state + " at (" + at.x.ToString("0.0") + ", " + at.y.ToString("0.0") + ") height " + boss.Selector.spriteTr.localPosition.y.ToString("0.0"));
+            }
+            foreach (var box in FindObjectsOfType<Game.Combat.DialogBox.Scripts.InGameDialogBox>())
+            {
+                if (box.text.text == "" || _bosses.TryGetValue(box, out var shown) && shown == box.text.text) continue;
+                _bosses[box] = box.text.text;
+                System.Console.WriteLine("[Start] dialog: " + box.text.text);
+            }
+            foreach (var timeline in FindObjectsOfType<UnityEngine.Playables.PlayableDirector>())
+            {
+                string played = timeline.state + " " + (timeline.time >= timeline.duration);
+                if (_bosses.TryGetValue(timeline, out var was) && was == played) continue;
+                _bosses[timeline] = played;
+                if (timeline.state == UnityEngine.Playables.PlayState.Playing) System.Console.WriteLine("[Start] timeline " + timeline.name + (timeline.time >= timeline.duration ? " ended" : " plays"));
+            }
+            var bwDirector = FindObjectOfType<Game.Scenario.UberCity.BlackWarriorsBoss.Scripts.BWBossCombatDirector>();
+            if (bwDirector != null && bwDirector.afterFightGameObject.activeSelf && !_bosses.ContainsKey(bwDirector))
+            {
+                _bosses[bwDirector] = "";
+                System.Console.WriteLine("[Start] after the fight: " + bwDirector.afterFightGameObject.name + " shown, the player " + (SelectorsManager.Player.gameObject.activeSelf ? "shown" : "hidden"));
+            }
+        }
+
         void LateUpdate()
         {
             string settings = "";
@@ -167,6 +248,8 @@ namespace Start
             _hudSteadyFrames = hud == _hudLastFrame ? _hudSteadyFrames + 1 : 0;
             if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
             _hudLastFrame = hud;
+            Tutorial();
+            VrArena();
             foreach (var character in FindObjectsOfType<GameCharacter>())
             {
                 int life = character.GetCurrentLife();
@@ -175,6 +258,14 @@ namespace Start
                 _lives[character] = life;
             }
             Bosses();
+            BossFights();
+            // The slot of its target's battle circle each enemy holds.
+            foreach (var enemy in FindObjectsOfType<NonPlayableCharacters.Combat.NpcCombatFSM>())
+            {
+                if (_slots.TryGetValue(enemy, out var slot) ? slot == enemy.attachedSlot : !enemy.attachedSlot) continue;
+                _slots[enemy] = enemy.attachedSlot;
+                System.Console.WriteLine("[Start] " + enemy.transform.parent.parent.parent.name + (enemy.attachedSlot ? " takes " + enemy.attachedSlot.name : " leaves its slot"));
+            }
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
                 if (!machine.isActiveAndEnabled || machine.stateMachine == null) continue;
