@@ -24,6 +24,8 @@ namespace Start
     /// </summary>
     public class GameLog : MonoBehaviour
     {
+        static string _lastEvent;
+        static int _lastEventFrame;
         static readonly GameParameter[] volumes = { GameParameter.AUDIO_MASTER_VOLUME, GameParameter.AUDIO_MUSIC_VOLUME, GameParameter.AUDIO_SFX_VOLUME };
         /// <summary>The game's events that are printed when raised, with their data.</summary>
         public static readonly List<string> Events = new List<string>
@@ -42,6 +44,7 @@ namespace Start
         string _inventory;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
         readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
+        readonly Dictionary<Object, string> _dialogs = new Dictionary<Object, string>();
         string _hud, _hudLastFrame;
         int _hudSteadyFrames;
         Dictionary<TMPro.TMP_Text, string> _texts = new Dictionary<TMPro.TMP_Text, string>();
@@ -80,7 +83,12 @@ namespace Start
         {
             string data = e.data == null ? "" : e.data is Object o ? " " + o.name : " " + JsonUtility.ToJson(e.data);
             if (e.data is GameCharacter character) data += " life " + character.GetCurrentLife();
-            System.Console.WriteLine("[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data));
+            // An event raised again every frame (a finished corridor keeps finishing) is printed once.
+            string line = "[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data);
+            bool repeated = line == _lastEvent && Time.frameCount - _lastEventFrame <= 1;
+            _lastEvent = line;
+            _lastEventFrame = Time.frameCount;
+            if (!repeated) System.Console.WriteLine(line);
         }
 
         static string Hud()
@@ -139,6 +147,11 @@ namespace Start
             _hudSteadyFrames = hud == _hudLastFrame ? _hudSteadyFrames + 1 : 0;
             if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
             _hudLastFrame = hud;
+            foreach (var box in FindObjectsOfType<Game.Combat.DialogBox.Scripts.InGameDialogBox>())
+            {
+                if (box.text.text == "" || _dialogs.TryGetValue(box, out var said) && said == box.text.text) continue;
+                System.Console.WriteLine("[Start] dialog: " + (_dialogs[box] = box.text.text));
+            }
             foreach (var character in FindObjectsOfType<GameCharacter>())
             {
                 int life = character.GetCurrentLife();

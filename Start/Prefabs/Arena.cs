@@ -9,7 +9,7 @@ namespace Start.Prefabs
     /// <summary>
     /// What a combat scene adds to the gameplay root: the "CombatParameters" (special attack
     /// points), the camera's free limits under "Scenario/FreeCameraLimits", the navigation graph
-    /// on the pathfinding object, and under "Triggers" the cause and effect that puts the
+    /// on the pathfinding object (a node on its centre), and under "Triggers" the cause and effect that puts the
     /// director in CombatState as the scene starts.
     /// </summary>
     public static class Arena
@@ -27,16 +27,26 @@ namespace Start.Prefabs
             Child(limits, "Bottom").transform.position = new Vector3(0f, bottom);
             limits.AddComponent<StaticLimits>();
 
-            GameObject.Find("Pathfinding").AddComponent<NavigationGraph>();
+            // An odd number of nodes puts one on the graph's centre, where the corridor's auto moves end.
+            var pathfinding = GameObject.Find("Pathfinding");
+            ((Pathfinding.GridGraph)pathfinding.GetComponent<AstarPath>().graphs[0]).SetDimensions(41, 21, 0.5f);
+            pathfinding.AddComponent<NavigationGraph>();
 
-            var enter = Child(GameObject.Find("Triggers"), "EnterCombat");
-            var causeAndEffect = enter.AddComponent<CauseAndEffect>();
-            causeAndEffect.id = "EnterCombat";
+            DirectorChange("EnterCombat", EffectGameDirectorChangeState.DirectorStates.CombatState);
+        }
+
+        /// <summary>A cause and effect under "Triggers" that, once active, puts the director in the given state.</summary>
+        public static GameObject DirectorChange(string id, EffectGameDirectorChangeState.DirectorStates state)
+        {
+            var go = Child(GameObject.Find("Triggers"), id);
+            var causeAndEffect = go.AddComponent<CauseAndEffect>();
+            causeAndEffect.id = id;
             causeAndEffect.mySensors = new Sensor[0];
             causeAndEffect.autoDisableAfterEffect = true;
-            var effect = enter.AddComponent<EffectGameDirectorChangeState>();
-            effect.targetState = EffectGameDirectorChangeState.DirectorStates.CombatState;
+            var effect = go.AddComponent<EffectGameDirectorChangeState>();
+            effect.targetState = state;
             causeAndEffect.effects = new Effect[] { effect };
+            return go;
         }
     }
 }

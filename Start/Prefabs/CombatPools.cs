@@ -1,6 +1,7 @@
 using EZObjectPools;
 using Game.Combat.Bullets;
 using Game.Combat.Common;
+using Game.Combat.DialogBox.Scripts;
 using Game.Combat.Common.PickableBullet;
 using Game.Combat.Selectors;
 using Game.Common.Helpers;
@@ -12,7 +13,7 @@ namespace Start.Prefabs
 {
     /// <summary>
     /// The pools a combat scene holds: "Pools" with the hit effects (normal, strong, bloody) that
-    /// Selectors.Pools finds by name, and "EnemyPools" with a pool of each enemy the waves spawn.
+    /// Selectors.Pools finds by name (with the bullets, pickable bullets and in-game dialog boxes), and "EnemyPools" with a pool of each enemy the waves spawn.
     /// </summary>
     public static class CombatPools
     {
@@ -35,6 +36,13 @@ namespace Start.Prefabs
             EngineLoop.AddResource("Combat/PickableBullet", bullet);
             Pool(pickable, "Bullets", bullet, 3);
             pickable.AddComponent<PickableBulletPool>();
+
+            var dialogs = Child(pools, "InGameDialogBox");
+            var box = new GameObject("InGameDialogBox");
+            box.AddComponent<InGameDialogBox>().text = Child(box, "Text").AddComponent<TMPro.TextMeshPro>();
+            EngineLoop.AddResource("Combat/InGameDialogBox", box);
+            Pool(dialogs, "Boxes", box, 3);
+            dialogs.AddComponent<InGameDialogBoxPool>();
 
             var enemyPools = new GameObject("EnemyPools");
             foreach (var enemy in enemies) Pool(enemyPools, enemy.name, enemy, 3);

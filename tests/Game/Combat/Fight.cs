@@ -27,13 +27,7 @@ namespace Tests.Game.Combat
 
         public static void Begin(Action build = null, float playerX = 0f)
         {
-            GameStart.NewDataPath();
-            // A new process starts without the last run's fighters.
-            typeof(global::Game.Combat.Common.Scripts.FighterSet.FighterSet).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-            GeneralSettings.currentGameStatus = JsonUtility.FromJson<CurrentGameStatus>(
-                File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/CheckPoints/new_game.json")));
-            GeneralSettings.profileLoaded = true;
-            Log = GameStart.Run("Fight", () => EngineLoop.AddScene("Fight", () =>
+            Open("Fight", () => EngineLoop.AddScene("Fight", () =>
             {
                 Gameplay.Root();
                 Rast.Build(new Vector3(playerX, 0f));
@@ -43,6 +37,17 @@ namespace Tests.Game.Combat
                 build?.Invoke();
             }));
             EngineLoop.Frames(3);
+        }
+
+        /// <summary>Starts the scene on the new game's save, as a new process would (no fighters of an earlier run).</summary>
+        public static void Open(string scene, Action register = null)
+        {
+            GameStart.NewDataPath();
+            typeof(global::Game.Combat.Common.Scripts.FighterSet.FighterSet).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            GeneralSettings.currentGameStatus = JsonUtility.FromJson<CurrentGameStatus>(
+                File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/CheckPoints/new_game.json")));
+            GeneralSettings.profileLoaded = true;
+            Log = GameStart.Run(scene, register);
         }
 
         /// <summary>A bully placed in the scene, fighting from the start.</summary>

@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using Game.Combat;
+using Game.Combat.Common;
+using Game.Scenario.BakersFarm.DumpSite.Scripts;
+using NonPlayableCharacters;
+using Outriders.Events;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static Tests.Game.Combat.Fight;
+
+namespace Tests.Game.Combat
+{
+    /// <summary>The dump site's corridor: its blocks and waves, the checkpoint, and the end back to exploration.</summary>
+    public class CorridorFlowTests
+    {
+        static string Flow => GameObject.Find("CombatCorridorFlow").GetComponent<global::ElreZo.StateMachine.StateMachineMB>().currentStateName;
+
+        static void OpenDumpSite()
+        {
+            DumpSiteCombatFinished.ResetCheckpointStatus();
+            Open("DumpSite");
+            EngineLoop.Seconds(4f);
+            Assert.Equal("Combat", Player.currentStateName);
+            Player.transform.position = new Vector3(-4.5f, 0f);
+            Hold(KeyCode.D, 0.3f);
+            Assert.Equal("Combating", Flow);
+        }
+
+        /// <summary>Kills each enemy fighting now, as the game's huge damage does.</summary>
+        static int KillTheEnemies()
+        {
+            var killed = 0;
+            foreach (var enemy in Object.FindObjectsOfType<NpcFSM>())
+            {
+                if (enemy.IsDead()) continue;
+                enemy.CombatFsm.Selector.HitReceiver.Hit(HitDescriptor.HugeDamage(AttackRegistry.GenerateAttackId("Test"), 1, Player.transform));
+                killed++;
+            }
+            EngineLoop.Seconds(2f);
+            return killed;
+        }
+
+        [Fact]
+        public void TheWavesComeOneAfterAnotherAndTheEndGoesBackToExploration()
+        {
+            OpenDumpSite();
+            var events = new List<string>();
+            EventQueue.instance.AddListener("Combat_Level_Finished", e => events.Add(e.key));
+            EngineLoop.Seconds(1f);
+            Assert.Equal(1, KillTheEnemies());
+            Assert.False(GameObject.Find("Gate"));
+            Assert.Equal(1, KillTheEnemies());
+            Assert.Equal(1, KillTheEnemies());
+            Assert.Contains(Object.FindObjectsOfType<global::Game.Combat.DialogBox.Scripts.InGameDialogBox>(true), box => box.text.text == "The last ones, and we're out of here.");
+            Assert.Equal(0, KillTheEnemies());
+            Assert.NotEmpty(events);
+            Assert.Equal("Exploration", Player.currentStateName);
+            NoErrors();
+        }
+
+        [Fact]
+        public void ReloadedAfterTheCheckpointTheFightBlockStartsWithThePlayerAtItsPosition()
+        {
+            OpenDumpSite();
+            SceneManager.LoadScene("DumpSite");
+            EngineLoop.Seconds(1f);
+            Assert.Equal(new Vector3(-6f, 0f), Player.transform.position);
+            Assert.False(GameObject.Find("Tommy"));
+            Assert.Equal("ReadyToNext", Flow);
+        }
+    }
+}
