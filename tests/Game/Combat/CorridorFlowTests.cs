@@ -52,7 +52,7 @@ namespace Tests.Game.Combat
             Assert.False(GameObject.Find("Gate"));
             Assert.Equal(1, KillTheEnemies());
             Assert.Equal(1, KillTheEnemies());
-            Assert.Contains(Object.FindObjectsOfType<global::Game.Combat.DialogBox.Scripts.InGameDialogBox>(true), box => box.text.text == "The last ones, and we're out of here.");
+            Assert.Single(Object.FindObjectsOfType<global::Game.Combat.DialogBox.Scripts.InGameDialogBox>(true), box => box.text.text == "The last ones, and we're out of here.");
             Assert.Equal(0, KillTheEnemies());
             Assert.NotEmpty(events);
             Assert.Equal("Exploration", Player.currentStateName);

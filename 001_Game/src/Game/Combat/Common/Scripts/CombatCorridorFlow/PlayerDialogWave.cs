@@ -41,7 +41,8 @@ namespace Game.Combat.Common.Scripts.CombatCorridorFlow
 
         public override void SpawnDuringFight(int defeatedCount)
         {
-            if (spawnMoment != SpawnMoment.BASED_ON_DEFEATED_ENEMIES || defeatedCount < appearWhenDefeatedCountEqualOrMore)
+            // The wave asks every frame; the line is said once, as an enemy definition spawns once.
+            if (_alreadySpawned || spawnMoment != SpawnMoment.BASED_ON_DEFEATED_ENEMIES || defeatedCount < appearWhenDefeatedCountEqualOrMore)
             {
                 return;
             }
