@@ -45,6 +45,7 @@ namespace Start
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
         readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
         readonly Dictionary<Object, string> _dialogs = new Dictionary<Object, string>();
+        readonly Dictionary<Object, string> _elements = new Dictionary<Object, string>();
         string _hud, _hudLastFrame;
         int _hudSteadyFrames;
         Dictionary<TMPro.TMP_Text, string> _texts = new Dictionary<TMPro.TMP_Text, string>();
@@ -89,6 +90,23 @@ namespace Start
             _lastEvent = line;
             _lastEventFrame = Time.frameCount;
             if (!repeated) System.Console.WriteLine(line);
+        }
+
+        /// <summary>The combat elements' changes: a melee weapon's state, a fence knocked down, a crate, mine or deposit gone.</summary>
+        void Elements()
+        {
+            void Print(Component element, string state)
+            {
+                if (_elements.TryGetValue(element, out var last) ? last == state : state == "there") return;
+                _elements[element] = state;
+                System.Console.WriteLine("[Start] " + element.name + ": " + state + " at " + element.transform.position);
+            }
+            foreach (var weapon in FindObjectsOfType<Game.Combat.MeleeWeapons.MeleeWeapon>(true)) Print(weapon, weapon.currentStateDebug);
+            foreach (var fence in FindObjectsOfType<Game.Combat.Common.Elements.DestructibleElement.DestructibleElement>())
+                Print(fence, fence.transform.Find("Middle").gameObject.activeSelf ? "there" : "knocked down");
+            foreach (var crate in FindObjectsOfType<Game.Combat.Common.DestructibleContainer.DestructibleContainer>(true)) Print(crate, crate.gameObject.activeInHierarchy ? "there" : "gone");
+            foreach (var mine in FindObjectsOfType<Game.Combat.ExploitableElement.Mine.ExplosiveMine>(true)) Print(mine, mine.gameObject.activeInHierarchy ? "there" : "gone");
+            foreach (var deposit in FindObjectsOfType<Game.Scenario.Common.PickUp.Scripts.PickUpAct1>(true)) Print(deposit, deposit.gameObject.activeInHierarchy ? "there" : "gone");
         }
 
         static string Hud()
@@ -147,6 +165,7 @@ namespace Start
             _hudSteadyFrames = hud == _hudLastFrame ? _hudSteadyFrames + 1 : 0;
             if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
             _hudLastFrame = hud;
+            Elements();
             foreach (var box in FindObjectsOfType<Game.Combat.DialogBox.Scripts.InGameDialogBox>())
             {
                 if (box.text.text == "" || _dialogs.TryGetValue(box, out var said) && said == box.text.text) continue;
@@ -167,7 +186,10 @@ namespace Start
                 _states[machine] = state;
                 // An enemy's machines are named after it, since every enemy has its "Combat".
                 var npc = machine.GetComponentInParent<NonPlayableCharacters.NpcFSM>(true);
-                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : "") + machine.name + ": " + state);
+                // The player's combat machines tell where the fighter is.
+                var fighter = machine.GetComponentInParent<Game.Combat.Player.RastCombat>(true);
+                string at = fighter != null && state != "" ? " at " + fighter.transform.root.position : "";
+                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : "") + machine.name + ": " + state + at);
             }
             Texts();
             Saves();

@@ -169,7 +169,7 @@ namespace Start.Prefabs
 
         /// <summary>
         /// An environment trap taking turns between its groups: a vertical electric beam, then a
-        /// saw emitter that drops a saw from above.
+        /// saw emitter that drops a saw from above down the same column.
         /// </summary>
         public static EnvironmentTrap Trap(Vector3 position, float seconds)
         {
@@ -186,7 +186,6 @@ namespace Start.Prefabs
             toggle.hitType = HitDescriptor.Type.ELECTRICITY;
 
             var emitter = Child(trap, "SawEmitter");
-            emitter.transform.localPosition = new Vector3(4f, 0f);
             var saws = emitter.AddComponent<SawEmitter>();
             saws.spawnPosition = Child(emitter, "Spawn").transform;
             saws.spawnPosition.localPosition = new Vector3(0f, 10f);

@@ -11,11 +11,12 @@ namespace Start.Scenes
 {
     /// <summary>
     /// The bakers' dump site, a combat corridor: the gameplay root, the player, what combat adds
-    /// (parameters and limits, the director entering CombatState, pools, HUD), the fight's
-    /// elements, and the corridor flow with its callback: the entrance (a sound, Rast walking
-    /// in, a wait that puts him back in combat), then the fight, a checkpoint whose trigger
-    /// starts two waves of bullies (the second comes when the first one falls) with Rast's lines
-    /// and a gate opening between them. At the end its cause and effect goes back to exploration.
+    /// (parameters and limits, the director entering CombatState, pools, HUD), the pickups,
+    /// breakables, exploitable elements and hazards by where Rast starts, and the corridor flow
+    /// with its callback: the entrance (a sound, a wait that holds Rast in combat), the fight (a
+    /// checkpoint whose trigger starts two waves of bullies, the second coming as the first one
+    /// falls, with Rast's lines and a gate opening between them), the exit (Rast walking out). At
+    /// the end its cause and effect goes back to exploration.
     /// </summary>
     public static class DumpSite
     {
@@ -24,16 +25,35 @@ namespace Start.Scenes
             EngineLoop.AddScene("DumpSite", () =>
             {
                 Gameplay.Root();
-                Rast.Build(new Vector3(-12f, 0f));
+                Rast.Build(new Vector3(-8f, 0f));
                 Arena.Build(-20f, 20f, -6f, 6f);
                 CombatPools.Build(Bully.Prefab());
                 CombatHud.Build();
-                CombatElements.Life(new Vector3(-9f, -2f));
-                CombatElements.Bullet(new Vector3(-9f, 2f));
-                CombatElements.Pipe(new Vector3(-7f, -1f));
-                CombatElements.Container(new Vector3(8f, 2f));
+                Elements();
                 Flow(GameObject.Find("EnemyPools/BW_Bully").GetComponent<EZObjectPool>());
             });
+        }
+
+        /// <summary>
+        /// Before the fight, by where Rast starts: food, a bullet, a pipe, a crate and a fence;
+        /// going left, a cliff; below, mud and a mine by a deposit; above, a conveyor belt,
+        /// electrified ground and the environment trap (its beam, then its saw falling down that
+        /// column).
+        /// </summary>
+        static void Elements()
+        {
+            CombatElements.Life(new Vector3(-9f, -1.5f));
+            CombatElements.Bullet(new Vector3(-9f, 1.5f));
+            CombatElements.Pipe(new Vector3(-7f, -1f));
+            CombatElements.Container(new Vector3(-6f, 1.5f));
+            CombatElements.Fence(new Vector3(-6f, -1.5f));
+            CombatElements.SlowArea(new Vector3(-10f, -3f), new Vector2(2f, 1f));
+            CombatElements.Mine(new Vector3(-12.5f, -3f), countingDown: false);
+            CombatElements.Deposit(new Vector3(-13f, -4.5f));
+            CombatElements.Cliff(new Vector3(-19.5f, 0f), new Vector2(1f, 2f), new Vector3(-16f, 0f));
+            CombatElements.ConveyorBelt(new Vector3(-11f, 3f), new Vector2(2f, 1f));
+            CombatElements.ElectroGround(new Vector3(-14f, 3f), new Vector2(1f, 1f));
+            CombatElements.Trap(new Vector3(-17.5f, 3.5f), 3f);
         }
 
         static void Flow(EZObjectPool bullies)
@@ -41,15 +61,12 @@ namespace Start.Scenes
             var flow = Corridor.Build();
             var entrance = Corridor.Block<TransitionCorridorBlock>(flow, "Entrance", new Vector2(-20f, 6f), new Vector2(-2f, -6f));
             Corridor.Wave<PlaySoundWave>(entrance, "Crane").soundKey = "SFX_Dump_Crane";
-            var walkIn = Corridor.Wave<RastAutoMoveWave>(entrance, "WalkIn");
-            walkIn.targetTr = Child(entrance.gameObject, "WalkInPoint").transform;
-            walkIn.targetTr.position = new Vector3(-8f, 0f);
             Corridor.Wave<WaitTimeWave>(entrance, "Ready").waitSeconds = 1f;
 
             var fight = Corridor.Block<TriggerCorridorBlock>(flow, "Fight", new Vector2(-10f, 6f), new Vector2(10f, -6f));
             fight.isCheckpoint = true;
-            Child(fight.gameObject, "CheckpointPosition").transform.position = new Vector3(-6f, 0f);
-            Corridor.Trigger(fight, new Vector3(-4f, 0f), new Vector2(1f, 12f));
+            Child(fight.gameObject, "CheckpointPosition").transform.position = new Vector3(-3f, 0f);
+            Corridor.Trigger(fight, new Vector3(-1f, 0f), new Vector2(1f, 12f));
             var tommy = new GameObject("Tommy");
             fight.gameObject.AddComponent<SimpleCombatBlockListener>().tommyGameObject = tommy;
             var first = Corridor.Fight(fight, "FirstWave");
@@ -63,6 +80,11 @@ namespace Start.Scenes
             Corridor.Enemy(second, bullies, new Vector3(4f, 1f), Moment.WHEN_FIGHT_STARTS);
             Corridor.Enemy(second, bullies, new Vector3(6f, -1f), Moment.BASED_ON_DEFEATED_ENEMIES, 1);
             Corridor.Line(second, "dump_site_last_ones", Moment.BASED_ON_DEFEATED_ENEMIES, 1);
+
+            var exit = Corridor.Block<TransitionCorridorBlock>(flow, "Exit", new Vector2(-2f, 6f), new Vector2(20f, -6f));
+            var walkOut = Corridor.Wave<RastAutoMoveWave>(exit, "WalkOut");
+            walkOut.targetTr = Child(exit.gameObject, "WalkOutPoint").transform;
+            walkOut.targetTr.position = new Vector3(9f, 0f);
 
             var finished = flow.AddComponent<DumpSiteCombatFinished>();
             finished.causeEffectToEnable = Arena.DirectorChange("BackToExploration", EffectGameDirectorChangeState.DirectorStates.ExplorationState);

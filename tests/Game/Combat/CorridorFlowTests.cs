@@ -22,7 +22,7 @@ namespace Tests.Game.Combat
             Open("DumpSite");
             EngineLoop.Seconds(4f);
             Assert.Equal("Combat", Player.currentStateName);
-            Player.transform.position = new Vector3(-4.5f, 0f);
+            Player.transform.position = new Vector3(-1.5f, 0f);
             Hold(KeyCode.D, 0.3f);
             Assert.Equal("Combating", Flow);
         }
@@ -65,7 +65,7 @@ namespace Tests.Game.Combat
             OpenDumpSite();
             SceneManager.LoadScene("DumpSite");
             EngineLoop.Seconds(1f);
-            Assert.Equal(new Vector3(-6f, 0f), Player.transform.position);
+            Assert.Equal(new Vector3(-3f, 0f), Player.transform.position);
             Assert.False(GameObject.Find("Tommy"));
             Assert.Equal("ReadyToNext", Flow);
         }

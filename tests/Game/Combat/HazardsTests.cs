@@ -16,7 +16,7 @@ namespace Tests.Game.Combat
             Assert.Equal("HurtElectrocuted", Machine.currentStateName);
             Assert.Equal(98, Player.Character.GetCurrentLife());
             EngineLoop.Seconds(2.3f);
-            Player.transform.position = new Vector3(4f, 0f);
+            Player.transform.position = Vector3.zero;
             EngineLoop.Seconds(1.5f);
             Assert.True(GameObject.Find("Saw(Clone)"));
             Assert.Equal(96, Player.Character.GetCurrentLife());
