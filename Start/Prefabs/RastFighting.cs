@@ -15,6 +15,8 @@ using Game.Combat.Player.States;
 using Game.Combat.Player.States.Grab;
 using Game.Combat.Player.Scripts.States.Grabbing;
 using Game.Scripts.Components;
+using ScrapRiders.GameGUI.ControlButtons;
+using Services.Input.Glyphs;
 using Game.Scripts.Components.GhostSprite;
 using Game.Scripts.Components.SpriteAnimations;
 using UnityEngine;
@@ -82,9 +84,41 @@ namespace Start.Prefabs
             Child(fight, RastCombat.States.GET_UP).AddComponent<Game.Combat.Player.States.GetUp>();
             Child(fight, RastCombat.States.DEAD).AddComponent<Dead>().behaviourAfterDeath = Game.Combat.Common.States.Death.BehaviourAfterDeath.KEEP;
             Child(fight, RastCombat.States.AUTO_HANDLED).AddComponent<AutoHandled>();
+            Grabbed(fight);
             Child(fight, RastCombat.States.FALLING_IN_CLIFF).AddComponent<Game.Combat.Player.Scripts.States.FallingInCliff>();
             Child(fight, RastCombat.States.RECOVERING_AFTER_CLIFF_FALL).AddComponent<RecoverAfterCliffFall>();
             return machine;
+        }
+
+        /// <summary>
+        /// Held by a grabber: the grab key's glyph to mash over Rast's head with its label, and
+        /// the release, whose clip ends back in melee.
+        /// </summary>
+        static void Grabbed(GameObject fight)
+        {
+            var grabbed = Child(fight, RastCombat.States.GRABBED);
+            grabbed.AddComponent<Game.Combat.Player.Scripts.States.Grabbed>();
+            var button = Child(grabbed, "ButtonToSmash");
+            Renderer(button);
+            var keyboard = ScriptableObject.CreateInstance<KeyboardEntry>();
+            keyboard.emptyKeySprite = Resources.Load<Sprite>("Glyphs/EmptyKey");
+            keyboard.glyphs = new[] { new GlyphEntry { elementIdentifierId = (int)KeyCode.H, glyph = Resources.Load<Sprite>("Glyphs/Keyboard_H") } };
+            var glyphs = ScriptableObject.CreateInstance<ControllerGlyphs>();
+            Labyrinth.LabyrinthParts.Set(glyphs, "keyBoard", keyboard);
+            Labyrinth.LabyrinthParts.Set(glyphs, "controllers", new ControllerEntry[0]);
+            var keyLabel = new GameObject("KeyLabel");
+            keyLabel.AddComponent<TMPro.TextMeshProUGUI>();
+            EngineLoop.AddResource("Combat/KeyLabel", keyLabel);
+            var key = button.AddComponent<PlatformKeyPadSetter>();
+            key.controllerGlyphsCollection = glyphs;
+            key.keyLabelPrefab = keyLabel;
+            key.rewiredAction = Services.Input.RewiredConsts.Action.MeleeGrab;
+            Child(grabbed, "Label").AddComponent<RectTransform>().gameObject.AddComponent<TMPro.TextMeshPro>();
+
+            var released = Child(fight, RastCombat.States.RELEASED).AddComponent<ChangeStateOnAnimationFinish>();
+            released.animationName = "Released";
+            released.stateMachine = fight.transform.parent.GetComponent<RastCombat>();
+            released.targetState = fight.transform.Find(RastCombat.States.MELEE).gameObject;
         }
 
         /// <summary>The melee machine and its states; Idle is where it starts.</summary>

@@ -28,5 +28,33 @@ namespace Tests.Game.Combat
             Assert.Equal("Idle", Melee);
             NoErrors();
         }
+
+        [Fact]
+        public void GrabbedThePlayerMashesTheGrabKeyFree()
+        {
+            Begin();
+            var grabber = new Grabber();
+            Assert.True(Machine.OnGrab(grabber));
+            EngineLoop.Frames(2);
+            Assert.Equal("Grabbed", Machine.currentStateName);
+            for (int i = 0; i < 9; i++) GameStart.Tap(KeyCode.H);
+            Assert.Equal("Grabbed", Machine.currentStateName);
+            GameStart.Tap(KeyCode.H);
+            Assert.Equal("Released", Machine.currentStateName);
+            Assert.Equal(1, grabber.asked);
+            EngineLoop.Seconds(0.5f);
+            Assert.Equal("Melee", Machine.currentStateName);
+            Assert.Equal(1, grabber.forced);
+            NoErrors();
+        }
+
+        /// <summary>A grabber that lets go when asked.</summary>
+        class Grabber : global::Game.Combat.Grabbing.IGrabber
+        {
+            public int asked, forced;
+            public Vector3 Position => Vector3.zero;
+            public bool OnRequestedRelease() { asked++; return true; }
+            public void OnRequestForceRelease() => forced++;
+        }
     }
 }
