@@ -32,9 +32,11 @@ namespace Start
         {
             "Story_Step_Updated", "Inventory_Opened", "Inventory_Closed", "Player_Pick_An_Item", "CameraPositionSensor",
             "Player_Dead", "Combat_Level_Finished", "NPC_DEAD", "BOSS_DEAD",
+            "IMPORTANT_NOTIFICATION_TRIGGERED", "closedImportantNotification",
             "BIKER_NPC_HURT", "BIKER_NPC_DEAD", "Terminal:Loaded", "Terminal_News_Opened",
             "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
             "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
+            "NPC_DEAD_COMPLETED", "TriggerSmoke", "NPC_RESURRECTED",
         };
 
         string _settings;
@@ -44,8 +46,8 @@ namespace Start
         string _inventory;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
         readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
-        readonly Dictionary<Object, string> _dialogs = new Dictionary<Object, string>();
         readonly Dictionary<Object, string> _elements = new Dictionary<Object, string>();
+        readonly Dictionary<NonPlayableCharacters.Combat.NpcCombatFSM, Object> _slots = new Dictionary<NonPlayableCharacters.Combat.NpcCombatFSM, Object>();
         string _hud, _hudLastFrame;
         int _hudSteadyFrames;
         Dictionary<TMPro.TMP_Text, string> _texts = new Dictionary<TMPro.TMP_Text, string>();
@@ -86,6 +88,9 @@ namespace Start
             if (e.data is GameCharacter character) data += " life " + character.GetCurrentLife();
             // An event raised again every frame (a finished corridor keeps finishing) is printed once.
             string line = "[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data);
+            // The tutorial keeps the special attack bar full each frame: its level is printed as it changes.
+            if (e.key == "Special_Attack_Charge_Changed" && line == _charge) return;
+            if (e.key == "Special_Attack_Charge_Changed") _charge = line;
             bool repeated = line == _lastEvent && Time.frameCount - _lastEventFrame <= 1;
             _lastEvent = line;
             _lastEventFrame = Time.frameCount;
@@ -108,6 +113,8 @@ namespace Start
             foreach (var mine in FindObjectsOfType<Game.Combat.ExploitableElement.Mine.ExplosiveMine>(true)) Print(mine, mine.gameObject.activeInHierarchy ? "there" : "gone");
             foreach (var deposit in FindObjectsOfType<Game.Scenario.Common.PickUp.Scripts.PickUpAct1>(true)) Print(deposit, deposit.gameObject.activeInHierarchy ? "there" : "gone");
         }
+
+        static string _charge;
 
         static string Hud()
         {
@@ -141,6 +148,101 @@ namespace Start
             return text;
         }
 
+        /// <summary>A boss's machines are named after the boss ("RussianBoss/Charge"); others go unnamed.</summary>
+        static string Boss(StateMachineMB machine)
+        {
+            var boss = machine.GetComponentInParent<Game.Characters.RussianBoss.RussianBossFSM>(true);
+            return boss != null && boss != machine ? boss.name + "/" : "";
+        }
+
+        readonly Dictionary<string, (string shown, string seen, int frames)> _bossBars = new Dictionary<string, (string, string, int)>();
+
+        /// <summary>Each boss's life bar, once it has stopped moving after a hit.</summary>
+        void Bosses()
+        {
+            foreach (var boss in FindObjectsOfType<Game.Characters.RussianBoss.RussianBossElements>())
+            {
+                string fill = boss.transform.Find("UI/Canvas/Elements/Bar").GetComponent<UnityEngine.UI.Image>().fillAmount.ToString("0.00");
+                var (shown, seen, frames) = _bossBars.TryGetValue(boss.name, out var bar) ? bar : (fill, fill, 0);
+                frames = fill == seen ? frames + 1 : 0;
+                if (frames == 8 && fill != shown) System.Console.WriteLine("[Start] " + boss.name + "'s life bar: " + (shown = fill));
+                _bossBars[boss.name] = (shown, fill, frames);
+            }
+        }
+
+        string _tutorial;
+
+        /// <summary>The combat tutorial's text as it changes: the step's label, or "check" once its objective is done.</summary>
+        void Tutorial()
+        {
+            var manager = FindObjectOfType<Game.CombatTutorial.VrTutorialManager>();
+            if (manager == null) return;
+            string text = manager.check.activeInHierarchy ? "check" : null;
+            foreach (var label in manager.GetComponentsInChildren<TMPro.TMP_Text>())
+                if (text == null && label.text != "") text = "\"" + label.text + "\"";
+            if (text != null && text != _tutorial) System.Console.WriteLine("[Start] tutorial: " + text);
+            _tutorial = text ?? _tutorial;
+        }
+
+        string _arena;
+
+        /// <summary>
+        /// The VR arena as it changes: the miniature selected (locked when its story step is not
+        /// reached, completed when saved so), the arena shown, and the labels on screen.
+        /// </summary>
+        void VrArena()
+        {
+            var machine = FindObjectOfType<Game.VrCombat.VrCombat>();
+            if (machine == null || !machine.isActiveAndEnabled) return;
+            string text = machine.SelectedScene ? "arena " + machine.SelectedScene.name + " shown" : "";
+            var selecting = machine.GetComponentInChildren<Game.VrCombat.SelectingScene>();
+            foreach (var miniature in selecting != null ? selecting.canvas.GetComponentsInChildren<Game.VrCombat.Scripts.Components.Miniature>() : new Game.VrCombat.Scripts.Components.Miniature[0])
+                if (miniature.transform.localScale.x > 1f)
+                    text += "arena " + miniature.name + " selected" + (miniature.IsSelectable ? "" : " (locked)") + (miniature.transform.Find("CompletedTick").gameObject.activeSelf ? " (completed)" : "");
+            foreach (var label in machine.GetComponentsInChildren<TMPro.TMP_Text>())
+                if (label.text != "") text += ", \"" + label.text + "\"";
+            if (text != _arena) System.Console.WriteLine("[Start] VR " + text);
+            _arena = text;
+        }
+
+        readonly Dictionary<Object, string> _bosses = new Dictionary<Object, string>();
+
+        /// <summary>
+        /// The boss fights: where a boss stands (and how high its sprite is) as its combat state
+        /// changes, each in-game dialog line as it shows, and each cut-scene timeline as it starts.
+        /// </summary>
+        void BossFights()
+        {
+            foreach (var boss in FindObjectsOfType<NonPlayableCharacters.Combat.NpcCombatFSM>())
+            {
+                if (boss is NonPlayableCharacters.MeleeBlackWarrior1.Combat.Scripts.MeleeEnemy || !boss.isActiveAndEnabled || boss.Selector == null) continue;
+                string state = boss.currentStateName;
+                if (_bosses.TryGetValue(boss, out var last) && last == state) continue;
+                _bosses[boss] = state;
+                var at = boss.Selector.Position;
+                System.Console.WriteLine("[Start] boss " + boss.Selector.RootTr.name + " " + state + " at (" + at.x.ToString("0.0") + ", " + at.y.ToString("0.0") + ") height " + boss.Selector.spriteTr.localPosition.y.ToString("0.0"));
+            }
+            foreach (var box in FindObjectsOfType<Game.Combat.DialogBox.Scripts.InGameDialogBox>())
+            {
+                if (box.text.text == "" || _bosses.TryGetValue(box, out var shown) && shown == box.text.text) continue;
+                _bosses[box] = box.text.text;
+                System.Console.WriteLine("[Start] dialog: " + box.text.text);
+            }
+            foreach (var timeline in FindObjectsOfType<UnityEngine.Playables.PlayableDirector>())
+            {
+                string played = timeline.state + " " + (timeline.time >= timeline.duration);
+                if (_bosses.TryGetValue(timeline, out var was) && was == played) continue;
+                _bosses[timeline] = played;
+                if (timeline.state == UnityEngine.Playables.PlayState.Playing) System.Console.WriteLine("[Start] timeline " + timeline.name + (timeline.time >= timeline.duration ? " ended" : " plays"));
+            }
+            var bwDirector = FindObjectOfType<Game.Scenario.UberCity.BlackWarriorsBoss.Scripts.BWBossCombatDirector>();
+            if (bwDirector != null && bwDirector.afterFightGameObject.activeSelf && !_bosses.ContainsKey(bwDirector))
+            {
+                _bosses[bwDirector] = "";
+                System.Console.WriteLine("[Start] after the fight: " + bwDirector.afterFightGameObject.name + " shown, the player " + (SelectorsManager.Player.gameObject.activeSelf ? "shown" : "hidden"));
+            }
+        }
+
         void LateUpdate()
         {
             string settings = "";
@@ -166,17 +268,23 @@ namespace Start
             if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
             _hudLastFrame = hud;
             Elements();
-            foreach (var box in FindObjectsOfType<Game.Combat.DialogBox.Scripts.InGameDialogBox>())
-            {
-                if (box.text.text == "" || _dialogs.TryGetValue(box, out var said) && said == box.text.text) continue;
-                System.Console.WriteLine("[Start] dialog: " + (_dialogs[box] = box.text.text));
-            }
+            Tutorial();
+            VrArena();
             foreach (var character in FindObjectsOfType<GameCharacter>())
             {
                 int life = character.GetCurrentLife();
                 if (_lives.TryGetValue(character, out var lastLife) && lastLife != life)
                     System.Console.WriteLine("[Start] " + character.name + "'s life: " + life + "/" + character.GetMaxLife() + " at " + character.transform.position);
                 _lives[character] = life;
+            }
+            Bosses();
+            BossFights();
+            // The slot of its target's battle circle each enemy holds.
+            foreach (var enemy in FindObjectsOfType<NonPlayableCharacters.Combat.NpcCombatFSM>())
+            {
+                if (_slots.TryGetValue(enemy, out var slot) ? slot == enemy.attachedSlot : !enemy.attachedSlot) continue;
+                _slots[enemy] = enemy.attachedSlot;
+                System.Console.WriteLine("[Start] " + enemy.transform.parent.parent.parent.name + (enemy.attachedSlot ? " takes " + enemy.attachedSlot.name : " leaves its slot"));
             }
             foreach (var machine in FindObjectsOfType<StateMachineMB>())
             {
@@ -189,7 +297,7 @@ namespace Start
                 // The player's combat machines tell where the fighter is.
                 var fighter = machine.GetComponentInParent<Game.Combat.Player.RastCombat>(true);
                 string at = fighter != null && state != "" ? " at " + fighter.transform.root.position : "";
-                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : "") + machine.name + ": " + state + at);
+                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : Boss(machine)) + machine.name + ": " + state + at);
             }
             Texts();
             Saves();
@@ -197,6 +305,7 @@ namespace Start
             Placement();
             Bike();
             Interaction();
+            Overlays();
         }
         string _room;
         bool _map;
@@ -347,6 +456,96 @@ namespace Start
             _choice = options;
             foreach (var comment in FindObjectsOfType<CommentText>())
                 if (_comments.Add(comment)) System.Console.WriteLine("[Start] comment: " + comment.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        }
+
+        float _timeScale = 1f;
+        string _pause;
+
+        /// <summary>
+        /// The time scale when it changes; while the pause menu is open, its title, the entry
+        /// selected and, in the objectives, the quests listed and the focused quest's objectives.
+        /// </summary>
+        void Overlays()
+        {
+            if (Time.timeScale != _timeScale) System.Console.WriteLine("[Start] time scale " + Time.timeScale);
+            _timeScale = Time.timeScale;
+            var paused = GameObject.Find("PausedState");
+            var menu = paused != null && paused.GetComponent<Game.Scripts.GameDirector.Playing.PausedState>().enabled ? GameObject.Find("PausedState/PauseMenu") : null;
+            string pause = menu == null ? "closed" : "open: " + Text(menu.transform.Find("Title")) + ", selected " + Selected(menu.GetComponentInChildren<UnityEngine.EventSystems.EventSystem>());
+            var objectives = menu == null ? null : menu.transform.Find("Sections/Objectives");
+            if (objectives != null && objectives.Find("UIButtons").gameObject.activeSelf)
+            {
+                var quests = objectives.GetComponentsInChildren<Game.Scripts.GameDirector.Playing.OptionsMenus.CustomSections.Objectives.QuestElement>().Select(q => "\"" + Text(q.transform) + "\"");
+                var detail = objectives.Find("Elements/QuestDetail/Elements");
+                var rows = detail.GetComponentsInChildren<Game.Scripts.GameDirector.Playing.OptionsMenus.CustomSections.Objectives.ObjectiveElement>().Select(o => "\"" + Text(o.transform) + "\"");
+                pause += objectives.Find("Elements").gameObject.activeSelf ? "; quests " + string.Join(", ", quests) + "; " + Text(detail.Find("QuestInfo/Title")) + " (" + Text(detail.Find("QuestInfo/Description"))
+                    + "): objectives " + string.Join(", ", rows) + " (" + Text(detail.Find("Objectives/ObjectiveInformation")) + ")" : "; " + Text(objectives.Find("NoQuests"));
+            }
+            if (pause != (_pause ?? "closed")) System.Console.WriteLine("[Start] the pause menu is " + pause);
+            _pause = pause;
+            var overlay = FindObjectOfType<ScrapRiders.GameGUI.ControllerDisconnected.ControllerDisconnectedUI>();
+            string disconnected = overlay == null ? "hidden" : "shown: " + Text(overlay.transform);
+            if (disconnected != (_disconnected ?? "hidden")) System.Console.WriteLine("[Start] the controller-disconnected overlay is " + disconnected);
+            _disconnected = disconnected;
+            Notifications();
+            Cinematics();
+        }
+
+        string _cinematic, _demoEnd;
+        readonly Dictionary<UnityEngine.Playables.PlayableDirector, string> _timelines = new Dictionary<UnityEngine.Playables.PlayableDirector, string>();
+
+        /// <summary>The full-screen cinematic as it starts and ends, each timeline as it plays and reaches its end, and the demo end's screen with the button selected.</summary>
+        void Cinematics()
+        {
+            var sprite = GameObject.Find("CameraGroup/CinematicSprite");
+            var animator = sprite == null ? null : sprite.GetComponent<Game.Scripts.Components.SpriteAnimations.SpriteAnimator>();
+            string cinematic = sprite == null || !sprite.GetComponent<SpriteRenderer>().enabled ? "off" : (animator.IsPlaying ? "plays " : "holds the last frame of ") + animator.currentAnimation?.name;
+            if (cinematic != (_cinematic ?? "off")) System.Console.WriteLine("[Start] the full-screen cinematic " + (cinematic == "off" ? "ends" : cinematic));
+            _cinematic = cinematic;
+            foreach (var timeline in FindObjectsOfType<UnityEngine.Playables.PlayableDirector>())
+            {
+                string state = timeline.state != UnityEngine.Playables.PlayState.Playing ? "stops" : timeline.time < timeline.duration ? "plays" : "holds at its end, " + timeline.duration + " s";
+                if ((_timelines.TryGetValue(timeline, out var was) ? was : "stops") == state) continue;
+                _timelines[timeline] = state;
+                System.Console.WriteLine("[Start] the timeline " + timeline.name + " " + state);
+            }
+            var demoEnd = FindObjectOfType<DemoEnd>();
+            string shown = demoEnd == null ? null : "shows \"" + Text(demoEnd.transform.Find("Thanks")) + "\", selected " + Selected(UnityEngine.EventSystems.EventSystem.current);
+            if (shown != null && shown != _demoEnd) System.Console.WriteLine("[Start] the demo end " + shown);
+            _demoEnd = shown;
+        }
+
+        string _disconnected, _important;
+        readonly HashSet<Game.Notifications.MinorNotification> _toasts = new HashSet<Game.Notifications.MinorNotification>();
+
+        /// <summary>
+        /// Beside the notifications' texts (see Texts): the sprite of each minor notification as it
+        /// shows, and the button that closes the important one while it shows.
+        /// </summary>
+        void Notifications()
+        {
+            foreach (var toast in FindObjectsOfType<Game.Notifications.MinorNotification>(true))
+            {
+                if (!toast.gameObject.activeInHierarchy || toast.transform.parent.name != "Active") { _toasts.Remove(toast); continue; }
+                if (_toasts.Add(toast)) System.Console.WriteLine("[Start] notification MinorNotification/Image: " + toast.transform.Find("Image").GetComponent<UnityEngine.UI.Image>().sprite?.name);
+            }
+            var modal = FindObjectOfType<Game.Notifications.ImportantNotification>();
+            string important = modal == null || !modal.gameObject.activeInHierarchy ? null : modal.backLabel.activeSelf ? "Escape (back)" : "Return (continue)";
+            if (important != null && important != _important) System.Console.WriteLine("[Start] notification ImportantNotification closes with " + important);
+            _important = important;
+        }
+
+        static string Text(Transform t) { return t.GetComponentInChildren<TMPro.TMP_Text>().text; }
+
+        /// <summary>The label of the selected entry, or the confirm's answer that it points at.</summary>
+        static string Selected(UnityEngine.EventSystems.EventSystem events)
+        {
+            var selected = events == null ? null : events.currentSelectedGameObject;
+            if (selected == null) return "nothing";
+            if (selected.GetComponent<Game.GUIComponents.Confirm.Confirm>() != null)
+                return Text(selected.transform.Find(selected.transform.Find("Options/Yes").GetComponent<TMPro.TMP_Text>().color == Color.yellow ? "Options/Yes" : "Options/No"));
+            var label = selected.transform.parent.Find("Label");
+            return "\"" + Text(selected.name == "Control" && label != null ? label : selected.transform) + "\"";
         }
 
         /// <summary>Prints the actions of each story action node run (the game's functions and the variables it sets).</summary>
