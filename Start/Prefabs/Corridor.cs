@@ -2,6 +2,7 @@ using Assets.Game.Combat.Common.Scripts.CombatCorridorFlow;
 using EZObjectPools;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.Common.Scripts.CombatCorridorFlow.States;
+using Game.Scenario.UberCity.BlackWarriorsCombat.Alley;
 using UnityEngine;
 using static Start.Scenes.Logo;
 
@@ -10,7 +11,7 @@ namespace Start.Prefabs
     /// <summary>
     /// A combat corridor: the "CombatCorridorFlow" machine (ReadyToNext with its "GoCanvas",
     /// Combating) and under "Blocks" its blocks in order, each with its camera anchors and its
-    /// waves (a combat wave of enemy definitions and player lines, wait, sound, toggle, auto move).
+    /// waves (a combat wave of enemy definitions, alleys they come out of and player lines, wait, sound, toggle, auto move).
     /// The scene adds the flow's callback.
     /// </summary>
     public static class Corridor
@@ -83,6 +84,29 @@ namespace Start.Prefabs
             enemies[enemies.Length - 1] = enemy;
             wave.enemies = enemies;
             return enemy;
+        }
+
+        /// <summary>
+        /// An alley of the wave's: when the moment comes its enemies come out of it one after
+        /// another, from its mouth between the limits to where each stands, walking in from the dark.
+        /// </summary>
+        public static AlleySpawnPoint Alley(CombatWave wave, EZObjectPool pool, Vector3 leftLimit, Vector3 rightLimit,
+            SpawnDefinition.SpawnMoment moment, int afterDefeated, params Vector3[] enemies)
+        {
+            var alley = Spawn<AlleySpawnPoint>(wave, "Alley", leftLimit, moment, afterDefeated);
+            Child(alley.gameObject, "LeftLimit").transform.position = leftLimit;
+            Child(alley.gameObject, "RightLimit").transform.position = rightLimit;
+            var group = Child(alley.gameObject, CorridorBlock.ENEMIES_NAME);
+            alley.enemies = new SpawnDefinition[enemies.Length];
+            for (int i = 0; i < enemies.Length; i++)
+            {
+                var enemy = Child(group, "Enemy").AddComponent<EnemyDefinition>();
+                enemy.transform.position = enemies[i];
+                enemy.pool = pool;
+                alley.enemies[i] = enemy;
+            }
+            alley.delayBetweenEnemySpawning = 1f;
+            return alley;
         }
 
         /// <summary>A line the player says when the moment comes.</summary>

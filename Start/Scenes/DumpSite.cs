@@ -14,9 +14,9 @@ namespace Start.Scenes
     /// (parameters and limits, the director entering CombatState, pools, HUD), the pickups,
     /// breakables, exploitable elements and hazards by where Rast starts, and the corridor flow
     /// with its callback: the entrance (a sound, a wait that holds Rast in combat), the fight (a
-    /// checkpoint whose trigger starts two waves of bullies, the second coming as the first one
-    /// falls, with Rast's lines and a gate opening between them), the exit (Rast walking out). At
-    /// the end its cause and effect goes back to exploration.
+    /// checkpoint whose trigger starts two waves of bullies with Rast's lines and a gate opening
+    /// between them; the second wave's last bully comes out of an alley as its first one falls),
+    /// the exit (Rast walking out). At the end its cause and effect goes back to exploration.
     /// </summary>
     public static class DumpSite
     {
@@ -78,7 +78,7 @@ namespace Start.Scenes
             open.active = false;
             var second = Corridor.Fight(fight, "SecondWave");
             Corridor.Enemy(second, bullies, new Vector3(4f, 1f), Moment.WHEN_FIGHT_STARTS);
-            Corridor.Enemy(second, bullies, new Vector3(6f, -1f), Moment.BASED_ON_DEFEATED_ENEMIES, 1);
+            Corridor.Alley(second, bullies, new Vector3(5f, 5f), new Vector3(7f, 5f), Moment.BASED_ON_DEFEATED_ENEMIES, 1, new Vector3(6f, -1f));
             Corridor.Line(second, "dump_site_last_ones", Moment.BASED_ON_DEFEATED_ENEMIES, 1);
 
             var exit = Corridor.Block<TransitionCorridorBlock>(flow, "Exit", new Vector2(-2f, 6f), new Vector2(20f, -6f));

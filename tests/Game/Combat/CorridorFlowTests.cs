@@ -28,7 +28,7 @@ namespace Tests.Game.Combat
         }
 
         /// <summary>Kills each enemy fighting now, as the game's huge damage does.</summary>
-        static int KillTheEnemies()
+        static int KillTheEnemies(float wait = 2f)
         {
             var killed = 0;
             foreach (var enemy in Object.FindObjectsOfType<NpcFSM>())
@@ -37,7 +37,7 @@ namespace Tests.Game.Combat
                 enemy.CombatFsm.Selector.HitReceiver.Hit(HitDescriptor.HugeDamage(AttackRegistry.GenerateAttackId("Test"), 1, Player.transform));
                 killed++;
             }
-            EngineLoop.Seconds(2f);
+            EngineLoop.Seconds(wait);
             return killed;
         }
 
@@ -50,7 +50,13 @@ namespace Tests.Game.Combat
             EngineLoop.Seconds(1f);
             Assert.Equal(1, KillTheEnemies());
             Assert.False(GameObject.Find("Gate"));
-            Assert.Equal(1, KillTheEnemies());
+            Assert.Equal(1, KillTheEnemies(0.1f));
+            var last = System.Array.Find(Object.FindObjectsOfType<NpcFSM>(), enemy => !enemy.IsDead());
+            Assert.Equal("Spawning", last.CombatFsm.currentStateName);
+            Assert.Equal(6f, last.CombatFsm.Selector.Position.x, 1);
+            Assert.True(last.CombatFsm.Selector.Position.y > 4f);
+            EngineLoop.Seconds(1.3f);
+            Assert.Equal(-1f, last.CombatFsm.Selector.Position.y, 1);
             Assert.Equal(1, KillTheEnemies());
             Assert.Single(Object.FindObjectsOfType<global::Game.Combat.DialogBox.Scripts.InGameDialogBox>(true), box => box.text.text == "The last ones, and we're out of here.");
             Assert.Equal(0, KillTheEnemies());

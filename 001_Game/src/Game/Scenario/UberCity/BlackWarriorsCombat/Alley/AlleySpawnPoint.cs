@@ -49,8 +49,8 @@ namespace Game.Scenario.UberCity.BlackWarriorsCombat.Alley
                     var leftLimit = _leftMostPoint.position;
                     var rightLimit = _rightMostPoint.position;
 
-                    // Enemies walk from their own position to a point clamped between the limits
-                    // on x and at the higher limit on y.
+                    // Enemies appear at a point clamped between the limits on x and at the higher
+                    // limit on y, and walk from there to their own position.
                     var x = Mathf.Clamp(currentPos.x, leftLimit.x, rightLimit.x);
                     var y = Mathf.Max(leftLimit.y, rightLimit.y);
 
