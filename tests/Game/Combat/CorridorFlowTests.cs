@@ -5,7 +5,6 @@ using Game.Scenario.BakersFarm.DumpSite.Scripts;
 using NonPlayableCharacters;
 using Outriders.Events;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static Tests.Game.Combat.Fight;
 
@@ -66,12 +65,16 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
-        public void ReloadedAfterTheCheckpointTheFightBlockStartsWithThePlayerAtItsPosition()
+        public void DeadAfterTheCheckpointTheGameOverReloadsTheFightBlockWithThePlayerAtItsPosition()
         {
             OpenDumpSite();
-            SceneManager.LoadScene("DumpSite");
-            EngineLoop.Seconds(1f);
+            Player.CombatFSM._selector.HitReceiver.Hit(HitDescriptor.HugeDamage(AttackRegistry.GenerateAttackId("Test"), 1, Player.transform));
+            EngineLoop.Seconds(3f);
+            Assert.Equal("GameOver", SelectorsManager.GameDirector.currentStateName);
+            GameStart.Tap(KeyCode.Escape);
+            EngineLoop.Seconds(3f);
             Assert.Equal(new Vector3(-3f, 0f), Player.transform.position);
+            Assert.Equal(100, Player.Character.GetCurrentLife());
             Assert.False(GameObject.Find("Tommy"));
             Assert.Equal("ReadyToNext", Flow);
         }
