@@ -24,6 +24,8 @@ namespace Start
     /// </summary>
     public class GameLog : MonoBehaviour
     {
+        static string _lastEvent;
+        static int _lastEventFrame;
         static readonly GameParameter[] volumes = { GameParameter.AUDIO_MASTER_VOLUME, GameParameter.AUDIO_MUSIC_VOLUME, GameParameter.AUDIO_SFX_VOLUME };
         /// <summary>The game's events that are printed when raised, with their data.</summary>
         public static readonly List<string> Events = new List<string>
@@ -44,6 +46,7 @@ namespace Start
         string _inventory;
         readonly Dictionary<StateMachineMB, string> _states = new Dictionary<StateMachineMB, string>();
         readonly Dictionary<GameCharacter, int> _lives = new Dictionary<GameCharacter, int>();
+        readonly Dictionary<Object, string> _elements = new Dictionary<Object, string>();
         readonly Dictionary<NonPlayableCharacters.Combat.NpcCombatFSM, Object> _slots = new Dictionary<NonPlayableCharacters.Combat.NpcCombatFSM, Object>();
         string _hud, _hudLastFrame;
         int _hudSteadyFrames;
@@ -88,11 +91,32 @@ namespace Start
         {
             string data = e.data == null ? "" : e.data is Object o ? " " + o.name : " " + JsonUtility.ToJson(e.data);
             if (e.data is GameCharacter character) data += " life " + character.GetCurrentLife();
+            // An event raised again every frame (a finished corridor keeps finishing) is printed once.
             string line = "[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data);
             // The tutorial keeps the special attack bar full each frame: its level is printed as it changes.
             if (e.key == "Special_Attack_Charge_Changed" && line == _charge) return;
             if (e.key == "Special_Attack_Charge_Changed") _charge = line;
-            System.Console.WriteLine(line);
+            bool repeated = line == _lastEvent && Time.frameCount - _lastEventFrame <= 1;
+            _lastEvent = line;
+            _lastEventFrame = Time.frameCount;
+            if (!repeated) System.Console.WriteLine(line);
+        }
+
+        /// <summary>The combat elements' changes: a melee weapon's state, a fence knocked down, a crate, mine or deposit gone.</summary>
+        void Elements()
+        {
+            void Print(Component element, string state)
+            {
+                if (_elements.TryGetValue(element, out var last) ? last == state : state == "there") return;
+                _elements[element] = state;
+                System.Console.WriteLine("[Start] " + element.name + ": " + state + " at " + element.transform.position);
+            }
+            foreach (var weapon in FindObjectsOfType<Game.Combat.MeleeWeapons.MeleeWeapon>(true)) Print(weapon, weapon.currentStateDebug);
+            foreach (var fence in FindObjectsOfType<Game.Combat.Common.Elements.DestructibleElement.DestructibleElement>())
+                Print(fence, fence.transform.Find("Middle").gameObject.activeSelf ? "there" : "knocked down");
+            foreach (var crate in FindObjectsOfType<Game.Combat.Common.DestructibleContainer.DestructibleContainer>(true)) Print(crate, crate.gameObject.activeInHierarchy ? "there" : "gone");
+            foreach (var mine in FindObjectsOfType<Game.Combat.ExploitableElement.Mine.ExplosiveMine>(true)) Print(mine, mine.gameObject.activeInHierarchy ? "there" : "gone");
+            foreach (var deposit in FindObjectsOfType<Game.Scenario.Common.PickUp.Scripts.PickUpAct1>(true)) Print(deposit, deposit.gameObject.activeInHierarchy ? "there" : "gone");
         }
 
         static string _charge;
@@ -248,6 +272,7 @@ namespace Start
             _hudSteadyFrames = hud == _hudLastFrame ? _hudSteadyFrames + 1 : 0;
             if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
             _hudLastFrame = hud;
+            Elements();
             Tutorial();
             VrArena();
             foreach (var character in FindObjectsOfType<GameCharacter>())
@@ -274,7 +299,10 @@ namespace Start
                 _states[machine] = state;
                 // An enemy's machines are named after it, since every enemy has its "Combat".
                 var npc = machine.GetComponentInParent<NonPlayableCharacters.NpcFSM>(true);
-                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : Boss(machine)) + machine.name + ": " + state);
+                // The player's combat machines tell where the fighter is.
+                var fighter = machine.GetComponentInParent<Game.Combat.Player.RastCombat>(true);
+                string at = fighter != null && state != "" ? " at " + fighter.transform.root.position : "";
+                System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : Boss(machine)) + machine.name + ": " + state + at);
             }
             Texts();
             Saves();
