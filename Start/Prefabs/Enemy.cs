@@ -255,6 +255,7 @@ namespace Start.Prefabs
             attack.onStartAttackSound = Sound("SFX_Whoosh");
             attack.onHitSound = Sound("");
             attack.onHitWithDeadSound = Sound("");
+            attack.onAttackHit = new UnityEngine.Events.UnityEvent<Attack>();
             return attack;
         }
 

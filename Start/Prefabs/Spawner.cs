@@ -41,13 +41,14 @@ namespace Start.Prefabs
         /// <summary>
         /// What the enemies need of a combat scene, as a combat corridor sets it: the walkable grid
         /// over the whole arena (where the entrances run and walk in), the camera's combat size,
-        /// and the poison puddles' pool.
+        /// the poison puddles' and the ninjaka's knives' pools.
         /// </summary>
         public static void Stage()
         {
             GameObject.Find("Pathfinding").GetComponent<NavigationGraph>().SetDimensions(new Vector2(40f, 12f));
             GameObject.Find("CameraGroup").GetComponentInChildren<Camera>().orthographicSize = 11.25f;
             BlackWarriors.PoisonPuddles();
+            IronPinUps.Knives();
         }
 
         /// <summary>A spawn point facing the middle of the scene, with the place its entrance leads to.</summary>

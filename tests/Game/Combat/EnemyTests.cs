@@ -41,9 +41,9 @@ namespace Tests.Game.Combat
         /// The enemy, waiting before the player, is hit by a punch and hurt, grabbed and thrown,
         /// then killed, raising NPC_DEAD and leaving the fight.
         /// </summary>
-        public static void HitThrownAndKilled(NpcFSM enemy)
+        public static void HitThrownAndKilled(NpcFSM enemy, bool passive = true)
         {
-            Passive(enemy);
+            if (passive) Passive(enemy);
             var states = new List<string>();
             enemy.CombatFsm.AddCallbackForStateStarted("Hurt", () => states.Add("Hurt"));
             enemy.CombatFsm.AddCallbackForStateStarted("HurtInTheAir", () => states.Add("HurtInTheAir"));
