@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using Start.Prefabs;
+using UnityEngine;
+using Xunit;
+using static Tests.Game.Combat.EnemyTests;
+using static Tests.Game.Combat.Fight;
+
+namespace Tests.Game.Combat
+{
+    /// <summary>The Vikings against the player.</summary>
+    public class VikingsTests
+    {
+        static readonly Dictionary<string, Func<GameObject>> Vikings = new Dictionary<string, Func<GameObject>>
+        {
+            ["AxeMan"] = () => Start.Prefabs.Vikings.AxeMan(Vector3.zero),
+            ["ShieldMan"] = () => Start.Prefabs.Vikings.ShieldMan(Vector3.zero),
+            ["TechnoExploder"] = () => Start.Prefabs.Vikings.TechnoExploder(Vector3.zero),
+        };
+
+        [Theory]
+        [InlineData("AxeMan")] [InlineData("ShieldMan")] [InlineData("TechnoExploder")]
+        public void SeeksApproachesAndHurtsThePlayer(string viking)
+        {
+            Place(Vikings[viking], 6f);
+            Assert.True(HurtsThePlayer(45f));
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheAxeManIsHitThrownAndDies()
+        {
+            HitThrownAndKilled(Place(Vikings["AxeMan"], 1.5f));
+        }
+
+        [Fact]
+        public void TheAxeManThrowsHisAxeFromAfar()
+        {
+            var axeMan = Place(Vikings["AxeMan"], 9f);
+            EngineLoop.Frames(2);
+            axeMan.CombatFsm.SetCurrentState("ThrowAxeAttack");
+            Assert.True(HurtsThePlayer(2f));
+            Assert.True(axeMan.RootTr.position.x > 8f);
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheShieldTakesThePunchesUntilItBreaks()
+        {
+            var shieldMan = Passive(Place(Vikings["ShieldMan"], 1.5f));
+            var shield = shieldMan.RootTr.GetComponentInChildren<global::Game.NonPlayableCharacters.Viking_ShieldMan.Scripts.Shield>();
+            var life = shieldMan.GameCharacter.GetCurrentLife();
+            for (int i = 0; i < 12 && !shield.IsBroken; i++)
+            {
+                GameStart.Tap(KeyCode.J);
+                EngineLoop.Seconds(0.25f);
+            }
+            Assert.True(shield.IsBroken);
+            Assert.Equal(life, shieldMan.GameCharacter.GetCurrentLife());
+            Assert.Equal("Hurt", shieldMan.CombatFsm.currentStateName);
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheTechnoExploderBlowsUpBesideThePlayer()
+        {
+            var exploder = Place(Vikings["TechnoExploder"], 6f);
+            var dead = 0;
+            Outriders.Events.EventQueue.instance.AddListener("NPC_DEAD", e => dead++);
+            Assert.True(HurtsThePlayer(20f));
+            EngineLoop.Seconds(1f);
+            Assert.Equal(1, dead);
+            Assert.False(exploder.RootTr.gameObject.activeSelf);
+            NoErrors();
+        }
+    }
+}
