@@ -41,12 +41,19 @@ namespace Start.Prefabs
         /// <summary>
         /// What the enemies need of a combat scene, as a combat corridor sets it: the walkable grid
         /// over the whole arena (where the entrances run and walk in), the camera's combat size,
-        /// the poison puddles' and the ninjaka's knives' pools.
+        /// walls at its sides, the poison puddles' and the ninjaka's knives' pools.
         /// </summary>
         public static void Stage()
         {
             GameObject.Find("Pathfinding").GetComponent<NavigationGraph>().SetDimensions(new Vector2(40f, 12f));
             GameObject.Find("CameraGroup").GetComponentInChildren<Camera>().orthographicSize = 11.25f;
+            foreach (var side in new[] { -1, 1 })
+            {
+                var wall = new GameObject(side < 0 ? "LeftWall" : "RightWall");
+                wall.layer = LayerSettings.Layer("Wall");
+                wall.transform.position = new Vector3(21f * side, 0f);
+                wall.AddComponent<BoxCollider2D>().size = new Vector2(2f, 30f);
+            }
             BlackWarriors.PoisonPuddles();
             IronPinUps.Knives();
         }

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using Start.Prefabs;
+using UnityEngine;
+using Xunit;
+using static Tests.Game.Combat.EnemyTests;
+using static Tests.Game.Combat.Fight;
+
+namespace Tests.Game.Combat
+{
+    /// <summary>The AIRS robots against the player.</summary>
+    public class AirsRobotsTests
+    {
+        static readonly Dictionary<string, Func<GameObject>> Robots = new Dictionary<string, Func<GameObject>>
+        {
+            ["Grabber"] = () => AirsRobots.Grabber(Vector3.zero),
+            ["Hacksaw"] = () => AirsRobots.Hacksaw(Vector3.zero),
+            ["Wrestler"] = () => AirsRobots.Wrestler(Vector3.zero),
+        };
+
+        [Theory]
+        [InlineData("Grabber")] [InlineData("Hacksaw")] [InlineData("Wrestler")]
+        public void SeeksApproachesAndHurtsThePlayer(string robot)
+        {
+            Place(Robots[robot], 6f);
+            Assert.True(HurtsThePlayer(45f));
+            NoErrors();
+        }
+
+        [Theory]
+        [InlineData("Grabber")] [InlineData("Hacksaw")] [InlineData("Wrestler")]
+        public void IsHitThrownAndDies(string robot)
+        {
+            HitThrownAndKilled(Place(Robots[robot], 1.5f));
+        }
+
+        [Theory]
+        [InlineData("Hacksaw", "ChargeAttack", 5f)] [InlineData("Wrestler", "JumpAttack", 6f)]
+        public void TheirAttackFromAfarReachesThePlayer(string robot, string attack, float x)
+        {
+            var enemy = Place(Robots[robot], x);
+            EngineLoop.Frames(2);
+            enemy.CombatFsm.SetCurrentState(attack);
+            Assert.True(HurtsThePlayer(6f));
+            NoErrors();
+        }
+    }
+}
