@@ -32,10 +32,14 @@ namespace Start.Prefabs
             storyNodes.AddComponent<StoryNodesImporter>().jsonFiles = new TextAsset[0];
             storyNodes.AddComponent<StoryNodesExecutionManager>();
             storyNodes.AddComponent<StoryNodesVariables>();
+            storyNodes.AddComponent<StoryNodesVariablesFunctions>();
             new GameObject("NpcGroup");
             new GameObject("Triggers");
             new GameObject("InteractiveElementsGroup");
+            InventoryUI.Build();
+            Notifications.Build();
             Cameras();
+            InteractionUI.Build();
             var grid = (GridGraph)new GameObject("Pathfinding").AddComponent<AstarPath>().data.AddGraph(typeof(GridGraph));
             grid.SetDimensions(40, 20, 0.5f);
             return director;
@@ -72,13 +76,14 @@ namespace Start.Prefabs
             return machine;
         }
 
-        /// <summary>The camera group: the main camera with its ScenarioCamera, the camera states and the camera's target.</summary>
+        /// <summary>The camera group: the main camera with its shaker and ScenarioCamera, the camera states and the camera's target.</summary>
         static void Cameras()
         {
             var group = new GameObject("CameraGroup");
             var main = Child(group, "Main Camera");
             main.tag = "MainCamera";
             main.AddComponent<Camera>().orthographic = true;
+            main.AddComponent<EZCameraShake.CameraShaker>();
             Child(main, "ScenarioCamera").AddComponent<Camera>().orthographic = true;
             group.AddComponent<CameraGroup>();
             var settings = new GameObject("CameraSettings").AddComponent<CameraSettings>();
@@ -88,6 +93,7 @@ namespace Start.Prefabs
             Child(states, "DependingOnSensorsState").AddComponent<DependingOnSensorsState>();
             Child(states, CameraStatesManager.FOLLOWING_CHARACTER_STATE).AddComponent<FollowingGameCharacterState>();
             Child(states, "FixedPositionState").AddComponent<FixedPositionState>();
+            Child(states, "IngameCinematicState").AddComponent<IngameCinematicState>();
             manager.AddComponent<CameraStatesManager>();
         }
     }

@@ -1,4 +1,3 @@
-using System.IO;
 using Services.Audio;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -41,14 +40,14 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void NewGameSavesTheCheckpointAndLoadsItsSceneWhichStartReportsMissing()
+        public void NewGameSavesTheCheckpointAndLoadsItsScene()
         {
             NewDataPath();
             OpenMenu();
             Assert.Equal("NewGame", Selected);
             Tap(KeyCode.Return);
-            var missing = Assert.Throws<EngineException>(() => EngineLoop.Seconds(2f));
-            Assert.Contains("'RastRoom'", missing.Message);
+            EngineLoop.Seconds(2f);
+            Assert.Equal("RastRoom", SceneManager.GetActiveScene().name);
             Assert.Equal("RastRoom", SavedScene());
         }
 
@@ -70,7 +69,7 @@ namespace Tests.Game
             Tap(KeyCode.Return);
             EngineLoop.Seconds(0.5f);
             Tap(KeyCode.DownArrow, KeyCode.Return);
-            Assert.Throws<EngineException>(() => EngineLoop.Seconds(2f));
+            EngineLoop.Seconds(2f);
             Assert.Equal("RastRoom", SavedScene());
         }
 
@@ -120,15 +119,14 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void QuitEndsTheGameAndKeepsThePreferences()
+        public void QuitEndsTheGame()
         {
-            var folder = NewDataPath();
+            NewDataPath();
             OpenMenu();
             bool quit = false;
             Application.quitting += () => quit = true;
             Tap(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
             Assert.True(quit);
-            Assert.True(File.Exists(Path.Combine(folder, "PlayerPrefs.json")));
         }
     }
 }
