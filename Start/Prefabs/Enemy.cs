@@ -143,9 +143,9 @@ namespace Start.Prefabs
         /// Seeking (anywhere and within a radius), waiting, and the moves towards, around and away
         /// from the target, keeping a distance, and back into the screen.
         /// </summary>
-        public static void Moves(NpcCombatFSM machine, float approach = 6f, float chase = 2f)
+        public static void Moves(NpcCombatFSM machine, float approach = 6f, float chase = 2f, bool seeking = true)
         {
-            State<SeekingTarget>(machine, NpcCombatFSM.States.SeekingTarget);
+            if (seeking) State<SeekingTarget>(machine, NpcCombatFSM.States.SeekingTarget);
             State<SeekingTargetRadius>(machine, NpcCombatFSM.States.SeekingTargetInRadius);
             State<Wait>(machine, "Wait");
             State<Chase>(machine, "Approach").personalDistance = new Vector2(approach, 0f);
