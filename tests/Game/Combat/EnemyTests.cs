@@ -125,5 +125,22 @@ namespace Tests.Game.Combat
             Assert.True(attacks > 0);
             NoErrors();
         }
+
+        [Fact]
+        public void TheStageMovesAnAttackerToAFreeConnectedSlotAndTakesBackADeadOnes()
+        {
+            var bully = Place(() => Bully.Build(Vector3.zero, BW_BullyFSM.Type.Bald, true), 3f).CombatFsm;
+            EngineLoop.Frames(2);
+            var slot = bully.attachedSlot;
+            Assert.True(global::Game.Combat.KungFuCircle.StageManager.instance.RequestMoveToConnectedSlot(bully));
+            Assert.Contains(bully.attachedSlot, slot.connectedSlots);
+            Assert.Null(slot.Occupant);
+            var taken = bully.attachedSlot;
+            bully.Selector.HitReceiver.Hit(global::Game.Combat.HitDescriptor.HugeDamage("Test", 1, Player.transform));
+            EngineLoop.Seconds(2f);
+            Assert.Null(bully.attachedSlot);
+            Assert.Null(taken.Occupant);
+            NoErrors();
+        }
     }
 }
