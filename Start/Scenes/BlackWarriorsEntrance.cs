@@ -10,8 +10,7 @@ namespace Start.Scenes
     /// The Black Warriors' entrance, a combat scene: the player against the Black Warriors. The
     /// minion spawner brings them in two at a time, each with the entrance of its spawn point
     /// (the bully bald, masked and armoured, the shooter, the tank normal and armoured, the
-    /// Gemeliers); a turret shooter stands to the right, a biker charges across, and the ally
-    /// 50N1 fights beside the player.
+    /// Gemeliers); a turret shooter stands to the right and a biker charges across.
     /// </summary>
     public static class BlackWarriorsEntrance
     {
@@ -30,7 +29,6 @@ namespace Start.Scenes
                     Enemy.Prefab(BlackWarriors.Gemelier(Vector3.zero)), Enemy.Prefab(BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner)));
                 Enemy.Place(BlackWarriors.Shooter(Vector3.zero, ShooterEnemy.Mode.Turret), new Vector3(9f, 2f));
                 Enemy.Place(BlackWarriors.Biker(Vector3.zero), new Vector3(12f, -3f));
-                Enemy.Place(Ally50N1.Build(Vector3.zero), new Vector3(-8f, 2f));
             });
         }
     }

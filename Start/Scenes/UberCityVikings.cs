@@ -6,7 +6,8 @@ namespace Start.Scenes
     /// <summary>
     /// The Vikings' street in Uber City, a combat scene: the player against the Vikings. The
     /// minion spawner brings them in two at a time, each with the entrance of its spawn point:
-    /// the axe man, the shield man and the techno exploder.
+    /// the axe man, the shield man and the techno exploder; the ally 50N1 fights beside the
+    /// player.
     /// </summary>
     public static class UberCityVikings
     {
@@ -21,6 +22,7 @@ namespace Start.Scenes
                 CombatHud.Build();
                 Spawner.Build(2, true, Enemy.Prefab(Vikings.AxeMan(Vector3.zero)), Enemy.Prefab(Vikings.ShieldMan(Vector3.zero)),
                     Enemy.Prefab(Vikings.TechnoExploder(Vector3.zero)));
+                Enemy.Place(Ally50N1.Build(Vector3.zero), new Vector3(-8f, 2f));
             });
         }
     }

@@ -44,5 +44,18 @@ namespace Tests.Game.Combat
             Assert.True(HurtsThePlayer(6f));
             NoErrors();
         }
+
+        [Fact]
+        public void TheGrabbersArmMissingBlowsUpAgainstTheSceneryAndANewOneIsBuilt()
+        {
+            var grabber = Place(Robots["Grabber"], 8f);
+            grabber.RootTr.position = new Vector3(8f, 4f);
+            EngineLoop.Frames(2);
+            grabber.CombatFsm.SetCurrentState("ThrowArm");
+            for (int i = 0; i < 60 && grabber.CombatFsm.currentStateName == "ThrowArm"; i++) EngineLoop.Seconds(0.1f);
+            Assert.Equal("CreateArm", grabber.CombatFsm.currentStateName);
+            Assert.False(UnityEngine.Object.FindObjectOfType<global::Game.NonPlayableCharacters.AIRS_Grabber.Arm.Scripts.Arm>());
+            NoErrors();
+        }
     }
 }
