@@ -41,13 +41,23 @@ namespace Start.Prefabs
         /// <summary>
         /// What the enemies need of a combat scene, as a combat corridor sets it: the walkable grid
         /// over the whole arena (where the entrances run and walk in), the camera's combat size,
-        /// and the poison puddles' pool.
+        /// scenery at its sides, the poison puddles' and the ninjaka's knives' pools.
         /// </summary>
         public static void Stage()
         {
             GameObject.Find("Pathfinding").GetComponent<NavigationGraph>().SetDimensions(new Vector2(40f, 12f));
             GameObject.Find("CameraGroup").GetComponentInChildren<Camera>().orthographicSize = 11.25f;
+            foreach (var side in new[] { -1, 1 })
+            {
+                var wall = new GameObject(side < 0 ? "LeftScenery" : "RightScenery");
+                // Scenery at the arena's sides: what flies along the ground (the grabber's arm)
+                // stops there, the bikes ride past it off screen.
+                wall.layer = LayerSettings.Layer("Scenario");
+                wall.transform.position = new Vector3(20.5f * side, 0f);
+                wall.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 30f);
+            }
             BlackWarriors.PoisonPuddles();
+            IronPinUps.Knives();
         }
 
         /// <summary>A spawn point facing the middle of the scene, with the place its entrance leads to.</summary>

@@ -23,7 +23,7 @@ namespace Start.Prefabs
     /// and feet, and its TutorialDroidFSM with the "Exploring" and "Combat" machines; the combat
     /// machine is a Droid1Combat with the states its Droid1Mind, the tutorial's passive brain and
     /// the tutorial manager send it to (appear as a hologram, seek, idle, keep distance, wait,
-    /// handled, hurt, hurt in the air, dead).
+    /// handled, hurt, hurt in the air, dead, following the target), and the fighter's attack.
     /// </summary>
     public static class TutorialDroid
     {
@@ -44,13 +44,14 @@ namespace Start.Prefabs
             var clips = Clips.Collection(
                 Clips.Loop("Idle1"), Clips.Loop("Idle"), Clips.Loop("Walk"), Clips.Loop("WalkBackwards"),
                 Clips.Once("Hurt", 3), Clips.Once("Hurt_Air", 3), Clips.Loop("HurtAirMoving", 2), Clips.Loop("HurtAirFalling", 2),
-                Clips.Once("InTheGround", 4), Clips.Once("GetUp", 3), Clips.Once("Death", 4), Clips.Loop("Falling", 2), Clips.Once("Land", 2));
+                Clips.Once("InTheGround", 4), Clips.Once("GetUp", 3), Clips.Once("Death", 4), Clips.Loop("Falling", 2), Clips.Once("Land", 2),
+                Clips.Loop("Run"), Clips.Once("Prepare", 3), Clips.Attack("Attack", "Punch", 5));
             var sprite = Child(body, "NpcSprite");
             var animator = sprite.AddComponent<SpriteAnimator>();
             animator.spriteRenderer = RastFighting.Renderer(sprite);
             animator.collection = clips;
             RastFighting.HurtBox(sprite, new Vector2(1f, 2f));
-            Child(sprite, "HitBoxes");
+            RastFighting.HitBox(Child(sprite, "HitBoxes"), "Punch", new Vector2(1.2f, 1f), new Vector2(2f, 1f));
             RastFighting.Renderer(Child(body, "Shadow")).gameObject.AddComponent<CombatShadow>();
             var feet = Child(body, "Feet");
             feet.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.3f);
@@ -80,10 +81,13 @@ namespace Start.Prefabs
             Child(fight, Droid1Combat.States.HURT).AddComponent<CommonHurt>().stateMachine = machine;
             Child(fight, "HurtInTheAir").AddComponent<EnemyHurtInTheAir>();
             Child(fight, Droid1Combat.States.DEAD).AddComponent<DroidDead>();
+            Enemy.Following(machine);
+            // Only the fighter's mind goes to its attack.
+            Enemy.Prepare(machine, "PrepareAttack", "Prepare", 0.4f, Enemy.Attacking(machine, "Attacking", ("Attack", 1, false)));
 
             var root = fsm.AddComponent<TutorialDroidFSM>();
             root.type = type;
-            root._normalLibrary = clips;
+            root._normalLibrary = root._momLibrary = root._fighterLibrary = clips;
             return root;
         }
     }

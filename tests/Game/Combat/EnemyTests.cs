@@ -41,9 +41,9 @@ namespace Tests.Game.Combat
         /// The enemy, waiting before the player, is hit by a punch and hurt, grabbed and thrown,
         /// then killed, raising NPC_DEAD and leaving the fight.
         /// </summary>
-        public static void HitThrownAndKilled(NpcFSM enemy)
+        public static void HitThrownAndKilled(NpcFSM enemy, bool passive = true)
         {
-            Passive(enemy);
+            if (passive) Passive(enemy);
             var states = new List<string>();
             enemy.CombatFsm.AddCallbackForStateStarted("Hurt", () => states.Add("Hurt"));
             enemy.CombatFsm.AddCallbackForStateStarted("HurtInTheAir", () => states.Add("HurtInTheAir"));
@@ -123,6 +123,23 @@ namespace Tests.Game.Combat
             Assert.Equal(3, slots.Where(slot => slot && slot.transform.parent.parent == Player.transform).Distinct().Count());
             EngineLoop.Seconds(6f);
             Assert.True(attacks > 0);
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheStageMovesAnAttackerToAFreeConnectedSlotAndTakesBackADeadOnes()
+        {
+            var bully = Place(() => Bully.Build(Vector3.zero, BW_BullyFSM.Type.Bald, true), 3f).CombatFsm;
+            EngineLoop.Frames(2);
+            var slot = bully.attachedSlot;
+            Assert.True(global::Game.Combat.KungFuCircle.StageManager.instance.RequestMoveToConnectedSlot(bully));
+            Assert.Contains(bully.attachedSlot, slot.connectedSlots);
+            Assert.Null(slot.Occupant);
+            var taken = bully.attachedSlot;
+            bully.Selector.HitReceiver.Hit(global::Game.Combat.HitDescriptor.HugeDamage("Test", 1, Player.transform));
+            EngineLoop.Seconds(2f);
+            Assert.Null(bully.attachedSlot);
+            Assert.Null(taken.Occupant);
             NoErrors();
         }
     }
