@@ -1,7 +1,6 @@
 using System.Linq;
 using EZObjectPools;
 using Game.Combat.Common.Scripts.TriggerDelegation;
-using Game.Combat.ExploitableElement.Mine;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.CustomBehaviours;
 using Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.CustomBehaviours.CentralRoom;
@@ -28,7 +27,7 @@ namespace Start.Scenes
     /// story object of the terminal's story step, and the entrance that loads the boss shows once
     /// the door has opened. The labyrinth's system and room system, the map, the combat bar and
     /// the map tip, the free camera limits it sets per room, and the labyrinth map item's
-    /// behaviour. The rooms' enemies and combat come with the fighters (not here yet).
+    /// behaviour. The rooms hold no enemies yet, so each is explored, not fought.
     /// </summary>
     public static class Labyrinth
     {
@@ -110,9 +109,7 @@ namespace Start.Scenes
             var elements = Child(room.gameObject, "Elements");
             Child(elements, "InitialMines");
             Child(elements, "ConveyorBelts");
-            var mine = new GameObject("Mine");
-            mine.AddComponent<CircleCollider2D>().isTrigger = true;
-            mine.AddComponent<ExplosiveMine>();
+            var mine = CombatElements.Mine(Vector3.zero, false).gameObject;
             var pool = Child(elements, "Pool").AddComponent<EZObjectPool>();
             pool.Template = mine;
             pool.PoolSize = 3;

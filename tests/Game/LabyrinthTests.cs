@@ -13,12 +13,12 @@ namespace Tests.Game
     /// <summary>
     /// The labyrinth: doors and terminals used by standing at them, the rooms saved visited and
     /// completed, the map, a terminal's program opening its part of the big door on the way back.
-    /// The jobs need the player's combat machine (issue 11) and the director's pause state, which
-    /// are not on this branch yet: they are skipped until then.
+    /// The map needs the director's pause state, which nothing builds yet: its test is skipped
+    /// until then.
     /// </summary>
     public class LabyrinthTests
     {
-        const string Needs = "needs the player's combat machine (issue 11) and the director's pause state";
+        const string Needs = "the map reads the director's pause state (GameDirectorMachine.pausedState), which nothing builds yet";
 
         static RoomSystem Rooms => Object.FindObjectOfType<RoomSystem>();
         static string SavedRooms => FileService.File.BinaryRead("Saves/Story/profile_1/AIRS/Labyrinth/_rooms.dat");
@@ -45,7 +45,7 @@ namespace Tests.Game
             EngineLoop.Seconds(1f);
         }
 
-        [Fact(Skip = Needs)]
+        [Fact]
         public void StandingAtADoorTakesThePlayerToTheLinkedRoomWhichIsSavedVisitedAndCompleted()
         {
             EnterLabyrinth();
@@ -76,7 +76,7 @@ namespace Tests.Game
             Assert.True(map.IsVisible);
         }
 
-        [Fact(Skip = Needs)]
+        [Fact]
         public void ATerminalsProgramOpensItsPartOfTheBigDoorAndRoom33sPlatformOnTheWayBack()
         {
             EnterLabyrinth();
