@@ -18,7 +18,6 @@ namespace Tests.Game
     /// </summary>
     public class LabyrinthTests
     {
-        const string Needs = "the map reads the director's pause state (GameDirectorMachine.pausedState), which nothing builds yet";
 
         static RoomSystem Rooms => Object.FindObjectOfType<RoomSystem>();
         static string SavedRooms => FileService.File.BinaryRead("Saves/Story/profile_1/AIRS/Labyrinth/_rooms.dat");
@@ -59,7 +58,7 @@ namespace Tests.Game
             Assert.Equal("{\"visitedRooms\":[\"CentralRoom\",\"Room5\"],\"completedRooms\":[\"CentralRoom\",\"Room5\"]}", SavedRooms);
         }
 
-        [Fact(Skip = Needs)]
+        [Fact]
         public void TheMapKeyAndTheMapItemShowTheVisitedRoomsAndTheKeyHidesThem()
         {
             EnterLabyrinth();
