@@ -333,7 +333,7 @@ namespace Start
             var shown = new Dictionary<TMPro.TMP_Text, string>();
             foreach (var text in FindObjectsOfType<TMPro.TMP_Text>())
             {
-                string where = text.GetComponentInParent<Assets.Game.Terminal.Terminal>() ? "terminal " : text.GetComponentInParent<Game.Notifications.NotificationsManager>() ? "notification "
+                string where = text.GetComponentInParent<RastRoomTutorialTexts>() ? "tutorial text " : text.GetComponentInParent<Assets.Game.Terminal.Terminal>() ? "terminal " : text.GetComponentInParent<Game.Notifications.NotificationsManager>() ? "notification "
                     : text.GetComponentInParent<Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.RoomSystem>() ? "labyrinth " + text.transform.parent.parent.parent.name + " " : null;
                 if (where == null || !text.isActiveAndEnabled || text.text == "") continue;
                 shown[text] = text.text;

@@ -91,7 +91,7 @@ namespace Start.Scenes
 
         /// <summary>
         /// The room's items: walking onto the tools at x 3 picks up the screwdriver and the empty
-        /// flashlight, once; the screwdriver used on the locker at (-2.5, 1.5) opens it (the
+        /// flashlight, once, and shows the exploration tutorial's texts; the screwdriver used on the locker at (-2.5, 1.5) opens it (the
         /// screwdriver goes, a battery comes); once the flashlight is made, the game saves.
         /// </summary>
         static void Items()
@@ -100,6 +100,9 @@ namespace Start.Scenes
             tools.autoDisableAfterEffect = true;
             Add(tools, "Screwdriver");
             Add(tools, "EmptyFlashlight");
+            var tutorial = Zones.Effect<EffectSetGameObjectActive>(tools);
+            tutorial.gameobjects = new[] { TutorialTexts() };
+            tutorial.setActive = true;
 
             var locker = CauseEffect("RastRoom_OpenLocker", typeof(EffectRemoveObjectFromInventory), typeof(EffectAddObjectToInventory));
             var screwdriver = locker.GetComponent<EffectRemoveObjectFromInventory>();
@@ -117,6 +120,24 @@ namespace Start.Scenes
             var save = Zones.Cause("FlashlightMade", made);
             save.autoDisableAfterEffect = true;
             Zones.Effect<EffectSaveGameStatus>(save);
+        }
+
+        /// <summary>
+        /// The exploration tutorial's four labels (move, open the inventory, combine, use) and the
+        /// inventory button, hidden until the tools are picked up and filled as they show.
+        /// </summary>
+        static GameObject TutorialTexts()
+        {
+            var canvas = new GameObject("TutorialTexts");
+            canvas.SetActive(false);
+            canvas.AddComponent<Canvas>();
+            var texts = canvas.AddComponent<RastRoomTutorialTexts>();
+            texts.tutorialText1 = Child(canvas, "Move").AddComponent<TMPro.TextMeshProUGUI>();
+            texts.tutorialText2 = Child(canvas, "OpenInventory").AddComponent<TMPro.TextMeshProUGUI>();
+            texts.tutorialText3 = Child(canvas, "Combine").AddComponent<TMPro.TextMeshProUGUI>();
+            texts.tutorialText4 = Child(canvas, "UseItem").AddComponent<TMPro.TextMeshProUGUI>();
+            texts.invButton = Child(canvas, "InventoryButton");
+            return canvas;
         }
 
         static void Add(CauseAndEffect cause, string item)

@@ -13,16 +13,25 @@ namespace Tests.Game
     {
         static readonly string Recordings = Path.Combine(Application.dataPath, "Game", "GamePlayRecord", "RecorderGamePlays");
 
-        /// <summary>Runs the test's body in a development build (and with UNITY_REPLAY set to replay, if given).</summary>
-        static void Development(Action body, string replay = null)
+        /// <summary>
+        /// Runs the test's body in a development build (and with UNITY_REPLAY set to replay, if
+        /// given), then quits, as the recorder's session ends; the recording is kept only if asked.
+        /// </summary>
+        static void Development(Action body, string replay = null, bool keep = false)
         {
+            var before = Directory.GetFiles(Recordings);
             Environment.SetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD", "1");
             Environment.SetEnvironmentVariable("UNITY_REPLAY", replay);
-            try { body(); }
+            try
+            {
+                body();
+                Application.Quit();
+            }
             finally
             {
                 Environment.SetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD", null);
                 Environment.SetEnvironmentVariable("UNITY_REPLAY", null);
+                if (!keep) foreach (var file in Directory.GetFiles(Recordings).Except(before)) File.Delete(file);
             }
         }
 
@@ -42,8 +51,7 @@ namespace Tests.Game
                 Input.Release(KeyCode.D);
                 EngineLoop.Seconds(0.5f);
                 walkedTo = SelectorsManager.Player.transform.position;
-                Application.Quit();
-            });
+            }, keep: true);
             var recording = Directory.GetFiles(Recordings).Except(before).Single();
             try
             {

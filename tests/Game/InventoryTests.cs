@@ -7,7 +7,7 @@ using static Tests.Game.GameStart;
 
 namespace Tests.Game
 {
-    /// <summary>The inventory in RastRoom from the keyboard: open, browse and close; use an item on an element; combine two items.</summary>
+    /// <summary>The inventory in RastRoom from the keyboard: open (hiding the tutorial's hints), browse and close; use an item on an element; combine two items.</summary>
     public class InventoryTests
     {
         static global::Game.Player.PlayerStatesMachine Player => SelectorsManager.Player;
@@ -43,8 +43,11 @@ namespace Tests.Game
             Input.Release(KeyCode.RightArrow);
             EngineLoop.Seconds(0.5f);
             Assert.Equal("Screwdriver EmptyFlashlight", Held);
+            var hint = GameObject.Find("TutorialTexts/OpenInventory");
+            Assert.Equal("I: open the inventory.", hint.GetComponent<TMPro.TMP_Text>().text);
 
             Tap(KeyCode.I);
+            Assert.False(hint.activeSelf);
             Assert.Equal("InventoryNormalState", InventoryState);
             Assert.True(SelectorsManager.InventoryElementsUi.parentElementsUI.activeSelf);
             Assert.Equal("Screwdriver", Selected);
@@ -53,6 +56,8 @@ namespace Tests.Game
             Tap(KeyCode.Escape);
             Assert.Equal("PlayerExploreFreeMove", ExploreState);
             Assert.False(SelectorsManager.InventoryElementsUi.parentElementsUI.activeSelf);
+            EngineLoop.Frames(2);
+            Assert.True(hint.activeSelf);
         }
 
         [Fact]
