@@ -10,7 +10,7 @@ using static Tests.Game.GameStart;
 
 namespace Tests.Game
 {
-    /// <summary>The VR arena: an unlocked arena's waves fought to the end and saved, and the rules of its saves.</summary>
+    /// <summary>The VR arena: an unlocked arena's waves fought to the end and saved (the last of the four giving the achievement), and the rules of its saves.</summary>
     public class VrArenaTests
     {
         /// <summary>An arena's save as SaveOperation writes it.</summary>
@@ -22,6 +22,8 @@ namespace Tests.Game
             .GetField("SAVE_FOLDER_NAME", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
         static string File(string arena) => Convert.ToBase64String(Encoding.UTF8.GetBytes(arena));
 
+        static System.Collections.Generic.List<string> Log;
+
         /// <summary>RastRoom on the new game's save, then the arena loaded from it as a door would.</summary>
         static global::Game.VrCombat.VrCombat Begin()
         {
@@ -30,7 +32,7 @@ namespace Tests.Game
             GeneralSettings.currentGameStatus = JsonUtility.FromJson<CurrentGameStatus>(
                 System.IO.File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/CheckPoints/new_game.json")));
             GeneralSettings.profileLoaded = true;
-            Run("RastRoom");
+            Log = Run("RastRoom");
             EngineLoop.Frames(3);
             global::Game.Scene.Management.Load("VrCombat", "", global::Game.Scene.Management.TransitionType.None);
             EngineLoop.Frames(5);
@@ -57,6 +59,8 @@ namespace Tests.Game
         {
             var arena = Begin();
             Until(arena, "SelectingScene");
+            foreach (var name in new[] { "ShimaiSisters", "Airs", "Vikings" })
+                GameSaver<SceneState>.Save(Folder, File(name), new SceneState { name = name, wavesPassed = 2, completed = true });
             Tap(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
             Assert.Equal("SelectingScene", arena.currentStateName);
             Tap(KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.Return);
@@ -79,6 +83,7 @@ namespace Tests.Game
             var saved = GameSaver<SceneState>.Load(Folder, File("Desert"));
             Assert.Equal(2, saved.wavesPassed);
             Assert.True(saved.completed);
+            Assert.Contains(Log, line => line.EndsWith("Unblocking achievement COMPLETE_VR"));
             EngineLoop.Seconds(5f);
             Tap(KeyCode.DownArrow, KeyCode.Return);
             EngineLoop.Seconds(2f);
