@@ -1,6 +1,7 @@
 // Stand-in for DOTween's Sequence: tweens and callbacks placed on one timeline. As the sequence's
 // eased time passes, the tweens it crosses are moved to their matching time, in order (in reverse
-// going back), and the callbacks it passes are called.
+// going back), and the callbacks it passes are called. As in DOTween's safe mode, an error inside a
+// callback (its objects destroyed with their scene) is logged as a warning and the tween goes on.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -60,7 +61,11 @@ namespace DG.Tweening
                     bool passed = forward
                         ? item.at > from && item.at <= to || includeFrom && item.at == from
                         : item.at < from && item.at >= to;
-                    if (passed && callbacks) item.callback();
+                    if (passed && callbacks)
+                    {
+                        try { item.callback(); }
+                        catch (System.Exception e) { Debug.LogWarning("An error inside a tween callback was taken care of: " + e.Message); }
+                    }
                     continue;
                 }
                 var t = item.tween;
