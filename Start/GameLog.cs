@@ -273,6 +273,7 @@ namespace Start
             if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
             _hudLastFrame = hud;
             Elements();
+            Scenery();
             Tutorial();
             VrArena();
             foreach (var character in FindObjectsOfType<GameCharacter>())
@@ -607,6 +608,29 @@ namespace Start
             if (body != null) bike = "the rider " + (body.velocity == Vector2.zero ? "holds" : rider.IsRunning ? "speeds" : "rides");
             if (bike != null && bike != _bike) System.Console.WriteLine("[Start] " + bike + (body != null ? " at " + body.transform.position : ""));
             _bike = bike;
+        }
+
+        /// <summary>The scenery's changes: grass swaying, a raven flying off and gone, the city gates' cars, laser and guard.</summary>
+        void Scenery()
+        {
+            void Print(Component element, string state, string first)
+            {
+                if (_elements.TryGetValue(element, out var last) ? last == state : state == first) return;
+                _elements[element] = state;
+                System.Console.WriteLine("[Start] " + element.name + ": " + state + " at " + element.transform.position);
+            }
+            string Clip(Component c) { return c.GetComponentInChildren<Game.Scripts.Components.SpriteAnimations.SpriteAnimator>(true).currentAnimation?.name; }
+            foreach (var grass in FindObjectsOfType<Game.Scenario.Common.Grass.Scripts.Behaviour>())
+                Print(grass, grass.GetComponentInChildren<Game.Scripts.Components.SpriteAnimations.SpriteAnimator>().IsPlaying ? "sways" : "still", "still");
+            foreach (var raven in FindObjectsOfType<Game.Scenario.Common.Raven.Scripts.Behaviour>(true))
+                Print(raven, !raven.gameObject.activeInHierarchy ? "gone" : Clip(raven) == "Flying" ? "flies off" : "idle", "idle");
+            foreach (var car in FindObjectsOfType<Game.Scenario.UberCity.Gates.UbercityGatesCar>(true))
+                Print(car, car.gameObject.activeInHierarchy ? Clip(car) : "off the road", "off the road");
+            foreach (var gates in FindObjectsOfType<Game.Scenario.UberCity.Gates.CarsSpawner>())
+            {
+                Print(gates.transform.Find("Laser"), Clip(gates.transform.Find("Laser")), null);
+                Print(gates.policeBotAnimator, Clip(gates.policeBotAnimator), null);
+            }
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Start.Scenes
         /// Before the fight, by where Rast starts: food, a bullet, a pipe, a crate and a fence;
         /// going left, a cliff; below, mud and a mine by a deposit; above, a conveyor belt,
         /// electrified ground and the environment trap (its beam, then its saw falling down that
-        /// column).
+        /// column); on the way right, grass and a raven.
         /// </summary>
         static void Elements()
         {
@@ -54,6 +54,8 @@ namespace Start.Scenes
             CombatElements.ConveyorBelt(new Vector3(-11f, 3f), new Vector2(2f, 1f));
             CombatElements.ElectroGround(new Vector3(-14f, 3f), new Vector2(1f, 1f));
             CombatElements.Trap(new Vector3(-17.5f, 3.5f), 3f);
+            Scenery.Grass(new Vector3(-5f, 0f));
+            Scenery.Raven(new Vector3(-3.5f, 0f));
         }
 
         static void Flow(EZObjectPool bullies)
