@@ -55,7 +55,7 @@ namespace Start.Scenes
             CombatElements.ElectroGround(new Vector3(-14f, 3f), new Vector2(1f, 1f));
             CombatElements.Trap(new Vector3(-17.5f, 3.5f), 3f);
             Scenery.Grass(new Vector3(-5f, 0f));
-            Scenery.Raven(new Vector3(-3.5f, 0f));
+            Scenery.Raven(new Vector3(-2.5f, 0f));
         }
 
         static void Flow(EZObjectPool bullies)

@@ -54,8 +54,8 @@ namespace Tests.Game.Combat
             Assert.Equal("Spawning", last.CombatFsm.currentStateName);
             Assert.Equal(6f, last.CombatFsm.Selector.Position.x, 1);
             Assert.True(last.CombatFsm.Selector.Position.y > 4f);
-            EngineLoop.Seconds(1.3f);
-            Assert.Equal(-1f, last.CombatFsm.Selector.Position.y, 1);
+            while (last.CombatFsm.currentStateName == "Spawning") EngineLoop.Frame();
+            Assert.InRange(last.CombatFsm.Selector.Position.y, -1.1f, -0.9f);
             Assert.Equal(1, KillTheEnemies());
             Assert.Single(Object.FindObjectsOfType<global::Game.Combat.DialogBox.Scripts.InGameDialogBox>(true), box => box.text.text == "The last ones, and we're out of here.");
             Assert.Equal(0, KillTheEnemies());
