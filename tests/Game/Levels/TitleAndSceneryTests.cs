@@ -20,6 +20,14 @@ namespace Tests.Game.Levels
 
         static string Clip(Component c) => c.GetComponentInChildren<SpriteAnimator>(true).currentAnimation?.name;
 
+        /// <summary>The dump site from its start: a fight block reached by an earlier test is no checkpoint here.</summary>
+        static void OpenDumpSite()
+        {
+            global::Game.Scenario.BakersFarm.DumpSite.Scripts.DumpSiteCombatFinished.ResetCheckpointStatus();
+            Open("DumpSite");
+            EngineLoop.Seconds(2f);
+        }
+
         [Fact]
         public void TheTitleSavesTheClayBarCheckpointAndTheDesertsEndLoadsTheBarAtItsDoor()
         {
@@ -27,7 +35,9 @@ namespace Tests.Game.Levels
             Run("ScrapRidersTitle");
             EngineLoop.Seconds(10.5f);
             Assert.Equal("ClayBarDesert", Scene);
-            Assert.Contains("\"step\":190", File.ReadAllText(Path.Combine(DataPath, "Saves/Story/profile_1/currentStatus.dat")));
+            var save = File.ReadAllText(Path.Combine(DataPath, "Saves/Story/profile_1/currentStatus.dat"));
+            Assert.Contains("\"step\":190", save);
+            Assert.Contains("\"active_scene\":\"ClayBarDesert\"", save);
 
             Hold(KeyCode.RightArrow, 2.2f);
             EngineLoop.Seconds(2f);
@@ -50,8 +60,7 @@ namespace Tests.Game.Levels
         [Fact]
         public void InTheDumpSiteRastsFeetSwayTheGrassAndScareTheRavenOffTheScreen()
         {
-            Open("DumpSite");
-            EngineLoop.Seconds(2f);
+            OpenDumpSite();
             var grass = Object.FindObjectOfType<Grass>();
             var raven = Object.FindObjectOfType<Raven>();
             Assert.False(grass.GetComponentInChildren<SpriteAnimator>().IsPlaying);
@@ -66,6 +75,17 @@ namespace Tests.Game.Levels
             EngineLoop.Seconds(2f);
             Assert.False(raven.gameObject.activeSelf);
             NoErrors();
+        }
+
+        [Fact]
+        public void FeetInTheAirPassOverTheGrassWithoutSwayingIt()
+        {
+            OpenDumpSite();
+            Hold(KeyCode.D, 0.25f);
+            GameStart.Tap(KeyCode.Space);
+            Hold(KeyCode.D, 0.5f);
+            Assert.True(Player.transform.position.x > -4f);
+            Assert.False(Object.FindObjectOfType<Grass>().GetComponentInChildren<SpriteAnimator>().IsPlaying);
         }
 
         [Fact]
