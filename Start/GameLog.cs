@@ -36,7 +36,7 @@ namespace Start
             "BIKER_NPC_HURT", "BIKER_NPC_DEAD", "Terminal:Loaded", "Terminal_News_Opened",
             "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
             "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
-            "NPC_DEAD_COMPLETED", "TriggerSmoke", "NPC_RESURRECTED",
+            "NPC_DEAD_COMPLETED", "TriggerSmoke", "NPC_RESURRECTED", "Airs_Boss_Dead_Start", "Airs_Boss_Dead_Ended",
         };
 
         string _settings;
@@ -284,6 +284,7 @@ namespace Start
             }
             Bosses();
             BossFights();
+            AirsBossRage();
             // The slot of its target's battle circle each enemy holds.
             foreach (var enemy in FindObjectsOfType<NonPlayableCharacters.Combat.NpcCombatFSM>())
             {
@@ -607,6 +608,19 @@ namespace Start
             if (body != null) bike = "the rider " + (body.velocity == Vector2.zero ? "holds" : rider.IsRunning ? "speeds" : "rides");
             if (bike != null && bike != _bike) System.Console.WriteLine("[Start] " + bike + (body != null ? " at " + body.transform.position : ""));
             _bike = bike;
+        }
+
+        int _airsRage;
+
+        /// <summary>The AIRS boss's rage level as it changes.</summary>
+        void AirsBossRage()
+        {
+            var boss = FindObjectOfType<Game.NonPlayableCharacters.AIRS_Boss.Scripts.States.AirsBossCombatFsm>();
+            int level = boss == null || boss.rageConfiguration == null ? 0 : boss.rageConfiguration.level;
+            if (level != _airsRage && level != 0)
+                System.Console.WriteLine("[Start] AIRS boss rage level " + level + ": diskets " + boss.rageConfiguration.amountOfDisketsPerRound
+                    + " a round, hand attacks every " + boss.rageConfiguration.timeBetweenHandAttacks + " s, minions " + (boss.rageConfiguration.minionSpawningEnabled ? "on" : "off"));
+            _airsRage = level;
         }
     }
 }

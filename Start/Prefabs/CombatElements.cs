@@ -203,7 +203,7 @@ namespace Start.Prefabs
         }
 
         /// <summary>A saw: its spinning sprite, hit box, ghost trail and shadow.</summary>
-        static GameObject Saw()
+        public static GameObject Saw()
         {
             var saw = new GameObject("Saw");
             Renderer(Child(saw, "Sprite"), Clips.Loop("Stopped", 2), Clips.Loop("Launched", 2));
