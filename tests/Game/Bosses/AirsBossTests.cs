@@ -59,6 +59,19 @@ namespace Tests.Game.Bosses
         }
 
         [Fact]
+        public void TheLabyrinthsOpenBigDoorLoadsTheBossFight()
+        {
+            CombatDirector.ResetCheckpointStatus();
+            Begin("Labyrinth");
+            StoryStepManager.instance.SetStoryStep("terminal_labyrinth_central_door", 2);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Labyrinth");
+            EngineLoop.Seconds(1f);
+            SelectorsManager.Player.transform.position = new Vector3(0f, -1f);
+            Assert.True(Until(() => Scene == "LabyrinthCombatBoss", 4f));
+            Assert.True(Until(() => Machine.leftHand.currentStateName == AirsBossHand.States.PAUSED, 6f));
+        }
+
+        [Fact]
         public void AHandTakesDamageOnlyWhileVulnerableAndEachAttackOnce()
         {
             var boss = Fight();
