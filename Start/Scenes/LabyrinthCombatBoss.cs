@@ -18,8 +18,7 @@ namespace Start.Scenes
                 BossArena.Build(new Vector3(-6f, -1.5f));
                 // The floor's edges: the scenery the hands' drag stops at and the player walks within.
                 foreach (var (name, position, size) in new[] { ("Floor", new Vector2(0f, -7f), new Vector2(42f, 1f)),
-                    ("Back", new Vector2(0f, -0.5f), new Vector2(42f, 1f)),
-                    ("Left", new Vector2(-20.5f, -4f), new Vector2(1f, 8f)), ("Right", new Vector2(20.5f, -4f), new Vector2(1f, 8f)) })
+                    ("Back", new Vector2(0f, -0.5f), new Vector2(42f, 1f)) })
                 {
                     var wall = new GameObject(name) { layer = LayerSettings.Layer("Scenario") };
                     wall.transform.position = position;

@@ -26,7 +26,7 @@ namespace Start.Prefabs.Bosses
     /// talk position) under an NpcFSM whose "Combat" is the AirsBossCombatFsm (Managed, Idle,
     /// BackToIdle, ThrowingDiskets, Dead, and its "DisketPool" of saws); its two hands, children
     /// of the TV and off until the director's intro (each an AirsBossHand with its sprite, hit
-    /// box, hurt box and shadow, and its states); and the CombatDirector with the background,
+    /// box, hurt box and shadow, and its states); its minion spawner of AIRS robots; and the CombatDirector with the background,
     /// the boss's life bar, the player's life bar and the cinematic, which tells the director it
     /// has finished after its length.
     /// </summary>
@@ -69,7 +69,8 @@ namespace Start.Prefabs.Bosses
             CombatPools.Pool(machine.gameObject, "DisketPool", CombatElements.Saw(), 4);
             machine.leftHand = Hand(body, "LeftHand", -1);
             machine.rightHand = Hand(body, "RightHand", 1);
-            machine.minionSpawner = BossArena.Spawner();
+            // From level 2 on, the AIRS robots come in as minions, two at a time.
+            machine.minionSpawner = Spawner.Build(2, false, Enemy.Prefab(AirsRobots.Wrestler(Vector3.zero)), Enemy.Prefab(AirsRobots.Hacksaw(Vector3.zero)));
             var scenery = new GameObject("ScenarioExplosions");
             machine.scenarioExplosions = Explosions(scenery, 8);
             machine.scenarioExplosions.withCameraShake = true;

@@ -83,15 +83,18 @@ namespace Tests.Game.Bosses
         }
 
         [Fact]
-        public void TheRageLevelChangesBelowTwoThirdsAndOneThirdOfTheLifeAndSpeedsTheIdle()
+        public void TheRageLevelChangesBelowTwoThirdsAndOneThirdOfTheLifeSpeedsTheIdleAndBringsMinions()
         {
             var boss = Fight();
             var hand = Vulnerable(boss);
             Assert.True(Punch(hand, 20).success);
             Assert.Equal(1, boss.rageConfiguration.level);
+            Assert.Single(Object.FindObjectsOfType<NonPlayableCharacters.NpcFSM>());
             Assert.True(Punch(hand, 1).success);
             Assert.Equal(2, boss.rageConfiguration.level);
             Assert.Equal(2f, boss.idleState._sineMovement.frequencyX);
+            // From level 2 the minion spawner sends the robots in.
+            Assert.True(Until(() => Object.FindObjectsOfType<NonPlayableCharacters.NpcFSM>().Length > 1, 4f));
             Assert.True(Punch(hand, 19).success);
             Assert.Equal(2, boss.rageConfiguration.level);
             Assert.True(Punch(hand, 1).success);
