@@ -52,6 +52,7 @@ namespace Start.Prefabs.Bosses
             Explosions(Child(sprite, "DeadExplosions"), 6);
             Child(body, "TalkPosition").transform.localPosition = new Vector3(0f, 3f);
 
+            // A robot, as the AIRS robots are; its clips are those of its exploring machine too.
             var machine = Enemy.Machine<AirsBossCombatFsm>(body, clips, NpcCombatFSM.EnemyType.AIRS_Wrestler, clips);
             machine.initialStateName = AirsBossCombatFsm.BossStates.MANAGED;
             machine.showInEnemyFaceBar = false;
