@@ -31,12 +31,6 @@ namespace Start.Scenes
                 director.minionSpawner = BossArena.Spawner();
                 StartAtEnter(director.gameObject, "StartHandling");
             });
-            // The roof, where the fight goes on, is a plain gameplay scene here.
-            EngineLoop.AddScene("SubwayCombatBosRoof", () =>
-            {
-                Prefabs.Gameplay.Root();
-                Prefabs.Rast.Build(Vector3.zero);
-            });
         }
 
         /// <summary>Adds to the scene's entering cause and effect a message sent to the director.</summary>
