@@ -22,8 +22,23 @@ namespace Start.Scenes
         {
             EngineLoop.AddScene("SubwayCombatBosRoof", () =>
             {
-                BossArena.Build(new Vector3(-6f, 0f));
-                var boss = IronPinUpsBoss.Build(new Vector3(6f, 0f));
+                BossArena.Build(new Vector3(-21f, 22f));
+                // The roof lies where the director holds the camera, (-15.5, 26): its limits and walkable grid.
+                var limits = GameObject.Find("Scenario/FreeCameraLimits").transform;
+                limits.Find("Left").position = new Vector3(-32f, 0f);
+                limits.Find("Right").position = new Vector3(1f, 0f);
+                limits.Find("Top").position = new Vector3(0f, 28f);
+                limits.Find("Bottom").position = new Vector3(0f, 16f);
+                ((Pathfinding.GridGraph)GameObject.Find("Pathfinding").GetComponent<AstarPath>().graphs[0]).center = new Vector3(-15.5f, 22f);
+                foreach (var x in new[] { -33f, 2f })
+                {
+                    // The roof's ends, walls that what is thrown along it stops at.
+                    var end = new GameObject("RoofEnd");
+                    end.layer = Prefabs.LayerSettings.Layer("Scenario");
+                    end.transform.position = new Vector3(x, 22f);
+                    end.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 30f);
+                }
+                var boss = IronPinUpsBoss.Build(new Vector3(-10f, 22f));
                 boss.transform.SetParent(GameObject.Find("NpcGroup").transform);
                 new GameObject("Train").AddComponent<TrainFeel>();
                 Child(GameObject.Find("CameraGroup/CameraStatesManager/States"), "Managed").AddComponent<Game.Scripts.Camera.StateMachine.Managed>();
