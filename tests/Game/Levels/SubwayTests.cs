@@ -33,6 +33,9 @@ namespace Tests.Game.Levels
             SubwayCombatFinished.ResetCheckpointStatus();
             Begin("SubwayCombat");
             EngineLoop.Seconds(2f);
+            var shaker = EZCameraShake.CameraShaker.Instance.transform;
+            var rest = shaker.localPosition;
+            Assert.True(Until(() => shaker.localPosition.y != rest.y && shaker.localPosition.x == rest.x, 2.5f));
             Step(-12.5f);
             Assert.Equal("Combating", Flow);
             var door = GameObject.Find("SlidingDoor").transform;
