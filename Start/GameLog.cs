@@ -305,6 +305,7 @@ namespace Start
                 System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : Boss(machine)) + machine.name + ": " + state + at);
             }
             Texts();
+            Corridors();
             Saves();
             Labyrinth();
             Placement();
@@ -608,5 +609,47 @@ namespace Start
             if (bike != null && bike != _bike) System.Console.WriteLine("[Start] " + bike + (body != null ? " at " + body.transform.position : ""));
             _bike = bike;
         }
-    }
+    
+        readonly Dictionary<Object, string> _corridor = new Dictionary<Object, string>();
+
+        /// <summary>
+        /// A combat corridor's wave as its block starts it; the Gemeliers' demolition ball's state
+        /// and crane's clip as they change, and their life bars once steady after a hit.
+        /// </summary>
+        void Corridors()
+        {
+            void Print(Object key, string value, string line)
+            {
+                if (_corridor.TryGetValue(key, out var last) && last == value) return;
+                _corridor[key] = value;
+                if (line != null) System.Console.WriteLine("[Start] " + line);
+            }
+            foreach (var flow in FindObjectsOfType<Game.Combat.Common.Scripts.CombatCorridorFlow.CombatCorridorFlow>())
+            {
+                var wave = flow.CurrentBlock != null && flow.currentStateName == "Combating" ? flow.CurrentBlock.CurrentWave : null;
+                if (wave != null) Print(flow, wave.name, flow.CurrentBlock.name + " block: wave " + wave.name);
+            }
+            foreach (var ball in FindObjectsOfType<Assets.Game.Scenario.BakersFarm.DumpSite.DemolitionBall.DemolitionBall>())
+            {
+                var fsm = (InlineFsm)typeof(Assets.Game.Scenario.BakersFarm.DumpSite.DemolitionBall.DemolitionBall)
+                    .GetField("_inlineFsm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ball);
+                var state = fsm?.CurrentState?.Name ?? "";
+                Print(ball, state, state == "" && !_corridor.ContainsKey(ball) ? null : "DemolitionBall: " + (state == "" ? "stopped" : state) + " at " + ball.transform.Find("Elements").position);
+            }
+            foreach (var crane in FindObjectsOfType<Assets.Game.Scenario.BakersFarm.DumpSite.Crane.GemeliersCrane>())
+            {
+                var clip = crane.GetComponentInChildren<Game.Scripts.Components.SpriteAnimations.SpriteAnimator>().currentAnimation?.name;
+                if (clip != null) Print(crane, clip, "Crane: " + clip);
+            }
+            foreach (var bar in FindObjectsOfType<UnityEngine.UI.Image>())
+            {
+                if (bar.name != "Bar" || !bar.transform.parent.name.EndsWith("Gemelier")) continue;
+                string fill = bar.fillAmount.ToString("0.00");
+                var (shown, seen, frames) = _bossBars.TryGetValue(bar.transform.parent.name, out var was) ? was : (fill, fill, 0);
+                frames = fill == seen ? frames + 1 : 0;
+                if (frames == 8 && fill != shown) System.Console.WriteLine("[Start] " + bar.transform.parent.name + "'s life bar: " + (shown = fill));
+                _bossBars[bar.transform.parent.name] = (shown, fill, frames);
+            }
+        }
+}
 }

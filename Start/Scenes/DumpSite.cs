@@ -3,6 +3,7 @@ using EZObjectPools;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Scenario.BakersFarm.DumpSite.Scripts;
 using Start.Prefabs;
+using Start.Prefabs.Bosses;
 using UnityEngine;
 using static Start.Scenes.Logo;
 using Moment = Game.Combat.Common.Scripts.CombatCorridorFlow.SpawnDefinition.SpawnMoment;
@@ -30,6 +31,7 @@ namespace Start.Scenes
                 CombatPools.Build(Bully.Prefab());
                 CombatHud.Build();
                 Elements();
+                Level();
                 Flow(GameObject.Find("EnemyPools/BW_Bully").GetComponent<EZObjectPool>());
             });
         }
@@ -45,7 +47,7 @@ namespace Start.Scenes
             CombatElements.Life(new Vector3(-9f, -1.5f));
             CombatElements.Bullet(new Vector3(-9f, 1.5f));
             CombatElements.Pipe(new Vector3(-7f, -1f));
-            CombatElements.Container(new Vector3(-6f, 1.5f));
+            CombatElements.Container(new Vector3(-6f, 1.5f)).gameObject.AddComponent<Container>();
             CombatElements.Fence(new Vector3(-6f, -1.5f));
             CombatElements.SlowArea(new Vector3(-10f, -3f), new Vector2(2f, 1f));
             CombatElements.Mine(new Vector3(-12.5f, -3f), countingDown: false);
@@ -54,6 +56,22 @@ namespace Start.Scenes
             CombatElements.ConveyorBelt(new Vector3(-11f, 3f), new Vector2(2f, 1f));
             CombatElements.ElectroGround(new Vector3(-14f, 3f), new Vector2(1f, 1f));
             CombatElements.Trap(new Vector3(-17.5f, 3.5f), 3f);
+        }
+
+        /// <summary>
+        /// The level's own scripts: the story step stored as the level starts, and the trash
+        /// heaps before and behind the fighters.
+        /// </summary>
+        static void Level()
+        {
+            new GameObject("InitialStoryStepStorer").AddComponent<InitialStoryStepStorer>();
+            foreach (var (x, type) in new[] { (-4f, Trash.ElmenentType.BACK), (8f, Trash.ElmenentType.FRONT) })
+            {
+                var trash = new GameObject("Trash");
+                trash.transform.position = new Vector3(x, type == Trash.ElmenentType.BACK ? 5f : -5.5f);
+                RastFighting.Renderer(trash);
+                trash.AddComponent<Trash>().type = type;
+            }
         }
 
         static void Flow(EZObjectPool bullies)
@@ -81,6 +99,8 @@ namespace Start.Scenes
             Corridor.Alley(second, bullies, new Vector3(5f, 5f), new Vector3(7f, 5f), Moment.BASED_ON_DEFEATED_ENEMIES, 1, new Vector3(6f, -1f));
             Corridor.Line(second, "dump_site_last_ones", Moment.BASED_ON_DEFEATED_ENEMIES, 1);
 
+            var boss = GemeliersBoss.Block(flow, 0f, 20f, 5f);
+
             var exit = Corridor.Block<TransitionCorridorBlock>(flow, "Exit", new Vector2(-2f, 6f), new Vector2(20f, -6f));
             var walkOut = Corridor.Wave<RastAutoMoveWave>(exit, "WalkOut");
             walkOut.targetTr = Child(exit.gameObject, "WalkOutPoint").transform;
@@ -93,6 +113,8 @@ namespace Start.Scenes
             finished.jackGameObject = new GameObject("Jack");
             finished.tommyGameObject = tommy;
             finished.firstCombatCorridorBlock = fight;
+            finished.bossCombatCorridorBlock = boss;
+            finished.gemeliersBlockListener = boss.GetComponent<GemeliersBlockListener>();
             flow.AddComponent<CombatCorridorFlow>();
         }
     }
