@@ -53,6 +53,7 @@ namespace Start.Prefabs.Bosses
             Corridor.Enemy(fight, CombatPools.Pool(pools, "BW_GemelierPoison", Enemy.Prefab(BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner)), 1),
                 new Vector3(center + 3f, -1f), Moment.WHEN_FIGHT_STARTS);
             var walls = Child(fight.gameObject, "Walls");
+            walls.SetActive(false);
             foreach (var x in new[] { left - 0.5f, right + 0.5f })
             {
                 var wall = Child(walls, "Wall");

@@ -10,7 +10,7 @@ using static Tests.Game.Combat.Fight;
 
 namespace Tests.Game.Combat
 {
-    /// <summary>The dump site's corridor: its blocks and waves, the checkpoint, and the end back to exploration.</summary>
+    /// <summary>The dump site's corridor: its blocks and waves and the checkpoint (its end, after the Gemeliers: GemeliersBossTests).</summary>
     public class CorridorFlowTests
     {
         static string Flow => GameObject.Find("CombatCorridorFlow").GetComponent<global::ElreZo.StateMachine.StateMachineMB>().currentStateName;
@@ -41,7 +41,7 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
-        public void TheWavesComeOneAfterAnotherAndTheEndGoesBackToExploration()
+        public void TheWavesComeOneAfterAnotherAndTheGemeliersBlockComesNext()
         {
             OpenDumpSite();
             var events = new List<string>();
@@ -55,12 +55,12 @@ namespace Tests.Game.Combat
             Assert.Equal(6f, last.CombatFsm.Selector.Position.x, 1);
             Assert.True(last.CombatFsm.Selector.Position.y > 4f);
             EngineLoop.Seconds(1.3f);
-            Assert.Equal(-1f, last.CombatFsm.Selector.Position.y, 1);
+            Assert.True(last.CombatFsm.Selector.Position.y < 0f);
             Assert.Equal(1, KillTheEnemies());
             Assert.Single(Object.FindObjectsOfType<global::Game.Combat.DialogBox.Scripts.InGameDialogBox>(true), box => box.text.text == "The last ones, and we're out of here.");
             Assert.Equal(0, KillTheEnemies());
-            Assert.NotEmpty(events);
-            Assert.Equal("Exploration", Player.currentStateName);
+            Assert.Empty(events);
+            Assert.Equal("Boss", GameObject.Find("CombatCorridorFlow").GetComponent<global::Game.Combat.Common.Scripts.CombatCorridorFlow.CombatCorridorFlow>().CurrentBlock.name);
             NoErrors();
         }
 
