@@ -60,15 +60,38 @@ namespace Tests.Game.Bosses
             Kill(normal, 15);
             EngineLoop.Seconds(0.5f);
             Assert.Single(Object.FindObjectsOfType<global::Game.Combat.DialogBox.Scripts.InGameDialogBox>(), box => box.text.text == "Get him!");
-            Assert.True(Flow.GetComponentInChildren<global::Game.Combat.Common.Scripts.CombatCorridorFlow.MinionSpawner.MinionSpawner>() != null);
+            Assert.True(Flow.GetComponentInChildren<global::Game.Combat.Common.Scripts.CombatCorridorFlow.MinionSpawner.MinionSpawner>(true).gameObject.activeSelf);
             Kill(normal);
             Kill(poisoner);
             EngineLoop.Frames(2);
             Assert.Equal("EndCinematic", Wave);
+            Assert.Equal("Explode", Object.FindObjectOfType<global::Assets.Game.Scenario.BakersFarm.DumpSite.Crane.GemeliersCrane>().GetComponentInChildren<global::Game.Scripts.Components.SpriteAnimations.SpriteAnimator>().currentAnimation.name);
             EngineLoop.Seconds(12f);
             Assert.NotEmpty(events);
             Assert.Equal("Exploration", Player.currentStateName);
             NoErrors();
         }
-    }
+    
+        static string Ball()
+        {
+            var ball = Object.FindObjectOfType<global::Assets.Game.Scenario.BakersFarm.DumpSite.DemolitionBall.DemolitionBall>();
+            var fsm = (global::ElreZo.StateMachine.InlineFsm)ball.GetType().GetField("_inlineFsm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ball);
+            return fsm.CurrentState?.Name;
+        }
+
+        [Fact]
+        public void OneGemelierDownLeavesTheFightGoingAndTheBallHoldsItsDropWhileThePlayerCannotBeHit()
+        {
+            ReachTheGemeliers();
+            Kill(Gemelier("BW_GemelierPoison"));
+            Assert.True(BossFight.Until(() => Ball() == "BeforeSmashing", 10f));
+            Assert.Equal("GemeliersCombat", Wave);
+            Player.SetExplorationMode();
+            EngineLoop.Seconds(3f);
+            Assert.Equal("BeforeSmashing", Ball());
+            Player.SetCombatMode();
+            Assert.True(BossFight.Until(() => Ball() == "Smashing", 1f));
+            Assert.Equal("GemeliersCombat", Wave);
+        }
+}
 }
