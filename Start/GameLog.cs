@@ -18,7 +18,8 @@ namespace Start
     /// the director placed the player, where the camera settles, the story objects shown, what the
     /// exploration UI shows, the actions of each story action node run, what the player holds and
     /// the item the open inventory shows; the bike map's destinations and the bike fight's rider;
-    /// the texts the terminal and the notifications show; the labyrinth's rooms entered, its map
+    /// the texts the terminal and the notifications show; a combat corridor's waves, the
+    /// Gemeliers' demolition ball, crane and life bars; the labyrinth's rooms entered, its map
     /// and the bars its doors and terminals fill; and each file the game saves under Saves/ when
     /// it changes.
     /// </summary>

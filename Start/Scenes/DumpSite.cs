@@ -17,7 +17,8 @@ namespace Start.Scenes
     /// with its callback: the entrance (a sound, a wait that holds Rast in combat), the fight (a
     /// checkpoint whose trigger starts two waves of bullies with Rast's lines and a gate opening
     /// between them; the second wave's last bully comes out of an alley as its first one falls),
-    /// the exit (Rast walking out). At the end its cause and effect goes back to exploration.
+    /// the Gemeliers' boss block (Bosses/GemeliersBoss.cs), the exit (Rast walking out). At the
+    /// end its cause and effect goes back to exploration. The level's own scripts stand beside them.
     /// </summary>
     public static class DumpSite
     {
