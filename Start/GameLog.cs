@@ -18,7 +18,8 @@ namespace Start
     /// the director placed the player, where the camera settles, the story objects shown, what the
     /// exploration UI shows, the actions of each story action node run, what the player holds and
     /// the item the open inventory shows; the bike map's destinations and the bike fight's rider;
-    /// the texts the terminal and the notifications show; the labyrinth's rooms entered, its map
+    /// the texts the terminal and the notifications show; a combat corridor's waves, the
+    /// Gemeliers' demolition ball, crane and life bars; the labyrinth's rooms entered, its map
     /// and the bars its doors and terminals fill; and each file the game saves under Saves/ when
     /// it changes.
     /// </summary>
@@ -307,6 +308,7 @@ namespace Start
                 System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : Boss(machine)) + machine.name + ": " + state + at);
             }
             Texts();
+            Corridors();
             Saves();
             Labyrinth();
             Placement();
@@ -645,6 +647,48 @@ namespace Start
                 System.Console.WriteLine("[Start] AIRS boss rage level " + level + ": diskets " + boss.rageConfiguration.amountOfDisketsPerRound
                     + " a round, hand attacks every " + boss.rageConfiguration.timeBetweenHandAttacks + " s, minions " + (boss.rageConfiguration.minionSpawningEnabled ? "on" : "off"));
             _airsRage = level;
+        }
+
+        readonly Dictionary<Object, string> _corridor = new Dictionary<Object, string>();
+
+        /// <summary>
+        /// A combat corridor's wave as its block starts it; the Gemeliers' demolition ball's state
+        /// and crane's clip as they change, and their life bars once steady after a hit.
+        /// </summary>
+        void Corridors()
+        {
+            void Print(Object key, string value, string line)
+            {
+                if (_corridor.TryGetValue(key, out var last) && last == value) return;
+                _corridor[key] = value;
+                if (line != null) System.Console.WriteLine("[Start] " + line);
+            }
+            foreach (var flow in FindObjectsOfType<Game.Combat.Common.Scripts.CombatCorridorFlow.CombatCorridorFlow>())
+            {
+                var wave = flow.CurrentBlock != null && flow.currentStateName == "Combating" ? flow.CurrentBlock.CurrentWave : null;
+                if (wave != null) Print(flow, wave.name, flow.CurrentBlock.name + " block: wave " + wave.name);
+            }
+            foreach (var ball in FindObjectsOfType<Assets.Game.Scenario.BakersFarm.DumpSite.DemolitionBall.DemolitionBall>())
+            {
+                var fsm = (InlineFsm)typeof(Assets.Game.Scenario.BakersFarm.DumpSite.DemolitionBall.DemolitionBall)
+                    .GetField("_inlineFsm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ball);
+                var state = fsm?.CurrentState?.Name ?? "";
+                Print(ball, state, state == "" && !_corridor.ContainsKey(ball) ? null : "DemolitionBall: " + (state == "" ? "stopped" : state) + " at " + ball.transform.Find("Elements").position);
+            }
+            foreach (var crane in FindObjectsOfType<Assets.Game.Scenario.BakersFarm.DumpSite.Crane.GemeliersCrane>())
+            {
+                var clip = crane.GetComponentInChildren<Game.Scripts.Components.SpriteAnimations.SpriteAnimator>().currentAnimation?.name;
+                if (clip != null) Print(crane, clip, "Crane: " + clip);
+            }
+            foreach (var bar in FindObjectsOfType<UnityEngine.UI.Image>())
+            {
+                if (bar.name != "Bar" || !bar.transform.parent.name.EndsWith("Gemelier")) continue;
+                string fill = bar.fillAmount.ToString("0.00");
+                var (shown, seen, frames) = _bossBars.TryGetValue(bar.transform.parent.name, out var was) ? was : (fill, fill, 0);
+                frames = fill == seen ? frames + 1 : 0;
+                if (frames == 8 && fill != shown) System.Console.WriteLine("[Start] " + bar.transform.parent.name + "'s life bar: " + (shown = fill));
+                _bossBars[bar.transform.parent.name] = (shown, fill, frames);
+            }
         }
     }
 }
