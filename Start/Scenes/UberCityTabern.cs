@@ -30,6 +30,13 @@ namespace Start.Scenes
                 boss.transform.SetParent(GameObject.Find("NpcGroup").transform);
                 boss.SetActive(false);
                 VikingBoss.Spikes(-19f, 19f);
+                // The tavern's walls, where the charge and the thrown dwarf stop.
+                foreach (var (x, y, width, height) in new[] { (-20.5f, 0f, 0.6f, 30f), (20.5f, 0f, 0.6f, 30f), (0f, 6.5f, 42f, 0.6f), (0f, -6.5f, 42f, 0.6f) })
+                {
+                    var wall = new GameObject("Wall") { layer = LayerSettings.Layer("Wall") };
+                    wall.transform.position = new Vector3(x, y);
+                    wall.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
+                }
                 // The director's camera, between the player and the boss or the dwarf.
                 Child(GameObject.Find("CameraGroup/CameraStatesManager/States"), "Managed").AddComponent<Game.Scripts.Camera.StateMachine.Managed>();
 
