@@ -119,5 +119,24 @@ namespace Tests.Game.Bosses
             Assert.Equal(life - 3, PlayerLife);
             NoErrors();
         }
+
+        [Fact]
+        public void TheFuryRisesBelowTwoThirdsOfItsLifeAndNoHitHurtsTheBossRaisingItOrSmashingTheRocks()
+        {
+            Fight();
+            Assert.True(From(new Vector3(6f, 0f), "Approach", () => true, 0f));
+            Assert.True(Punch(20).success);
+            Assert.False(Until(() => Machine.currentStateName == StatesDefinition.INCREASE_FURY, 1f));
+            Assert.True(From(new Vector3(6f, 0f), "Approach", () => true, 0f));
+            Assert.True(Punch(1).success);
+            Assert.True(Until(() => Machine.currentStateName == StatesDefinition.INCREASE_FURY, 1f));
+            Assert.True(Hit(Fsm, 10).success);
+            Assert.Equal(39, Fsm.GameCharacter.GetCurrentLife());
+            Machine.SetCurrentState(StatesDefinition.SPAWN_ROCKS);
+            Assert.False(Hit(Fsm, 10).success);
+            Assert.Equal(39, Fsm.GameCharacter.GetCurrentLife());
+            Assert.False(Machine.OnGrab(null));
+            NoErrors();
+        }
     }
 }
