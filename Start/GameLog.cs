@@ -36,7 +36,7 @@ namespace Start
             "BIKER_NPC_HURT", "BIKER_NPC_DEAD", "Terminal:Loaded", "Terminal_News_Opened",
             "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
             "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
-            "NPC_DEAD_COMPLETED", "TriggerSmoke", "NPC_RESURRECTED",
+            "NPC_DEAD_COMPLETED", "TriggerSmoke", "NPC_RESURRECTED", "Viking_Boss_Increased_Fury_Level",
         };
 
         string _settings;

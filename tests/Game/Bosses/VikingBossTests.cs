@@ -138,5 +138,18 @@ namespace Tests.Game.Bosses
             Assert.False(Machine.OnGrab(null));
             NoErrors();
         }
+
+        [Fact]
+        public void AHitFromFullLifeToBelowAThirdRaisesTheFuryTwiceThenTheBossCharges()
+        {
+            Fight();
+            Assert.True(From(new Vector3(6f, 0f), "Approach", () => true, 0f));
+            int raised = 0;
+            Outriders.Events.EventQueue.instance.AddListener("Viking_Boss_Increased_Fury_Level", _ => raised++);
+            Assert.True(Punch(45).success);
+            Assert.True(Until(() => Machine.currentStateName == StatesDefinition.CHARGE, 8f));
+            Assert.Equal(2, raised);
+            NoErrors();
+        }
     }
 }

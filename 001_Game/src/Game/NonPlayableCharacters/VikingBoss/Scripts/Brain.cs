@@ -533,7 +533,8 @@ namespace Game.NonPlayableCharacters.VikingBoss.Scripts
             // Invulnerability must be set before the state changes, so that hits arriving on the
             // state's first frame see the new value.
             ToggleInvulnerable(ref stateName);
-            _fsm.SetCurrentState(stateName);
+            // The fury raised again from within its own state plays it anew for the next level.
+            _fsm.SetCurrentState(stateName, stateName == "IncreaseFury");
         }
     }
 }
