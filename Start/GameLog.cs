@@ -38,6 +38,7 @@ namespace Start
             "Player_Received_Hit", "Npc_Received_Hit", "Player_Hit_An_Enemy", "Special_Attack_Charge_Changed",
             "Special_Attack_Performed", "Player_Life_Recovered", "Player_Bullet_Picked", "Shot_Done", "Npc_Grab_Thrown",
             "NPC_DEAD_COMPLETED", "TriggerSmoke", "NPC_RESURRECTED", "Airs_Boss_Dead_Start", "Airs_Boss_Dead_Ended",
+            "Viking_Boss_Increased_Fury_Level",
         };
 
         string _settings;

@@ -26,11 +26,6 @@ namespace Start.Scenes
                 }
                 AirsBoss.Build();
             });
-            EngineLoop.AddScene("BlackWarriorsOffice", () =>
-            {
-                Gameplay.Root();
-                Rast.Build(Vector3.zero);
-            });
         }
     }
 }

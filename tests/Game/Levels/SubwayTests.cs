@@ -100,7 +100,7 @@ namespace Tests.Game.Levels
             Assert.True(Until(() => Mathf.Approximately(sprite.localPosition.x, -58.81f), 9f));
 
             Assert.True(Hit(boss, 20).success);
-            Assert.Contains("'BlackWarriorsOffice'", Assert.Throws<EngineException>(() => Until(() => false, 8f)).Message);
+            Assert.True(Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "BlackWarriorsOffice", 8f));
             Assert.Equal(139, StoryStepManager.GetStoryStep("ironPinUps").step);
         }
     }
