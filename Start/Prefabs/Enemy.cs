@@ -148,6 +148,8 @@ namespace Start.Prefabs
             if (seeking) State<SeekingTarget>(machine, NpcCombatFSM.States.SeekingTarget);
             State<SeekingTargetRadius>(machine, NpcCombatFSM.States.SeekingTargetInRadius);
             State<Wait>(machine, "Wait");
+            // Handed over to a scene's script: a jump off a ship or a lift, a run to a place.
+            State<Game.Combat.Player.Scripts.AutoHandled.AutoHandled>(machine, "Handled");
             State<Chase>(machine, "Approach").personalDistance = new Vector2(approach, 0f);
             // Chasing to strike, it comes to the target's plane.
             var chasing = State<Chase>(machine, "Chase");

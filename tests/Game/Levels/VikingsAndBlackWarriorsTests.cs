@@ -1,0 +1,68 @@
+using System.Linq;
+using Game.Combat;
+using Game.Combat.Common;
+using Game.Combat.Common.Scripts.CombatCorridorFlow;
+using Game.Scenario.UberCity.Vikings.Combat.Scripts;
+using NonPlayableCharacters;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static Tests.Game.Combat.Fight;
+
+namespace Tests.Game.Levels
+{
+    /// <summary>The Vikings' and the Black Warriors' levels: their corridors' own waves, and each finish loading the next scene.</summary>
+    public class VikingsAndBlackWarriorsTests
+    {
+        static CombatCorridorFlow Flow => Object.FindObjectOfType<CombatCorridorFlow>();
+
+        /// <summary>Kills each enemy of the player's fighting now, as the game's huge damage does.</summary>
+        static int KillTheEnemies(float wait = 2f)
+        {
+            var killed = 0;
+            foreach (var enemy in Object.FindObjectsOfType<NpcFSM>())
+            {
+                if (enemy.IsDead() || !enemy.CombatFsm.Selector.IsEnemyOfThePlayer || enemy.CombatFsm.currentStateName == "Handled" || enemy.CombatFsm.currentStateName == "Spawning") continue;
+                enemy.CombatFsm.Selector.HitReceiver.Hit(HitDescriptor.HugeDamage(AttackRegistry.GenerateAttackId("Test"), 1, Player.transform));
+                killed++;
+            }
+            EngineLoop.Seconds(wait);
+            return killed;
+        }
+
+        /// <summary>Puts the player on the named pointer, as walking onto it does.</summary>
+        static void StepOn(string pointer)
+        {
+            Player.transform.position = GameObject.Find(pointer).transform.position;
+            EngineLoop.Seconds(0.5f);
+        }
+
+        [Fact]
+        public void TheVikingsShipSailsAndTheStreetEndsInTheTavern()
+        {
+            VikingsCombatFinished.ResetCheckpointStatus();
+            Open("UberCityVikings");
+            EngineLoop.Seconds(6f);
+            Assert.Equal("Port", Flow.CurrentBlock.name);
+            Assert.Equal(2, KillTheEnemies(4f));
+            StepOn("EnterDrakkarPoint");
+            Assert.Equal("Ship", Flow.CurrentBlock.name);
+            EngineLoop.Seconds(8f);
+            Assert.Equal("CombatInDrakkar", Flow.CurrentBlock.CurrentWave.name);
+            for (int i = 0; i < 8 && Flow.CurrentBlock.CurrentWave.name == "CombatInDrakkar"; i++)
+            {
+                KillTheEnemies(3f);
+            }
+            Assert.Equal("AfterCombat", Flow.CurrentBlock.CurrentWave.name);
+            EngineLoop.Seconds(6f);
+            StepOn("ExitShipPointer");
+            EngineLoop.Seconds(3f);
+            Assert.Equal("TavernStreet", Flow.CurrentBlock.name);
+            StepOn("ExitLevelPointer");
+            EngineLoop.Seconds(3f);
+            Assert.Equal("UberCityTabern", SceneManager.GetActiveScene().name);
+            Assert.Equal(new Vector3(-8f, 0f), Player.transform.position);
+            NoErrors();
+        }
+    }
+}
