@@ -208,7 +208,7 @@ namespace Start.Prefabs
         /// <summary>
         /// "Spawning", the machine EnemyDefinition.SpawnWithState enters with the entrance to run:
         /// ImmediateSpawn, WalkingFromFront, EntranceFromTop (falling, landing),
-        /// EntranceJumpFromBehind (jumping, falling, landing), EntranceRunning, and Wait.
+        /// EntranceJumpFromBehind and EntranceJumpFromGround (jumping, falling, landing), EntranceRunning, and Wait.
         /// </summary>
         public static void Spawning(NpcCombatFSM machine)
         {
@@ -226,11 +226,15 @@ namespace Start.Prefabs
             State<FromTop.Falling>(fromTop, "Falling");
             State<FromTop.Land>(fromTop, "Landing");
 
-            var fromBehind = Gameplay.Nested<EntranceJumpFromBehind>(Child(states, SpawningState.States.JumpFromBehind));
-            Child(fromBehind.gameObject, "States");
-            State<FromBehind.Jumping>(fromBehind, "Jumping");
-            State<FromBehind.Falling>(fromBehind, "Falling");
-            State<FromBehind.Land>(fromBehind, "Landing");
+            // Jumping out of the ground (a manhole) is the jump from behind, from the hole to its place.
+            foreach (var jump in new[] { SpawningState.States.JumpFromBehind, SpawningState.States.JumpingFromGround })
+            {
+                var fromBehind = Gameplay.Nested<EntranceJumpFromBehind>(Child(states, jump));
+                Child(fromBehind.gameObject, "States");
+                State<FromBehind.Jumping>(fromBehind, "Jumping");
+                State<FromBehind.Falling>(fromBehind, "Falling");
+                State<FromBehind.Land>(fromBehind, "Landing");
+            }
         }
 
         /// <summary>A combo of attack states played one after another, each turning its hit box on through its clip.</summary>

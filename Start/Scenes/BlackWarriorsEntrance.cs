@@ -1,16 +1,34 @@
+using Assets.Game.Combat.Common.Scripts.CombatCorridorFlow;
+using EZObjectPools;
+using Game.Combat.Common.Scripts.CombatCorridorFlow;
+using Game.Combat.Common.Scripts.CombatCorridorFlow.MinionSpawner;
+using Game.Combat.Common.Scripts.TriggerDelegation;
 using Game.Combat.Enemy.Shooter;
+using Game.Combat.Player.Scripts.AutoHandled.Generic;
+using Game.NonPlayableCharacters._50N1.Combat;
 using Game.NonPlayableCharacters.BW_Gemelier.Scripts;
+using Game.Scenario.UberCity.BlackWarriorsCombat.RollerShuttler;
+using Game.Scenario.UberCity.BlackWarriorsCombat.Scripts;
+using Game.Scripts.Camera.CommonHandledStates;
+using Game.Scripts.Components.SpriteAnimations;
 using NonPlayableCharacters.BW_Bully;
 using Start.Prefabs;
 using UnityEngine;
+using UnityEngine.Events;
+using static Start.Scenes.Logo;
+using Moment = Game.Combat.Common.Scripts.CombatCorridorFlow.SpawnDefinition.SpawnMoment;
 
 namespace Start.Scenes
 {
     /// <summary>
-    /// The Black Warriors' entrance, a combat scene: the player against the Black Warriors. The
-    /// minion spawner brings them in two at a time, each with the entrance of its spawn point
-    /// (the bully bald, masked and armoured, the shooter, the tank normal and armoured, the
-    /// Gemeliers); a turret shooter stands to the right and a biker charges across.
+    /// The Black Warriors' entrance, a combat corridor: the player and 50N1 against the Black
+    /// Warriors (the bully bald, masked and armoured, the shooter, the tank normal and armoured,
+    /// the Gemeliers, in the minion spawner's pools); a turret shooter stands to the right and a
+    /// biker charges across. The entrance: bullies, then more out of an alley and a manhole; the
+    /// roller shutters open on more; the stairs: two armoured bullies run to their places and
+    /// speak; the bridge (its parallax): 50N1 jumps in, the spawner's minions run to their places
+    /// and fight until Rast reaches the bridge's end, and the level's end loads
+    /// BlackWarriorsBuilding. 50N1 speaks at three marks on the way.
     /// </summary>
     public static class BlackWarriorsEntrance
     {
@@ -23,13 +41,158 @@ namespace Start.Scenes
                 Arena.Build(-20f, 20f, -6f, 6f);
                 CombatPools.Build();
                 CombatHud.Build();
-                Spawner.Build(2, true, Bully.Prefab(), Bully.Prefab(BW_BullyFSM.Type.Black), Bully.Prefab(BW_BullyFSM.Type.Armored),
+                var spawner = Spawner.Build(2, false, Bully.Prefab(), Bully.Prefab(BW_BullyFSM.Type.Black), Bully.Prefab(BW_BullyFSM.Type.Armored),
                     Enemy.Prefab(BlackWarriors.Shooter(Vector3.zero)), Enemy.Prefab(BlackWarriors.Shooter(Vector3.zero, ShooterEnemy.Mode.Normal, true)),
                     Enemy.Prefab(BlackWarriors.Tank(Vector3.zero)), Enemy.Prefab(BlackWarriors.Tank(Vector3.zero, true)),
                     Enemy.Prefab(BlackWarriors.Gemelier(Vector3.zero)), Enemy.Prefab(BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner)));
                 Enemy.Place(BlackWarriors.Shooter(Vector3.zero, ShooterEnemy.Mode.Turret), new Vector3(9f, 2f));
                 Enemy.Place(BlackWarriors.Biker(Vector3.zero), new Vector3(12f, -3f));
+                var sony = Enemy.Place(Ally50N1.Build(Vector3.zero), new Vector3(-8f, 2f));
+                Level(spawner, sony.transform.parent.gameObject);
             });
+        }
+
+        static void Level(MinionSpawner spawner, GameObject sony)
+        {
+            var pools = GameObject.Find("EnemyPools");
+            var bald = Pool(pools, spawner, 0);
+            var armored = Pool(pools, spawner, 2);
+            // The level's waves take more bullies than the spawner's two: the dead stay down.
+            bald.PoolSize = 5;
+            armored.PoolSize = 4;
+            var flow = Corridor.Build();
+
+            var entrance = Corridor.Block<TransitionCorridorBlock>(flow, "Entrance", new Vector2(-20f, 6f), new Vector2(20f, -6f));
+            var first = Corridor.Fight(entrance, "Street");
+            Corridor.Enemy(first, bald, new Vector3(4f, 0f), Moment.WHEN_FIGHT_STARTS);
+            Corridor.Alley(first, bald, new Vector3(5f, 5f), new Vector3(7f, 5f), Moment.BASED_ON_DEFEATED_ENEMIES, 1, new Vector3(6f, -1f));
+            var manhole = Point<ManholeSpawnPoint>(first, "Manhole", new Vector3(0f, -3f), Moment.BASED_ON_DEFEATED_ENEMIES, 2, bald, new Vector3(1f, -2f));
+            manhole.manholeTr = Animated(manhole.gameObject, "Lid").transform;
+            manhole.delay = 0.5f;
+
+            var shutters = Corridor.Wave<FirstWave>(entrance, "Shutters");
+            shutters.waveToDisableEnemies = first;
+            shutters.enemies = new EnemyDefinition[0];
+            shutters._spawnDefinitions = new SpawnDefinition[0];
+            var shutter = Point<RollerShuttlerSpawnPoint>(shutters, "RollerShutter", new Vector3(8f, 4f), Moment.WHEN_FIGHT_STARTS, 0, bald, new Vector3(8f, 0f));
+            shutter.rollerTr = Child(shutter.gameObject, "Roller").transform;
+            Animated(shutter.rollerTr.gameObject, "Sprite");
+            Child(shutter.rollerTr.gameObject, "LeftLimit").transform.position = new Vector3(7f, 4f);
+            Child(shutter.rollerTr.gameObject, "RightLimit").transform.position = new Vector3(9f, 4f);
+            shutter.spawnDelay = 0.5f;
+
+            var stairsBlock = Corridor.Block<TransitionCorridorBlock>(flow, "Stairs", new Vector2(-20f, 6f), new Vector2(20f, -6f));
+            stairsBlock.isCheckpoint = true;
+            var stairs = Corridor.Wave<StairsBlockWave1>(stairsBlock, "StairsBlockWave1");
+            stairs.enemies = new EnemyDefinition[0];
+            stairs._spawnDefinitions = new SpawnDefinition[0];
+            stairs.sonyCombatFsm = sony.GetComponentInChildren<SonyCombatFsm>();
+            stairs.moveCameraToPosition = Child(stairs.gameObject, "MoveCamera").AddComponent<MoveToPosition>();
+            stairs.moveCameraToPosition.targetPosition = Child(stairs.gameObject, "CameraTarget").transform;
+            stairs.moveCameraToPosition.onReachTargetCallback = Callback(stairs.OnCameraReachTargetPosition);
+            stairs.movementHandlers = new CharacterRunToPositionHandler[2];
+            for (int i = 0; i < 2; i++)
+            {
+                Corridor.Enemy(stairs, armored, new Vector3(12f, 4f - i * 4f), Moment.WHEN_FIGHT_STARTS);
+                stairs.movementHandlers[i] = RunTo(stairs.gameObject, new Vector3(6f, 2f - i * 4f), stairs.OnEnemyReachedPoint);
+            }
+
+            var bridge = Corridor.Block<TransitionCorridorBlock>(flow, "Bridge", new Vector2(-20f, 6f), new Vector2(20f, -6f));
+            var parallax = new GameObject("BridgeParallax").AddComponent<BridgeParallax>();
+            parallax.frontCitiesTr = Child(parallax.gameObject, "FrontCities").transform;
+            parallax.backgroundTr = Child(parallax.gameObject, "Background").transform;
+            var last = Corridor.Wave<LastWave>(bridge, "LastWave");
+            last.enemies = new EnemyDefinition[0];
+            last._spawnDefinitions = new SpawnDefinition[0];
+            var finished = flow.AddComponent<BW_Combat_Scene_Finished>();
+            finished.sonyGameObject = sony;
+            finished.triggerEmitters = new[]
+            {
+                Mark(flow, "50n1Dialog1", new Vector3(-3f, 0f)), Mark(flow, "50n1Dialog2", new Vector3(2f, 0f)), Mark(flow, "50n1Dialog3", new Vector3(10f, 0f)),
+            };
+            last.director = finished;
+            last.sonyCombatFsm = stairs.sonyCombatFsm as SonyCombatFsm;
+            last.minionSpawner = spawner;
+            last.pointSelector = Mark(last.gameObject, "BridgeEnd", new Vector3(16f, 0f)).gameObject;
+            var jump = Child(last.gameObject, "SonyJump").AddComponent<JumpToPoint>();
+            jump.jumpAnimationName = "Jump_Perform";
+            jump.landAnimationName = "Jump_Land";
+            jump.jumpCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 3f), new Keyframe(1f, 0f));
+            jump.destinationPoint = Child(jump.gameObject, "Destination").transform;
+            jump.destinationPoint.position = new Vector3(-4f, 1f);
+            last.movementHandlers = new CharacterRunToPositionHandler[2];
+            for (int i = 0; i < 2; i++)
+            {
+                last.movementHandlers[i] = RunTo(last.gameObject, new Vector3(4f + i * 2f, 2f - i * 4f), last.OnEnemyReachedPosition);
+            }
+            flow.AddComponent<CombatCorridorFlow>();
+        }
+
+        /// <summary>The pool of the spawner's nth enemy.</summary>
+        static EZObjectPool Pool(GameObject pools, MinionSpawner spawner, int index)
+        {
+            return spawner.transform.GetChild(index).GetComponent<EnemyDefinition>().pool;
+        }
+
+        /// <summary>A spawn point of the wave's (a manhole, a roller shutter) with its enemies, each standing at its place.</summary>
+        static T Point<T>(CombatWave wave, string name, Vector3 position, Moment moment, int afterDefeated, EZObjectPool pool, params Vector3[] enemies) where T : SpawnPoint
+        {
+            var point = Child(wave.gameObject, name).AddComponent<T>();
+            point.transform.position = position;
+            point.spawnMoment = moment;
+            point.appearWhenDefeatedCountEqualOrMore = afterDefeated;
+            var group = Child(point.gameObject, CorridorBlock.ENEMIES_NAME);
+            point.enemies = new SpawnDefinition[enemies.Length];
+            for (int i = 0; i < enemies.Length; i++)
+            {
+                var enemy = Child(group, "Enemy").AddComponent<EnemyDefinition>();
+                enemy.transform.position = enemies[i];
+                enemy.pool = pool;
+                point.enemies[i] = enemy;
+            }
+            var definitions = new SpawnDefinition[wave._spawnDefinitions.Length + 1];
+            wave._spawnDefinitions.CopyTo(definitions, 0);
+            definitions[definitions.Length - 1] = point;
+            wave._spawnDefinitions = definitions;
+            return point;
+        }
+
+        /// <summary>What opens and closes (a manhole's lid, a roller shutter's sprite): its animator with the two clips.</summary>
+        static SpriteAnimator Animated(GameObject parent, string name)
+        {
+            var sprite = Child(parent, name);
+            var animator = sprite.AddComponent<SpriteAnimator>();
+            animator.spriteRenderer = RastFighting.Renderer(sprite);
+            animator.collection = Clips.Collection(Clips.Once("Open", 3), Clips.Once("Close", 3));
+            return animator;
+        }
+
+        /// <summary>A run to a place, telling the wave when the runner is there.</summary>
+        static CharacterRunToPositionHandler RunTo(GameObject wave, Vector3 position, UnityAction reached)
+        {
+            var handler = Child(wave, "RunTo").AddComponent<CharacterRunToPositionHandler>();
+            handler.pointToReach = Child(handler.gameObject, "Point").transform;
+            handler.pointToReach.position = position;
+            handler.onReachedPointCallback = Callback(reached);
+            return handler;
+        }
+
+        static UnityEvent Callback(UnityAction action)
+        {
+            var callback = new UnityEvent();
+            callback.AddListener(action);
+            return callback;
+        }
+
+        /// <summary>A mark the player's feet step on: a trigger whose emitter tells its delegate.</summary>
+        static TriggerEmitter Mark(GameObject parent, string name, Vector3 position)
+        {
+            var mark = Child(parent, name);
+            mark.transform.position = position;
+            var box = mark.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(1f, 12f);
+            return mark.AddComponent<TriggerEmitter>();
         }
     }
 }

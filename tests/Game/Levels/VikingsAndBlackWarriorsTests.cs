@@ -3,6 +3,7 @@ using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Scenario.UberCity.Vikings.Combat.Scripts;
+using Game.Scenario.UberCity.BlackWarriorsCombat.Scripts;
 using NonPlayableCharacters;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -62,6 +63,31 @@ namespace Tests.Game.Levels
             EngineLoop.Seconds(3f);
             Assert.Equal("UberCityTabern", SceneManager.GetActiveScene().name);
             Assert.Equal(new Vector3(-8f, 0f), Player.transform.position);
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheBlackWarriorsEntranceEndsAtTheBridgeAndLoadsTheBuilding()
+        {
+            BW_Combat_Scene_Finished.ResetCheckpointStatus();
+            Open("BlackWarriorsEntrance");
+            EngineLoop.Seconds(3f);
+            for (int i = 0; i < 12 && Flow.CurrentBlock.name == "Entrance"; i++)
+            {
+                KillTheEnemies(2f);
+            }
+            System.IO.File.WriteAllLines("/tmp/b14c-bw.log", Log.Append("DIAG " + string.Join(",", new[]{"_triggered","_remainingTimeToSpawn","_spriteAnimator","_spawned"}.Select(f => f + "=" + typeof(ManholeSpawnPoint).GetField(f, System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance)?.GetValue(Object.FindObjectOfType<ManholeSpawnPoint>()))) + " playing=" + GameObject.Find("Lid").GetComponent<global::Game.Scripts.Components.SpriteAnimations.SpriteAnimator>().IsPlaying + Flow.CurrentBlock.CurrentWave.name + " " + string.Join(",", ((Assets.Game.Combat.Common.Scripts.CombatCorridorFlow.CombatWave)Flow.CurrentBlock.CurrentWave)._spawnDefinitions.Select(d => d.name + "=" + d.IsDefeated + (d is SpawnPoint p ? "[" + string.Join(",", p.enemies.Select(e => ((EnemyDefinition)e).instance ? ((EnemyDefinition)e).instance.CombatFsm.currentStateName + ((EnemyDefinition)e).instance.CombatFsm.Selector.Position : "none")) + "]" : ""))) + " " + string.Join("; ", Object.FindObjectsOfType<NpcFSM>().Select(n => n.name + " " + n.CombatFsm.currentStateName + " " + n.CombatFsm.Selector.Position + " dead=" + n.IsDead()))));
+            Assert.Equal("Stairs", Flow.CurrentBlock.name);
+            EngineLoop.Seconds(10f);
+            for (int i = 0; i < 6 && Flow.CurrentBlock.name == "Stairs"; i++)
+            {
+                KillTheEnemies(2f);
+            }
+            Assert.Equal("Bridge", Flow.CurrentBlock.name);
+            EngineLoop.Seconds(10f);
+            StepOn("BridgeEnd");
+            EngineLoop.Seconds(3f);
+            Assert.Equal("BlackWarriorsBuilding", SceneManager.GetActiveScene().name);
             NoErrors();
         }
     }
