@@ -54,9 +54,10 @@ namespace Start.Scenes
 
         static void Level(MinionSpawner spawner, GameObject sony)
         {
-            var pools = GameObject.Find("EnemyPools");
-            var bald = Pool(pools, spawner, 0);
-            var armored = Pool(pools, spawner, 2);
+            // The stairs' wave hands the camera to its pan.
+            Child(GameObject.Find("CameraGroup/CameraStatesManager/States"), "Managed").AddComponent<Game.Scripts.Camera.StateMachine.Managed>();
+            var bald = Pool(spawner, 0);
+            var armored = Pool(spawner, 2);
             // The level's waves take more bullies than the spawner's two: the dead stay down.
             bald.PoolSize = 5;
             armored.PoolSize = 4;
@@ -81,7 +82,8 @@ namespace Start.Scenes
             Child(shutter.rollerTr.gameObject, "RightLimit").transform.position = new Vector3(9f, 4f);
             shutter.spawnDelay = 0.5f;
 
-            var stairsBlock = Corridor.Block<TransitionCorridorBlock>(flow, "Stairs", new Vector2(-20f, 6f), new Vector2(20f, -6f));
+            // The stairs' wave pans the camera over to the stage's place at x 214.68: the block reaches it.
+            var stairsBlock = Corridor.Block<TransitionCorridorBlock>(flow, "Stairs", new Vector2(-20f, 6f), new Vector2(235f, -6f));
             stairsBlock.isCheckpoint = true;
             var stairs = Corridor.Wave<StairsBlockWave1>(stairsBlock, "StairsBlockWave1");
             stairs.enemies = new EnemyDefinition[0];
@@ -129,7 +131,7 @@ namespace Start.Scenes
         }
 
         /// <summary>The pool of the spawner's nth enemy.</summary>
-        static EZObjectPool Pool(GameObject pools, MinionSpawner spawner, int index)
+        static EZObjectPool Pool(MinionSpawner spawner, int index)
         {
             return spawner.transform.GetChild(index).GetComponent<EnemyDefinition>().pool;
         }

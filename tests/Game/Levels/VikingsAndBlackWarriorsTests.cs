@@ -3,7 +3,6 @@ using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Scenario.UberCity.Vikings.Combat.Scripts;
-using Game.Scenario.UberCity.BlackWarriorsCombat.Scripts;
 using NonPlayableCharacters;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -76,7 +75,6 @@ namespace Tests.Game.Levels
             {
                 KillTheEnemies(2f);
             }
-            System.IO.File.WriteAllLines("/tmp/b14c-bw.log", Log.Append("DIAG " + string.Join(",", new[]{"_triggered","_remainingTimeToSpawn","_spriteAnimator","_spawned"}.Select(f => f + "=" + typeof(ManholeSpawnPoint).GetField(f, System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance)?.GetValue(Object.FindObjectOfType<ManholeSpawnPoint>()))) + " playing=" + GameObject.Find("Lid").GetComponent<global::Game.Scripts.Components.SpriteAnimations.SpriteAnimator>().IsPlaying + Flow.CurrentBlock.CurrentWave.name + " " + string.Join(",", ((Assets.Game.Combat.Common.Scripts.CombatCorridorFlow.CombatWave)Flow.CurrentBlock.CurrentWave)._spawnDefinitions.Select(d => d.name + "=" + d.IsDefeated + (d is SpawnPoint p ? "[" + string.Join(",", p.enemies.Select(e => ((EnemyDefinition)e).instance ? ((EnemyDefinition)e).instance.CombatFsm.currentStateName + ((EnemyDefinition)e).instance.CombatFsm.Selector.Position : "none")) + "]" : ""))) + " " + string.Join("; ", Object.FindObjectsOfType<NpcFSM>().Select(n => n.name + " " + n.CombatFsm.currentStateName + " " + n.CombatFsm.Selector.Position + " dead=" + n.IsDead()))));
             Assert.Equal("Stairs", Flow.CurrentBlock.name);
             EngineLoop.Seconds(10f);
             for (int i = 0; i < 6 && Flow.CurrentBlock.name == "Stairs"; i++)
