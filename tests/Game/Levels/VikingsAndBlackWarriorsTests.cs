@@ -83,9 +83,27 @@ namespace Tests.Game.Levels
             }
             Assert.Equal("Bridge", Flow.CurrentBlock.name);
             EngineLoop.Seconds(10f);
+            Assert.Contains(Object.FindObjectsOfType<global::Game.Combat.DialogBox.Scripts.InGameDialogBox>(true), box => box.text.text == "I'll keep them busy. Go on!");
             StepOn("BridgeEnd");
             EngineLoop.Seconds(3f);
             Assert.Equal("BlackWarriorsBuilding", SceneManager.GetActiveScene().name);
+            NoErrors();
+        }
+
+        [Fact]
+        public void ReloadedAfterTheTavernStreetCheckpointTheVikingsStartThereWithTheScenarioWhereTheShipLeftIt()
+        {
+            VikingsCombatFinished.ResetCheckpointStatus();
+            Open("UberCityVikings");
+            EngineLoop.Seconds(1f);
+            Flow.SetCurrentBlock(2);
+            SceneManager.LoadScene("UberCityVikings");
+            EngineLoop.Seconds(1f);
+            Assert.Equal("TavernStreet", Flow.CurrentBlock.name);
+            Assert.Equal(new Vector3(10f, 0f), Player.transform.position);
+            // Sailing, then landing, moved the scenario 1.8 times the ship block's width to the left.
+            Assert.Equal(-72f, GameObject.Find("Scenario").transform.position.x, 1);
+            VikingsCombatFinished.ResetCheckpointStatus();
             NoErrors();
         }
     }
