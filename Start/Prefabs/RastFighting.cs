@@ -52,7 +52,6 @@ namespace Start.Prefabs
             var feet = Child(player, "Feet");
             feet.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.3f);
             feet.AddComponent<Feet>();
-            feet.tag = "Feet";
 
             var combat = Child(states, "Combat");
             var sprite = Child(combat, "Sprite");

@@ -54,6 +54,8 @@ namespace Start.Scenes
 
         static void Level(MinionSpawner spawner, GameObject sony)
         {
+            // The level's marks and the bridge's end know the player by his feet's tag.
+            GameObject.Find("Rast/Feet").tag = "Feet";
             // The stairs' wave hands the camera to its pan.
             Child(GameObject.Find("CameraGroup/CameraStatesManager/States"), "Managed").AddComponent<Game.Scripts.Camera.StateMachine.Managed>();
             var bald = Pool(spawner, 0);
