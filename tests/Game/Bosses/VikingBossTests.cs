@@ -25,6 +25,8 @@ namespace Tests.Game.Bosses
         static void Fight()
         {
             Begin("UberCityTabern");
+            // The boss's choices are random: each test draws the same ones, whatever ran before.
+            UnityEngine.Random.InitState(0);
             Assert.True(Until(() => Fsm.currentStateName == "Combat" && SelectorsManager.Player.CombatFSM.currentStateName == "Melee", 12f));
             // The guards the director brings in leave the player to the boss.
             foreach (var guard in new[] { "Viking_AxeMan(Clone)", "Viking_ShieldMan(Clone)" }) GameObject.Find(guard).SetActive(false);
