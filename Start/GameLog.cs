@@ -205,7 +205,7 @@ namespace Start
             var selecting = machine.GetComponentInChildren<Game.VrCombat.SelectingScene>();
             foreach (var miniature in selecting != null ? selecting.canvas.GetComponentsInChildren<Game.VrCombat.Scripts.Components.Miniature>() : new Game.VrCombat.Scripts.Components.Miniature[0])
                 if (miniature.transform.localScale.x > 1f)
-                    text += "arena " + miniature.name + " selected" + (miniature.IsSelectable ? "" : " (locked)") + (miniature.transform.Find("CompletedTick").gameObject.activeSelf ? " (completed)" : "");
+                    text += (text == "" ? "" : ", ") + "arena " + miniature.name + " selected" + (miniature.IsSelectable ? "" : " (locked)") + (miniature.transform.Find("CompletedTick").gameObject.activeSelf ? " (completed)" : "");
             foreach (var label in machine.GetComponentsInChildren<TMPro.TMP_Text>())
                 if (label.text != "") text += ", \"" + label.text + "\"";
             if (text != _arena) System.Console.WriteLine("[Start] VR " + text);

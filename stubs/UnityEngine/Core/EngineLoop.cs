@@ -41,6 +41,7 @@ namespace UnityEngine
             Time.Reset();
             SceneManager.Reset();
             PlayerPrefs.Reset();
+            Input.Reset();
             Application.quitRequested = false;
             Application.isFocused = true;
             Runtime.loading = 0;

@@ -41,6 +41,13 @@ namespace UnityEngine
 
         static Input() { Runtime.BeforeFixedUpdate += Latch; Runtime.BeforeUpdate += Latch; }
 
+        /// <summary>A new player starts with no key held.</summary>
+        internal static void Reset()
+        {
+            held.Clear(); down.Clear(); up.Clear(); pressed.Clear(); released.Clear(); smoothed.Clear();
+            _frame = -1;
+        }
+
         /// <summary>Once a frame, before the scripts run, takes in what was pressed and released since the last frame.</summary>
         static void Latch()
         {
