@@ -506,7 +506,7 @@ namespace UnityEngine
             if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) return false;
             var t = f.FieldType;
             if (typeof(Delegate).IsAssignableFrom(t)) return false;
-            if (t.IsGenericType && t.GetGenericTypeDefinition() != typeof(List<>)) return false;
+            if (t.IsGenericType && t.GetGenericTypeDefinition() != typeof(List<>) && !typeof(Events.UnityEventBase).IsAssignableFrom(t)) return false;
             if (t.IsInterface || t.IsPointer) return false;
             return true;
         }

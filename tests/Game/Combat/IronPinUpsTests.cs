@@ -14,7 +14,8 @@ namespace Tests.Game.Combat
         static readonly Dictionary<string, Func<GameObject>> PinUps = new Dictionary<string, Func<GameObject>>
         {
             ["BatGirl"] = () => IronPinUps.BatGirl(Vector3.zero),
-            ["Boxer"] = () => IronPinUps.Boxer(Vector3.zero),
+            // The boxer as the corridor has her: a pool's copy of her prefab.
+            ["Boxer"] = () => UnityEngine.Object.Instantiate(Start.Prefabs.Enemy.Prefab(IronPinUps.Boxer(Vector3.zero))),
             ["Karateka"] = () => IronPinUps.Karateka(Vector3.zero),
             ["Ninjaka"] = () => IronPinUps.Ninjaka(Vector3.zero),
         };
