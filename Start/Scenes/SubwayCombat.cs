@@ -18,9 +18,9 @@ namespace Start.Scenes
     /// started as the scene starts, and its shake every 4 s), and the flow with its callback: the
     /// wagon (a trigger; the bat girl and the karateka come in through its sliding door), the cut
     /// into the disco car, the disco (a checkpoint: its lights and dance music as Rast steps in,
-    /// the karateka, then the darkness: the ninjaka and the bat girl fought in a light circle over
-    /// Rast, and the light coming back), and the boss door, which opens; Rast's feet in it end
-    /// the flow, which loads SubwayCombatBoss.
+    /// the karateka and the boxer, then the darkness: the ninjaka and the bat girl fought in a
+    /// light circle over Rast, and the light coming back), and the boss door, which opens; Rast's
+    /// feet in it end the flow, which loads SubwayCombatBoss.
     /// </summary>
     public static class SubwayCombat
     {
@@ -32,7 +32,7 @@ namespace Start.Scenes
                 Rast.Build(new Vector3(-16f, 0f));
                 Arena.Build(-20f, 20f, -6f, 6f);
                 CombatPools.Build(Enemy.Prefab(IronPinUps.BatGirl(Vector3.zero)), Enemy.Prefab(IronPinUps.Karateka(Vector3.zero)),
-                    Enemy.Prefab(IronPinUps.Ninjaka(Vector3.zero)));
+                    Enemy.Prefab(IronPinUps.Ninjaka(Vector3.zero)), Enemy.Prefab(IronPinUps.Boxer(Vector3.zero)));
                 CombatHud.Build();
                 Spawner.Stage();
                 var train = new GameObject("Train");
@@ -69,7 +69,9 @@ namespace Start.Scenes
             var elements = Child(disco.gameObject, "Elements");
             Child(elements, "Lights").SetActive(false);
             Darkness(Child(elements, "Darkness"));
-            Corridor.Enemy(Corridor.Fight(disco, "Dance"), Pool("IP_Karateka"), new Vector3(10f, 0f), Moment.WHEN_FIGHT_STARTS);
+            var dance = Corridor.Fight(disco, "Dance");
+            Corridor.Enemy(dance, Pool("IP_Karateka"), new Vector3(10f, 0f), Moment.WHEN_FIGHT_STARTS);
+            Corridor.Enemy(dance, Pool("IP_Boxer"), new Vector3(12f, -1f), Moment.WHEN_FIGHT_STARTS);
             var dark = Corridor.Wave<DarknessFight>(disco, "Darkness");
             dark.enemies = new EnemyDefinition[0];
             dark._spawnDefinitions = new SpawnDefinition[0];

@@ -50,7 +50,7 @@ namespace Tests.Game.Levels
             Assert.True(disco.Find("Elements/Lights").gameObject.activeSelf);
             Assert.True(Said("A disco on a train? Only the Pin-Ups."));
             EngineLoop.Seconds(1f);
-            Assert.Equal(1, Kill());
+            Assert.Equal(2, Kill());
             var darkness = disco.Find("Elements/Darkness");
             var mask = darkness.Find("Mask");
             Assert.True(Until(() => mask.gameObject.activeSelf && Said("Who turned off the lights?"), 8f));
