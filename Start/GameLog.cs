@@ -305,7 +305,7 @@ namespace Start
                 var npc = machine.GetComponentInParent<NonPlayableCharacters.NpcFSM>(true);
                 // The player's combat machines tell where the fighter is.
                 var fighter = machine.GetComponentInParent<Game.Combat.Player.RastCombat>(true);
-                string at = fighter != null && state != "" ? " at " + fighter.transform.root.position : "";
+                string at = fighter != null && state != "" ? " at " + SelectorsManager.Player.transform.position : "";
                 System.Console.WriteLine("[Start] " + (npc != null ? npc.transform.parent.name + "/" : Boss(machine)) + machine.name + ": " + state + at);
             }
             Texts();
