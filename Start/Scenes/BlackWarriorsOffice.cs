@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Start.Scenes
 {
     /// <summary>
-    /// The Black Warriors' office, which the Viking boss's and the AIRS boss's directors load: a
+    /// The Black Warriors' office, which the Viking boss's, the AIRS boss's and the elevator's directors load: a
     /// plain gameplay scene (the root and the player), as their loads name no spawner.
     /// </summary>
     public static class BlackWarriorsOffice
