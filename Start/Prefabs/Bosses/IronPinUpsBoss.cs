@@ -12,7 +12,6 @@ using Game.Scripts.Components;
 using Game.Scripts.Components.SpriteAnimations;
 using NonPlayableCharacters;
 using NonPlayableCharacters.Combat;
-using Pathfinding;
 using UnityEngine;
 using static Start.Scenes.Logo;
 using CommonHurt = Game.Combat.Common.Scripts.States.Hurt;
@@ -85,26 +84,7 @@ namespace Start.Prefabs.Bosses
         /// </summary>
         public static GameObject Body(string name, int life, AnimationsCollection clips, params (string name, Vector2 center, Vector2 size)[] hitBoxes)
         {
-            LayerSettings.Define();
-            var body = new GameObject(name);
-            var character = body.AddComponent<GameCharacter>();
-            character.characterName = name;
-            character.characterTeam = "Enemy";
-            character.combatTeam = Team.Enemy;
-            character.maxLife = life;
-            body.AddComponent<Rigidbody2D>().gravityScale = 0f;
-            body.AddComponent<Seeker>();
-            body.AddComponent<AILerp>().enabled = false;
-            var sprite = Child(body, "NpcSprite");
-            RastFighting.Renderer(sprite);
-            sprite.AddComponent<SpriteAnimator>().collection = clips;
-            RastFighting.HurtBox(sprite, new Vector2(1f, 2.6f));
-            var boxes = Child(sprite, "HitBoxes");
-            foreach (var box in hitBoxes) RastFighting.HitBox(boxes, box.name, box.center, box.size);
-            RastFighting.Renderer(Child(body, "Shadow")).gameObject.AddComponent<CombatShadow>();
-            var feet = Child(body, "Feet");
-            feet.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.3f);
-            feet.AddComponent<Feet>();
+            var body = Enemy.Body(name, life, clips, new Vector2(1f, 2.6f), hitBoxes);
 
             var fsm = Child(body, name + "FSM");
             var exploring = Child(Child(fsm, "States"), NpcFSM.States.Exploration);
