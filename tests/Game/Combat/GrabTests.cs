@@ -30,31 +30,22 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
-        public void GrabbedThePlayerMashesTheGrabKeyFree()
+        public void GrabbedByTheAirsGrabbersArmThePlayerMashesTheGrabKeyFree()
         {
-            Begin();
-            var grabber = new Grabber();
-            Assert.True(Machine.OnGrab(grabber));
+            var grabber = EnemyTests.Place(() => Start.Prefabs.AirsRobots.Grabber(Vector3.zero), 7f);
             EngineLoop.Frames(2);
+            grabber.CombatFsm.SetCurrentState("ThrowArm");
+            for (int i = 0; i < 30 && Machine.currentStateName != "Grabbed"; i++) EngineLoop.Seconds(0.1f);
             Assert.Equal("Grabbed", Machine.currentStateName);
             for (int i = 0; i < 9; i++) GameStart.Tap(KeyCode.H);
             Assert.Equal("Grabbed", Machine.currentStateName);
             GameStart.Tap(KeyCode.H);
             Assert.Equal("Released", Machine.currentStateName);
-            Assert.Equal(1, grabber.asked);
             EngineLoop.Seconds(0.5f);
             Assert.Equal("Melee", Machine.currentStateName);
-            Assert.Equal(1, grabber.forced);
+            Assert.Equal(100, Player.Character.GetCurrentLife());
+            Assert.False(Object.FindObjectOfType<global::Game.NonPlayableCharacters.AIRS_Grabber.Arm.Scripts.Arm>());
             NoErrors();
-        }
-
-        /// <summary>A grabber that lets go when asked.</summary>
-        class Grabber : global::Game.Combat.Grabbing.IGrabber
-        {
-            public int asked, forced;
-            public Vector3 Position => Vector3.zero;
-            public bool OnRequestedRelease() { asked++; return true; }
-            public void OnRequestForceRelease() => forced++;
         }
     }
 }
