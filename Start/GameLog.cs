@@ -275,6 +275,7 @@ namespace Start
             if (hud != null && _hudSteadyFrames == 8 && hud != _hud) System.Console.WriteLine("[Start] HUD: " + (_hud = hud));
             _hudLastFrame = hud;
             Elements();
+            Puddles();
             Scenery();
             Tutorial();
             VrArena();
@@ -689,6 +690,31 @@ namespace Start
                 frames = fill == seen ? frames + 1 : 0;
                 if (frames == 8 && fill != shown) System.Console.WriteLine("[Start] " + bar.transform.parent.name + "'s life bar: " + (shown = fill));
                 _bossBars[bar.transform.parent.name] = (shown, fill, frames);
+            }
+        }
+
+        readonly Dictionary<Object, string> _puddles = new Dictionary<Object, string>();
+
+        /// <summary>The poison puddles as they appear and fade, and each fighter's speed factor and poison as they change (in a puddle: x0.5, poisoned).</summary>
+        void Puddles()
+        {
+            void Print(Object key, string state, string line)
+            {
+                if (_puddles.TryGetValue(key, out var last) ? last == state : state == "gone" || state == "speed x1") return;
+                _puddles[key] = state;
+                System.Console.WriteLine("[Start] " + line);
+            }
+            foreach (var puddle in FindObjectsOfType<Assets.Game.Combat.EffectPuddle.Poison.PoisonPuddle>(true))
+                Print(puddle, puddle.gameObject.activeInHierarchy ? "there" : "gone", "poison puddle " + (puddle.gameObject.activeInHierarchy ? "at " + puddle.transform.position : "gone"));
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            foreach (var feet in FindObjectsOfType<Game.Scripts.Components.Feet>())
+            {
+                var modifiers = feet.combatSelector?.Modifiers;
+                if (modifiers == null) continue;
+                var poison = typeof(Game.Combat.Modifiers).GetField("poison", flags).GetValue(modifiers);
+                bool poisoned = (bool)poison.GetType().GetField("_enabled", flags).GetValue(poison);
+                string state = "speed x" + modifiers.Movement + (poisoned ? ", poisoned" : "");
+                Print(feet, state, feet.combatSelector.Transform.name + ": " + state + " at " + feet.combatSelector.Transform.position);
             }
         }
     }

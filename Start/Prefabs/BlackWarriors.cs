@@ -105,7 +105,7 @@ namespace Start.Prefabs
             body.transform.position = position;
             // The poisoner's aura leaves a poison puddle on its way every few seconds; the other one has none.
             var aura = Child(body.transform.Find("NpcSprite").gameObject, "PoisonAura");
-            aura.transform.localPosition = new Vector3(0f, 1f);
+            aura.transform.localPosition = Vector3.zero;
             var auraAnimator = aura.AddComponent<SpriteAnimator>();
             auraAnimator.spriteRenderer = RastFighting.Renderer(aura);
             auraAnimator.collection = Clips.Collection(Clips.Loop("Idle"), Clips.Once("Fallout"), Clips.Once("GetUp"));
