@@ -103,7 +103,7 @@ namespace Start.Prefabs
                 ("ChainLong", new Vector2(6f, 1.2f), new Vector2(9f, 0.8f)), ("ChainClose", new Vector2(3f, 1.2f), new Vector2(3.6f, 1f)),
                 ("Punch", new Vector2(1.4f, 1.2f), new Vector2(2.2f, 1f)), ("ChainUpDown", new Vector2(0f, 1f), new Vector2(5f, 2f)));
             body.transform.position = position;
-            // The poisoner's aura leaves a poison puddle on its way every few seconds; the other one has none.
+            // The poisoner's aura, at its feet, leaves a poison puddle there every few seconds; the other one has none.
             var aura = Child(body.transform.Find("NpcSprite").gameObject, "PoisonAura");
             aura.transform.localPosition = Vector3.zero;
             var auraAnimator = aura.AddComponent<SpriteAnimator>();

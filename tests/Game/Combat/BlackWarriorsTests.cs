@@ -85,9 +85,11 @@ namespace Tests.Game.Combat
         [Fact]
         public void ThePoisonersAuraLeavesPoisonPuddles()
         {
-            Passive(Place(() => BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner), 3f));
+            Passive(Place(() => BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner), 1f));
             EngineLoop.Seconds(5.5f);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<Assets.Game.Combat.EffectPuddle.Poison.PoisonPuddle>());
+            // The puddle lies at its feet, on its plane: the player beside it stands in it, slowed.
+            Assert.Equal(0.5f, Machine._selector.Modifiers.Movement);
             NoErrors();
         }
     }
