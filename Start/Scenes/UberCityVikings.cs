@@ -37,6 +37,8 @@ namespace Start.Scenes
             });
         }
 
+        const float Shore = 72f;
+
         static void Level()
         {
             var astar = GameObject.Find("Pathfinding").GetComponent<AstarPath>();
@@ -50,9 +52,11 @@ namespace Start.Scenes
             var cameraParallax = Sprite(scenario, "Sea", Vector3.zero).gameObject.AddComponent<TextureOffsetParallaxScroll>();
             var autoParallax = cameraParallax.gameObject.AddComponent<AutoTextureOffset>();
             autoParallax.enabled = false;
-            var landing = Sprite(Child(scenario, "LandingPlatform"), "Sprite", new Vector3(16f, 0f)).transform.parent;
-            var street = Sprite(scenario, "TavernStreet", new Vector3(30f, 0f)).transform;
-            var door = Sprite(scenario, "TavernDoorFront", new Vector3(14f, 3f));
+            // Sailing (the ship block's width, 40) and landing (0.8 of it) slide the scenario 72 to
+            // the left: the shore starts that far right, to stand on screen once the ship lands.
+            var landing = Sprite(Child(scenario, "LandingPlatform"), "Sprite", new Vector3(Shore + 16f, 0f)).transform.parent;
+            var street = Sprite(scenario, "TavernStreet", new Vector3(Shore + 30f, 0f)).transform;
+            var door = Sprite(scenario, "TavernDoorFront", new Vector3(Shore + 14f, 3f));
             var drakkar = Drakkar();
 
             var flow = Corridor.Build();
@@ -78,7 +82,7 @@ namespace Start.Scenes
             after.cameraMovementParallax = cameraParallax;
             after.landingPlatformTr = landing;
             after.exitShipPointer = Pointer(after, "ExitShipPointer", new Vector3(6f, 0f));
-            after._exitShipPoint = Jump(after.gameObject, "ExitShipPoint", scenario.transform, new Vector3(10f, 0f));
+            after._exitShipPoint = Jump(after.gameObject, "ExitShipPoint", scenario.transform, new Vector3(Shore + 10f, 0f));
 
             var tavern = Corridor.Block<TransitionCorridorBlock>(flow, "TavernStreet", new Vector2(-20f, 6f), new Vector2(20f, -6f));
             tavern.isCheckpoint = true;
