@@ -614,7 +614,7 @@ namespace Start
             _bike = bike;
         }
 
-        /// <summary>The scenery's changes: grass swaying, a raven flying off and gone, the city gates' cars, laser and guard.</summary>
+        /// <summary>The scenery's changes: grass swaying, a raven flying off and gone, the Black Warriors' background runners and flying ship, the city gates' cars, laser and guard.</summary>
         void Scenery()
         {
             void Print(Component element, string state, string first)
@@ -630,6 +630,10 @@ namespace Start
                 Print(raven, !raven.gameObject.activeInHierarchy ? "gone" : Clip(raven) == "Flying" ? "flies off" : "idle", "idle");
             foreach (var car in FindObjectsOfType<Game.Scenario.UberCity.Gates.UbercityGatesCar>(true))
                 Print(car, car.gameObject.activeInHierarchy ? Clip(car) : "off the road", "off the road");
+            foreach (var runner in FindObjectsOfType<Game.Scenario.UberCity.BlackWarriorsCombat.BackgroundCombat.NpcsRunning>())
+                Print(runner, runner.GetComponent<SpriteRenderer>().enabled ? "runs" : "out of sight", null);
+            foreach (var ship in FindObjectsOfType<Game.Scenario.UberCity.BlackWarriorsCombat.FlywingShiptsInBackground.FlywingShip>(true))
+                Print(ship, ship.gameObject.activeInHierarchy ? "flies" : "gone", "gone");
             foreach (var gates in FindObjectsOfType<Game.Scenario.UberCity.Gates.CarsSpawner>())
             {
                 Print(gates.transform.Find("Laser"), Clip(gates.transform.Find("Laser")), null);

@@ -7,6 +7,8 @@ using Game.Combat.Enemy.Shooter;
 using Game.Combat.Player.Scripts.AutoHandled.Generic;
 using Game.NonPlayableCharacters._50N1.Combat;
 using Game.NonPlayableCharacters.BW_Gemelier.Scripts;
+using Game.Scenario.UberCity.BlackWarriorsCombat.BackgroundCombat;
+using Game.Scenario.UberCity.BlackWarriorsCombat.FlywingShiptsInBackground;
 using Game.Scenario.UberCity.BlackWarriorsCombat.RollerShuttler;
 using Game.Scenario.UberCity.BlackWarriorsCombat.Scripts;
 using Game.Scripts.Camera.CommonHandledStates;
@@ -24,8 +26,8 @@ namespace Start.Scenes
     /// The Black Warriors' entrance, a combat corridor: the player and 50N1 against the Black
     /// Warriors (the bully bald, masked and armoured, the shooter, the tank normal and armoured,
     /// the Gemeliers, in the minion spawner's pools); a turret shooter stands to the right and a
-    /// biker charges across. The entrance: bullies, then more out of an alley and a manhole; the
-    /// roller shutters open on more; the stairs: two armoured bullies run to their places and
+    /// biker charges across. The entrance: a bully, then a shooter out of an alley and a bully out
+    /// of a manhole; the roller shutter opens on a tank; the stairs: two armoured bullies run to their places and
     /// speak; the bridge (its parallax): 50N1 jumps in, the spawner's minions run to their places
     /// and fight until Rast reaches the bridge's end, and the level's end loads
     /// BlackWarriorsBuilding. 50N1 speaks at three marks on the way.
@@ -49,7 +51,37 @@ namespace Start.Scenes
                 Enemy.Place(BlackWarriors.Biker(Vector3.zero), new Vector3(12f, -3f));
                 var sony = Enemy.Place(Ally50N1.Build(Vector3.zero), new Vector3(-8f, 2f));
                 Level(spawner, sony.transform.parent.gameObject);
+                Background();
             });
+        }
+
+        /// <summary>
+        /// Behind the street: two Black Warriors running across, one each way, and a flying ship sent
+        /// across the sky from its start to its end, again each time it is gone.
+        /// </summary>
+        static void Background()
+        {
+            var runners = new GameObject("BackgroundCombat");
+            foreach (var (position, facing) in new[] { (new Vector3(-15f, 7f), 1f), (new Vector3(15f, 8f), -1f) })
+            {
+                var runner = Child(runners, "NpcRunning");
+                runner.transform.localPosition = position;
+                runner.transform.localScale = new Vector3(facing, 1f, 1f);
+                var animator = runner.AddComponent<SpriteAnimator>();
+                animator.spriteRenderer = RastFighting.Renderer(runner);
+                animator.collection = Clips.Collection(Clips.Loop("Run"));
+                runner.AddComponent<NpcsRunning>().distanceToBrowse = 30f;
+            }
+            var ships = new GameObject("FlywingShipsInBackground");
+            ships.transform.position = new Vector3(0f, 10f);
+            Child(ships, "Start").transform.position = new Vector3(-25f, 10f);
+            Child(ships, "End").transform.position = new Vector3(25f, 10f);
+            // The ship waits past the end, where it turns off at once, for its first trip.
+            var ship = Child(ships, "FlywingShip");
+            ship.transform.position = new Vector3(26f, 10f);
+            RastFighting.Renderer(ship);
+            ship.AddComponent<FlywingShip>().shipSprites = new Sprite[1];
+            ships.AddComponent<FlywingShipsInBackground>();
         }
 
         static void Level(MinionSpawner spawner, GameObject sony)
@@ -68,7 +100,7 @@ namespace Start.Scenes
             var entrance = Corridor.Block<TransitionCorridorBlock>(flow, "Entrance", new Vector2(-20f, 6f), new Vector2(20f, -6f));
             var first = Corridor.Fight(entrance, "Street");
             Corridor.Enemy(first, bald, new Vector3(4f, 0f), Moment.WHEN_FIGHT_STARTS);
-            Corridor.Alley(first, bald, new Vector3(5f, 5f), new Vector3(7f, 5f), Moment.BASED_ON_DEFEATED_ENEMIES, 1, new Vector3(6f, -1f));
+            Corridor.Alley(first, Pool(spawner, 3), new Vector3(5f, 5f), new Vector3(7f, 5f), Moment.BASED_ON_DEFEATED_ENEMIES, 1, new Vector3(6f, -1f));
             var manhole = Point<ManholeSpawnPoint>(first, "Manhole", new Vector3(0f, -3f), Moment.BASED_ON_DEFEATED_ENEMIES, 2, bald, new Vector3(1f, -2f));
             manhole.manholeTr = Animated(manhole.gameObject, "Lid").transform;
             manhole.delay = 0.5f;
@@ -77,7 +109,7 @@ namespace Start.Scenes
             shutters.waveToDisableEnemies = first;
             shutters.enemies = new EnemyDefinition[0];
             shutters._spawnDefinitions = new SpawnDefinition[0];
-            var shutter = Point<RollerShuttlerSpawnPoint>(shutters, "RollerShutter", new Vector3(8f, 4f), Moment.WHEN_FIGHT_STARTS, 0, bald, new Vector3(8f, 0f));
+            var shutter = Point<RollerShuttlerSpawnPoint>(shutters, "RollerShutter", new Vector3(8f, 4f), Moment.WHEN_FIGHT_STARTS, 0, Pool(spawner, 5), new Vector3(8f, 0f));
             shutter.rollerTr = Child(shutter.gameObject, "Roller").transform;
             Animated(shutter.rollerTr.gameObject, "Sprite");
             Child(shutter.rollerTr.gameObject, "LeftLimit").transform.position = new Vector3(7f, 4f);
