@@ -58,6 +58,8 @@ namespace Tests.Game.Levels
             StepOn("ExitShipPointer");
             EngineLoop.Seconds(3f);
             Assert.Equal("TavernStreet", Flow.CurrentBlock.name);
+            // Rast lands on the shore, which the sailing and the landing brought on screen.
+            Assert.Equal(new Vector3(10f, 0f), Player.transform.position);
             StepOn("ExitLevelPointer");
             EngineLoop.Seconds(3f);
             Assert.Equal("UberCityTabern", SceneManager.GetActiveScene().name);
