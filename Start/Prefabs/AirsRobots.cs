@@ -58,14 +58,14 @@ namespace Start.Prefabs
             Enemy.Root<NpcFSM>(body);
             return body;
 
-            static AnimationsCollection Clips() => Enemy.Clips(Prefabs.Clips.Attack("Punch", "Punch"), Prefabs.Clips.Once("CreateArm", 6),
+            static AnimationsCollection Clips() => Enemy.Clips(WindUp("Punch", "Punch"), Prefabs.Clips.Once("CreateArm", 6),
                 Prefabs.Clips.Once("ThrowHand_Prepare", 4), Prefabs.Clips.Once("ThrowHand_Perform", 4, (1, "Throw_Arm", true)),
                 Prefabs.Clips.Loop("ElectroShock_Perform", 2), Prefabs.Clips.Once("LongGetUp", 6));
         }
 
         public static GameObject Hacksaw(Vector3 position)
         {
-            var clips = Enemy.Clips(Clips.Attack("Saw", "Saw", 5), Clips.Once("Charge_Prepare", 4), Clips.Loop("Charge_Perform", 2),
+            var clips = Enemy.Clips(WindUp("Saw", "Saw"), Clips.Once("Charge_Prepare", 4), Clips.Loop("Charge_Perform", 2),
                 Clips.Once("Charge_End", 3), Clips.Loop("Jump_Perform", 2), Clips.Once("Jump_Land", 2), Clips.Once("LongGetUp", 6));
             var body = Enemy.Body("AIRS_Hacksaw", 12, clips, new Vector2(1.4f, 2.6f),
                 ("Saw", new Vector2(1.4f, 1.2f), new Vector2(2.2f, 1.2f)), ("ChargeAttack", new Vector2(1f, 1.2f), new Vector2(2.4f, 1.4f)));
@@ -88,7 +88,7 @@ namespace Start.Prefabs
 
         public static GameObject Wrestler(Vector3 position)
         {
-            var clips = Enemy.Clips(Clips.Attack("Punch", "Punch"), Clips.Once("Jump_Prepare", 4), Clips.Loop("Jump_Perform", 2),
+            var clips = Enemy.Clips(WindUp("Punch", "Punch"), Clips.Once("Jump_Prepare", 4), Clips.Loop("Jump_Perform", 2),
                 Clips.Loop("Jump_Attack", 2), Clips.Once("LongGetUp", 6));
             var body = Enemy.Body("AIRS_Wrestler", 16, clips, new Vector2(1.6f, 2.8f),
                 ("Punch", new Vector2(1.5f, 1.3f), new Vector2(2.4f, 1.2f)), ("Air_Attack", new Vector2(0f, 1.2f), new Vector2(2.4f, 2.4f)));
@@ -146,6 +146,15 @@ namespace Start.Prefabs
             jump.landSound = new AK.Wwise.Event("SFX_JumpLand");
             Child(jump.gameObject, "TargetPointer");
             Child(jump.gameObject, "JumpToPoint").AddComponent<JumpToPoint>();
+        }
+
+        /// <summary>
+        /// A blow drawn back before it lands (its hit box on from the sixth frame), so that a
+        /// robot striking again and again leaves its target time to strike back or get away.
+        /// </summary>
+        static SpriteAnimator.Animation WindUp(string clip, string hitBox)
+        {
+            return Prefabs.Clips.Once(clip, 9, (5, "ColliderToggle/" + hitBox, true), (8, "ColliderToggle/" + hitBox, false));
         }
 
         /// <summary>Height over the way left to go: up from the start, down to the landing.</summary>
