@@ -301,7 +301,7 @@ namespace Start.Prefabs
                 Clips.Attack("RunPunch", "Punch"), Clips.Attack("RunKick", "Kick", 5), Clips.Attack("ChargePunch", "Punch", 6),
                 Clips.Attack("JumpKick", "AirKick"), Clips.Attack("JumpDownPunch", "AirKick"), Clips.Attack("JumpDownKick", "AirKick"),
                 Clips.Attack("JumpStrongKick", "AirKick"),
-                Clips.Once("Land", 2), Clips.Once("Hurt", 4), Clips.Once("Hurt_Electrocuted", 6), Clips.Once("Hurt_Fire", 6),
+                Clips.Once("Land", 2), Clips.Once("Hurt", 4, (2, "hurt_evade_allowed", true)), Clips.Once("Hurt_Electrocuted", 6), Clips.Once("Hurt_Fire", 6),
                 Clips.Once("FallDown", 6, (3, "Floor", true)), Clips.Once("GetUp", 4), Clips.Once("Death"), Clips.Once("DeathGore"),
                 Clips.Once("InTheGround", 4), Clips.Once("GrabAttempt", 4, (1, "Grab", true)), Clips.Once("Grab_Throw", 4, (2, "Throw", true)),
                 Clips.Once("Pick", 3, (1, "Pick", true)), Clips.Once("Shot", 4), Clips.Once("SpecialAttack_StopMovement", 3),
