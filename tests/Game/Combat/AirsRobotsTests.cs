@@ -57,5 +57,21 @@ namespace Tests.Game.Combat
             Assert.False(UnityEngine.Object.FindObjectOfType<global::Game.NonPlayableCharacters.AIRS_Grabber.Arm.Scripts.Arm>());
             NoErrors();
         }
+
+        [Fact]
+        public void PunchedAgainAndAgainThePlayerStepsOutOfHisHurtAndStrikesBack()
+        {
+            var grabber = Place(Robots["Grabber"], 1.5f);
+            var life = grabber.GameCharacter.GetCurrentLife();
+            Assert.True(HurtsThePlayer(6f));
+            for (int i = 0; i < 30 && grabber.GameCharacter.GetCurrentLife() == life; i++)
+            {
+                Hold(KeyCode.D, 0.1f);
+                GameStart.Tap(KeyCode.J);
+                EngineLoop.Seconds(0.2f);
+            }
+            Assert.True(grabber.GameCharacter.GetCurrentLife() < life);
+            NoErrors();
+        }
     }
 }
