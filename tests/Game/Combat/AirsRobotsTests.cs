@@ -73,5 +73,20 @@ namespace Tests.Game.Combat
             Assert.True(grabber.GameCharacter.GetCurrentLife() < life);
             NoErrors();
         }
+
+        [Fact]
+        public void HurtAgainWhileHurtThePlayerWalksOutOfIt()
+        {
+            Begin();
+            for (int i = 0; i < 2; i++)
+            {
+                Machine.SetCurrentState("Hurt", new global::ElreZo.StateMachine.DataBundle().PutVector3(new Vector3(2f, 0f)), true);
+                EngineLoop.Seconds(0.1f);
+            }
+            EngineLoop.Seconds(1f);
+            Hold(KeyCode.A, 0.3f);
+            Assert.Equal("Melee", Machine.currentStateName);
+            NoErrors();
+        }
     }
 }
