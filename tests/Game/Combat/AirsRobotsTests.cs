@@ -57,5 +57,36 @@ namespace Tests.Game.Combat
             Assert.False(UnityEngine.Object.FindObjectOfType<global::Game.NonPlayableCharacters.AIRS_Grabber.Arm.Scripts.Arm>());
             NoErrors();
         }
+
+        [Fact]
+        public void PunchedAgainAndAgainThePlayerStepsOutOfHisHurtAndStrikesBack()
+        {
+            var grabber = Place(Robots["Grabber"], 1.5f);
+            var life = grabber.GameCharacter.GetCurrentLife();
+            Assert.True(HurtsThePlayer(6f));
+            for (int i = 0; i < 30 && grabber.GameCharacter.GetCurrentLife() == life; i++)
+            {
+                Hold(KeyCode.D, 0.1f);
+                GameStart.Tap(KeyCode.J);
+                EngineLoop.Seconds(0.2f);
+            }
+            Assert.True(grabber.GameCharacter.GetCurrentLife() < life);
+            NoErrors();
+        }
+
+        [Fact]
+        public void HurtAgainWhileHurtThePlayerWalksOutOfIt()
+        {
+            Begin();
+            for (int i = 0; i < 2; i++)
+            {
+                Machine.SetCurrentState("Hurt", new global::ElreZo.StateMachine.DataBundle().PutVector3(new Vector3(2f, 0f)), true);
+                EngineLoop.Seconds(0.1f);
+            }
+            EngineLoop.Seconds(1f);
+            Hold(KeyCode.A, 0.3f);
+            Assert.Equal("Melee", Machine.currentStateName);
+            NoErrors();
+        }
     }
 }
