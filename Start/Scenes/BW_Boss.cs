@@ -16,6 +16,7 @@ namespace Start.Scenes
             EngineLoop.AddScene("BW_Boss", () =>
             {
                 BossArena.Build(new Vector3(-6f, 0f));
+                BossArena.Scenery(20.5f);
                 var boss = BlackWarriorsBoss.Build(new Vector3(6f, 0f));
                 boss.transform.SetParent(GameObject.Find("NpcGroup").transform);
                 var toCombat = GameObject.Find("EnterCombat").AddComponent<EffectGameCharacterToCombat>();

@@ -19,6 +19,7 @@ namespace Start.Scenes
             EngineLoop.AddScene("SubwayCombatBoss", () =>
             {
                 BossArena.Build(new Vector3(-6f, 0f));
+                BossArena.Scenery(20.5f);
                 var boss = IronPinUpsBoss.Build(new Vector3(6f, 0f));
                 boss.transform.SetParent(GameObject.Find("NpcGroup").transform);
                 var director = new GameObject("DirectorScript").AddComponent<DirectorScript>();

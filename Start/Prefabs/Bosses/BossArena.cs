@@ -30,6 +30,20 @@ namespace Start.Prefabs.Bosses
             dialogs.AddComponent<InGameDialogBoxPool>();
         }
 
+        /// <summary>
+        /// Scenery at the arena's sides (x -side and side), beyond what the camera shows: what flies
+        /// along the ground, the player thrown too, stops there.
+        /// </summary>
+        public static void Scenery(float side)
+        {
+            foreach (var dir in new[] { -1, 1 })
+            {
+                var scenery = new GameObject(dir < 0 ? "LeftScenery" : "RightScenery") { layer = LayerSettings.Layer("Scenario") };
+                scenery.transform.position = new Vector3(side * dir, 0f);
+                scenery.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 30f);
+            }
+        }
+
         /// <summary>A boss life bar: "Canvas/Elements" holding its "Bar".</summary>
         public static GameObject LifeBar()
         {
