@@ -18,7 +18,7 @@ namespace Start.Scenes
                 Gameplay.Root();
                 Rast.Build(new Vector3(-4f, 0f));
                 Arena.Build(-9f, 9f, -5f, 5f);
-                BossArena.Scenery(9.8f);
+                BossArena.Scenery(12f);
                 CombatPools.Build();
                 CombatHud.Build();
                 RussianBoss.Build(new Vector3(4f, 0f));
