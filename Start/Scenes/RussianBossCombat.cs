@@ -6,7 +6,8 @@ namespace Start.Scenes
 {
     /// <summary>
     /// The Russian boss's fight: the combat scene's root, the player, and the boss with its
-    /// minions and surroundings.
+    /// minions and surroundings, and the scenery at the
+    /// arena's sides.
     /// </summary>
     public static class RussianBossCombat
     {
@@ -17,6 +18,7 @@ namespace Start.Scenes
                 Gameplay.Root();
                 Rast.Build(new Vector3(-4f, 0f));
                 Arena.Build(-9f, 9f, -5f, 5f);
+                BossArena.Scenery(12f);
                 CombatPools.Build();
                 CombatHud.Build();
                 RussianBoss.Build(new Vector3(4f, 0f));
