@@ -47,15 +47,9 @@ namespace Start.Prefabs
         {
             GameObject.Find("Pathfinding").GetComponent<NavigationGraph>().SetDimensions(new Vector2(40f, 12f));
             GameObject.Find("CameraGroup").GetComponentInChildren<Camera>().orthographicSize = 11.25f;
-            foreach (var side in new[] { -1, 1 })
-            {
-                var wall = new GameObject(side < 0 ? "LeftScenery" : "RightScenery");
-                // Scenery at the arena's sides: what flies along the ground (the grabber's arm)
-                // stops there, the bikes ride past it off screen.
-                wall.layer = LayerSettings.Layer("Scenario");
-                wall.transform.position = new Vector3(20.5f * side, 0f);
-                wall.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 30f);
-            }
+            // Scenery at the arena's sides: what flies along the ground (the grabber's arm) stops
+            // there, the bikes ride past it off screen.
+            Bosses.BossArena.Scenery(20.5f);
             BlackWarriors.PoisonPuddles();
             IronPinUps.Knives();
         }

@@ -6,8 +6,7 @@ namespace Start.Scenes
 {
     /// <summary>
     /// The Russian boss's fight: the combat scene's root, the player, and the boss with its
-    /// minions and surroundings, and the scenery at the
-    /// arena's sides.
+    /// minions and surroundings, and the scenery at the arena's sides.
     /// </summary>
     public static class RussianBossCombat
     {
