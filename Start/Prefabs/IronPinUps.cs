@@ -74,6 +74,8 @@ namespace Start.Prefabs
             var body = Enemy.Body("IP_Karateka", 10, clips, new Vector2(1f, 2.4f), ("Kick", new Vector2(1.6f, 1.2f), new Vector2(2.6f, 1f)));
             body.transform.position = position;
             var machine = Enemy.Machine<IPKaratekaCombatFsm>(body, clips, NpcCombatFSM.EnemyType.IP_Karateka);
+            // Near enough to wait for a hit to counter.
+            Enemy.Detector(machine, new Vector2(10f, 4f));
             Common(machine);
             Chasing(machine, "ChaseForStaticAttack", "Chase_For_StaticAttack_Completed", 2f);
             Chasing(machine, "ChaseForStepBackAttack", "Chase_For_StepBack_Attack_Completed", 4f);

@@ -82,8 +82,13 @@ namespace Start.Scenes
                 effect.AddComponent<SpriteRenderer>();
                 CombatPools.Pool(onomatopoeia, word, effect, 3);
             }
-            Corridor.Enemy(dark, Pool("IP_Ninjaka"), new Vector3(12f, 1f), Moment.WHEN_FIGHT_STARTS);
-            Corridor.Enemy(dark, Pool("IP_BatGirl"), new Vector3(14f, -1f), Moment.WHEN_FIGHT_STARTS);
+            // In the dark they are there at once, with no entrance.
+            foreach (var (name, at) in new[] { ("IP_Ninjaka", new Vector3(12f, 1f)), ("IP_BatGirl", new Vector3(14f, -1f)) })
+            {
+                var enemy = Corridor.Enemy(dark, Pool(name), at, Moment.WHEN_FIGHT_STARTS);
+                enemy.spawnStrategy = SpawnDefinition.SpawnStrategy.CUSTOM;
+                enemy.spawningState = "ImmediateSpawn";
+            }
             var light = Corridor.Wave<DarknessFightFinished>(disco, "LightReturns");
             light.enemies = new EnemyDefinition[0];
             light._spawnDefinitions = new SpawnDefinition[0];
