@@ -29,9 +29,14 @@ namespace Tests.Game
         /// </summary>
         public static List<string> Run(string scene, Action register = null)
         {
-            foreach (var type in new[] { typeof(InputService), typeof(Outriders.Events.EventQueue), typeof(StoryNodesEventManager) })
-                foreach (var f in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+            // The last run's world is dropped and finalized here, while nothing else runs: its
+            // finalizers reach the event queue, and on the finalizer thread during the next start
+            // they would create one in the middle of the scene's objects.
+            DropLastRun();
+            EngineLoop.Start(null);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            DropLastRun();
             GeneralSettings.currentProfile = 1;
             var log = new List<string>();
             Debug.logMessageReceived = (type, text) => log.Add(text);
@@ -39,6 +44,13 @@ namespace Tests.Game
             register?.Invoke();
             EngineLoop.Start(scene, Start.Program.Scripts());
             return log;
+        }
+
+        static void DropLastRun()
+        {
+            foreach (var type in new[] { typeof(InputService), typeof(Outriders.Events.EventQueue), typeof(StoryNodesEventManager) })
+                foreach (var f in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
         }
 
         /// <summary>Taps each key as Start does: held for 3 frames, then 1 frame up.</summary>

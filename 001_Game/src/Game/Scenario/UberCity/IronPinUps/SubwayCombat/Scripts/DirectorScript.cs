@@ -203,16 +203,12 @@ namespace Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts
                     _minionSpawnedStarted = true;
                     _components.minionSpawner.Play();
                 };
-                // Cleanup runs on both exit and destroy so the message listener is removed and the
-                // spawned helpers are finished even if the scene unloads mid-fight.
+                // Cleanup runs on exit. Not on destroy: the machine's finalizer runs that on the
+                // garbage collector's thread, where the camera and the spawner are not to be touched.
                 OnExit = fsm => 
                 {
                     CleanUp();
 
-                };
-                OnDestroy = fsm => 
-                {
-                    CleanUp();
                 };
             }
             private void OnMessage(string message)
