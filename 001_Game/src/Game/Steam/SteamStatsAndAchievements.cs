@@ -130,9 +130,6 @@ namespace Game.Steam
 
         public void UnBlockAchievement(AchievementsLogic.AchievementId achievementId)
         {
-            if (!SteamManager.Initialized)
-                return;
-
             _achievementChecker.UnblockAchievement(achievementId);
             // Upload is attempted on the next Update.
             _needsToStoreStats = true;
