@@ -31,7 +31,7 @@ namespace Game.CombatTutorial.States
       {
         var position = enemySpawnPositions[i];
         // Each enemy faces the way its spawn marker points.
-        _enemies[i] = _director.SpawnNonAttackerNpc(position.position, Facing.GetDirOf(position));
+        _enemies[i] = _director.SpawnNonAttackerNpc(position.position, position.GetDirOf());
       }
     }
 

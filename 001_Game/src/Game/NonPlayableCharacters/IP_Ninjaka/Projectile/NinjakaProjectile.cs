@@ -72,7 +72,7 @@ namespace Game.NonPlayableCharacters.IP_Ninjaka.Projectile
             
             // The shooter's ground y is used for depth matching, so hits follow the plane the
             // knife was thrown on.
-            var hurtBox = HitBox.GetCollidingHurtBox(other, _shooterPosition.y, HitBox.MAX_Y_ALLOWED_DIFFERENCE);
+            var hurtBox = HitBox.GetCollidingHurtBox(other, _shooterPosition.y);
             if (!hurtBox) return;
             if (!HitBox.TeamRelations.AreEnemies(_team, hurtBox.team)) return;
             var res = hurtBox.Hit(_hitDescriptor);
