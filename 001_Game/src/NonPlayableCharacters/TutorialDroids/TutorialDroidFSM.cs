@@ -64,7 +64,7 @@ namespace NonPlayableCharacters.TutorialDroids
             // how the brain decides.
             _mind = new Droid1Mind(combatFSMTr.GetComponent<StateMachineMB>(), type);
 
-            (this as StateMachineMB).ConfigureHierarchy<INpcCombatBrain, GameCharacter>(_mind, _character);
+            (this as StateMachineMB).ConfigureHierarchy(_mind, _character);
             (this as StateMachineMB).ConfigureHierarchy(this);
         }
 

@@ -4,7 +4,7 @@ namespace Game.Combat.Common
     /// Something that takes a dependency from whoever builds it; a machine hands each of its
     /// states the dependencies whose IConfigurable they implement.
     /// </summary>
-    public interface IConfigurable<T>
+    public interface IConfigurable<in T>
     {
         void Configure(T dependency);
     }

@@ -56,7 +56,7 @@ namespace Game.Combat.Player
 		{
 			// This FSM gets its own animator over the parent's sprite animator, so that melee
 			// clips come from animationsLibrary.
-			IClipAnimator clipAnimator = new SpriteClipAnimator(((SpriteClipAnimator) parentClipAnimator).Animator, animationsLibrary);
+			var clipAnimator = new SpriteClipAnimator(((SpriteClipAnimator) parentClipAnimator).Animator, animationsLibrary);
 			ComponentInjector.ConfigureHierarchy(this, clipAnimator);
 		}
 		

@@ -65,7 +65,7 @@ namespace Game.Combat.Player
             // The sprite animator is shared with melee, but shooting states get a separate clip
             // animator with their own clips. The cast requires that the parent animator is a
             // SpriteClipAnimator.
-            Game.Scripts.Components.ClipAnimators.IClipAnimator clipAnimator = new SpriteClipAnimator(((SpriteClipAnimator)parentClipAnimator).Animator, animationCollection);
+            var clipAnimator = new SpriteClipAnimator(((SpriteClipAnimator)parentClipAnimator).Animator, animationCollection);
             ComponentInjector.ConfigureHierarchy(this, clipAnimator);
         }
         

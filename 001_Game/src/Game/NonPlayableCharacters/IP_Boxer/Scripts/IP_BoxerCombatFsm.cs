@@ -45,8 +45,6 @@ namespace Game.NonPlayableCharacters.IP_Boxer.Scripts
             // hierarchy together with the seeker and detector.
             _brain = new Brain(this, _selector, targetDetector,movementAttack);
             ComponentInjector.ConfigureHierarchy(this, _brain as Brain, seeker, targetDetector);
-            // The common states take the brain as an INpcCombatBrain, the cover as the boxer's Brain.
-            ComponentInjector.ConfigureHierarchy(this, _brain);
         }
 
         public override void PerformUpdate()

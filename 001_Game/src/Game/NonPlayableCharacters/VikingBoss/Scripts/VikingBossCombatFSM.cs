@@ -105,7 +105,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Scripts
 
             // The brain is configured again each time, because a new Brain instance is created
             // above on every Initialize.
-            this.ConfigureHierarchy(this._brain, this._brain as Brain, pathFinding);
+            this.ConfigureHierarchy(this._brain as Brain, pathFinding);
             this.ConfigureHierarchy(_floorBreaking);
             
             if (!_rockShot)

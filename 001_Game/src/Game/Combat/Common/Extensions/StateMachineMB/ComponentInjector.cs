@@ -10,8 +10,8 @@ namespace Game.Combat.Common.Extensions.StateMachineMB
     public static class ComponentInjector
     {
         /// <summary>
-        /// T is the static type at the call site, so a concrete animator reaches only states
-        /// implementing IConfigurable of that exact type, not of its interfaces.
+        /// T is the static type at the call site; a concrete animator also reaches states
+        /// implementing IConfigurable of its interfaces, as IConfigurable is contravariant.
         /// </summary>
         public static void ConfigureHierarchy<T>(
             this ElreZo.StateMachine.StateMachineMB stateMachineMb,

@@ -32,7 +32,7 @@ namespace Game.Terminal.Scripts.States.FilesApp
             _parentHackingCallbackReceived = dependency;
             // Registers itself as the receiver for child states, so their results pass through
             // here before they reach the parent.
-            ComponentInjector.ConfigureHierarchy<IHackingGameCallbackReceiver>(this, this);
+            ComponentInjector.ConfigureHierarchy(this, this);
         }
 
         public void Configure(Assets.Game.Terminal.Terminal.ButtonsHandler dependency)
