@@ -14,7 +14,7 @@ namespace Game.CombatTutorial.States
 		{
 			base.Initialize (parent, objectTr);
 			// Looked up once here, unlike LifeBarStep, which looks up its text on every enter.
-			_text = textContainer.GetComponentInChildren<TMP_Text>(true);
+			_text = textContainer.GetComponentInChildren<TMP_Text>();
 
 		  var pointerCanvas = transform.Find("PointerCanvas");
 			_pointerTr = pointerCanvas.Find("Pointer").GetComponent<RectTransform>();
