@@ -185,13 +185,13 @@ namespace Start.Prefabs
         }
 
         /// <summary>The states the hit handler sends the enemy to: hurt, in the air, in the ground, up, dead, thrown, into a cliff, grabbed.</summary>
-        public static void HitStates(NpcCombatFSM machine, bool inGround = true)
+        public static void HitStates(NpcCombatFSM machine, bool inGround = true, bool dead = true)
         {
             State<CommonHurt>(machine, NpcCombatFSM.States.Hurt).stateMachine = machine;
             State<EnemyHurtInTheAir>(machine, NpcCombatFSM.States.HurtInTheAir);
             if (inGround) State<InGround>(machine, NpcCombatFSM.States.InGround).timeToWaitMax = 1.5f;
             State<GetUp>(machine, NpcCombatFSM.States.GetUp);
-            State<Death>(machine, NpcCombatFSM.States.Dead);
+            if (dead) State<Death>(machine, NpcCombatFSM.States.Dead);
             State<Thrown>(machine, NpcCombatFSM.States.Thrown).throwSoundEvent = new AK.Wwise.Event();
             State<FallingInCliff>(machine, NpcCombatFSM.States.FallingInCliff);
 

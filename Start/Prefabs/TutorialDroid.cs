@@ -11,10 +11,8 @@ using NonPlayableCharacters.TutorialDroids.States;
 using Pathfinding;
 using UnityEngine;
 using static Start.Scenes.Logo;
-using CommonHurt = Game.Combat.Common.Scripts.States.Hurt;
 using DroidDead = NonPlayableCharacters.TutorialDroids.States.Combat.Dead;
 using DroidKeepDistance = NonPlayableCharacters.TutorialDroids.States.Combat.KeepDistance;
-using EnemyHurtInTheAir = Game.Combat.Enemy.Common.States.HurtInTheAir;
 
 namespace Start.Prefabs
 {
@@ -23,7 +21,8 @@ namespace Start.Prefabs
     /// and feet, and its TutorialDroidFSM with the "Exploring" and "Combat" machines; the combat
     /// machine is a Droid1Combat with the states its Droid1Mind, the tutorial's passive brain and
     /// the tutorial manager send it to (appear as a hologram, seek, idle, keep distance, wait,
-    /// handled, hurt, hurt in the air, dead, following the target), and the fighter's attack.
+    /// handled, dead, following the target), the hit states the grab and the throw go to, and
+    /// the fighter's attack.
     /// </summary>
     public static class TutorialDroid
     {
@@ -44,7 +43,7 @@ namespace Start.Prefabs
             var clips = Clips.Collection(
                 Clips.Loop("Idle1"), Clips.Loop("Idle"), Clips.Loop("Walk"), Clips.Loop("WalkBackwards"),
                 Clips.Once("Hurt", 3), Clips.Once("Hurt_Air", 3), Clips.Loop("HurtAirMoving", 2), Clips.Loop("HurtAirFalling", 2),
-                Clips.Once("InTheGround", 4), Clips.Once("GetUp", 3), Clips.Once("Death", 4), Clips.Loop("Falling", 2), Clips.Once("Land", 2),
+                Clips.Once("InTheGround", 4), Clips.Once("GetUp", 3), Clips.Once("Death", 4), Clips.Loop("Falling", 2), Clips.Once("Land", 2), Clips.Loop("Grabbed", 2),
                 Clips.Loop("Run"), Clips.Once("Prepare", 3), Clips.Attack("Attack", "Punch", 5));
             var sprite = Child(body, "NpcSprite");
             var animator = sprite.AddComponent<SpriteAnimator>();
@@ -78,9 +77,8 @@ namespace Start.Prefabs
             Child(fight, Droid1Combat.States.KEEP_DISTANCE).AddComponent<DroidKeepDistance>();
             Child(fight, "Wait").AddComponent<Wait>();
             Child(fight, "Handled").AddComponent<Managed>();
-            Child(fight, Droid1Combat.States.HURT).AddComponent<CommonHurt>().stateMachine = machine;
-            Child(fight, "HurtInTheAir").AddComponent<EnemyHurtInTheAir>();
             Child(fight, Droid1Combat.States.DEAD).AddComponent<DroidDead>();
+            Enemy.HitStates(machine, dead: false);
             Enemy.Following(machine);
             // Only the fighter's mind goes to its attack.
             Enemy.Prepare(machine, "PrepareAttack", "Prepare", 0.4f, Enemy.Attacking(machine, "Attacking", ("Attack", 1, false)));

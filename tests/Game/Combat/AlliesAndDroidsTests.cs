@@ -38,6 +38,23 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
+        public void ADroidIsGrabbedAndThrownToTheGround()
+        {
+            var droid = Place(() => TutorialDroid.Build("TutorialDroid", Vector3.zero).transform.parent.gameObject, 1.5f);
+            droid.CombatFsm.SetCurrentState("Idle");
+            GameStart.Tap(KeyCode.H);
+            EngineLoop.Seconds(0.3f);
+            Assert.Equal("Grabbed", droid.CombatFsm.currentStateName);
+            GameStart.Tap(KeyCode.H);
+            EngineLoop.Seconds(0.3f);
+            Assert.Equal("Thrown", droid.CombatFsm.currentStateName);
+            EngineLoop.Seconds(2f);
+            Assert.Equal("InGround", droid.CombatFsm.currentStateName);
+            Assert.True(droid.GameCharacter.GetCurrentLife() < droid.GameCharacter.GetMaxLife());
+            NoErrors();
+        }
+
+        [Fact]
         public void FiftyN1FightsTheEnemiesBesideThePlayerAndIsNeverHurt()
         {
             NpcFSM ally = null, bully = null;
