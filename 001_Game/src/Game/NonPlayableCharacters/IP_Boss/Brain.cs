@@ -53,7 +53,7 @@ namespace Game.NonPlayableCharacters.IP_Boss
         }
 
         /// <summary>Below half its life the boss fights in its second, faster phase.</summary>
-        public bool Enraged => _selector.Character.RemainingLifePercentage <= .5f;
+        private bool Enraged => _selector.Character.RemainingLifePercentage <= .5f;
 
         public void OnEnemySelected(Selector selector)
         {

@@ -20,7 +20,7 @@ namespace Game.NonPlayableCharacters.BW_Boss.Scripts
     /// </summary>
     public class Brain : BW_Boss_Brain
     {
-        public const string INCREASED_FURY_MESSAGE = "Increased_Fury_Level";
+        private const string INCREASED_FURY_MESSAGE = "Increased_Fury_Level";
 
         private readonly string[] ATTACK_STATES =
         {
@@ -38,7 +38,7 @@ namespace Game.NonPlayableCharacters.BW_Boss.Scripts
         private Selector _target;
         private DecisionSelector _decisionSelector;
 
-        public int CurrentFuryLevel { get; private set; }
+        private int CurrentFuryLevel { get; set; }
 
         public Brain(StateMachineMB fsm, Selector selector, TargetDetector targetDetector)
         {
