@@ -44,6 +44,14 @@ namespace UnityEngine.SceneManagement
                 throw new EngineException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
         }
 
+        /// <summary>As the engine does, a scene with no name is not loaded: it logs so and loads nothing.</summary>
+        static bool Named(string name)
+        {
+            if (!string.IsNullOrEmpty(name)) return true;
+            Debug.LogError("Cannot load scene: Invalid scene name (empty string) and invalid build index -1");
+            return false;
+        }
+
         /// <summary>As in the engine, the scene is loaded at the end of the current frame.</summary>
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex)); }
@@ -51,6 +59,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
+            if (!Named(sceneName)) return;
             Check(sceneName);
             var op = new AsyncOperation();
             pending.Add(new KeyValuePair<string, AsyncOperation>(sceneName, op));
@@ -63,6 +72,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>The load takes a few frames: progress climbs to 0.9, then the scene activates once allowSceneActivation is true.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
+            if (!Named(sceneName)) return null;
             Check(sceneName);
             var op = new AsyncOperation { loadFrames = AsyncOperation.FramesToLoad };
             pending.Add(new KeyValuePair<string, AsyncOperation>(sceneName, op));
