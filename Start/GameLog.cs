@@ -67,8 +67,7 @@ namespace Start
         {
             SceneManager.sceneLoaded += Loaded;
             Application.quitting += Recordings;
-            _recordings = null;
-            Recordings();
+            _recorders.Clear();
             StoryNodesEventManager.StartListening("ExecutedActionNode", Actions);
         }
 
@@ -501,10 +500,14 @@ namespace Start
             Notifications();
             Cinematics();
             Glyph();
+            var recorder = FindObjectOfType<Game.GamePlayRecord.InputRecorder>();
+            if (recorder != null && !_recorders.Contains(recorder)) _recorders.Add(recorder);
+            _frameTime = System.DateTime.UtcNow;
         }
 
         string _glyph;
-        static HashSet<string> _recordings;
+        static readonly List<Game.GamePlayRecord.InputRecorder> _recorders = new List<Game.GamePlayRecord.InputRecorder>();
+        static System.DateTime _frameTime;
 
         /// <summary>The glyph shown on a press, with the key label written on it, when it changes.</summary>
         void Glyph()
@@ -516,21 +519,27 @@ namespace Start
             _glyph = glyph;
         }
 
-        /// <summary>Each gameplay recording written since the log started (the scene ends or the game quits), with its number of inputs and the fixed step of the last.</summary>
+        /// <summary>
+        /// Each recording this run's gameplay recorders saved (the scene ends or the game quits), with its number of
+        /// inputs and the fixed step of the last: the file the recorder wrote, named after its scene and the second
+        /// it saved in (since the last frame), holding its session.
+        /// </summary>
         static void Recordings()
         {
-            var folder = System.IO.Path.Combine(Application.dataPath, "Game", "GamePlayRecord", "RecorderGamePlays");
-            var files = System.IO.Directory.Exists(folder) ? System.IO.Directory.GetFiles(folder, "*.json").OrderBy(f => f).ToArray() : new string[0];
-            if (_recordings == null)
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var type = typeof(Game.GamePlayRecord.InputRecorder);
+            foreach (var recorder in _recorders.FindAll(r => (bool)type.GetField("_saved", flags).GetValue(r)))
             {
-                _recordings = new HashSet<string>(files);
-                return;
-            }
-            foreach (var file in files)
-            {
-                if (!_recordings.Add(file)) continue;
-                var session = JsonUtility.FromJson<Game.GamePlayRecord.RecordedGameplaySession>(System.IO.File.ReadAllText(file));
-                System.Console.WriteLine("[Start] gameplay recorded to " + System.IO.Path.GetFileName(file) + ": " + session.recordedInput.Values.Sum(f => f.inputs.Count) + " inputs, the last at fixed step " + session.lastFrame);
+                _recorders.Remove(recorder);
+                var session = (Game.GamePlayRecord.RecordedGameplaySession)type.GetField("_session", flags).GetValue(recorder);
+                var json = JsonUtility.ToJson(session);
+                for (var time = System.DateTime.UtcNow; time > _frameTime.AddSeconds(-1); time = time.AddSeconds(-1))
+                {
+                    var file = System.IO.Path.Combine(Application.dataPath, "Game", "GamePlayRecord", "RecorderGamePlays", session.currentScene + "___" + time.ToString("yyyy-MM-dd HH-mm-ss") + ".json");
+                    if (!System.IO.File.Exists(file) || System.IO.File.ReadAllText(file) != json) continue;
+                    System.Console.WriteLine("[Start] gameplay recorded to " + System.IO.Path.GetFileName(file) + ": " + session.recordedInput.Values.Sum(f => f.inputs.Count) + " inputs, the last at fixed step " + session.lastFrame);
+                    break;
+                }
             }
         }
 
