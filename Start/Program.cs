@@ -74,7 +74,7 @@ namespace Start
             Application.Quit();
         }
 
-        static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+        static readonly BlockingCollection<string> lines = new BlockingCollection<string>();
         static readonly Queue<string> keys = new Queue<string>();
         static readonly List<KeyCode> held = new List<KeyCode>();
         static int frameCount;
@@ -83,7 +83,8 @@ namespace Start
         static void ReadLines()
         {
             string line;
-            while ((line = Console.In.ReadLine()) != null) lines.Enqueue(line);
+            while ((line = Console.In.ReadLine()) != null) lines.Add(line);
+            lines.CompleteAdding();
         }
 
         static Rewired.Joystick joystick;
@@ -115,7 +116,8 @@ namespace Start
                 frameCount = 1;
                 return;
             }
-            if (keys.Count == 0 && lines.TryDequeue(out var line))
+            // Piped keys are timed from game time 0: the frame waits for the reader's next line (or the end of input).
+            if (keys.Count == 0 && lines.TryTake(out var line, Console.IsInputRedirected ? System.Threading.Timeout.Infinite : 0))
             {
                 var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 2 && words[0] == "wait")
