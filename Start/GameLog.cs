@@ -318,16 +318,28 @@ namespace Start
             Interaction();
             Overlays();
         }
-        string _room;
+        string _room, _roomState, _room33;
         bool _map;
 
-        /// <summary>In the labyrinth: each room the player enters, and the map shown or hidden.</summary>
+        /// <summary>
+        /// In the labyrinth: each room the player enters, the room system's state (exploring or
+        /// fighting) as it changes, Room33's platform or cliff as it shows, and the map shown or hidden.
+        /// </summary>
         void Labyrinth()
         {
             var rooms = FindObjectOfType<Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.RoomSystem>();
             string room = rooms != null && rooms.ActiveRoom ? rooms.ActiveRoom.name : null;
             if (room != null && room != _room) System.Console.WriteLine("[Start] labyrinth room " + room + ", the player at " + SelectorsManager.Player.transform.position);
             _room = room;
+            var fsm = room == null ? null : (InlineFsm)typeof(Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.RoomSystem)
+                .GetField("_inlineFsm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(rooms);
+            string state = fsm?.CurrentState == null ? null : room + ": " + fsm.CurrentState.Name;
+            if (state != null && state != _roomState) System.Console.WriteLine("[Start] labyrinth " + state);
+            _roomState = state;
+            var room33 = FindObjectOfType<Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.CustomBehaviours.Room33.Room33CustomBehaviour>();
+            string ground = room33 == null ? null : room33.platform.activeSelf ? "the platform shown, the cliff hidden" : room33.cliffInThePlatform.activeSelf ? "the cliff shown, the platform hidden" : null;
+            if (ground != null && ground != _room33) System.Console.WriteLine("[Start] labyrinth Room33: " + ground);
+            _room33 = ground;
             var map = FindObjectOfType<Game.Scenario.UberCity.Airs.Combat.Labyrinth.Map.LabyrinthMap>(true);
             if (map != null && map.IsVisible != _map) System.Console.WriteLine("[Start] labyrinth map " + (map.IsVisible ? "shown" : "hidden"));
             _map = map != null && map.IsVisible;

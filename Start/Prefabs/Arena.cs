@@ -16,10 +16,7 @@ namespace Start.Prefabs
     {
         public static void Build(float left, float right, float bottom, float top)
         {
-            var parameters = ScriptableObject.CreateInstance<CombatParameters>();
-            parameters.specialAttack = new CombatParameters.SpecialAttack { MinimumPoints = 0, TotalPoints = 100 };
-            new GameObject("CombatParameters").AddComponent<CombatParametersMB>().combatParameters = parameters;
-
+            Parameters();
             var limits = Child(new GameObject("Scenario"), "FreeCameraLimits");
             Child(limits, "Left").transform.position = new Vector3(left, 0f);
             Child(limits, "Right").transform.position = new Vector3(right, 0f);
@@ -33,6 +30,14 @@ namespace Start.Prefabs
             pathfinding.AddComponent<NavigationGraph>();
 
             DirectorChange("EnterCombat", EffectGameDirectorChangeState.DirectorStates.CombatState);
+        }
+
+        /// <summary>The "CombatParameters": the special attack's points.</summary>
+        public static void Parameters()
+        {
+            var parameters = ScriptableObject.CreateInstance<CombatParameters>();
+            parameters.specialAttack = new CombatParameters.SpecialAttack { MinimumPoints = 0, TotalPoints = 100 };
+            new GameObject("CombatParameters").AddComponent<CombatParametersMB>().combatParameters = parameters;
         }
 
         /// <summary>A cause and effect under "Triggers" that, once active, puts the director in the given state.</summary>

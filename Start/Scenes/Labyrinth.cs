@@ -1,5 +1,6 @@
 using System.Linq;
 using EZObjectPools;
+using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.Common.Scripts.TriggerDelegation;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System.CustomBehaviours;
@@ -37,6 +38,8 @@ namespace Start.Scenes
             {
                 Gameplay.Root();
                 Rast.Build(Vector3.zero);
+                Arena.Parameters();
+                CombatPools.Build(Enemy.Prefab(AirsRobots.Hacksaw(Vector3.zero)), Enemy.Prefab(AirsRobots.Wrestler(Vector3.zero)));
                 Build();
             });
         }
@@ -67,6 +70,7 @@ namespace Start.Scenes
             Computer(room33, contents[5], system);
             var room5Behaviour = room5.gameObject.AddComponent<Room5CustomBehaviour>();
             room5Behaviour.leftTurretMoves = room5Behaviour.rightTurretMove = new Transform[0];
+            Enemies(room5, ("AIRS_Hacksaw", -10f, -5f), ("AIRS_Wrestler", -6f, -2f));
             Room14(room14, roomSystem);
             Room33(room33);
             Room39(room39, roomSystem);
@@ -82,6 +86,22 @@ namespace Start.Scenes
             roomSystem.mapTipUi = roomSystem.mapKeyPadSetter.transform.parent.gameObject;
             LabyrinthMapView.Build(roomSystem, new[] { room5, central, room14, room33, room39 }, doors);
             Child(GameObject.Find("CustomInventoryBehaviours"), "LabyrinthMap").AddComponent<MapItemCustomBehaviour>()._labyrinthSystem = system;
+        }
+
+        /// <summary>
+        /// The room's fight: under its "Enemies" an EnemyDefinition for each robot (of its pool
+        /// under "EnemyPools", at its place in the room), that comes and fights as the room is
+        /// entered uncompleted.
+        /// </summary>
+        static void Enemies(Room room, params (string pool, float x, float y)[] robots)
+        {
+            var enemies = Child(room.gameObject, "Enemies");
+            foreach (var robot in robots)
+            {
+                var definition = Child(enemies, robot.pool).AddComponent<EnemyDefinition>();
+                definition.transform.localPosition = new Vector3(robot.x, robot.y);
+                definition.pool = GameObject.Find("EnemyPools/" + robot.pool).GetComponent<EZObjectPool>();
+            }
         }
 
         /// <summary>Room14: the glass over its right side and the fake enemies seen through it from the left.</summary>
