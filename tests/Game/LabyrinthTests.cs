@@ -1,3 +1,5 @@
+using Game.Combat;
+using Game.Combat.Common;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.Map;
 using Game.Scenario.UberCity.Airs.Combat.Labyrinth.System;
 using Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.CustomBehaviours.CentralRoom;
@@ -12,7 +14,8 @@ namespace Tests.Game
 {
     /// <summary>
     /// The labyrinth: doors and terminals used by standing at them, the rooms saved visited and
-    /// completed, the map, a terminal's program opening its part of the big door on the way back.
+    /// completed, a room's fight, the map, a terminal's program opening its part of the big door on
+    /// the way back.
     /// The map needs the director's pause state, which nothing builds yet: its test is skipped
     /// until then.
     /// </summary>
@@ -49,13 +52,45 @@ namespace Tests.Game
         {
             EnterLabyrinth();
             Assert.Equal("CentralRoom", Rooms.ActiveRoom.name);
-            Hold(KeyCode.A, 3.6f);
+            Hold(KeyCode.D, 3.6f);
             EngineLoop.Seconds(1f);
             Assert.Equal("CentralRoom", Rooms.ActiveRoom.name);
             EngineLoop.Seconds(2f);
-            Assert.Equal("Room5", Rooms.ActiveRoom.name);
-            Assert.Equal(new Vector3(-86f, -5f), SelectorsManager.Player.transform.position);
+            Assert.Equal("Room14", Rooms.ActiveRoom.name);
+            Assert.Equal(new Vector3(86f, -5f), SelectorsManager.Player.transform.position);
+            Assert.Equal("{\"visitedRooms\":[\"CentralRoom\",\"Room14\"],\"completedRooms\":[\"CentralRoom\",\"Room14\"]}", SavedRooms);
+        }
+
+        /// <summary>
+        /// Room5's robots come and fight as it is entered, its doors shut until they are defeated;
+        /// then it is saved completed, and entered again it has no fight.
+        /// </summary>
+        [Fact]
+        public void ARoomsRobotsFightOnEntryAndDefeatingThemCompletesItSoTheNextEntryHasNoFight()
+        {
+            EnterLabyrinth();
+            Hold(KeyCode.A, 3.6f);
+            EngineLoop.Seconds(3f);
+            var room = Rooms.ActiveRoom;
+            Assert.Equal("Room5", room.name);
+            Assert.Equal(2, room.enemyDefinitions.Length);
+            Assert.All(room.enemyDefinitions, robot => Assert.True(robot.IsActive));
+            Assert.All(room.doors, door => Assert.False(door.CanBeOpened));
+            Assert.Equal("{\"visitedRooms\":[\"CentralRoom\",\"Room5\"],\"completedRooms\":[\"CentralRoom\"]}", SavedRooms);
+            foreach (var robot in room.enemyDefinitions)
+                robot.instance.CombatFsm.Selector.HitReceiver.Hit(HitDescriptor.HugeDamage(AttackRegistry.GenerateAttackId("Test"), 1, SelectorsManager.Player.transform));
+            EngineLoop.Seconds(4f);
             Assert.Equal("{\"visitedRooms\":[\"CentralRoom\",\"Room5\"],\"completedRooms\":[\"CentralRoom\",\"Room5\"]}", SavedRooms);
+            Assert.All(room.doors, door => Assert.True(door.CanBeOpened));
+            Hold(KeyCode.D, 3f);
+            Hold(KeyCode.A, 0.3f);
+            EngineLoop.Seconds(3f);
+            Assert.Equal("CentralRoom", Rooms.ActiveRoom.name);
+            Hold(KeyCode.A, 0.8f);
+            EngineLoop.Seconds(3f);
+            Assert.Equal("Room5", Rooms.ActiveRoom.name);
+            Assert.All(room.enemyDefinitions, robot => Assert.False(robot.IsActive));
+            Assert.All(room.doors, door => Assert.True(door.CanBeOpened));
         }
 
         [Fact]
