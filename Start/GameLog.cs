@@ -19,8 +19,9 @@ namespace Start
     /// exploration UI shows, the actions of each story action node run, what the player holds and
     /// the item the open inventory shows; the bike map's destinations and the bike fight's rider;
     /// the texts the terminal and the notifications show; a combat corridor's waves, the
-    /// Gemeliers' demolition ball, crane and life bars; the labyrinth's rooms entered, its map
-    /// and the bars its doors and terminals fill; and each file the game saves under Saves/ when
+    /// Gemeliers' demolition ball, crane and life bars; the labyrinth's rooms entered, its room
+    /// system's state, Room33's platform or cliff, its map and the bars its doors and terminals
+    /// fill; and each file the game saves under Saves/ when
     /// it changes.
     /// </summary>
     public class GameLog : MonoBehaviour

@@ -28,7 +28,8 @@ namespace Start.Scenes
     /// story object of the terminal's story step, and the entrance that loads the boss shows once
     /// the door has opened. The labyrinth's system and room system, the map, the combat bar and
     /// the map tip, the free camera limits it sets per room, and the labyrinth map item's
-    /// behaviour. The rooms hold no enemies yet, so each is explored, not fought.
+    /// behaviour. Room5 holds two AIRS robots from the pools, its fight as it is entered; the
+    /// other rooms hold no enemies, so each is explored, not fought.
     /// </summary>
     public static class Labyrinth
     {
