@@ -47,5 +47,22 @@ namespace Tests.Game.Combat
             Assert.False(Object.FindObjectOfType<global::Game.NonPlayableCharacters.AIRS_Grabber.Arm.Scripts.Arm>());
             NoErrors();
         }
+
+        [Fact]
+        public void HitWhileHeldByTheArmThePlayerIsHurtAndFightsOnFree()
+        {
+            var grabber = EnemyTests.Place(() => Start.Prefabs.AirsRobots.Grabber(Vector3.zero), 7f);
+            EngineLoop.Frames(2);
+            grabber.CombatFsm.SetCurrentState("ThrowArm");
+            for (int i = 0; i < 30 && Machine.currentStateName != "Grabbed"; i++) EngineLoop.Seconds(0.1f);
+            var punch = new global::Game.Combat.HitDescriptor("Punch", 3, -1, false, false, grabber.transform, Vector2.zero);
+            Player.GetComponentInChildren<global::Game.Combat.HitReceiver>().Hit(punch);
+            Assert.Equal("Hurt", Machine.currentStateName);
+            EngineLoop.Seconds(1f);
+            Assert.Equal("Melee", Machine.currentStateName);
+            for (int i = 0; i < 10; i++) GameStart.Tap(KeyCode.H);
+            Assert.Equal(97, Player.Character.GetCurrentLife());
+            NoErrors();
+        }
     }
 }

@@ -181,8 +181,8 @@ namespace ElreZo.StateMachine
                 {
                     // previousState is only updated when a state is actually left, so it keeps its
                     // old value when there was no current state.
-                    previousState = currentState;
                     currentState.PerformExit();
+                    previousState = currentState;
 
                     var  currentStateCallbacks = GetStateCallbacks(currentState.Name());
                     var result                 = StateExitResult.CreateInterruptedResult();
