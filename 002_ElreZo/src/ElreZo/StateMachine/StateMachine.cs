@@ -180,7 +180,8 @@ namespace ElreZo.StateMachine
                 if (containsCurrentState)
                 {
                     // previousState is only updated when a state is actually left, so it keeps its
-                    // old value when there was no current state.
+                    // old value when there was no current state. It is the state current once the
+                    // exit has run, as the callbacks below read it (an exit may change state).
                     currentState.PerformExit();
                     previousState = currentState;
 
