@@ -26,6 +26,7 @@ namespace Start
     public class GameLog : MonoBehaviour
     {
         static string _lastEvent;
+        static object _lastEventData;
         static int _lastEventFrame;
         static readonly GameParameter[] volumes = { GameParameter.AUDIO_MASTER_VOLUME, GameParameter.AUDIO_MUSIC_VOLUME, GameParameter.AUDIO_SFX_VOLUME };
         /// <summary>The game's events that are printed when raised, with their data.</summary>
@@ -93,13 +94,15 @@ namespace Start
         {
             string data = e.data == null ? "" : e.data is Object o ? " " + o.name : " " + JsonUtility.ToJson(e.data);
             if (e.data is GameCharacter character) data += " life " + character.GetCurrentLife();
-            // An event raised again every frame (a finished corridor keeps finishing) is printed once.
+            // An event raised again every frame by the same raiser (a finished corridor keeps
+            // finishing) is printed once; two enemies raising the same line are two lines.
             string line = "[Start] event " + e.key + (data == " {}" ? Describe(e.data) : data);
             // The tutorial keeps the special attack bar full each frame: its level is printed as it changes.
             if (e.key == "Special_Attack_Charge_Changed" && line == _charge) return;
             if (e.key == "Special_Attack_Charge_Changed") _charge = line;
-            bool repeated = line == _lastEvent && Time.frameCount - _lastEventFrame <= 1;
+            bool repeated = line == _lastEvent && Equals(e.data, _lastEventData) && Time.frameCount - _lastEventFrame <= 1;
             _lastEvent = line;
+            _lastEventData = e.data;
             _lastEventFrame = Time.frameCount;
             if (!repeated) System.Console.WriteLine(line);
         }
