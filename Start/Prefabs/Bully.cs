@@ -13,9 +13,10 @@ namespace Start.Prefabs
     /// The Black Warriors' melee fighters, on the shared enemy body and states: a BW_BullyFSM
     /// whose combat machine is a MeleeEnemy with its melee brain and states (prepare and punch
     /// combo, uppercut after a grab). The bald bully is the simplest; the masked one also
-    /// prepares a charge and charges with a punch; the armoured one wears armour that the first
-    /// strong hit breaks ("BrokenArmor"). With inCircle the bully fights from a slot of the
-    /// player's battle circle (FollowSlot, WithoutSlot), which gives it the circle brain.
+    /// prepares a charge and charges with a punch; the armoured one wears armour that a hit that
+    /// would kill it, or a special one, breaks instead ("BrokenArmor"). With inCircle the bully
+    /// fights from a slot of the player's battle circle (FollowSlot, WithoutSlot), which gives it
+    /// the circle brain.
     /// </summary>
     public static class Bully
     {
