@@ -92,7 +92,7 @@ namespace Game.Characters.RussianBoss.Combat.States.HitGroundStates {
                 return false;
             
             var hitDirection = (int)Mathf.Sign(_hits[0].transform.position.x - _objectTr.position.x);
-            return target.Hit(new HitDescriptor(_attackId, damage, hitDirection, false, false, _hits[0].point, _selector.Transform, HitDescriptor.HitForces.HORIZONTAL)).success;
+            return target.Hit(new HitDescriptor(_attackId, damage, hitDirection, true, false, _hits[0].point, _selector.Transform, HitDescriptor.HitForces.HORIZONTAL)).success;
         }
 
         private void HitGround() {
