@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using Game.Characters.RussianBoss.Combat;
-using Start.Prefabs.Bosses;
 using UnityEngine;
 using Xunit;
 using static Tests.Game.Combat.Fight;
 
 namespace Tests.Game.Bosses
 {
-    /// <summary>The Russian boss from its Start builder against the player: each attack, then its death.</summary>
+    /// <summary>The Russian boss in Start's RussianBossCombat against the player: each attack, then its death.</summary>
     public class RussianBossTests
     {
         static RussianBossCombatFSM Boss => Object.FindObjectOfType<RussianBossCombatFSM>();
@@ -24,14 +23,7 @@ namespace Tests.Game.Bosses
             return states;
         }
 
-        static void Fight(float playerX = -4f)
-        {
-            Begin(() =>
-            {
-                RussianBoss.Build(new Vector3(4f, 0f));
-                RussianBoss.Surroundings();
-            }, playerX);
-        }
+        static void Fight() => BossFight.Begin("RussianBossCombat");
 
         [Fact]
         public void TheChargeDashPunchHitsThePlayerAndTheBossLaughs()
@@ -40,7 +32,7 @@ namespace Tests.Game.Bosses
             var states = RunUntil("Laughing", 8f);
             Assert.Equal(new[] { "WaitBeforeStartCombat", "GoToScreenSide", "WaitBeforeCharge", "Charge", "Laughing" }, states);
             Assert.Equal(95, Player.Character.GetCurrentLife());
-            NoErrors();
+            BossFight.NoErrors();
         }
 
         [Fact]
@@ -56,7 +48,7 @@ namespace Tests.Game.Bosses
             foreach (var minion in minions)
                 minion.CombatFsm.Selector.HitReceiver.Hit(new global::Game.Combat.HitDescriptor("kill", 100, 1, true, false, Player.transform, Vector2.one));
             Assert.Equal(new[] { "BulletRain", "HitGround" }, RunUntil("HitGround", 3f));
-            NoErrors();
+            BossFight.NoErrors();
         }
     
         [Fact]
@@ -81,7 +73,7 @@ namespace Tests.Game.Bosses
             EngineLoop.Seconds(0.2f);
             Assert.Equal("Death", Boss.currentStateName);
             Assert.Equal("ExplorationState", Object.FindObjectOfType<PlayingStateMachine>().currentStateName);
-            NoErrors();
+            BossFight.NoErrors();
         }
     
         [Fact]
@@ -94,7 +86,7 @@ namespace Tests.Game.Bosses
             Player.transform.position = new Vector3(-4f, Boss.transform.parent.parent.position.y);
             Assert.Equal(new[] { "HitWave", "Laughing" }, RunUntil("Laughing", 3f));
             Assert.Equal(90, Player.Character.GetCurrentLife());
-            NoErrors();
+            BossFight.NoErrors();
         }
 
         [Fact]
@@ -104,7 +96,7 @@ namespace Tests.Game.Bosses
             Boss.SetCurrentState("MeleeAttack");
             Assert.Equal(new[] { "MeleeAttack", "Laughing" }, RunUntil("Laughing", 4f));
             Assert.Equal(90, Player.Character.GetCurrentLife());
-            NoErrors();
+            BossFight.NoErrors();
         }
     }
 }
