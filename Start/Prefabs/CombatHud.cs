@@ -28,7 +28,8 @@ namespace Start.Prefabs
             Image(Child(special, "Segments"), "Fill");
             Child(Child(container, "BarImage"), "Face").AddComponent<_2dxFX_Waterfall>();
             special.AddComponent<SpecialAttackBar>();
-            Child(Child(container, "Bullets"), "Text").AddComponent<TextMeshProUGUI>();
+            // The label shows the count the player starts with until the first change sets it.
+            Child(Child(container, "Bullets"), "Text").AddComponent<TextMeshProUGUI>().text = "0";
             var enemy = Child(container, "Enemy");
             enemy.AddComponent<RectTransform>();
             Image(enemy, "Bar");
