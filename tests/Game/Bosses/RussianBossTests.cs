@@ -60,6 +60,7 @@ namespace Tests.Game.Bosses
             var hitGround = Boss.GetState<global::ElreZo.StateMachine.StateMachineMB>("HitGround");
             for (int frame = 0; frame < 600 && hitGround.currentStateName != "Vulnerable"; frame++) EngineLoop.Frame();
             Assert.Equal(95, Player.Character.GetCurrentLife());
+            Assert.Equal("HurtInTheAir", Machine.currentStateName);
             var bar = GameObject.Find("RussianBossCombat/UI/Canvas/Elements/Bar").GetComponent<UnityEngine.UI.Image>();
             EngineLoop.Seconds(2f);
             Player.transform.position = Boss.transform.parent.parent.position - new Vector3(1.5f, 0f);
