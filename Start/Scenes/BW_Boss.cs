@@ -1,4 +1,6 @@
 using Game.Scenario.UberCity.BlackWarriorsBoss.Scripts;
+using NonPlayableCharacters.BW_Bully;
+using Start.Prefabs;
 using Start.Prefabs.Bosses;
 using UnityEngine;
 
@@ -7,7 +9,7 @@ namespace Start.Scenes
     /// <summary>
     /// The Black Warriors boss's floor (Definition.BLACK_WARRIOS_BOSS): the boss, put in combat as
     /// the scene starts, and its BWBossCombatDirector with the boss's life bar, the minion
-    /// spawner and the after-fight object it shows once the boss's death has played out.
+    /// spawner with the bald and the masked bullies, and the after-fight object it shows once the boss's death has played out.
     /// </summary>
     public static class BW_Boss
     {
@@ -16,7 +18,6 @@ namespace Start.Scenes
             EngineLoop.AddScene("BW_Boss", () =>
             {
                 BossArena.Build(new Vector3(-6f, 0f));
-                BossArena.Scenery(20.5f);
                 var boss = BlackWarriorsBoss.Build(new Vector3(6f, 0f));
                 boss.transform.SetParent(GameObject.Find("NpcGroup").transform);
                 var toCombat = GameObject.Find("EnterCombat").AddComponent<EffectGameCharacterToCombat>();
@@ -29,7 +30,7 @@ namespace Start.Scenes
                 var combatDirector = director.AddComponent<BWBossCombatDirector>();
                 combatDirector.npcBossGameObject = boss;
                 combatDirector.bossLifeBarGameObject = BossArena.LifeBar();
-                combatDirector.minionSpawner = BossArena.Spawner();
+                combatDirector.minionSpawner = Spawner.Build(2, false, Bully.Prefab(), Bully.Prefab(BW_BullyFSM.Type.Black));
                 combatDirector.afterFightGameObject = new GameObject("AfterFight");
                 combatDirector.afterFightGameObject.SetActive(false);
                 director.SetActive(true);

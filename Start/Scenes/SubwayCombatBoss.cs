@@ -1,5 +1,6 @@
 using Game.CauseEffect;
 using Game.Scenario.UberCity.IronPinUps.SubwayCombat.Scripts;
+using Start.Prefabs;
 using Start.Prefabs.Bosses;
 using UnityEngine;
 using static Start.Scenes.Logo;
@@ -10,7 +11,7 @@ namespace Start.Scenes
     /// The Iron Pin-Ups boss's room under the subway, loaded when the subway combat finishes: the
     /// boss waiting at the back, its DirectorScript (started as the scene starts) with the
     /// opening and closing timelines, the roof that breaks, the boss's life bar and the minion
-    /// spawner; the director ends by loading SubwayCombatBosRoof.
+    /// spawner with the subway's Iron Pin-Ups; the director ends by loading SubwayCombatBosRoof.
     /// </summary>
     public static class SubwayCombatBoss
     {
@@ -19,7 +20,6 @@ namespace Start.Scenes
             EngineLoop.AddScene("SubwayCombatBoss", () =>
             {
                 BossArena.Build(new Vector3(-6f, 0f));
-                BossArena.Scenery(20.5f);
                 var boss = IronPinUpsBoss.Build(new Vector3(6f, 0f));
                 boss.transform.SetParent(GameObject.Find("NpcGroup").transform);
                 var director = new GameObject("DirectorScript").AddComponent<DirectorScript>();
@@ -29,7 +29,8 @@ namespace Start.Scenes
                 director.director = BossArena.Timeline("EndCinematic", 3, ("RastMark", new Vector3(-3f, 0f)), ("BossMark", new Vector3(3f, 0f)));
                 director.scrapRoof = new GameObject("ScrapRoof");
                 director.bossLifeBarGameObject = BossArena.LifeBar();
-                director.minionSpawner = BossArena.Spawner();
+                director.minionSpawner = Spawner.Build(2, false, Enemy.Prefab(IronPinUps.BatGirl(Vector3.zero)), Enemy.Prefab(IronPinUps.Karateka(Vector3.zero)),
+                    Enemy.Prefab(IronPinUps.Ninjaka(Vector3.zero)), Enemy.Prefab(IronPinUps.Boxer(Vector3.zero)));
                 StartAtEnter(director.gameObject, "StartHandling");
             });
         }

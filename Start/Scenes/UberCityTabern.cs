@@ -16,7 +16,7 @@ namespace Start.Scenes
     /// with the scene, with the dark, the four torches, the howling crowd, the jail that drops,
     /// Rodgar talking and Jotun seated, the ensemble of Jotun and the dwarf that roars, the
     /// cause and effect of the cinematic that sets up the combat, the boss (off until then),
-    /// his life bar, the minion spawner, the two guards' markers and pools, and the spikes on
+    /// his life bar, the minion spawner with axe and shield men, the two guards' markers and pools, and the spikes on
     /// the walls; the director ends by loading BlackWarriorsOffice, a plain gameplay scene here.
     /// </summary>
     public static class UberCityTabern
@@ -62,7 +62,7 @@ namespace Start.Scenes
                 director.bossLifeBarGameObject.SetActive(false);
                 director.jail = new GameObject("Jail");
                 director.jail.transform.localPosition = new Vector3(6f, 8f);
-                director.minionSpawner = BossArena.Spawner();
+                director.minionSpawner = Spawner.Build(2, false, Enemy.Prefab(Vikings.AxeMan(Vector3.zero)), Enemy.Prefab(Vikings.ShieldMan(Vector3.zero)));
                 director.torches = new Torch[4];
                 for (int i = 0; i < 4; i++)
                 {
