@@ -18,6 +18,12 @@ namespace Start.Prefabs
         public static MinionSpawner Build(int maxMinions, bool startAutomatically, params GameObject[] prefabs)
         {
             Stage();
+            return Minions(maxMinions, startAutomatically, prefabs);
+        }
+
+        /// <summary>The spawner alone, for a scene that stages its fight itself (the tavern, within its walls).</summary>
+        public static MinionSpawner Minions(int maxMinions, bool startAutomatically, params GameObject[] prefabs)
+        {
             var pools = GameObject.Find("EnemyPools") ?? new GameObject("EnemyPools");
             var go = new GameObject("MinionSpawner");
             var spawner = go.AddComponent<MinionSpawner>();

@@ -62,7 +62,7 @@ namespace Start.Scenes
                 director.bossLifeBarGameObject.SetActive(false);
                 director.jail = new GameObject("Jail");
                 director.jail.transform.localPosition = new Vector3(6f, 8f);
-                director.minionSpawner = Spawner.Build(2, false, Enemy.Prefab(Vikings.AxeMan(Vector3.zero)), Enemy.Prefab(Vikings.ShieldMan(Vector3.zero)));
+                director.minionSpawner = Spawner.Minions(2, false, Enemy.Prefab(Vikings.AxeMan(Vector3.zero)), Enemy.Prefab(Vikings.ShieldMan(Vector3.zero)));
                 director.torches = new Torch[4];
                 for (int i = 0; i < 4; i++)
                 {
