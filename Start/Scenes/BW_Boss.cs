@@ -9,7 +9,8 @@ namespace Start.Scenes
     /// <summary>
     /// The Black Warriors boss's floor (Definition.BLACK_WARRIOS_BOSS): the boss, put in combat as
     /// the scene starts, and its BWBossCombatDirector with the boss's life bar, the minion
-    /// spawner with the bald and the masked bullies, and the after-fight object it shows once the boss's death has played out.
+    /// spawner with the bald and the masked bullies, and the after-fight object it shows once the
+    /// boss's death has played out.
     /// </summary>
     public static class BW_Boss
     {
