@@ -17,8 +17,8 @@ namespace Start.Scenes
     /// Rodgar talking and Jotun seated, the ensemble of Jotun and the dwarf that roars, the
     /// cause and effect of the cinematic that sets up the combat, the boss (off until then),
     /// his life bar, the minion spawner with axe and shield men, the two guards' markers and
-    /// pools, and the spikes on
-    /// the walls; the director ends by loading BlackWarriorsOffice, a plain gameplay scene here.
+    /// pools, and the spikes on the walls; the director ends by loading BlackWarriorsOffice, a
+    /// plain gameplay scene here.
     /// </summary>
     public static class UberCityTabern
     {
