@@ -103,18 +103,13 @@ namespace Start.Prefabs
 
         /// <summary>
         /// The cause and effect that the map's "effect_animation_ending_demo" destination turns on:
-        /// the demo's ending, back to the main menu.
+        /// the demo's ending (Cinematics.Ending), its cinematic, THE_END and the demo end.
         /// </summary>
         public static void EndingDemo()
         {
-            var ending = Child(GameObject.Find("Triggers"), "EndingDemo");
-            var cause = ending.AddComponent<CauseAndEffect>();
-            cause.id = "animation_ending_demo";
-            cause.mySensors = new Sensor[0];
-            var change = ending.AddComponent<EffectChangeScene>();
-            change.sceneToLoad = "MainMenu";
-            cause.effects = new Effect[] { change };
-            ending.SetActive(false);
+            var ending = Scenes.RastRoom.CauseEffect("animation_ending_demo").GetComponent<CauseAndEffect>();
+            ending.name = "EndingDemo";
+            Cinematics.Ending(ending);
         }
     }
 }

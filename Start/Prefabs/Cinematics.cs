@@ -34,9 +34,7 @@ namespace Start.Prefabs
         /// The hall's cinematics. At the window (10, 2), E: an in-game cinematic whose camera
         /// pans to the skyline (16, 8) and zooms to 4 over 1.5 s while the "HallWindowTimeline"
         /// (3 s) plays; 3 s later play goes back to exploration and the camera follows the player
-        /// again. At the hall's end (x 18): the full-screen "Ending" (24 frames at 12 fps, its
-        /// music cue on the first frame), whose cause and effect, "DemoEnd", unlocks THE_END and
-        /// shows the demo end.
+        /// again. At the hall's end (x 18): the demo's ending (Ending).
         /// </summary>
         public static void Hall()
         {
@@ -66,6 +64,19 @@ namespace Start.Prefabs
             window.GetComponent<EffectSetGameObjectActive>().gameobjects = new[] { back.gameObject };
             window.GetComponent<EffectSetGameObjectActive>().setActive = true;
 
+            var end = Zones.Cause("HallEnd", Zones.Area("HallEndArea", new Vector2(18f, 0f), new Vector2(1f, 4f)));
+            end.autoDisableAfterEffect = true;
+            Ending(end);
+        }
+
+        /// <summary>
+        /// The demo's ending, run by the given cause and effect: its EffectSelectCinematicToPlay
+        /// plays the full-screen "Ending" (24 frames at 12 fps, its music cue on the first frame)
+        /// in the director's CinematicState, and the ending's cause and effect, "DemoEnd", unlocks
+        /// THE_END and shows the demo end.
+        /// </summary>
+        public static void Ending(CauseAndEffect cause)
+        {
             var frames = Enumerable.Range(0, 24).Select(i => new SpriteAnimator.AnimationFrame
                 { sprite = Resources.Load<Sprite>("Cinematics/Ending_" + i), duration = 1, triggers = new SpriteAnimator.AnimationTrigger[0] }).ToArray();
             frames[0].triggers = new[] { new SpriteAnimator.AnimationTrigger { frame = 0, stringValue = "MUS_Ending" } };
@@ -73,12 +84,10 @@ namespace Start.Prefabs
             {
                 new SpriteAnimator.Animation("Ending") { frames = frames, loopSettings = new SpriteAnimator.LoopSettings { loopType = SpriteAnimator.LoopSettings.LoopType.Once } },
             };
-            var end = Zones.Cause("HallEnd", Zones.Area("HallEndArea", new Vector2(18f, 0f), new Vector2(1f, 4f)));
-            end.autoDisableAfterEffect = true;
-            var select = Zones.Effect<EffectSelectCinematicToPlay>(end);
+            var select = Zones.Effect<EffectSelectCinematicToPlay>(cause);
             select.animation = "Ending";
             select.causeEffect = "DemoEnd";
-            Zones.Effect<EffectGameDirectorChangeState>(end).targetState = EffectGameDirectorChangeState.DirectorStates.CinematicState;
+            Zones.Effect<EffectGameDirectorChangeState>(cause).targetState = EffectGameDirectorChangeState.DirectorStates.CinematicState;
             var demoEnd = Scenes.RastRoom.CauseEffect("DemoEnd", typeof(EffectSendAchievementEND), typeof(EffectSetGameObjectActive));
             var show = demoEnd.GetComponent<EffectSetGameObjectActive>();
             show.gameobjects = new[] { DemoEndUI.Build() };

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Game.BikeFight.Enemies.Scripts;
 using UnityEngine;
@@ -17,13 +18,13 @@ namespace Tests.Game
             SelectorsManager.BikeMapElementsUI.GetComponentsInChildren<UnityEngine.UI.Button>().Select(b => b.name).ToArray();
 
         /// <summary>Starts the scene with the story's "main" line at the step.</summary>
-        static void StartAt(string scene, int main)
+        static List<string> StartAt(string scene, int main)
         {
             NewDataPath();
             GeneralSettings.currentGameStatus = JsonUtility.FromJson<CurrentGameStatus>("{\"story_steps\":{\"steps\":[{\"name\":\"main\",\"step\":" + main +
                 "}]},\"active_scene\":\"" + scene + "\",\"playerInventory\":{\"current_objects\":[]},\"playerStoryNodesVariables\":[],\"usedKeyOptions\":[]}");
             Random.InitState(0);
-            Run(scene);
+            return Run(scene);
         }
 
         static void Hold(float seconds, params KeyCode[] keys)
@@ -84,12 +85,18 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void AnEffectDestinationTurnsOnItsCauseAndEffect()
+        public void TheBasesEffectDestinationPlaysTheDemosEndingAndTheDemoEndGoesBackToTheMainMenu()
         {
-            StartAt("ClayBarDesert", 190);
+            var log = StartAt("ClayBarDesert", 190);
             RideToTheMap();
             Tap(KeyCode.UpArrow, KeyCode.Return);
             Assert.False(SelectorsManager.BikeMapElementsUI.parentElementsUI.activeSelf);
+            Assert.Equal(PlayingStateMachine.States.CINEMATIC, Playing.currentStateName);
+            Assert.Null(GameObject.Find("DemoEndUI"));
+            EngineLoop.Seconds(2.5f);
+            Assert.True(GameObject.Find("DemoEndUI"));
+            Assert.Contains(log, l => l.Contains("Unblocking achievement THE_END"));
+            Tap(KeyCode.DownArrow, KeyCode.Return);
             EngineLoop.Seconds(2f);
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         }
