@@ -658,7 +658,8 @@ namespace Start
         readonly Dictionary<Object, string> _corridor = new Dictionary<Object, string>();
 
         /// <summary>
-        /// A combat corridor's wave as its block starts it; the Gemeliers' demolition ball's state
+        /// A combat corridor's wave as its block starts it; the Black Warriors' end part's enemies'
+        /// and allies' clip while its cinematic plays, and its end; the Gemeliers' demolition ball's state
         /// and crane's clip as they change, and their life bars once steady after a hit.
         /// </summary>
         void Corridors()
@@ -673,6 +674,20 @@ namespace Start
             {
                 var wave = flow.CurrentBlock != null && flow.currentStateName == "Combating" ? flow.CurrentBlock.CurrentWave : null;
                 if (wave != null) Print(flow, wave.name, flow.CurrentBlock.name + " block: wave " + wave.name);
+            }
+            foreach (var part in FindObjectsOfType<Game.Scenario.UberCity.BlackWarriorsCombat.EndPart.BW_Combat_EndPartCinematic>())
+            {
+                var animator = part.GetComponent<Animator>();
+                bool plays = animator.GetCurrentAnimatorStateInfo(0).IsName("EnemiesAppear");
+                Print(part, plays ? "plays" : animator.enabled ? "waits" : "finished", plays || animator.enabled ? null : "EndPart: the cinematic ends, both sides fight");
+                if (!plays) continue;
+                foreach (var group in new[] { "Npcs", "Allies" })
+                {
+                    var shown = part.transform.Find(group).GetComponentsInChildren<NonPlayableCharacters.NpcFSM>();
+                    string clip = shown.Length == 0 ? "hidden"
+                        : string.Join("/", shown.Select(npc => npc.CombatFsm.Selector.SpriteAnimator.currentAnimation?.name ?? "still").Distinct());
+                    Print(part.transform.Find(group), clip, "EndPart " + group + ": " + clip);
+                }
             }
             foreach (var ball in FindObjectsOfType<Assets.Game.Scenario.BakersFarm.DumpSite.DemolitionBall.DemolitionBall>())
             {

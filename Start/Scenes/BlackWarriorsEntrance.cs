@@ -7,7 +7,9 @@ using Game.Combat.Enemy.Shooter;
 using Game.Combat.Player.Scripts.AutoHandled.Generic;
 using Game.NonPlayableCharacters._50N1.Combat;
 using Game.NonPlayableCharacters.BW_Gemelier.Scripts;
+using Game.Combat;
 using Game.Scenario.UberCity.BlackWarriorsCombat.BackgroundCombat;
+using Game.Scenario.UberCity.BlackWarriorsCombat.EndPart;
 using Game.Scenario.UberCity.BlackWarriorsCombat.FlywingShiptsInBackground;
 using Game.Scenario.UberCity.BlackWarriorsCombat.RollerShuttler;
 using Game.Scenario.UberCity.BlackWarriorsCombat.Scripts;
@@ -137,6 +139,9 @@ namespace Start.Scenes
             var parallax = new GameObject("BridgeParallax").AddComponent<BridgeParallax>();
             parallax.frontCitiesTr = Child(parallax.gameObject, "FrontCities").transform;
             parallax.backgroundTr = Child(parallax.gameObject, "Background").transform;
+            // Rast stops on the bridge a moment, and the end part's fight starts before him.
+            Corridor.Wave<WaitSecondsWave>(bridge, "OnTheBridge").secondsToWait = 0.5f;
+            EndPart(bridge, spawner);
             var last = Corridor.Wave<LastWave>(bridge, "LastWave");
             last.enemies = new EnemyDefinition[0];
             last._spawnDefinitions = new SpawnDefinition[0];
@@ -162,6 +167,47 @@ namespace Start.Scenes
                 last.movementHandlers[i] = RunTo(last.gameObject, new Vector3(4f + i * 2f, 2f - i * 4f), last.OnEnemyReachedPosition);
             }
             flow.AddComponent<CombatCorridorFlow>();
+        }
+
+        /// <summary>
+        /// The level's end part on the bridge: Black Warriors ("Npcs": two bald bullies and a masked
+        /// one) and allies ("Allies": the Iron Pin-Ups' bat girl and boxer, on the player's team),
+        /// copies of what its pools hold. Its Animator's "EnemiesAppear" calls the wave's methods:
+        /// the enemies run (0.2 s) and stand (1.5 s), the allies show and run (2 s) and stand (3.5 s),
+        /// and at 4.5 s both sides fight; from then on each death brings one of its side from its
+        /// pools, running in from the left edge.
+        /// </summary>
+        static void EndPart(CorridorBlock bridge, MinionSpawner spawner)
+        {
+            var part = Corridor.Wave<BW_Combat_EndPartCinematic>(bridge, "EndPart");
+            part.enemies = new EnemyDefinition[0];
+            part._spawnDefinitions = new SpawnDefinition[0];
+            // Its default state shows nothing; the wave plays the run-in.
+            part.gameObject.AddComponent<Animator>().runtimeAnimatorController = Controller(Clip("Empty", 1f), Clip("EnemiesAppear", 5f,
+                (0.2f, "PlayEnemiesRunAnimation"), (1.5f, "PlayEnemiesIdleAnimation"), (2f, "PlayAlliesRunAnimation"),
+                (3.5f, "PlayAlliesIdleAnimation"), (4.5f, "AnimationFinished")));
+            var pools = GameObject.Find("EnemyPools");
+            var enemies = new[] { Pool(spawner, 0).Template, Pool(spawner, 1).Template };
+            var allies = new[] { Enemy.Prefab(IronPinUps.BatGirl(Vector3.zero)), Enemy.Prefab(IronPinUps.Boxer(Vector3.zero)) };
+            part.enemiesPools = System.Array.ConvertAll(enemies, e => CombatPools.Pool(pools, "EndPart" + e.name, e, 3));
+            part.alliesPools = System.Array.ConvertAll(allies, a => CombatPools.Pool(pools, "EndPart" + a.name, a, 3));
+            part.enemiesSpawnPoints = new[] { Child(part.gameObject, "EnemySpawn").transform };
+            part.alliesSpawnPoints = new[] { Child(part.gameObject, "AllySpawn").transform };
+            part.enemiesSpawnPoints[0].position = new Vector3(-19f, 2f);
+            part.alliesSpawnPoints[0].position = new Vector3(-19f, -2f);
+
+            var npcs = Child(part.gameObject, "Npcs").transform;
+            foreach (var (template, at) in new[] { (enemies[0], new Vector3(12f, 3f)), (enemies[1], new Vector3(14f, 0f)), (enemies[0], new Vector3(12f, -3f)) })
+            {
+                Object.Instantiate(template, at, Quaternion.identity, npcs);
+            }
+            var group = Child(part.gameObject, "Allies").transform;
+            foreach (var (template, at) in new[] { (allies[0], new Vector3(2f, 3f)), (allies[1], new Vector3(2f, -3f)) })
+            {
+                var ally = Object.Instantiate(template, at, Quaternion.identity, group);
+                ally.GetComponent<GameCharacter>().combatTeam = Team.Player;
+                ally.GetComponentInChildren<HitReceiver>().team = Team.Player;
+            }
         }
 
         /// <summary>The pool of the spawner's nth enemy.</summary>

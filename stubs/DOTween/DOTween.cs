@@ -65,7 +65,10 @@ namespace DG.Tweening
 
         internal static void Remove(Tween t) { tweens.Remove(t); }
 
-        /// <summary>One frame for every playing tween at the root; a tween whose target was destroyed is killed, as in safe mode.</summary>
+        /// <summary>
+        /// One frame for every playing tween at the root; a tween whose target was destroyed is
+        /// killed, and one whose callback fails is killed with a warning, as in safe mode.
+        /// </summary>
         internal static void Update()
         {
             foreach (var t in tweens.ToArray())
@@ -78,7 +81,7 @@ namespace DG.Tweening
                 }
                 catch (Exception e) when (!(e is EngineException))
                 {
-                    Debug.LogException(e);
+                    Debug.LogWarning("An error inside a tween callback was taken care of: " + e.Message);
                     t.Kill(false);
                 }
             }

@@ -2,6 +2,7 @@ using System.Linq;
 using Game.Combat;
 using Game.Combat.Common;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
+using Game.Scenario.UberCity.BlackWarriorsCombat.EndPart;
 using Game.Scenario.UberCity.Vikings.Combat.Scripts;
 using NonPlayableCharacters;
 using UnityEngine;
@@ -86,11 +87,48 @@ namespace Tests.Game.Levels
                 KillTheEnemies(2f);
             }
             Assert.Equal("Bridge", Flow.CurrentBlock.name);
-            EngineLoop.Seconds(10f);
+            // The end part's cinematic, then 50N1's jump and the minions' run in.
+            EngineLoop.Seconds(15f);
             Assert.Contains(Object.FindObjectsOfType<global::Game.Combat.DialogBox.Scripts.InGameDialogBox>(true), box => box.text.text == "I'll keep them busy. Go on!");
             StepOn("BridgeEnd");
             EngineLoop.Seconds(3f);
             Assert.Equal("BlackWarriorsBuilding", SceneManager.GetActiveScene().name);
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheBridgesEndPartRunsBothSidesInThenEachDeathBringsAnotherOfItsSideFromThePools()
+        {
+            BW_Combat_Scene_Finished.ResetCheckpointStatus();
+            Random.InitState(0);
+            Open("BlackWarriorsEntrance");
+            EngineLoop.Seconds(1f);
+            Flow.SetCurrentBlock(2);
+            for (int i = 0; i < 120 && Flow.CurrentBlock.CurrentWave.name != "EndPart"; i++) EngineLoop.Frame();
+            var part = Object.FindObjectOfType<BW_Combat_EndPartCinematic>();
+            var enemies = part.transform.Find("Npcs").GetComponentsInChildren<NpcFSM>(true);
+            var allies = part.transform.Find("Allies").GetComponentsInChildren<NpcFSM>(true);
+            string Clip(NpcFSM npc) => npc.CombatFsm.Selector.SpriteAnimator.currentAnimation.name;
+            EngineLoop.Seconds(1f);
+            Assert.All(enemies, enemy => Assert.Equal("Run", Clip(enemy)));
+            Assert.All(allies, ally => Assert.False(ally.RootTr.gameObject.activeSelf));
+            EngineLoop.Seconds(1.5f);
+            Assert.All(allies, ally => Assert.Equal("Run", Clip(ally)));
+            EngineLoop.Seconds(2.5f);
+            Assert.False(part.GetComponent<Animator>().enabled);
+            Assert.Equal("LastWave", Flow.CurrentBlock.CurrentWave.name);
+            Assert.All(enemies.Concat(allies), npc => Assert.Equal("Combat", npc.currentStateName));
+
+            NpcFSM[] Pooled(Team team) => GameObject.Find("EnemyPools").GetComponentsInChildren<NpcFSM>()
+                .Where(npc => npc.RootTr.parent.name.StartsWith("EndPart") && npc.CombatFsm.Selector.HitReceiver.team == team && !npc.IsDead()).ToArray();
+            foreach (var (npc, team) in new[] { (enemies[0], Team.Enemy), (allies[0], Team.Player) })
+            {
+                int before = Pooled(team).Length;
+                npc.CombatFsm.Selector.HitReceiver.Hit(HitDescriptor.HugeDamage(AttackRegistry.GenerateAttackId("Test"), 1, Player.transform));
+                EngineLoop.Seconds(2f);
+                Assert.Equal(before + 1, Pooled(team).Length);
+                Assert.All(Pooled(team), comer => Assert.Equal(team, comer.CombatFsm.Selector.combatTeam));
+            }
             NoErrors();
         }
 
