@@ -1,5 +1,6 @@
 using Assets.Game.Combat.Common.Scripts.CombatCorridorFlow;
 using EZObjectPools;
+using Game.Combat;
 using Game.Combat.Common.Scripts.CombatCorridorFlow;
 using Game.Combat.Common.Scripts.CombatCorridorFlow.MinionSpawner;
 using Game.Combat.Common.Scripts.TriggerDelegation;
@@ -7,7 +8,6 @@ using Game.Combat.Enemy.Shooter;
 using Game.Combat.Player.Scripts.AutoHandled.Generic;
 using Game.NonPlayableCharacters._50N1.Combat;
 using Game.NonPlayableCharacters.BW_Gemelier.Scripts;
-using Game.Combat;
 using Game.Scenario.UberCity.BlackWarriorsCombat.BackgroundCombat;
 using Game.Scenario.UberCity.BlackWarriorsCombat.EndPart;
 using Game.Scenario.UberCity.BlackWarriorsCombat.FlywingShiptsInBackground;
@@ -30,8 +30,9 @@ namespace Start.Scenes
     /// the Gemeliers, in the minion spawner's pools); a turret shooter stands to the right and a
     /// biker charges across. The entrance: a bully, then a shooter out of an alley and a bully out
     /// of a manhole; the roller shutter opens on a tank; the stairs: two armoured bullies run to their places and
-    /// speak; the bridge (its parallax): 50N1 jumps in, the spawner's minions run to their places
-    /// and fight until Rast reaches the bridge's end, and the level's end loads
+    /// speak; the bridge (its parallax): the end part sets Black Warriors and allies fighting, 50N1
+    /// jumps in, the spawner's minions run to their places and fight until Rast reaches the
+    /// bridge's end, and the level's end loads
     /// BlackWarriorsBuilding. 50N1 speaks at three marks on the way.
     /// </summary>
     public static class BlackWarriorsEntrance
@@ -139,7 +140,8 @@ namespace Start.Scenes
             var parallax = new GameObject("BridgeParallax").AddComponent<BridgeParallax>();
             parallax.frontCitiesTr = Child(parallax.gameObject, "FrontCities").transform;
             parallax.backgroundTr = Child(parallax.gameObject, "Background").transform;
-            // Rast stops on the bridge a moment, and the end part's fight starts before him.
+            // Rast stops on the bridge a moment; the end part, which finds its fighters as it wakes
+            // with the block, is prepared after.
             Corridor.Wave<WaitSecondsWave>(bridge, "OnTheBridge").secondsToWait = 0.5f;
             EndPart(bridge, spawner);
             var last = Corridor.Wave<LastWave>(bridge, "LastWave");
