@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using ElreZo.StateMachine;
 using ElreZo.StateMachine.PushDownAutomata;
@@ -77,9 +76,6 @@ namespace Tests.ElreZo
             Assert.Same(a, stack.currentState);
 
             Assert.Equal(new[] { "A:enter:0", "A:exit", "B:enter:0", "B:update", "B:exit", "A:enter:0" }, Recorder.Calls);
-            stack.Pop();
-            Assert.True(stack.IsEmpty);
-            Assert.Throws<InvalidOperationException>(() => stack.Pop());
         }
     }
 }

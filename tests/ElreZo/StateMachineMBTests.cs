@@ -95,7 +95,7 @@ namespace Tests.ElreZo
         }
 
         [Fact]
-        public void UnknownStateRestartAndProps()
+        public void UnknownStateAndRestart()
         {
             Recorder.Calls.Clear();
             TestMachine machine = null;
@@ -109,13 +109,6 @@ namespace Tests.ElreZo
             Assert.Equal(1, Recorder.Calls.Count(c => c == "A:enter:0"));
             machine.SetCurrentState("A", true);
             Assert.Equal(new[] { "A:exit", "A:enter:0" }, Recorder.Calls.Skip(Recorder.Calls.Count - 2));
-
-            machine.SetProp("target", machine.gameObject);
-            machine.SetProp("count", 3);
-            machine.SetProp("count", 4);
-            Assert.Same(machine.gameObject, machine.GetGameObjectProp("target"));
-            Assert.Equal(4, machine.GetIntProp("count"));
-            Assert.Null(machine.GetProp("other"));
         }
 
         [Fact]

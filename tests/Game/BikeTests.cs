@@ -22,7 +22,6 @@ namespace Tests.Game
             NewDataPath();
             GeneralSettings.currentGameStatus = JsonUtility.FromJson<CurrentGameStatus>("{\"story_steps\":{\"steps\":[{\"name\":\"main\",\"step\":" + main +
                 "}]},\"active_scene\":\"" + scene + "\",\"playerInventory\":{\"current_objects\":[]},\"playerStoryNodesVariables\":[],\"usedKeyOptions\":[]}");
-            Random.InitState(0);
             Run(scene);
         }
 

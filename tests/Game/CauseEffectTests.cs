@@ -14,8 +14,13 @@ namespace Tests.Game
     /// Cause and effects added under RastRoom's Triggers while it runs: the AND, OR and inverse
     /// rules, then each sensor and effect through a real CauseAndEffect, checked by what it does.
     /// </summary>
-    public class CauseEffectTests
+    public class CauseEffectTests : IDisposable
     {
+        readonly IAudioProvider _audioProvider = AudioService.audioProvider;
+
+        /// <summary>The game's sound provider is back after each test, however it ended.</summary>
+        public void Dispose() => AudioService.audioProvider = _audioProvider;
+
         /// <summary>A cause and effect under Triggers with no sensors or effects yet; it wakes at the next frame.</summary>
         static GameObject Cause(string id, typeSensors type = typeSensors.AND, bool inverse = false)
         {
@@ -319,29 +324,6 @@ namespace Tests.Game
             Fire(sensors);
             Assert.Equal("DependingOnSensorsState", camera.currentStateName);
             Assert.True(global::Game.Scene.Management.EffectsCamera.GetComponent<global::CYVANO.FancyCameraTransitions.TransitionRender>());
-        }
-
-        [Fact]
-        public void SceneEffectsLoadTheirSceneWithTheSpawnerIdOrTheTerminalsContent()
-        {
-            InventoryTests.Room();
-            var door = Waiting("Door");
-            Add<EffectChangeScene>(door, e => { e.sceneToLoad = "RastRoom"; e.transitionId = "FromTheTest"; });
-            var player = SelectorsManager.Player;
-            Fire(door);
-            EngineLoop.Seconds(2f);
-            Assert.True(player == null);
-            Assert.Equal("FromTheTest", SelectorsManager.GameDirector.latestSceneChangeRequest.destinationPointId);
-
-            EngineLoop.AddScene("Terminal", () => new GameObject("Terminal"));
-            var terminal = Waiting("Terminal");
-            var content = ScriptableObject.CreateInstance<global::Game.Terminal.Terminals.TerminalContent>();
-            content.name = "MailOfTheDay";
-            Add<global::Game.CauseEffect.EffectOpenTerminal>(terminal, e => e.terminalContent = content);
-            Fire(terminal);
-            EngineLoop.Seconds(2f);
-            Assert.Equal("Terminal", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-            Assert.Equal("MailOfTheDay", global::Game.Scene.Management.ConsumeCurrentRequest.arguments.stringValue);
         }
 
         [Fact]

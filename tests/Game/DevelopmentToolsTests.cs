@@ -15,32 +15,38 @@ namespace Tests.Game
 
         /// <summary>
         /// Runs the test's body in a development build (and with UNITY_REPLAY set to replay, if
-        /// given), then quits, as the recorder's session ends; the recording is kept only if asked.
+        /// given), then quits, as the recorder's session ends. Answers the name of the recording
+        /// that the run's recorder saved as it quit (named, as the recorder names it, after the
+        /// scene and the second it saved in), or null; the recording is kept only if asked.
         /// </summary>
-        static void Development(Action body, string replay = null, bool keep = false)
+        static string Development(Action body, string replay = null, bool keep = false)
         {
-            var before = Directory.GetFiles(Recordings);
+            string recording = null;
             Environment.SetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD", "1");
             Environment.SetEnvironmentVariable("UNITY_REPLAY", replay);
             try
             {
                 body();
+                var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+                var from = DateTime.UtcNow;
                 Application.Quit();
+                recording = new[] { from, DateTime.UtcNow }.Select(time => scene + "___" + time.ToString("yyyy-MM-dd HH-mm-ss"))
+                    .FirstOrDefault(name => File.Exists(Path.Combine(Recordings, name + ".json")));
             }
             finally
             {
                 Environment.SetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD", null);
                 Environment.SetEnvironmentVariable("UNITY_REPLAY", null);
-                if (!keep) foreach (var file in Directory.GetFiles(Recordings).Except(before)) File.Delete(file);
+                if (!keep && recording != null) File.Delete(Path.Combine(Recordings, recording + ".json"));
             }
+            return recording;
         }
 
         [Fact]
         public void AGameplayRecordedToItsFileReplaysTheSameWalk()
         {
-            var before = Directory.GetFiles(Recordings);
             Vector3 walkedTo = default;
-            Development(() =>
+            var recording = Development(() =>
             {
                 InventoryTests.Room();
                 Input.Press(KeyCode.W);
@@ -52,10 +58,10 @@ namespace Tests.Game
                 EngineLoop.Seconds(0.5f);
                 walkedTo = SelectorsManager.Player.transform.position;
             }, keep: true);
-            var recording = Directory.GetFiles(Recordings).Except(before).Single();
+            Assert.NotNull(recording);
             try
             {
-                var session = global::Game.GamePlayRecord.RecordedGameplaySession.FromName(Path.GetFileNameWithoutExtension(recording));
+                var session = global::Game.GamePlayRecord.RecordedGameplaySession.FromName(recording);
                 Assert.Equal("RastRoom", session.currentScene);
                 Assert.Contains(session.GetFrameInputs(session.lastFrame).inputs, i => i.buttonIdentifier == "D" && i.inputType == global::Game.GamePlayRecord.RecordedFrame.InputType.PRESSED_UP);
                 Development(() =>
@@ -64,9 +70,9 @@ namespace Tests.Game
                     EngineLoop.Seconds(1.2f);
                     Assert.Equal(walkedTo, SelectorsManager.Player.transform.position);
                     Assert.Equal(1, StoryStepManager.GetStoryStep("main").step);
-                }, Path.GetFileNameWithoutExtension(recording));
+                }, recording);
             }
-            finally { File.Delete(recording); }
+            finally { File.Delete(Path.Combine(Recordings, recording + ".json")); }
         }
 
         [Fact]
@@ -105,23 +111,24 @@ namespace Tests.Game
         [Fact]
         public void TheLocalizationGeneratorWritesEachLanguagesFileFromTheCsv()
         {
-            var folder = Path.Combine(Application.streamingAssetsPath, "LOCALIZATION_FILES");
-            var csv = Path.Combine(folder, "GeneratorTest.csv");
+            // The generator reads and writes the streaming assets: here a folder of the test's own.
+            var streaming = Path.Combine(Path.GetTempPath(), "streaming-" + Guid.NewGuid().ToString("N"));
             var languages = new[] { "ES", "ENG", "FR", "IT", "DE" };
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(csv, "Key;Spanish;Context;English;French;Italian;German\ndoor;Puerta;Hall;Door;Porte;Porta;Tür\nlamp;Lámpara;Room;Lamp;Lampe;Lampada;Lampe\n");
+            Directory.CreateDirectory(Path.Combine(streaming, "LOCALIZATION_FILES"));
+            File.WriteAllText(Path.Combine(streaming, "LOCALIZATION_FILES", "GeneratorTest.csv"), "Key;Spanish;Context;English;French;Italian;German\ndoor;Puerta;Hall;Door;Porte;Porta;Tür\nlamp;Lámpara;Room;Lamp;Lampe;Lampada;Lampe\n");
+            Environment.SetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH", streaming);
             try
             {
                 LocalizationContentGenerator.GenerateLangKeyValueFilesFromLocalizationFiles();
                 LocalizationManager.Init();
                 foreach (var language in languages) LocalizationManager.LoadLocalizedText(language + "_GeneratorTest");
                 Assert.Equal(new[] { "Puerta", "Lámpara" }, new[] { LocalizationManager.GetLocalizedValue("door"), LocalizationManager.GetLocalizedValue("lamp") });
-                Assert.Equal("Tür", JsonUtility.FromJson<LocalizationData>(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "DE_GeneratorTest.json"))).items[0].value);
+                Assert.Equal("Tür", JsonUtility.FromJson<LocalizationData>(File.ReadAllText(Path.Combine(streaming, "DE_GeneratorTest.json"))).items[0].value);
             }
             finally
             {
-                File.Delete(csv);
-                foreach (var language in languages) File.Delete(Path.Combine(Application.streamingAssetsPath, language + "_GeneratorTest.json"));
+                Environment.SetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH", null);
+                Directory.Delete(streaming, true);
             }
         }
     }

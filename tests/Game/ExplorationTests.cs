@@ -17,15 +17,17 @@ namespace Tests.Game
         static readonly Vector3Comparer Near = new Vector3Comparer();
         static string CameraState => SelectorsManager.CameraStatesManager.currentStateName;
 
-        /// <summary>Opens the main menu and picks its first entry: New Game in a fresh data folder, else Continue.</summary>
-        static void FirstEntry()
+        /// <summary>Opens the main menu and picks its first entry: New Game in a fresh data folder, else Continue; answers the entry's name.</summary>
+        static string FirstEntry()
         {
             Run("MainMenu");
             EngineLoop.Seconds(2.6f);
             Tap(KeyCode.Return);
             EngineLoop.Seconds(1.2f);
+            var entry = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name;
             Tap(KeyCode.Return);
             EngineLoop.Seconds(2.5f);
+            return entry;
         }
 
         static void NewGame()
@@ -51,7 +53,8 @@ namespace Tests.Game
         [Fact]
         public void NewGameStartsTheRoomInExplorationAfterAnAutosave()
         {
-            NewGame();
+            NewDataPath();
+            Assert.Equal("NewGame", FirstEntry());
             Assert.Equal("RastRoom", SceneManager.GetActiveScene().name);
             Assert.Equal(Player, SelectorsManager.Player.transform);
             Assert.True(SelectorsManager.GameDirector.isPlayingExplorationState());
@@ -157,8 +160,9 @@ namespace Tests.Game
         [Fact]
         public void StoryStepComparisonsReadTheLineOfTheStatus()
         {
+            StoryStepManager steps = null;
+            Engine.Start(() => steps = new GameObject().AddComponent<StoryStepManager>());
             GeneralSettings.currentGameStatus = new CurrentGameStatus { story_steps = new StorySteps { steps = new List<Steps> { new Steps("main", 3) } } };
-            var steps = new GameObject().AddComponent<StoryStepManager>();
             Assert.True(steps.CheckGreaterThan("main_2"));
             Assert.False(steps.CheckGreaterThan("main_3"));
             Assert.False(steps.CheckGreaterThan("other_0"));

@@ -24,19 +24,12 @@ namespace Tests.Game
         /// <summary>
         /// Registers Start's scenes (then what the test registers), and starts the engine on the
         /// scene with the game's hooks. The input service's cached link to the last run's device, the
-        /// event queue and the story nodes' listeners of the last run are dropped, and the profile is
-        /// the first, as a new process starts.
+        /// event queue and the story nodes' listeners of the last run are dropped, the random numbers
+        /// start from the same seed, and the profile is the first, as a new process starts.
         /// </summary>
         public static List<string> Run(string scene, Action register = null)
         {
-            // The last run's world is dropped and finalized here, while nothing else runs: its
-            // finalizers reach the event queue, and on the finalizer thread during the next start
-            // they would create one in the middle of the scene's objects.
-            DropLastRun();
-            EngineLoop.Start(null);
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            DropLastRun();
+            NewWorld();
             GeneralSettings.currentProfile = 1;
             var log = new List<string>();
             Debug.logMessageReceived = (type, text) => log.Add(text);
@@ -44,6 +37,22 @@ namespace Tests.Game
             register?.Invoke();
             EngineLoop.Start(scene, Start.Program.Scripts());
             return log;
+        }
+
+        /// <summary>
+        /// Drops and finalizes the last run's world while nothing else runs (its finalizers reach the
+        /// event queue, and on the finalizer thread during the next start they would create one in
+        /// the middle of the scene's objects), and seeds the engine's random numbers, so that no
+        /// test draws what an earlier one left.
+        /// </summary>
+        public static void NewWorld()
+        {
+            DropLastRun();
+            EngineLoop.Start(null);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            DropLastRun();
+            UnityEngine.Random.InitState(0);
         }
 
         static void DropLastRun()

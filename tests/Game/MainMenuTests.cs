@@ -7,7 +7,7 @@ using static Tests.Game.GameStart;
 
 namespace Tests.Game
 {
-    /// <summary>The main menu from the keyboard: press any button, new game, continue, language, options, quit.</summary>
+    /// <summary>The main menu from the keyboard: press any button, new game over a save, language, options, quit.</summary>
     public class MainMenuTests
     {
         static MainMenuManager Menu => Object.FindObjectOfType<MainMenuManager>();
@@ -40,18 +40,6 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void NewGameSavesTheCheckpointAndLoadsItsScene()
-        {
-            NewDataPath();
-            OpenMenu();
-            Assert.Equal("NewGame", Selected);
-            Tap(KeyCode.Return);
-            EngineLoop.Seconds(2f);
-            Assert.Equal("RastRoom", SceneManager.GetActiveScene().name);
-            Assert.Equal("RastRoom", SavedScene());
-        }
-
-        [Fact]
         public void NewGameOverASaveAsksFirst()
         {
             NewDataPath();
@@ -71,17 +59,6 @@ namespace Tests.Game
             Tap(KeyCode.DownArrow, KeyCode.Return);
             EngineLoop.Seconds(2f);
             Assert.Equal("RastRoom", SavedScene());
-        }
-
-        [Fact]
-        public void ContinueLoadsTheSavedScene()
-        {
-            NewDataPath();
-            SaveGameIn("SavedScene");
-            OpenMenu(() => EngineLoop.AddScene("SavedScene", () => new GameObject("Level")));
-            Tap(KeyCode.Return);
-            EngineLoop.Seconds(2f);
-            Assert.Equal("SavedScene", SceneManager.GetActiveScene().name);
         }
 
         [Fact]

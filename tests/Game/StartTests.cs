@@ -137,9 +137,13 @@ namespace Tests.Game
             GameStart.Run("Logo");
             GamePadStringManager.Init();
             Assert.Equal("Enter", GamePadStringManager.GetGamePadString("submit_button"));
-            GeneralSettings.currentPlatform = GeneralSettings.Platform.PS4;
-            Assert.Equal("Circle", GamePadStringManager.GetGamePadString("back_button"));
-            GeneralSettings.currentPlatform = GeneralSettings.Platform.PC;
+            var platform = GeneralSettings.currentPlatform;
+            try
+            {
+                GeneralSettings.currentPlatform = GeneralSettings.Platform.PS4;
+                Assert.Equal("Circle", GamePadStringManager.GetGamePadString("back_button"));
+            }
+            finally { GeneralSettings.currentPlatform = platform; }
             Assert.Equal("jump_button", GamePadStringManager.GetGamePadString("jump_button"));
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Application: the data folders, the platform and Quit. The
-// persistent data folder is UNITY_PERSISTENT_DATA_PATH where set, else a folder in the home.
+// persistent data folder is UNITY_PERSISTENT_DATA_PATH where set, else a folder in the home; the
+// streaming assets are UNITY_STREAMING_ASSETS_PATH where set, else the folder beside the program.
 using System;
 using System.IO;
 
@@ -27,7 +28,14 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
+        public static string streamingAssetsPath
+        {
+            get
+            {
+                var path = Environment.GetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH");
+                return string.IsNullOrEmpty(path) ? Path.Combine(dataPath, "StreamingAssets") : path;
+            }
+        }
 
         public static string persistentDataPath
         {

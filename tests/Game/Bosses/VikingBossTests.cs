@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Game.Combat;
 using Game.Combat.Common;
 using Game.NonPlayableCharacters.VikingBoss.Scripts;
+using Game.Scenario.UberCity.Tabern.Scripts;
 using NonPlayableCharacters;
 using UnityEngine;
 using Xunit;
@@ -21,12 +22,11 @@ namespace Tests.Game.Bosses
         static VikingBossCombatFsm Machine => (VikingBossCombatFsm)Fsm.CombatFsm;
         static Selector Player => SelectorsManager.Player.CombatFSM._selector;
 
-        /// <summary>The tavern, run until the director has set the combat up and the boss seeks the player.</summary>
-        static void Fight()
+        /// <summary>The tavern, run (after what the test sets as it starts) until the director has set the combat up and the boss seeks the player.</summary>
+        static void Fight(System.Action atStart = null)
         {
             Begin("UberCityTabern");
-            // The boss's choices are random: each test draws the same ones, whatever ran before.
-            UnityEngine.Random.InitState(0);
+            atStart?.Invoke();
             Assert.True(Until(() => Fsm.currentStateName == "Combat" && SelectorsManager.Player.CombatFSM.currentStateName == "Melee", 12f));
             // The guards the director brings in leave the player to the boss.
             foreach (var guard in new[] { "Viking_AxeMan(Clone)", "Viking_ShieldMan(Clone)" }) GameObject.Find(guard).SetActive(false);
@@ -51,8 +51,9 @@ namespace Tests.Game.Bosses
         [Fact]
         public void TheDirectorBringsTheBossInAndItsDefeatLoadsTheOffice()
         {
-            Fight();
-            Assert.Equal(new Vector3(6f, 0f), Machine.Selector.Position);
+            // The live boss comes in where the ensemble of Jotun and the dwarf stood, not where the scene placed him.
+            Fight(() => Object.FindObjectOfType<StartVikingBossCombat>().dwarfAndJotunEnsembleObject.transform.position = new Vector3(3f, 1f));
+            Assert.Equal(new Vector3(3f, 1f), Machine.Selector.Position);
             Assert.True(GameObject.Find("BossLifeBar").activeSelf);
             Assert.True(Until(() => Machine.currentStateName == StatesDefinition.MELEE_ATTACK, 10f));
             // On the ground he takes the whole hit.

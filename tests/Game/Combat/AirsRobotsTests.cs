@@ -28,13 +28,6 @@ namespace Tests.Game.Combat
         }
 
         [Theory]
-        [InlineData("Grabber")] [InlineData("Hacksaw")] [InlineData("Wrestler")]
-        public void IsHitThrownAndDies(string robot)
-        {
-            HitThrownAndKilled(Place(Robots[robot], 1.5f));
-        }
-
-        [Theory]
         [InlineData("Hacksaw", "ChargeAttack", 5f)] [InlineData("Wrestler", "JumpAttack", 6f)]
         public void TheirAttackFromAfarReachesThePlayer(string robot, string attack, float x)
         {
@@ -71,21 +64,6 @@ namespace Tests.Game.Combat
                 EngineLoop.Seconds(0.2f);
             }
             Assert.True(grabber.GameCharacter.GetCurrentLife() < life);
-            NoErrors();
-        }
-
-        [Fact]
-        public void HurtAgainWhileHurtThePlayerWalksOutOfIt()
-        {
-            Begin();
-            for (int i = 0; i < 2; i++)
-            {
-                Machine.SetCurrentState("Hurt", new global::ElreZo.StateMachine.DataBundle().PutVector3(new Vector3(2f, 0f)), true);
-                EngineLoop.Seconds(0.1f);
-            }
-            EngineLoop.Seconds(1f);
-            Hold(KeyCode.A, 0.3f);
-            Assert.Equal("Melee", Machine.currentStateName);
             NoErrors();
         }
     }

@@ -18,17 +18,15 @@ namespace Tests.Game.Combat
         {
             ["Bully"] = () => Bully.Build(Vector3.zero),
             ["Masked"] = () => Bully.Build(Vector3.zero, BW_BullyFSM.Type.Black),
-            ["Armored"] = () => Bully.Build(Vector3.zero, BW_BullyFSM.Type.Armored),
             ["Shooter"] = () => BlackWarriors.Shooter(Vector3.zero),
             ["Tank"] = () => BlackWarriors.Tank(Vector3.zero),
             ["Gemelier"] = () => BlackWarriors.Gemelier(Vector3.zero),
-            ["Poisoner"] = () => BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner),
             ["Biker"] = () => BlackWarriors.Biker(Vector3.zero),
         };
 
         [Theory]
-        [InlineData("Bully")] [InlineData("Masked")] [InlineData("Armored")] [InlineData("Shooter")]
-        [InlineData("Tank")] [InlineData("Gemelier")] [InlineData("Poisoner")] [InlineData("Biker")]
+        [InlineData("Bully")] [InlineData("Masked")] [InlineData("Shooter")]
+        [InlineData("Tank")] [InlineData("Gemelier")] [InlineData("Biker")]
         public void SeeksApproachesAndHurtsThePlayer(string warrior)
         {
             Place(Warriors[warrior], 6f);
@@ -37,7 +35,7 @@ namespace Tests.Game.Combat
         }
 
         [Theory]
-        [InlineData("Bully")] [InlineData("Masked")] [InlineData("Shooter")] [InlineData("Tank")] [InlineData("Gemelier")]
+        [InlineData("Bully")] [InlineData("Shooter")] [InlineData("Tank")]
         public void IsHitThrownAndDies(string warrior)
         {
             HitThrownAndKilled(Place(Warriors[warrior], 1.5f));

@@ -16,9 +16,11 @@ namespace Tests.Game.Combat
         public void DeadAtTheGemeliersTheLevelReloadsAtTheirBlockWithTheCinematicsPeopleHiddenAndItsStoryStepStored()
         {
             DumpSiteCombatFinished.ResetCheckpointStatus();
-            Open("DumpSite");
+            GemeliersBlockListener.reachedBossCombatAtThisSession = false;
+            // The clay bar's checkpoint: its main step is 190.
+            Open("DumpSite", checkpoint: "2_clay_bar_story");
             EngineLoop.Seconds(4f);
-            Assert.Equal(StoryStepManager.GetStoryStep("main").step, Object.FindObjectOfType<InitialStoryStepStorer>().mainStoryStepValueAtSceneInit);
+            Assert.Equal(190, Object.FindObjectOfType<InitialStoryStepStorer>().mainStoryStepValueAtSceneInit);
             Player.transform.position = new Vector3(-1.5f, 0f);
             Hold(KeyCode.D, 0.3f);
             for (int i = 0; i < 3; i++)

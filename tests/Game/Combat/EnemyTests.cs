@@ -20,7 +20,6 @@ namespace Tests.Game.Combat
         public static NpcFSM Place(Func<GameObject> build, float x = 4f)
         {
             NpcFSM enemy = null;
-            UnityEngine.Random.InitState(0);
             Begin(() =>
             {
                 Spawner.Stage();
@@ -76,7 +75,6 @@ namespace Tests.Game.Combat
         /// <summary>Spawns the spawner's first enemy with the entrance (a spawn point's, or in place).</summary>
         static NpcFSM Spawn(string entrance, GameObject prefab)
         {
-            UnityEngine.Random.InitState(0);
             Begin(() => _spawner = Spawner.Build(1, false, prefab), -6f);
             var point = _spawner.MinionSpawnPoints.FirstOrDefault(p => p.spawnState == entrance);
             return point ? _spawner.SpawnNextEnemy(_spawner.EnemyDefinitions[0], point)
@@ -104,7 +102,6 @@ namespace Tests.Game.Combat
         public void BulliesTakeSlotsInThePlayersCircleAndAHitOneAttacksAgain()
         {
             var bullies = new NpcFSM[3];
-            UnityEngine.Random.InitState(0);
             Begin(() =>
             {
                 Spawner.Stage();

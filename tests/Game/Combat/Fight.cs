@@ -39,28 +39,19 @@ namespace Tests.Game.Combat
             EngineLoop.Frames(3);
         }
 
-        /// <summary>Starts the scene on the new game's save, as a new process would (no fighters of an earlier run).</summary>
-        public static void Open(string scene, Action register = null)
+        /// <summary>Starts the scene on a checkpoint's save (the new game's unless named), as a new process would (no fighters of an earlier run).</summary>
+        public static void Open(string scene, Action register = null, string checkpoint = "new_game")
         {
             GameStart.NewDataPath();
             typeof(global::Game.Combat.Common.Scripts.FighterSet.FighterSet).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             GeneralSettings.currentGameStatus = JsonUtility.FromJson<CurrentGameStatus>(
-                File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/CheckPoints/new_game.json")));
+                File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/CheckPoints/" + checkpoint + ".json")));
             GeneralSettings.profileLoaded = true;
             Log = GameStart.Run(scene, register);
         }
 
-        /// <summary>A bully placed in the scene, fighting from the start.</summary>
-        public static NpcFSM Enemy(Vector3 position)
-        {
-            var body = Bully.Build(position);
-            body.transform.SetParent(GameObject.Find("NpcGroup").transform);
-            var toCombat = GameObject.Find("EnterCombat").AddComponent<EffectGameCharacterToCombat>();
-            toCombat.characterName = "BW_Bully";
-            var causeAndEffect = toCombat.GetComponent<CauseAndEffect>();
-            causeAndEffect.effects = new Effect[] { causeAndEffect.effects[0], toCombat };
-            return body.GetComponentInChildren<NpcFSM>();
-        }
+        /// <summary>A bully placed in the scene as Start places an enemy, fighting from the start.</summary>
+        public static NpcFSM Enemy(Vector3 position) => Start.Prefabs.Enemy.Place(Bully.Build(position), position);
 
         /// <summary>Gives the enemy the combat tutorial's passive brain: it waits, facing the player.</summary>
         public static NpcFSM Passive(NpcFSM enemy)

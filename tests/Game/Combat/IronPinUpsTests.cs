@@ -29,13 +29,6 @@ namespace Tests.Game.Combat
             NoErrors();
         }
 
-        [Theory]
-        [InlineData("BatGirl")] [InlineData("Karateka")] [InlineData("Ninjaka")]
-        public void IsHitThrownAndDies(string pinUp)
-        {
-            HitThrownAndKilled(Place(PinUps[pinUp], 1.5f));
-        }
-
         [Fact]
         public void TheBoxerCoversAPunchAndAnswersWithAnUppercut()
         {

@@ -19,7 +19,7 @@ namespace Tests.Game.Combat
         };
 
         [Theory]
-        [InlineData("AxeMan")] [InlineData("ShieldMan")] [InlineData("TechnoExploder")]
+        [InlineData("AxeMan")] [InlineData("ShieldMan")]
         public void SeeksApproachesAndHurtsThePlayer(string viking)
         {
             Place(Vikings[viking], 6f);

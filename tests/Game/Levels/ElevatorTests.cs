@@ -31,8 +31,15 @@ namespace Tests.Game.Levels
         public void RastRidesTheElevatorUpFightsWhatTheLiftsBringAndRisesToTheOffice()
         {
             Begin("BlackWarriorsBuilding");
-            EngineLoop.Seconds(1.5f);
+            // The scene places Rast at (67.9, 22): the elevator takes him from below the screen up there.
+            var lowest = Player.position.y;
+            for (int i = 0; i < 90; i++)
+            {
+                EngineLoop.Frame();
+                lowest = Mathf.Min(lowest, Player.position.y);
+            }
             Assert.Equal("Elevator", Player.parent.name);
+            Assert.True(lowest < 0f);
             Assert.Equal(new Vector3(67.9f, 22f), Player.position);
             var brought = 0;
             for (int i = 0; i < 40 && Scene == "BlackWarriorsBuilding"; i++)

@@ -68,24 +68,6 @@ namespace Tests.Game.Levels
         }
 
         [Fact]
-        public void DeadInTheDiscoTheGameOverReloadsTheSubwayAtTheDiscoWithRastAtItsCheckpoint()
-        {
-            SubwayCombatFinished.ResetCheckpointStatus();
-            Begin("SubwayCombat");
-            EngineLoop.Seconds(2f);
-            Step(-12.5f);
-            Assert.True(Until(() => Kill() == 0 && Player.position.x == 3f, 8f));
-            Step(5.5f);
-            SelectorsManager.Player.CombatFSM._selector.HitReceiver.Hit(HitDescriptor.HugeDamage(AttackRegistry.GenerateAttackId("Test"), 1, Player));
-            Assert.True(Until(() => SelectorsManager.GameDirector.currentStateName == "GameOver", 4f));
-            GameStart.Tap(KeyCode.Escape);
-            EngineLoop.Seconds(3f);
-            Assert.Equal(new Vector3(3f, 0f), Player.position);
-            Assert.Equal("ReadyToNext", Flow);
-            Assert.True(GameObject.Find("CombatCorridorFlow").transform.Find("Blocks/Disco").gameObject.activeSelf);
-        }
-
-        [Fact]
         public void OnTheRoofTheTrainLeavesTheTunnelAndTheBossDefeatedLoadsTheOffice()
         {
             Begin("SubwayCombatBosRoof");

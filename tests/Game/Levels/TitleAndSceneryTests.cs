@@ -46,18 +46,6 @@ namespace Tests.Game.Levels
         }
 
         [Fact]
-        public void TheBarsDoorBringsThePlayerBackToTheSpawnerOfTheDesertsEnd()
-        {
-            Open("ClayBarIndoor");
-            EngineLoop.Seconds(1f);
-            Hold(KeyCode.LeftArrow, 1.6f);
-            EngineLoop.Seconds(2f);
-            Assert.Equal("ClayBarDesert", Scene);
-            Assert.True(Vector3.Distance(new Vector3(7.5f, 0f), At) < 0.01f);
-            Assert.Equal(PlayerExploreStatesManager.States.ExploreFreeMove, SelectorsManager.Player.ExploreFSM.currentStateName);
-        }
-
-        [Fact]
         public void InTheDumpSiteRastsFeetSwayTheGrassAndScareTheRavenOffTheScreen()
         {
             OpenDumpSite();

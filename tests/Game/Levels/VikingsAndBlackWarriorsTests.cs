@@ -41,8 +41,6 @@ namespace Tests.Game.Levels
         public void TheVikingsShipSailsAndTheStreetEndsInTheTavern()
         {
             VikingsCombatFinished.ResetCheckpointStatus();
-            // The crew's random choices as in a new game's process.
-            Random.InitState(0);
             Open("UberCityVikings");
             EngineLoop.Seconds(6f);
             Assert.Equal("Port", Flow.CurrentBlock.name);
