@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Start.Scenes;
 using StoryNodesTool;
 using UnityEngine;
@@ -21,11 +20,13 @@ namespace Tests.StoryNodesTool
         /// <summary>Builds the example scene on a story, recording each executed node.</summary>
         void Build(TextAsset story)
         {
-            // The event table is static: the nodes of the last test would still be listening.
-            typeof(StoryNodesEventManager).GetField("eventDictionary", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            StoryNodesEventManager.StartListening("ExecutedNode", e => executed.Add(e.sender));
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            log = Engine.Start(() => importer = StoryNodesExample.Build(story));
+            // The new world drops the last test's listeners: this one listens from the scene's start.
+            log = Engine.Start(() =>
+            {
+                StoryNodesEventManager.StartListening("ExecutedNode", e => executed.Add(e.sender));
+                importer = StoryNodesExample.Build(story);
+            });
         }
 
         /// <summary>Types each option's number key once the story waits at a choice, then lets it run on.</summary>
