@@ -24,9 +24,9 @@ namespace Tests.Game
         /// <summary>
         /// Registers Start's scenes (then what the test registers), and starts the engine on the
         /// scene with the game's hooks. The input service's cached link to the last run's device, the
-        /// event queue, the story nodes' listeners and the engine's scene and quit listeners of the
-        /// last run are dropped, the random numbers
-        /// start from the same seed, and the profile is the first, as a new process starts.
+        /// event queue, the story nodes' listeners and the scene-loaded listeners of the last run are
+        /// dropped, the random numbers start from the same seed, and the profile is the first, as a
+        /// new process starts.
         /// </summary>
         public static List<string> Run(string scene, Action register = null)
         {
@@ -61,10 +61,8 @@ namespace Tests.Game
             foreach (var type in new[] { typeof(InputService), typeof(Outriders.Events.EventQueue), typeof(StoryNodesEventManager) })
                 foreach (var f in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
                     if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
-            // The engine's scene and quit events: the last run's objects were dropped, not destroyed, so they never left them.
-            foreach (var type in new[] { typeof(UnityEngine.SceneManagement.SceneManager), typeof(Application) })
-                foreach (var f in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-                    if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+            // The last run's objects were dropped, not destroyed, so they never left the engine's scene-loaded event.
+            typeof(UnityEngine.SceneManagement.SceneManager).GetField("sceneLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         /// <summary>Taps each key as Start does: held for 3 frames, then 1 frame up.</summary>
