@@ -58,7 +58,6 @@ namespace Tests.Game.Combat
         public void FiftyN1FightsTheEnemiesBesideThePlayerAndIsNeverHurt()
         {
             NpcFSM ally = null, bully = null;
-            UnityEngine.Random.InitState(0);
             Begin(() =>
             {
                 Spawner.Stage();

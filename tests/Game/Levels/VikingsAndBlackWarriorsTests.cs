@@ -42,8 +42,6 @@ namespace Tests.Game.Levels
         public void TheVikingsShipSailsAndTheStreetEndsInTheTavern()
         {
             VikingsCombatFinished.ResetCheckpointStatus();
-            // The crew's random choices as in a new game's process.
-            Random.InitState(0);
             Open("UberCityVikings");
             EngineLoop.Seconds(6f);
             Assert.Equal("Port", Flow.CurrentBlock.name);
@@ -100,7 +98,6 @@ namespace Tests.Game.Levels
         public void TheBridgesEndPartRunsBothSidesInThenEachDeathBringsAnotherOfItsSideFromThePools()
         {
             BW_Combat_Scene_Finished.ResetCheckpointStatus();
-            Random.InitState(0);
             Open("BlackWarriorsEntrance");
             EngineLoop.Seconds(1f);
             Flow.SetCurrentBlock(2);
