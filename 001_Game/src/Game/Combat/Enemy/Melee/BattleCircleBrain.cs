@@ -51,13 +51,10 @@ namespace Game.Combat.Enemy.Melee {
                 .AddKey("KeepDistance")
                 .AddKey("WithoutSlot")
                 .Build();
-            // The subscription is removed only in the finalizer, so the actor keeps this brain
-            // reachable until it stops listening.
+            // The subscription lasts as long as the actor, which keeps this brain reachable; it is
+            // not removed from a finalizer, which runs on the collector's thread once the actor's
+            // objects are destroyed.
             actorSelector.StartListenMessages(OnMessage);
-        }
-
-        ~BattleCircleBrain() {
-            _actorSelector.StopListeningMessages(OnMessage);
         }
 
         public bool IsAttacking() => _stateMachineMb.currentStateName switch {
