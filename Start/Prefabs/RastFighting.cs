@@ -149,12 +149,13 @@ namespace Start.Prefabs
             }
 
             var fast = Combo(states, "FastCombo", Attack("Punch1", 2));
-            var second = Combo(Child(fast.gameObject, "States"), "Punch2", Attack("Punch2", 2));
+            var fastNext = Child(fast.gameObject, "States");
+            var second = Combo(fastNext, "Punch2", Attack("Punch2", 2));
             fast.Button1AttackState = second;
             var secondNext = Child(second.gameObject, "States");
             second.Button1AttackState = Combo(secondNext, "Punch3", Attack("Punch3", 4, strong: true));
             second.Button1PlusUpAttackState = Combo(secondNext, "Uppercut", Attack("Uppercut", 4, strong: true));
-            fast.Button2AttackState = Combo(Child(fast.gameObject, "States"), "ComboKick", Attack("ComboKick", 3, strong: true));
+            fast.Button2AttackState = Combo(fastNext, "ComboKick", Attack("ComboKick", 3, strong: true));
             Combo(states, "StrongCombo", Attack("Kick", 3, strong: true));
             Combo(states, "RunPunch", Attack("RunPunch", 3));
             Combo(states, "RunAttack", Attack("RunKick", 4, strong: true));

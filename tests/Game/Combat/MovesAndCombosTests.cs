@@ -60,6 +60,24 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
+        public void KAfterTheFirstPunchKicksAndTheNextComboLands()
+        {
+            NonPlayableCharacters.NpcFSM enemy = null;
+            Begin(() => enemy = Enemy(new Vector3(1.5f, 0f)));
+            Passive(enemy);
+            var life = enemy.GameCharacter.GetCurrentLife();
+            GameStart.Tap(KeyCode.J);
+            EngineLoop.Seconds(0.2f);
+            GameStart.Tap(KeyCode.K);
+            var fast = Player.MeleeFSM.GetState<global::ElreZo.StateMachine.StateMachineMB>("FastCombo");
+            Assert.Equal("ComboKick", fast.currentStateName);
+            EngineLoop.Seconds(1f);
+            Assert.Equal(life - 5, enemy.GameCharacter.GetCurrentLife());
+            Assert.Equal("Idle", Melee);
+            NoErrors();
+        }
+
+        [Fact]
         public void AJumpKickHitsFromTheAirAndTheJumpEndsLanding()
         {
             NonPlayableCharacters.NpcFSM enemy = null;
