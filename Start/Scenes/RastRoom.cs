@@ -91,18 +91,29 @@ namespace Start.Scenes
 
         /// <summary>
         /// The room's items: walking onto the tools at x 3 picks up the screwdriver and the empty
-        /// flashlight, once, and shows the exploration tutorial's texts; the screwdriver used on the locker at (-2.5, 1.5) opens it (the
-        /// screwdriver goes, a battery comes); once the flashlight is made, the game saves.
+        /// flashlight, once a game (the pickup sets the story step "tools" to 1, and a negated
+        /// sensor of that step, which holds until the step is set, holds it off on later visits),
+        /// and shows the exploration tutorial's texts; the screwdriver used on the locker at
+        /// (-2.5, 1.5) opens it (the screwdriver goes, a battery comes); once the flashlight is
+        /// made, the game saves.
         /// </summary>
         static void Items()
         {
-            var tools = Zones.Cause("PickUpTools", Zones.Area("ToolsArea", new Vector2(3f, 0f), Vector2.one));
+            var notTaken = Child(GameObject.Find("Triggers"), "ToolsNotTaken").AddComponent<SensorStoryStep>();
+            notTaken.sensorStoryMode = SensorStoryStep.StoryStepMode.moreThan;
+            notTaken.line_step = "tools_0";
+            notTaken.isNegated = true;
+            notTaken.detected = true;
+            var tools = Zones.Cause("PickUpTools", Zones.Area("ToolsArea", new Vector2(3f, 0f), Vector2.one), notTaken);
             tools.autoDisableAfterEffect = true;
             Add(tools, "Screwdriver");
             Add(tools, "EmptyFlashlight");
             var tutorial = Zones.Effect<EffectSetGameObjectActive>(tools);
             tutorial.gameobjects = new[] { TutorialTexts() };
             tutorial.setActive = true;
+            var taken = Zones.Effect<EffectSetStoryStep>(tools);
+            taken.storyLine = "tools";
+            taken.step = 1;
 
             var locker = CauseEffect("RastRoom_OpenLocker", typeof(EffectRemoveObjectFromInventory), typeof(EffectAddObjectToInventory));
             var screwdriver = locker.GetComponent<EffectRemoveObjectFromInventory>();

@@ -61,6 +61,24 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheToolsArePickedUpOnceAGameNotAgainOnALaterVisit()
+        {
+            Room();
+            Input.Press(KeyCode.RightArrow);
+            EngineLoop.Seconds(0.6f);
+            Input.Release(KeyCode.RightArrow);
+            EngineLoop.Seconds(0.5f);
+            Assert.Equal("Screwdriver EmptyFlashlight", Held);
+            InventoryManager.RemoveItemInventory("Screwdriver", 1);
+
+            UnityEngine.SceneManagement.SceneManager.LoadScene("RastRoom");
+            EngineLoop.Seconds(1f);
+            Player.Character.transform.position = new Vector3(3f, 0f, 0f);
+            EngineLoop.Seconds(0.5f);
+            Assert.Equal("EmptyFlashlight", Held);
+        }
+
+        [Fact]
         public void AnItemUsedOnTheElementItServesRunsItsCauseAndEffectAnyOtherIsRefused()
         {
             Room();
