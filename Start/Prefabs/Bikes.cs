@@ -1,5 +1,6 @@
 using Game.Scripts.Components.SpriteAnimations;
 using Game.Vehicles;
+using Services.Audio;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -91,14 +92,27 @@ namespace Start.Prefabs
                 var location = Child(locations, destinations[i]);
                 location.AddComponent<RectTransform>().anchoredPosition = new Vector2(0f, -60f * i);
                 var button = location.AddComponent<Button>();
-                // Exit has no scene: the map is left with the cancel key.
+                // Exit has no scene: its button leaves the map as the cancel key does.
                 if (destinations[i] != "Exit") button.onClick.AddListener(ui.ChangeScene);
+                else button.onClick.AddListener(() => Exit(ui));
             }
             var submit = Child(Child(parent, "Buttons"), "Submit");
             submit.AddComponent<Image>();
             Child(submit, "Label").AddComponent<TextMeshProUGUI>().text = "Travel";
             ui.locationInfo = Child(parent, "LocationInfo").AddComponent<TextMeshProUGUI>();
             return ui;
+        }
+
+        /// <summary>
+        /// What the cancel key does on the map (BikeMapElementsUI.CloseBikeMap), through the game's
+        /// public members: the map hides, the bike's sounds play and the player dismounts.
+        /// </summary>
+        static void Exit(BikeMapElementsUI ui)
+        {
+            ui.SetParentElementsActive(false);
+            AudioService.PlaySound("SFX_Bike_Rast_Off");
+            AudioService.PlaySound("UI_CloseActionDialog");
+            SelectorsManager.Player.GetComponentInChildren<BikeMapStateMachine>().GoToBikeExit();
         }
 
         /// <summary>

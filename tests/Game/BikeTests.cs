@@ -72,6 +72,18 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheMapsExitEntryLeavesTheMapAsTheCancelKeyDoes()
+        {
+            StartAt("ClayBarDesert", 190);
+            RideToTheMap();
+            Tap(KeyCode.DownArrow, KeyCode.Return);
+            EngineLoop.Seconds(1f);
+            Assert.False(SelectorsManager.BikeMapElementsUI.parentElementsUI.activeSelf);
+            Assert.Equal(PlayingStateMachine.States.EXPLORATION, Playing.currentStateName);
+            Assert.Equal(PlayerExploreStatesManager.States.ExploreFreeMove, SelectorsManager.Player.ExploreFSM.currentStateName);
+        }
+
+        [Fact]
         public void ADestinationLoadsItsSceneThroughTheSpawnerAndThePlayerArrivesAtTheBike()
         {
             StartAt("SRBaseDesert", 190);
