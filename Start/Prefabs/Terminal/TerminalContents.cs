@@ -90,7 +90,7 @@ namespace Start.Prefabs.Terminal
 
         /// <summary>
         /// One level of the 10x10 grid: the player's node at the top left, a blocker five nodes to
-        /// its right and the target four rows under the node before the blocker, so right and
+        /// its right and the target six rows under the node before the blocker, so right and
         /// then down win.
         /// </summary>
         static HackingDescriptor Hacking(bool locked, int seconds)
