@@ -33,12 +33,18 @@ namespace Tests.Game.Bosses
             EngineLoop.Frames(2);
         }
 
-        /// <summary>Puts the boss at an offset from the player, facing it, in the state; runs until the condition or the seconds.</summary>
-        static bool From(Vector3 offset, string state, System.Func<bool> until, float seconds)
+        /// <summary>Puts the boss at an offset from the player, facing it, in the state.</summary>
+        static void Put(Vector3 offset, string state)
         {
             Machine.Selector.RootTr.position = Player.Position + offset;
             Machine.Selector.FaceTo(Player.Transform);
             Machine.SetCurrentState(state);
+        }
+
+        /// <summary>Puts the boss as Put does; runs until the condition or the seconds.</summary>
+        static bool From(Vector3 offset, string state, System.Func<bool> until, float seconds)
+        {
+            Put(offset, state);
             return Until(until, seconds);
         }
 
@@ -94,7 +100,7 @@ namespace Tests.Game.Bosses
         public void AtFuryTheGetUpJumpsAndTheRocksEmergeUnderThePlayer()
         {
             Fight();
-            Assert.True(From(new Vector3(6f, 0f), "Approach", () => true, 0f));
+            Put(new Vector3(6f, 0f), "Approach");
             Assert.True(Punch(25).success);
             Assert.True(Until(() => Machine.currentStateName == StatesDefinition.INCREASE_FURY, 2f));
             Assert.True(Until(() => Machine.currentStateName == StatesDefinition.CHARGE, 6f));
@@ -127,10 +133,10 @@ namespace Tests.Game.Bosses
         public void TheFuryRisesBelowTwoThirdsOfItsLifeAndNoHitHurtsTheBossRaisingItOrSmashingTheRocks()
         {
             Fight();
-            Assert.True(From(new Vector3(6f, 0f), "Approach", () => true, 0f));
+            Put(new Vector3(6f, 0f), "Approach");
             Assert.True(Punch(20).success);
             Assert.False(Until(() => Machine.currentStateName == StatesDefinition.INCREASE_FURY, 1f));
-            Assert.True(From(new Vector3(6f, 0f), "Approach", () => true, 0f));
+            Put(new Vector3(6f, 0f), "Approach");
             Assert.True(Punch(1).success);
             Assert.True(Until(() => Machine.currentStateName == StatesDefinition.INCREASE_FURY, 1f));
             Assert.True(Hit(Fsm, 10).success);
@@ -146,7 +152,7 @@ namespace Tests.Game.Bosses
         public void AHitFromFullLifeToBelowAThirdRaisesTheFuryTwiceThenTheBossCharges()
         {
             Fight();
-            Assert.True(From(new Vector3(6f, 0f), "Approach", () => true, 0f));
+            Put(new Vector3(6f, 0f), "Approach");
             int raised = 0;
             Outriders.Events.EventQueue.instance.AddListener("Viking_Boss_Increased_Fury_Level", _ => raised++);
             Assert.True(Punch(45).success);

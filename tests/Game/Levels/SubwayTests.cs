@@ -15,9 +15,9 @@ namespace Tests.Game.Levels
         static string Flow => GameObject.Find("CombatCorridorFlow").GetComponent<global::ElreZo.StateMachine.StateMachineMB>().currentStateName;
         static Transform Player => SelectorsManager.Player.transform;
 
-        /// <summary>Kills each enemy alive, as the game's huge damage does; answers how many.</summary>
-        static int Kill() => Object.FindObjectsOfType<NpcFSM>().Where(enemy => !enemy.IsDead() && enemy.CombatFsm.Selector.IsEnemyOfThePlayer)
-            .Count(enemy => enemy.CombatFsm.Selector.HitReceiver.Hit(HitDescriptor.HugeDamage(AttackRegistry.GenerateAttackId("Test"), 1, Player)).success || true);
+        /// <summary>Hits each enemy alive with the game's huge damage; answers how many of the hits landed.</summary>
+        static int Kill() => Object.FindObjectsOfType<NpcFSM>().Where(enemy => !enemy.IsDead() && enemy.CombatFsm.Selector.IsEnemyOfThePlayer).ToArray()
+            .Count(enemy => enemy.CombatFsm.Selector.HitReceiver.Hit(HitDescriptor.HugeDamage(AttackRegistry.GenerateAttackId("Test"), 1, Player)).success);
 
         static void Step(float x)
         {
