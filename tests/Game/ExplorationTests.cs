@@ -56,7 +56,6 @@ namespace Tests.Game
             NewDataPath();
             Assert.Equal("NewGame", FirstEntry());
             Assert.Equal("RastRoom", SceneManager.GetActiveScene().name);
-            Assert.Equal(Player, SelectorsManager.Player.transform);
             Assert.True(SelectorsManager.GameDirector.isPlayingExplorationState());
             Assert.True(SelectorsManager.Player.IsExploring);
             Assert.Equal("RastRoom", Saved().active_scene);

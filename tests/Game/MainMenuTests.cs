@@ -101,8 +101,10 @@ namespace Tests.Game
             NewDataPath();
             OpenMenu();
             bool quit = false;
-            Application.quitting += () => quit = true;
+            System.Action quitting = () => quit = true;
+            Application.quitting += quitting;
             Tap(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+            Application.quitting -= quitting;
             Assert.True(quit);
         }
     }

@@ -9,8 +9,8 @@ using static Tests.Game.GameStart;
 namespace Tests.Game
 {
     /// <summary>
-    /// What stops or covers play in RastRoom: the pause menu (its sections, options, confirm), the
-    /// controller-disconnected overlay and the game over.
+    /// What stops or covers play in RastRoom: the pause menu (its sections and confirm; its options
+    /// are the main menu's, MainMenuTests), the controller-disconnected overlay and the game over.
     /// </summary>
     public class PauseTests
     {
@@ -24,7 +24,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void LosingFocusPausesTheObjectivesListTheQuestsOfTheStepsTheOptionsSaveAndPauseResumes()
+        public void LosingFocusPausesTheObjectivesListTheQuestsOfTheStepsAndPauseResumes()
         {
             InventoryTests.Room();
             EngineLoop.Focus(false);
@@ -38,9 +38,6 @@ namespace Tests.Game
             Assert.Equal(new[] { "A letter for Rast", "The mechanic's lamp" }, Shown("Sections/Objectives/Elements/QuestList/Elements"));
             Assert.Equal(new[] { "A letter for Rast", "Someone left a letter on the desk.", "Read the letter", "The letter lies on the desk by the wall." },
                 Shown("Sections/Objectives/Elements/QuestDetail/Elements"));
-            Tap(KeyCode.Escape, KeyCode.DownArrow, KeyCode.Return, KeyCode.Return, KeyCode.LeftArrow);
-            Assert.Equal("Audio", Title);
-            Assert.Equal(90f, global::Game.Initialization.GamePropertiesInitializer.GetAudioParameterValue(global::Game.Initialization.GameParameter.AUDIO_MASTER_VOLUME));
 
             Tap(KeyCode.P);
             EngineLoop.Seconds(0.5f);

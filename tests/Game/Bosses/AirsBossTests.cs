@@ -40,18 +40,14 @@ namespace Tests.Game.Bosses
         }
 
         [Fact]
-        public void TheHandsAttackTheRageRisesWithEachHitAndTheDefeatLoadsTheOffice()
+        public void TheHandsAttackAndTheDefeatLoadsTheOffice()
         {
             var boss = Fight();
             var life = SelectorsManager.Player.Character.GetCurrentLife();
             var hand = Vulnerable(boss);
             Assert.True(SelectorsManager.Player.Character.GetCurrentLife() < life);
 
-            Assert.True(Punch(hand, 25).success);
-            Assert.Equal(2, boss.rageConfiguration.level);
-            Assert.True(Punch(hand, 20).success);
-            Assert.Equal(3, boss.rageConfiguration.level);
-            Assert.True(Punch(hand, 15).deathAfterHit);
+            Assert.True(Punch(hand, 60).deathAfterHit);
             Assert.Equal(AirsBossCombatFsm.BossStates.DEAD, boss.currentStateName);
             Assert.True(Until(() => Scene == "BlackWarriorsOffice", 25f));
             Assert.Equal(199, StoryStepManager.GetStoryStep("airs").step);

@@ -17,7 +17,6 @@ namespace Tests.Game.Combat
         static readonly Dictionary<string, Func<GameObject>> Warriors = new Dictionary<string, Func<GameObject>>
         {
             ["Bully"] = () => Bully.Build(Vector3.zero),
-            ["Masked"] = () => Bully.Build(Vector3.zero, BW_BullyFSM.Type.Black),
             ["Shooter"] = () => BlackWarriors.Shooter(Vector3.zero),
             ["Tank"] = () => BlackWarriors.Tank(Vector3.zero),
             ["Gemelier"] = () => BlackWarriors.Gemelier(Vector3.zero),
@@ -25,12 +24,29 @@ namespace Tests.Game.Combat
         };
 
         [Theory]
-        [InlineData("Bully")] [InlineData("Masked")] [InlineData("Shooter")]
-        [InlineData("Tank")] [InlineData("Gemelier")] [InlineData("Biker")]
+        [InlineData("Bully")] [InlineData("Shooter")] [InlineData("Tank")]
+        [InlineData("Gemelier")] [InlineData("Biker")]
         public void SeeksApproachesAndHurtsThePlayer(string warrior)
         {
             Place(Warriors[warrior], 6f);
             Assert.True(HurtsThePlayer(45f));
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheMaskedBullyPreparesAChargeThatRunsAtThePlayerOnItsRow()
+        {
+            var masked = Place(() => Bully.Build(Vector3.zero, BW_BullyFSM.Type.Black), 6f);
+            var states = new List<string>();
+            foreach (var state in new[] { "PrepareCharge", "ChargePunch" })
+                masked.CombatFsm.AddCallbackForStateStarted(state, () => states.Add(state));
+            for (int i = 0; i < 200 && states.Count == 0; i++) EngineLoop.Seconds(0.1f);
+            Assert.Equal(new[] { "PrepareCharge" }, states);
+            // The player steps onto its row, out of its punch's reach: the prepared charge runs at him.
+            Player.transform.position = masked.CombatFsm.Selector.Position + Vector3.left * 6f;
+            for (int i = 0; i < 20 && states.Count == 1; i++) EngineLoop.Seconds(0.1f);
+            Assert.Equal(new[] { "PrepareCharge", "ChargePunch" }, states);
+            Assert.True(HurtsThePlayer(1f));
             NoErrors();
         }
 

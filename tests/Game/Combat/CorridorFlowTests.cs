@@ -10,7 +10,7 @@ using static Tests.Game.Combat.Fight;
 
 namespace Tests.Game.Combat
 {
-    /// <summary>The dump site's corridor: its blocks and waves and the checkpoint (its end, after the Gemeliers: GemeliersBossTests).</summary>
+    /// <summary>The dump site's corridor: its blocks and waves (its checkpoint: DumpSiteLevelTests; its end, after the Gemeliers: GemeliersBossTests).</summary>
     public class CorridorFlowTests
     {
         static string Flow => GameObject.Find("CombatCorridorFlow").GetComponent<global::ElreZo.StateMachine.StateMachineMB>().currentStateName;
@@ -62,21 +62,6 @@ namespace Tests.Game.Combat
             Assert.Empty(events);
             Assert.Equal("Boss", GameObject.Find("CombatCorridorFlow").GetComponent<global::Game.Combat.Common.Scripts.CombatCorridorFlow.CombatCorridorFlow>().CurrentBlock.name);
             NoErrors();
-        }
-
-        [Fact]
-        public void DeadAfterTheCheckpointTheGameOverReloadsTheFightBlockWithThePlayerAtItsPosition()
-        {
-            OpenDumpSite();
-            Player.CombatFSM._selector.HitReceiver.Hit(HitDescriptor.HugeDamage(AttackRegistry.GenerateAttackId("Test"), 1, Player.transform));
-            EngineLoop.Seconds(3f);
-            Assert.Equal("GameOver", SelectorsManager.GameDirector.currentStateName);
-            GameStart.Tap(KeyCode.Escape);
-            EngineLoop.Seconds(3f);
-            Assert.Equal(new Vector3(-3f, 0f), Player.transform.position);
-            Assert.Equal(100, Player.Character.GetCurrentLife());
-            Assert.False(GameObject.Find("Tommy"));
-            Assert.Equal("ReadyToNext", Flow);
         }
     }
 }

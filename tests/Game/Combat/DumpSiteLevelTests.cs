@@ -34,9 +34,11 @@ namespace Tests.Game.Combat
             Assert.True(GameObject.Find("Jack"));
             Player.CombatFSM._selector.HitReceiver.Hit(HitDescriptor.HugeDamage(AttackRegistry.GenerateAttackId("Test"), 1, Player.transform));
             EngineLoop.Seconds(3f);
+            Assert.Equal("GameOver", SelectorsManager.GameDirector.currentStateName);
             GameStart.Tap(KeyCode.Escape);
             EngineLoop.Seconds(3f);
             Assert.Equal(new Vector3(3f, 0f), Player.transform.position);
+            Assert.Equal(100, Player.Character.GetCurrentLife());
             Assert.Equal("Boss", Object.FindObjectOfType<global::Game.Combat.Common.Scripts.CombatCorridorFlow.CombatCorridorFlow>().CurrentBlock.name);
             Assert.False(GameObject.Find("Jack"));
             Assert.False(GameObject.Find("Tommy"));

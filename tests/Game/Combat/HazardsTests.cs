@@ -5,7 +5,7 @@ using static Tests.Game.Combat.Fight;
 
 namespace Tests.Game.Combat
 {
-    /// <summary>The hazards: the environment trap and its saw, electro ground, mud, conveyor belt and poison.</summary>
+    /// <summary>The hazards: the environment trap and its saw, electro ground, mud and conveyor belt (the poison: RulesTests).</summary>
     public class HazardsTests
     {
         [Fact]
@@ -24,7 +24,7 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
-        public void ElectroGroundMudBeltAndPoisonAffectTheFeetOnThem()
+        public void ElectroGroundMudAndBeltAffectTheFeetOnThem()
         {
             Begin(() => CombatElements.ElectroGround(new Vector3(0f, 0f), new Vector2(2f, 1f)));
             EngineLoop.Seconds(0.2f);
@@ -38,12 +38,6 @@ namespace Tests.Game.Combat
             Begin(() => CombatElements.ConveyorBelt(new Vector3(0f, 0f), new Vector2(4f, 1f)));
             EngineLoop.Seconds(0.5f);
             Assert.True(Player.transform.position.x > 0.5f);
-
-            Begin(() => CombatElements.Puddle(new Vector3(0f, 0f)));
-            EngineLoop.Seconds(1.1f);
-            Assert.Equal(98, Player.Character.GetCurrentLife());
-            Hold(KeyCode.D, 0.4f);
-            Assert.Equal(1f, Player.transform.position.x, 1);
             NoErrors();
         }
     }

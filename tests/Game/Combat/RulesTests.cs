@@ -54,14 +54,15 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
-        public void PoisonTakesOnlyOnThePuddlesRowAndEndsLeavingIt()
+        public void PoisonHurtsAndSlowsOnlyOnThePuddlesRowAndEndsLeavingIt()
         {
             Begin(() => Start.Prefabs.CombatElements.Puddle(new Vector3(0f, 1.5f)));
             EngineLoop.Seconds(1.1f);
             Assert.Equal(100, Player.Character.GetCurrentLife());
 
             Begin(() => Start.Prefabs.CombatElements.Puddle(new Vector3(0f, 0f)));
-            EngineLoop.Seconds(0.6f);
+            EngineLoop.Seconds(1.1f);
+            Assert.Equal(98, Player.Character.GetCurrentLife());
             Assert.Equal(0.5f, Machine._selector.Modifiers.Movement);
             Hold(KeyCode.D, 1.2f);
             var life = Player.Character.GetCurrentLife();
