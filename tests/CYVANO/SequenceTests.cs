@@ -5,6 +5,7 @@ using CYVANO.FancyCameraTransitions.Transitions;
 using CYVANO.FancyCameraTransitions.Transitions.LoadSceneAsyncComponents;
 using CYVANO.FancyCameraTransitions.Visual;
 using Start.Cyvano;
+using Start.Scenes;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -18,7 +19,7 @@ namespace Tests.CYVANO
         public void SequenceRunsItsStepsInOrder()
         {
             var camera = TransitionTests.Scene(out _);
-            EngineLoop.AddScene("CyvanoNext", () => { });
+            DestinationScene.Register();
             var events = new List<string>();
             UnityAction<Scene, LoadSceneMode> loaded = (scene, mode) => events.Add("loaded " + scene.name);
             SceneManager.sceneLoaded += loaded;
@@ -29,14 +30,14 @@ namespace Tests.CYVANO
                     .Append(FCT.Fade(onComplete: () => events.Add("fade")), 0.5f)
                     .AppendInterval(0.5f)
                     .AppendCallback(() => { events.Add("callback"); calledAt = Time.time; })
-                    .LoadScene("CyvanoNext")
+                    .LoadScene("DestinationScene")
                     .OnComplete(() => events.Add("done"))
                     .Play();
 
                 EngineLoop.Seconds(0.75f);
                 Assert.Equal(new[] { "fade" }, events);
                 EngineLoop.Seconds(0.5f);
-                Assert.Equal(new[] { "fade", "callback", "loaded CyvanoNext", "done" }, events);
+                Assert.Equal(new[] { "fade", "callback", "loaded DestinationScene", "done" }, events);
                 Assert.InRange(calledAt, 1f, 1.1f);
                 Assert.True(camera != null);
             }
@@ -47,11 +48,11 @@ namespace Tests.CYVANO
         public void LoadSceneAsyncWaitsForTheSceneActivator()
         {
             var camera = TransitionTests.Scene(out _);
-            EngineLoop.AddScene("CyvanoAsync", () => { });
+            DestinationScene.Register();
             var progress = new List<float>();
             SceneActivator? activator = null;
             var sequence = FCT.Sequence(camera)
-                .LoadSceneAsync("CyvanoAsync", allowSceneActivation: false, OnProgress: progress.Add, OnFinish: a => activator = a);
+                .LoadSceneAsync("DestinationScene", allowSceneActivation: false, OnProgress: progress.Add, OnFinish: a => activator = a);
             sequence.Play();
 
             EngineLoop.Seconds(1f);
@@ -62,7 +63,7 @@ namespace Tests.CYVANO
 
             activator.Value.ActivateScene();
             EngineLoop.Frame();
-            Assert.Equal("CyvanoAsync", SceneManager.GetActiveScene().name);
+            Assert.Equal("DestinationScene", SceneManager.GetActiveScene().name);
             Assert.True(camera != null);
         }
 
@@ -70,51 +71,34 @@ namespace Tests.CYVANO
         public void AutoActivatedLoadCompletesOnceLoaded()
         {
             var camera = TransitionTests.Scene(out _);
-            EngineLoop.AddScene("CyvanoAuto", () => { });
+            DestinationScene.Register();
             var progress = new List<float>();
             string activeWhenFinished = null;
             FCT.Sequence(camera)
-                .LoadSceneAsync("CyvanoAuto", OnProgress: progress.Add, OnFinish: a => activeWhenFinished = SceneManager.GetActiveScene().name)
+                .LoadSceneAsync("DestinationScene", OnProgress: progress.Add, OnFinish: a => activeWhenFinished = SceneManager.GetActiveScene().name)
                 .Play();
 
             EngineLoop.Seconds(1f);
-            Assert.Equal("CyvanoAuto", activeWhenFinished);
+            Assert.Equal("DestinationScene", activeWhenFinished);
             Assert.Equal(0f, progress.First());
         }
 
         [Fact]
-        public void SequenceBuilderBuildsAndPlaysItsSteps()
+        public void SequenceBuilderBuildsItsStepsAndPlaysThemAsTheSceneStarts()
         {
-            SequenceBuilder builder = null;
-            int called = 0;
-            EngineLoop.AddScene("CyvanoBuilt", () => { });
-            CyvanoDemo.RegisterManager();
-            Engine.Start(() =>
-            {
-                var camera = CyvanoDemo.MainCamera();
-                builder = new GameObject("Builder").AddComponent<SequenceBuilder>();
-                builder.sequenceCamera = camera;
-                var callback = new UnityEvent();
-                callback.AddListener(() => called++);
-                var types = TransitionTypes.GetList();
-                builder.steps = new List<Step>
-                {
-                    new Step { typeSelected = types.IndexOf(typeof(DistortionLinearVertical)), duration = 0.5f, playBackwards = true },
-                    new Step { typeSelected = types.IndexOf(typeof(Callback)), callback = callback },
-                    new Step { typeSelected = types.IndexOf(typeof(LoadSceneSync)), sceneName = "CyvanoBuilt" },
-                };
-            });
-
-            var sequence = builder.Sequence;
-            Assert.Equal(new[] { typeof(DistortionLinearVertical), typeof(Callback), typeof(LoadSceneSync) },
+            var log = Tests.Game.GameStart.Run("Example3");
+            var sequence = Object.FindObjectOfType<SequenceBuilder>().Sequence;
+            Assert.Equal(new[] { typeof(DistortionLinearHorizontal), typeof(Callback), typeof(DistortionLinearHorizontal), typeof(Callback) },
                 Enumerable.Range(0, sequence.Count).Select(i => sequence.At(i).GetType()));
-            Assert.True(sequence.At(0).IsBackWard);
-            Assert.Equal(0.5f, sequence.At(0).Duration);
+            Assert.False(sequence.At(0).IsBackWard);
+            Assert.True(sequence.At(2).IsBackWard);
+            Assert.Equal(1f, sequence.At(0).Duration);
 
-            EngineLoop.Seconds(1f);
-            Assert.Equal(1, called);
+            EngineLoop.Seconds(1.1f);
+            Assert.Equal(new[] { "CALLBACK EXECUTED!" }, log.FindAll(line => line.EndsWith("!")));
+            EngineLoop.Seconds(1.1f);
+            Assert.Equal(new[] { "CALLBACK EXECUTED!", "SEQUENCE FINISHED!" }, log.FindAll(line => line.EndsWith("!")));
             Assert.True(sequence.Finished);
-            Assert.Equal("CyvanoBuilt", SceneManager.GetActiveScene().name);
         }
 
         [Fact]

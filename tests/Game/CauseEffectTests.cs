@@ -11,8 +11,9 @@ using static CauseAndEffect;
 namespace Tests.Game
 {
     /// <summary>
-    /// Cause and effects added under RastRoom's Triggers while it runs: the AND, OR and inverse
-    /// rules, then each sensor and effect through a real CauseAndEffect, checked by what it does.
+    /// Cause and effects added under the Triggers of a running scene (RastRoom; the desert by
+    /// Rast's bike; a fight): the AND, OR and inverse rules, then each sensor and effect through a
+    /// real CauseAndEffect, checked by what it does.
     /// </summary>
     public class CauseEffectTests : IDisposable
     {
@@ -236,24 +237,13 @@ namespace Tests.Game
             EngineLoop.Frames(2);
         }
 
-        /// <summary>A plain state standing for the part that another area builds (combat, the bike map) where the machine has none.</summary>
-        static void Placeholder(global::ElreZo.StateMachine.StateMachineMB machine, string name)
-        {
-            if (machine.HasState(name)) return;
-            var go = new GameObject(name);
-            go.transform.SetParent(machine.transform.Find("States"), false);
-            var state = go.AddComponent<global::ElreZo.StateMachine.State>();
-            state.Initialize(machine, machine.transform);
-            machine.stateMachine.AddState(state);
-        }
-
         [Fact]
         public void PlayerEffectsWalkMoveHideAndSwitchThePlayersStates()
         {
-            InventoryTests.Room();
+            // The desert by Rast's bike, whose map the bike map state opens.
+            Combat.Fight.Open("ClayBarDesert", checkpoint: "2_clay_bar_story");
+            EngineLoop.Frames(3);
             var player = SelectorsManager.Player;
-            Placeholder(player, "Combat");
-            Placeholder(player.ExploreFSM, "BikeMapStateMachine");
             var spot = new GameObject("Spot").transform;
             spot.position = new Vector3(2f, 0f, 0f);
             var walk = Waiting("Walk");
@@ -327,13 +317,11 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void CharacterEffectsDriveAnNpcsExploreStatesAndCombatOnesAndItsDeathIsSensed()
+        public void CharacterEffectsDriveAnNpcsExploreStates()
         {
             InventoryTests.Room();
             var mechanic = SelectorsManager.GetGameCharacterByName("Mechanic");
-            var npc = mechanic.GetComponentInChildren<NonPlayableCharacters.NpcFSM>();
             var explore = mechanic.GetComponentInChildren<NpcExploreSateMachine>();
-            Placeholder(npc, "Combat");
             var spot = new GameObject("Spot").transform;
             spot.position = new Vector3(3.5f, -2.25f, 0f);
             mechanic.GetComponentInChildren<NpcExplorePatrol>().waypoints = new[] { new NPCWaypoint { target = spot } };
@@ -347,11 +335,6 @@ namespace Tests.Game
             Add<EffectCharacterLookTo>(arrived, e => { e.characterName = "Mechanic"; e.targetToLook = SelectorsManager.Player.transform; });
             var patrol = Waiting("Patrol");
             Add<EffectCharacterPatrol>(patrol, e => e.characterName = "Mechanic");
-            var fight = Waiting("Fight");
-            Add<EffectGameCharacterToCombat>(fight, e => e.characterName = "Mechanic");
-            var revive = Cause("Revive");
-            Add<SensorCharacterDead>(revive, s => s.charName = "Mechanic");
-            Add<EffectNpcCombatResurrect>(revive, e => e.characterName = "Mechanic");
             SelectorsManager.UpdateInfo();
 
             Fire(pose);
@@ -367,17 +350,24 @@ namespace Tests.Game
             Assert.Equal(-1f, mechanic.transform.localScale.x);
             Fire(patrol);
             Assert.Equal("NpcExplorePatrol", explore.currentStateName);
-            Fire(fight);
-            Assert.Equal("Combat", npc.currentStateName);
+        }
 
-            // Combat's NpcCombatFSM raises the death; the NPC's side of the resurrection (active, full
-            // life) is checked, its combat machine's side belongs to combat.
-            mechanic.Damage(mechanic.maxLife);
-            var death = new global::Game.Events.NpcDeath();
-            typeof(global::Game.Events.NpcDeath).GetMethod("SetProperties", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(death, new object[] { npc });
-            Outriders.Events.EventQueue.instance.NotifyEvent("NPC_DEAD", death);
+        [Fact]
+        public void AnEnemysDeathIsSensedAndItsResurrectionBringsItBackToTheFight()
+        {
+            NonPlayableCharacters.NpcFSM enemy = null;
+            Combat.Fight.Begin(() => enemy = Combat.Fight.Enemy(new Vector3(3f, 0f)));
+            var name = enemy.GameCharacter.characterName;
+            var revive = Cause("Revive");
+            Add<SensorCharacterDead>(revive, s => s.charName = name);
+            Add<EffectNpcCombatResurrect>(revive, e => e.characterName = name);
             EngineLoop.Frames(2);
-            Assert.Equal(mechanic.maxLife, mechanic.GetCurrentLife());
+            enemy.CombatFsm.Selector.HitReceiver.Hit(global::Game.Combat.HitDescriptor.HugeDamage("Test", 1, SelectorsManager.Player.transform));
+            EngineLoop.Frames(2);
+            Assert.False(enemy.IsDead());
+            Assert.Equal(enemy.GameCharacter.maxLife, enemy.GameCharacter.GetCurrentLife());
+            Assert.Equal("Combat", enemy.currentStateName);
+            Combat.Fight.NoErrors();
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Tests.Game
             try
             {
                 GameStart.NewDataPath();
-                GameStart.Run("Logo", () => EngineLoop.AddScene("MainMenu", () => new GameObject("Menu")));
+                GameStart.Run("Logo");
                 EngineLoop.Seconds(0.9f);
                 Assert.DoesNotContain("SFX_LogoSOLBENIA", sounds.played);
                 EngineLoop.Seconds(0.2f);
