@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The engine is one static world: tests run one at a time.
+// The engine is one static world: tests run one at a time, each with a data folder of its own.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: Tests.OwnDataFolder]
 
 namespace Tests
 {

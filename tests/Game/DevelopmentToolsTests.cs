@@ -9,37 +9,46 @@ using static Tests.Game.GameStart;
 namespace Tests.Game
 {
     /// <summary>The development tools, in a development build: gameplay recording and replay, the glyph shown on a press, the NPC hitter, the localization generator.</summary>
-    public class DevelopmentToolsTests
+    public class DevelopmentToolsTests : IDisposable
     {
-        static readonly string Recordings = Path.Combine(Application.dataPath, "Game", "GamePlayRecord", "RecorderGamePlays");
+        /// <summary>The test's own data folder, where the recorder writes its recordings and its player reads them.</summary>
+        readonly string _data = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
+
+        string Recordings => Path.Combine(_data, "Game", "GamePlayRecord", "RecorderGamePlays");
+
+        public DevelopmentToolsTests()
+        {
+            Directory.CreateDirectory(Recordings);
+            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", _data);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
+            Directory.Delete(_data, true);
+        }
 
         /// <summary>
         /// Runs the test's body in a development build (and with UNITY_REPLAY set to replay, if
         /// given), then quits, as the recorder's session ends. Answers the name of the recording
-        /// that the run's recorder saved as it quit (named, as the recorder names it, after the
-        /// scene and the second it saved in), or null; the recording is kept only if asked.
+        /// that the run's recorder saved as it quit, or null.
         /// </summary>
-        static string Development(Action body, string replay = null, bool keep = false)
+        string Development(Action body, string replay = null)
         {
-            string recording = null;
             Environment.SetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD", "1");
             Environment.SetEnvironmentVariable("UNITY_REPLAY", replay);
             try
             {
+                var before = Directory.GetFiles(Recordings);
                 body();
-                var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-                var from = DateTime.UtcNow;
                 Application.Quit();
-                recording = new[] { from, DateTime.UtcNow }.Select(time => scene + "___" + time.ToString("yyyy-MM-dd HH-mm-ss"))
-                    .FirstOrDefault(name => File.Exists(Path.Combine(Recordings, name + ".json")));
+                return Directory.GetFiles(Recordings).Except(before).Select(Path.GetFileNameWithoutExtension).SingleOrDefault();
             }
             finally
             {
                 Environment.SetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD", null);
                 Environment.SetEnvironmentVariable("UNITY_REPLAY", null);
-                if (!keep && recording != null) File.Delete(Path.Combine(Recordings, recording + ".json"));
             }
-            return recording;
         }
 
         [Fact]
@@ -57,22 +66,18 @@ namespace Tests.Game
                 Input.Release(KeyCode.D);
                 EngineLoop.Seconds(0.5f);
                 walkedTo = SelectorsManager.Player.transform.position;
-            }, keep: true);
-            Assert.NotNull(recording);
-            try
+            });
+            Assert.StartsWith("RastRoom___", recording);
+            var session = global::Game.GamePlayRecord.RecordedGameplaySession.FromName(recording);
+            Assert.Equal("RastRoom", session.currentScene);
+            Assert.Contains(session.GetFrameInputs(session.lastFrame).inputs, i => i.buttonIdentifier == "D" && i.inputType == global::Game.GamePlayRecord.RecordedFrame.InputType.PRESSED_UP);
+            Development(() =>
             {
-                var session = global::Game.GamePlayRecord.RecordedGameplaySession.FromName(recording);
-                Assert.Equal("RastRoom", session.currentScene);
-                Assert.Contains(session.GetFrameInputs(session.lastFrame).inputs, i => i.buttonIdentifier == "D" && i.inputType == global::Game.GamePlayRecord.RecordedFrame.InputType.PRESSED_UP);
-                Development(() =>
-                {
-                    InventoryTests.Room();
-                    EngineLoop.Seconds(1.2f);
-                    Assert.Equal(walkedTo, SelectorsManager.Player.transform.position);
-                    Assert.Equal(1, StoryStepManager.GetStoryStep("main").step);
-                }, recording);
-            }
-            finally { File.Delete(Path.Combine(Recordings, recording + ".json")); }
+                InventoryTests.Room();
+                EngineLoop.Seconds(1.2f);
+                Assert.Equal(walkedTo, SelectorsManager.Player.transform.position);
+                Assert.Equal(1, StoryStepManager.GetStoryStep("main").step);
+            }, recording);
         }
 
         [Fact]

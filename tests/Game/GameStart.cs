@@ -24,8 +24,8 @@ namespace Tests.Game
         /// <summary>
         /// Registers Start's scenes (then what the test registers), and starts the engine on the
         /// scene with the game's hooks. The input service's cached link to the last run's device, the
-        /// event queue, the story nodes' listeners and the scene-loaded listeners of the last run are
-        /// dropped, the random numbers start from the same seed, and the profile is the first, as a
+        /// event queue, the story nodes' listeners and the scene-loaded, scene-unloaded and quit
+        /// listeners of the last run are dropped, the random numbers start from the same seed, and the profile is the first, as a
         /// new process starts.
         /// </summary>
         public static List<string> Run(string scene, Action register = null)
@@ -63,6 +63,15 @@ namespace Tests.Game
                     if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
             // The last run's objects were dropped, not destroyed, so they never left the engine's scene-loaded event.
             typeof(UnityEngine.SceneManagement.SceneManager).GetField("sceneLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // Nor its quit and scene-unloaded events, whose listeners a new process has none of but the
+            // engine's own (the preferences' save on quit); what the new run needs it adds as it starts.
+            foreach (var (type, name) in new[] { (typeof(Application), "wantsToQuit"), (typeof(Application), "quitting"), (typeof(UnityEngine.SceneManagement.SceneManager), "sceneUnloaded") })
+            {
+                var field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
+                var listeners = (Delegate)field.GetValue(null);
+                if (listeners != null)
+                    field.SetValue(null, Delegate.Combine(Array.FindAll(listeners.GetInvocationList(), d => d.Method.DeclaringType.Assembly == typeof(Application).Assembly)));
+            }
         }
 
         /// <summary>Taps each key as Start does: held for 3 frames, then 1 frame up.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Application: the data folders, the platform and Quit. The
 // persistent data folder is UNITY_PERSISTENT_DATA_PATH where set, else a folder in the home; the
-// streaming assets are UNITY_STREAMING_ASSETS_PATH where set, else the folder beside the program.
+// streaming assets are UNITY_STREAMING_ASSETS_PATH where set, else the folder beside the program;
+// the data folder is UNITY_DATA_PATH where set, else the program's folder.
 using System;
 using System.IO;
 
@@ -27,13 +28,21 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
+        public static string dataPath
+        {
+            get
+            {
+                var path = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+                return (string.IsNullOrEmpty(path) ? AppContext.BaseDirectory : path).TrimEnd('/', '\\');
+            }
+        }
+
         public static string streamingAssetsPath
         {
             get
             {
                 var path = Environment.GetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH");
-                return string.IsNullOrEmpty(path) ? Path.Combine(dataPath, "StreamingAssets") : path;
+                return string.IsNullOrEmpty(path) ? Path.Combine(AppContext.BaseDirectory, "StreamingAssets") : path;
             }
         }
 
