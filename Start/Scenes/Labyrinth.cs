@@ -53,8 +53,11 @@ namespace Start.Scenes
             limits.AddComponent<StaticLimits>();
 
             var labyrinth = new GameObject("LabyrinthSystem");
-            var roomSystem = labyrinth.AddComponent<RoomSystem>();
+            // The labyrinth's Start first: entering the first room puts the player in combat, so
+            // the room system's Start, giving him the run's life, finds the combat machine on
+            // for its blink (RastCombat.OnLifeRecovered).
             var system = labyrinth.AddComponent<LabyrinthSystem>();
+            var roomSystem = labyrinth.AddComponent<RoomSystem>();
             var rooms = Child(labyrinth, "Rooms");
             var room5 = Room(rooms, "Room5", -100f);
             var central = Room(rooms, "CentralRoom", 0f);
