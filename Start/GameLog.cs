@@ -29,6 +29,8 @@ namespace Start
         static string _lastEvent;
         static object _lastEventData;
         static int _lastEventFrame;
+        /// <summary>The frame each event with no data was last raised in.</summary>
+        static readonly Dictionary<string, int> _raisedBare = new Dictionary<string, int>();
         static readonly GameParameter[] volumes = { GameParameter.AUDIO_MASTER_VOLUME, GameParameter.AUDIO_MUSIC_VOLUME, GameParameter.AUDIO_SFX_VOLUME };
         /// <summary>The game's events that are printed when raised, with their data.</summary>
         public static readonly List<string> Events = new List<string>
@@ -101,6 +103,12 @@ namespace Start
             if (e.key == "Special_Attack_Charge_Changed" && line == _charge) return;
             if (e.key == "Special_Attack_Charge_Changed") _charge = line;
             bool repeated = line == _lastEvent && Equals(e.data, _lastEventData) && Time.frameCount - _lastEventFrame <= 1;
+            // One with no data stays a repeat when others are raised between two of its frames.
+            if (e.data == null)
+            {
+                repeated |= _raisedBare.TryGetValue(e.key, out var frame) && Time.frameCount - frame <= 1;
+                _raisedBare[e.key] = Time.frameCount;
+            }
             _lastEvent = line;
             _lastEventData = e.data;
             _lastEventFrame = Time.frameCount;
@@ -232,11 +240,15 @@ namespace Start
                 var at = boss.Selector.Position;
                 System.Console.WriteLine("[Start] boss " + boss.Selector.RootTr.name + " " + state + " at (" + at.x.ToString("0.0") + ", " + at.y.ToString("0.0") + ") height " + boss.Selector.spriteTr.localPosition.y.ToString("0.0"));
             }
-            foreach (var box in FindObjectsOfType<Game.Combat.DialogBox.Scripts.InGameDialogBox>())
+            var boxes = FindObjectsOfType<Game.Combat.DialogBox.Scripts.InGameDialogBox>();
+            foreach (var box in boxes)
             {
                 if (box.text.text == "" || _bosses.TryGetValue(box, out var shown) && shown == box.text.text) continue;
+                // A box on top of another showing the same line (the line asked for again over
+                // the same anchor) adds nothing on screen.
+                bool stacked = boxes.Any(other => other != box && _bosses.TryGetValue(other, out var line) && line == box.text.text && other.transform.position == box.transform.position);
                 _bosses[box] = box.text.text;
-                System.Console.WriteLine("[Start] dialog: " + box.text.text);
+                if (!stacked) System.Console.WriteLine("[Start] dialog: " + box.text.text);
             }
             foreach (var timeline in FindObjectsOfType<UnityEngine.Playables.PlayableDirector>())
             {

@@ -41,7 +41,10 @@ namespace Start.Prefabs
             var box = new GameObject("InGameDialogBox");
             box.AddComponent<InGameDialogBox>().text = Child(box, "Text").AddComponent<TMPro.TextMeshPro>();
             EngineLoop.AddResource("Combat/InGameDialogBox", box);
-            Pool(dialogs, "Boxes", box, 3);
+            // It grows when all its boxes are out: a line asked for again while shown (the stairs'
+            // bullies' lines, asked for at each frame the camera stands at the stairs) takes a box
+            // of its own and leaves the next line one.
+            Pool(dialogs, "Boxes", box, 3).AutoResize = true;
             dialogs.AddComponent<InGameDialogBoxPool>();
 
             var enemyPools = new GameObject("EnemyPools");
