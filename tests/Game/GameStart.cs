@@ -25,8 +25,8 @@ namespace Tests.Game
         /// Registers Start's scenes (then what the test registers), and starts the engine on the
         /// scene with the game's hooks. The input service's cached link to the last run's device, the
         /// event queue, the story nodes' listeners and the scene-loaded, scene-unloaded and quit
-        /// listeners of the last run are dropped, the random numbers start from the same seed, and the profile is the first, as a
-        /// new process starts.
+        /// listeners of the last run are dropped, the random numbers start from the same seed, and
+        /// the profile is the first, as a new process starts.
         /// </summary>
         public static List<string> Run(string scene, Action register = null)
         {
