@@ -54,7 +54,7 @@ namespace Start.Prefabs
             GameObject.Find("Pathfinding").GetComponent<NavigationGraph>().SetDimensions(new Vector2(40f, 12f));
             GameObject.Find("CameraGroup").GetComponentInChildren<Camera>().orthographicSize = 11.25f;
             // Scenery at the arena's sides: what flies along the ground (the grabber's arm) stops
-            // there, the bikes ride past it off screen.
+            // there.
             Bosses.BossArena.Scenery(20.5f);
             BlackWarriors.PoisonPuddles();
             IronPinUps.Knives();

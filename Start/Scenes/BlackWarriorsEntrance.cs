@@ -50,6 +50,9 @@ namespace Start.Scenes
                     Enemy.Prefab(BlackWarriors.Shooter(Vector3.zero)), Enemy.Prefab(BlackWarriors.Shooter(Vector3.zero, ShooterEnemy.Mode.Normal, true)),
                     Enemy.Prefab(BlackWarriors.Tank(Vector3.zero)), Enemy.Prefab(BlackWarriors.Tank(Vector3.zero, true)),
                     Enemy.Prefab(BlackWarriors.Gemelier(Vector3.zero)), Enemy.Prefab(BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner)));
+                // The biker starts 5 beyond the screen's edge, which stands at x 20 at the most here,
+                // and rides in to 1 beyond it: the right scenery stands past its start.
+                GameObject.Find("RightScenery").transform.position = new Vector3(26f, 0f);
                 Enemy.Place(BlackWarriors.Shooter(Vector3.zero, ShooterEnemy.Mode.Turret), new Vector3(9f, 2f));
                 Enemy.Place(BlackWarriors.Biker(Vector3.zero), new Vector3(12f, -3f));
                 var sony = Enemy.Place(Ally50N1.Build(Vector3.zero), new Vector3(-8f, 2f));

@@ -97,6 +97,20 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
+        public void InTheEntranceEachOfTheBikersApproachesEndsInACharge()
+        {
+            BW_Combat_Scene_Finished.ResetCheckpointStatus();
+            Open("BlackWarriorsEntrance");
+            EngineLoop.Frame();
+            int charges = 0;
+            GameObject.Find("BW_Biker").GetComponentInChildren<NonPlayableCharacters.NpcFSM>().CombatFsm.AddCallbackForStateStarted("PrepareCharge", () => charges++);
+            // The third approach, from the right again, comes with the camera a little left of where it stood.
+            for (int i = 0; i < 200 && charges < 3; i++) EngineLoop.Seconds(0.1f);
+            Assert.Equal(3, charges);
+            NoErrors();
+        }
+
+        [Fact]
         public void ThePoisonersAuraLeavesPoisonPuddles()
         {
             Passive(Place(() => BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner), 1f));
