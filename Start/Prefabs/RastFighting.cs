@@ -168,6 +168,7 @@ namespace Start.Prefabs
             airCombo.topDownAttack = Combo(inAir, "JumpDownPunch", Attack("JumpDownPunch", 2)).gameObject;
             airCombo.topDownKickAttack = Combo(inAir, "JumpDownKick", Attack("JumpDownKick", 3, strong: true)).gameObject;
             airCombo.strongAttack = Combo(inAir, "JumpStrongKick", Attack("JumpStrongKick", 3, strong: true)).gameObject;
+            Child(inAir, "WeaponAttack").AddComponent<Asdasda.AirAttackMeleeWeapon>();
             var land = Child(inAir, "Land").AddComponent<Land>();
             land.animationName = "Land";
             land.stateMachine = meleeFsm;
@@ -315,6 +316,8 @@ namespace Start.Prefabs
                 Clips.Once("GrabHeadbutt", 4),
                 Clips.Once("Weapon_Melee_Attack", 6, (0, "Melee_Attack_Prepared", true), (1, "Melee_Attack_Started", true),
                     (2, "Melee_Attack_Performed", true), (4, "Melee_Attack_Back", true)),
+                Clips.Once("Weapon_Melee_Jump_Attack", 6, (0, "Melee_Air_Attack_Prepared", true), (1, "Melee_Air_Attack_Transition", true),
+                    (2, "Melee_Air_Attack_Performed", true), (4, "Melee_Air_Attack_Back", true)),
                 Clips.Once("Weapon_Melee_Throw", 4, (0, "Melee_Weapon_Throw_Attack_Prepared", true), (2, "Melee_Weapon_Throw_Attack_Performed", true)));
         }
 
@@ -355,7 +358,9 @@ namespace Start.Prefabs
         {
             var anchors = Child(sprite, "MeleeWeaponAnchors");
             foreach (var name in new[] { "Idle", "Walking", "Evading" }) Child(anchors, name).transform.localPosition = new Vector3(0.6f, 1f);
-            Child(Child(anchors, "Jumping"), "Preparation").transform.localPosition = new Vector3(-0.4f, 1.6f);
+            var jumping = Child(anchors, "Jumping");
+            Child(jumping, "Preparation").transform.localPosition = new Vector3(-0.4f, 1.6f);
+            foreach (var name in new[] { "Transition", "Performed", "Back" }) Child(jumping, name).transform.localPosition = new Vector3(0.8f, 1f);
             var attack = Child(anchors, "Attack");
             foreach (var name in new[] { "Preparation", "Transition", "Performed", "Back" }) Child(attack, name).transform.localPosition = new Vector3(0.8f, 1.2f);
             var thrown = Child(anchors, "Throw");

@@ -51,6 +51,19 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
+        public void APipeSwungInTheAirHitsTheEnemyOnTheWayDown()
+        {
+            PickAPipe(1.5f);
+            GameStart.Tap(KeyCode.Space);
+            EngineLoop.Seconds(0.2f);
+            GameStart.Tap(KeyCode.K);
+            Assert.Equal("WeaponAttack", Player.MeleeFSM.GetState<global::ElreZo.StateMachine.StateMachineMB>("AirCombo").currentStateName);
+            EngineLoop.Seconds(0.6f);
+            Assert.Equal(9, enemy.GameCharacter.GetCurrentLife());
+            NoErrors();
+        }
+
+        [Fact]
         public void APipeHitsUntilItBreaks()
         {
             PickAPipe(1.8f);

@@ -59,5 +59,22 @@ namespace Tests.Game.Combat
             Assert.Equal(new[] { "GoingUp", "HoldInAir", "Shooting", "GoingDown", "Smash" }, parts);
             NoErrors();
         }
+
+        [Fact]
+        public void UInAJumpKickStartsTheAirSpecialOnlyWithAFullBar()
+        {
+            Begin();
+            foreach (var full in new[] { false, true })
+            {
+                if (full) Machine.specialAttackLevel.FullCharge();
+                GameStart.Tap(KeyCode.Space);
+                GameStart.Tap(KeyCode.J);
+                Assert.Equal("JumpKick", Player.MeleeFSM.GetState<global::ElreZo.StateMachine.StateMachineMB>("AirCombo").currentStateName);
+                GameStart.Tap(KeyCode.U);
+                Assert.Equal(full ? "SpecialAttackAir" : "AirCombo", Melee);
+                EngineLoop.Seconds(1f);
+            }
+            NoErrors();
+        }
     }
 }

@@ -71,6 +71,7 @@ namespace Game.Combat.Player.Scripts.ComboSystem
         public void Configure(SpecialAttackLevel dependency)
         {
             _toSpecialAttack.SetSpecialAttackLevel(dependency);
+            ComponentInjector.ConfigureHierarchy(this, dependency);
         }
 
         public void Configure(InputWrapper dependency)
