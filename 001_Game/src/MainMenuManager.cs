@@ -597,6 +597,7 @@ public class MainMenuManager : MonoBehaviour
         mainMenuGroup.SetActive(true);
         languageGroup.SetActive(false);
         loadGameGroup.SetActive(false);
+        confirmNewGameMenu.SetActive(false);
 
         mainMenuGroup.transform.DOMoveX(activePosition.position.x, .2f);
     }

@@ -62,6 +62,21 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void BackFromTheConfirmationLeavesNoYesToReach()
+        {
+            NewDataPath();
+            SaveGameIn("Elsewhere");
+            OpenMenu();
+            Tap(KeyCode.DownArrow, KeyCode.Return);
+            EngineLoop.Seconds(0.5f);
+            Tap(KeyCode.Escape);
+            EngineLoop.Seconds(0.6f);
+            Tap(KeyCode.LeftArrow, KeyCode.DownArrow, KeyCode.Return);
+            EngineLoop.Seconds(2f);
+            Assert.Equal("Elsewhere", SavedScene());
+        }
+
+        [Fact]
         public void LanguageSavesTheChoiceAndShowsItsStrings()
         {
             NewDataPath();
