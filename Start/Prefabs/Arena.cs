@@ -16,6 +16,13 @@ namespace Start.Prefabs
     {
         public static void Build(float left, float right, float bottom, float top)
         {
+            Floor(left, right, bottom, top);
+            DirectorChange("EnterCombat", EffectGameDirectorChangeState.DirectorStates.CombatState);
+        }
+
+        /// <summary>The combat parameters, the camera's free limits and the navigation graph, with no director to put in combat.</summary>
+        public static void Floor(float left, float right, float bottom, float top)
+        {
             Parameters();
             var limits = Child(new GameObject("Scenario"), "FreeCameraLimits");
             Child(limits, "Left").transform.position = new Vector3(left, 0f);
@@ -28,8 +35,6 @@ namespace Start.Prefabs
             var pathfinding = GameObject.Find("Pathfinding");
             ((Pathfinding.GridGraph)pathfinding.GetComponent<AstarPath>().graphs[0]).SetDimensions(41, 21, 0.5f);
             pathfinding.AddComponent<NavigationGraph>();
-
-            DirectorChange("EnterCombat", EffectGameDirectorChangeState.DirectorStates.CombatState);
         }
 
         /// <summary>The "CombatParameters": the special attack's points.</summary>

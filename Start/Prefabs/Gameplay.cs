@@ -41,9 +41,15 @@ namespace Start.Prefabs
             Cameras();
             InteractionUI.Build();
             Overlays.Build(director);
+            Pathfinding();
+            return director;
+        }
+
+        /// <summary>The pathfinding object with its grid graph.</summary>
+        public static void Pathfinding()
+        {
             var grid = (GridGraph)new GameObject("Pathfinding").AddComponent<AstarPath>().data.AddGraph(typeof(GridGraph));
             grid.SetDimensions(40, 20, 0.5f);
-            return director;
         }
 
         /// <summary>The director: InitState, the playing modes, and the paused, notification and game over states.</summary>
@@ -78,7 +84,7 @@ namespace Start.Prefabs
         }
 
         /// <summary>The camera group: the main camera with its shaker and ScenarioCamera, the camera states and the camera's target.</summary>
-        static void Cameras()
+        public static void Cameras()
         {
             var group = new GameObject("CameraGroup");
             var main = Child(group, "Main Camera");

@@ -17,7 +17,7 @@ using static Start.Scenes.Logo;
 namespace Start.Scenes
 {
     /// <summary>
-    /// The VR training arena: the combat scene's root, player, pools (bullies that run in) and HUD,
+    /// The VR training arena: its own root (no director), player, pools (bullies that run in) and HUD,
     /// and the VrCombat machine with its states: selecting one of the four arenas (each unlocked
     /// by a step of the "main" story line), showing and hiding its background, preparing, the
     /// fight (fighting its waves, paused), each wave done and the game finished. Each arena's
@@ -38,9 +38,9 @@ namespace Start.Scenes
 
         public static Game.VrCombat.VrCombat Build()
         {
-            Gameplay.Root();
+            Root();
             Rast.Build(Vector3.zero);
-            Arena.Build(-20f, 20f, -6f, 6f);
+            Arena.Floor(-20f, 20f, -6f, 6f);
             var bully = Bully.Prefab();
             // Hiding an arena hides the bullets left on its floor.
             Child(CombatPools.Build(bully), "PickableBullets");
@@ -112,6 +112,28 @@ namespace Start.Scenes
             machine.playerLifeBar = lifeBar;
             go.SetActive(true);
             return machine;
+        }
+
+        /// <summary>
+        /// What the arena's machine and its fighters use of the gameplay root, with no director:
+        /// the machine wakes the player, loads the profile and the story objects, puts Rast in
+        /// and out of combat and pauses its fight itself (P), so neither the director's pause menu
+        /// nor its game over comes up beside its own. The localization loader (the HUD's combo
+        /// strings), the story step manager, the NPC group (the selectors' NPC lookups), the
+        /// inventory's UI (the player's explore states), the notifications (the achievement's),
+        /// the cameras, the development tools (Ctrl+Q) and the pathfinding object.
+        /// </summary>
+        static void Root()
+        {
+            GameLog.Follow();
+            new GameObject("LocalizationLoader").AddComponent<LocalizationLoader>().filesToLoad = new string[0];
+            new GameObject("StoryStepManager").AddComponent<StoryStepManager>().storyObjects = new StoryObject[0];
+            new GameObject("NpcGroup");
+            InventoryUI.Build();
+            Notifications.Build();
+            Gameplay.Cameras();
+            DevelopmentTools.Build();
+            Gameplay.Pathfinding();
         }
 
         /// <summary>A canvas with one label.</summary>

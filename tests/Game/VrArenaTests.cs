@@ -91,6 +91,25 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void PRunsTheArenasPauseAloneAndSelectSceneLeavesNothingOpen()
+        {
+            var arena = Begin();
+            Until(arena, "SelectingScene");
+            Tap(KeyCode.Return);
+            Until(arena, "Fighting");
+            EngineLoop.Seconds(0.5f);
+            Tap(KeyCode.P);
+            Assert.Equal(0f, Time.timeScale);
+            Tap(KeyCode.DownArrow, KeyCode.Return);
+            Until(arena, "SelectingScene");
+            Tap(KeyCode.Return);
+            Until(arena, "Fighting");
+            Tap(KeyCode.P);
+            EngineLoop.Seconds(1f);
+            Assert.Equal(0f, Time.timeScale);
+        }
+
+        [Fact]
         public void AFailedReplayKeepsTheBestSaveAndOnlyAllArenasCompletedGiveTheAchievement()
         {
             var arena = Begin();
