@@ -237,6 +237,7 @@ namespace UnityEngine
             RunStarts();
             while (Time.TakeFixedStep())
             {
+                RunStarts();
                 BeforeFixedUpdate?.Invoke();
                 foreach (var mb in Behaviours()) if (Runs(mb)) Call(mb, "FixedUpdate");
                 AfterFixedUpdate?.Invoke();

@@ -93,5 +93,15 @@ namespace Tests.Game.Bosses
             Assert.True(BossFight.Until(() => Ball() == "Smashing", 1f));
             Assert.Equal("GemeliersCombat", Wave);
         }
+
+        [Fact]
+        public void ReloadedAtTheGemeliersCheckpointTheDemolitionBallStartsBeforeItsFirstFixedStep()
+        {
+            ReachTheGemeliers();
+            UnityEngine.SceneManagement.SceneManager.LoadScene("DumpSite");
+            EngineLoop.Frames(3);
+            Assert.Equal("Boss", Flow.CurrentBlock.name);
+            NoErrors();
+        }
 }
 }
