@@ -29,9 +29,10 @@ public class AstarPath : MonoBehaviour
         if (active == this) active = null;
     }
 
+    /// <summary>Works out the paths queued before this Update; a path queued by one of their callbacks waits for the next.</summary>
     void Update()
     {
-        while (_queue.Count > 0)
+        for (int count = _queue.Count; count > 0; count--)
         {
             var path = _queue.Dequeue();
             if (!path.error) path.Calculate(this);

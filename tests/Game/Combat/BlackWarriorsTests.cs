@@ -111,6 +111,30 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
+        public void ABullyWhoseSlotLiesOffTheGraphAsksAgainEachFrameAndTheFightGoesOn()
+        {
+            // The player by the graph's left edge: the bully's slot left of him lies off it, so each
+            // path to it stops short and the brain asks for it again in the path's callback, which
+            // the pathfinding works out at the next frame.
+            int paths = 0;
+            var fight = new System.Threading.Thread(() =>
+            {
+                NonPlayableCharacters.NpcFSM bully = null;
+                Begin(() =>
+                {
+                    Spawner.Stage();
+                    bully = Start.Prefabs.Enemy.Place(Bully.Build(Vector3.zero, BW_BullyFSM.Type.Bald, true), new Vector3(-20.2f, 0f));
+                }, -19.5f);
+                bully.CombatFsm.AddCallbackForStateStarted("FollowSlot", () => paths++);
+                EngineLoop.Frames(30);
+            }) { IsBackground = true };
+            fight.Start();
+            Assert.True(fight.Join(30000), "the frames never ended");
+            Assert.Equal(30, paths);
+            NoErrors();
+        }
+
+        [Fact]
         public void ThePoisonersAuraLeavesPoisonPuddles()
         {
             Passive(Place(() => BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner), 1f));
