@@ -1,4 +1,5 @@
 using Game.GUIComponents.Confirm;
+using Game.Menus.OptionsMenu.Scripts;
 using Game.Quests;
 using Game.Scripts;
 using Game.Scripts.GameDirector.Playing;
@@ -18,15 +19,24 @@ using static Start.Scenes.MainMenu;
 namespace Start.Prefabs
 {
     /// <summary>
-    /// The director's pausedState: a disabled PausedState whose "PauseMenu" holds the title, the
+    /// The director's (and the terminal's) pausedState: a disabled PausedState whose "PauseMenu" holds the title, the
     /// selector, its event system and the sections: the root (resume, objectives, options, main
     /// menu, quit), the objectives (the quest list and the focused quest's objectives), the
     /// options as the main menu builds them, and the confirm that the main menu and quit entries
-    /// ask through. The menu's actions (GameDirectionOptionsMenuActions) sit beside it.
+    /// ask through. The menu's actions (GameDirectionOptionsMenuActions, the terminal's
+    /// TerminalOptionsMenuActions) sit beside it.
     /// </summary>
     public static class PauseMenu
     {
         public static void Build(GameObject director, QuestsContentIndex quests)
+        {
+            var state = Menu<GameDirectionOptionsMenuActions>(quests, out var actions);
+            actions.gameDirectorFsm = director.GetComponent<GameDirectorMachine>();
+            actions.gameDirectorFsm.GetComponent<GameDirectorMachine>().pausedState = state;
+        }
+
+        /// <summary>The disabled PausedState with its menu, and the menu's actions of the given type beside it.</summary>
+        public static PausedState Menu<TActions>(QuestsContentIndex quests, out TActions actions) where TActions : OptionsMenuActions
         {
             var paused = new GameObject("PausedState");
             var menu = Child(paused, "PauseMenu");
@@ -37,8 +47,7 @@ namespace Start.Prefabs
             events.AddComponent<EventSystem>();
             events.AddComponent<StandaloneInputModule>();
             var sections = Child(menu, "Sections");
-            var actions = paused.AddComponent<GameDirectionOptionsMenuActions>();
-            actions.gameDirectorFsm = director.GetComponent<GameDirectorMachine>();
+            actions = paused.AddComponent<TActions>();
 
             var root = Section(sections, "Root", "pause_title");
             var objectives = Objectives(sections, quests);
@@ -60,7 +69,7 @@ namespace Start.Prefabs
             state.onPause = new UnityEvent();
             state.onResume = new UnityEvent();
             state.enabled = false;
-            actions.gameDirectorFsm.GetComponent<GameDirectorMachine>().pausedState = state;
+            return state;
         }
 
         /// <summary>The confirm: its question and the yes/no Confirm, which the section focuses as its one element.</summary>
@@ -101,7 +110,7 @@ namespace Start.Prefabs
                 var row = Child(rows, "Quest");
                 Place(row, i);
                 row.GetComponent<RectTransform>().sizeDelta = new Vector2(400f, 48f);
-                row.AddComponent<Button>();
+                Row<Button>(row);
                 Child(row, "Text").AddComponent<TextMeshProUGUI>();
                 row.AddComponent<QuestElement>();
             }
@@ -123,7 +132,7 @@ namespace Start.Prefabs
                 Place(row, i);
                 var box = Child(row, "Box");
                 box.AddComponent<RectTransform>().sizeDelta = new Vector2(400f, 40f);
-                box.AddComponent<Button>();
+                Row<Button>(box);
                 Child(box, "Text").AddComponent<TextMeshProUGUI>();
                 box.AddComponent<ObjectiveElement>();
                 Child(row, "Badge").AddComponent<Image>();

@@ -1,3 +1,4 @@
+using Game.Terminal.Scripts;
 using Start.Prefabs.Terminal;
 using UnityEngine;
 
@@ -5,8 +6,9 @@ namespace Start.Scenes
 {
     /// <summary>
     /// The terminal computer, which EffectOpenTerminal loads with a content's name: the screen
-    /// camera, the story step manager its files' events set steps through, and the terminal with
-    /// the content index (its own content, when started directly, is the first of the index).
+    /// camera, the story step manager its files' events set steps through, the terminal with
+    /// the content index (its own content, when started directly, is the first of the index), and
+    /// its pause menu, whose actions and events go to the terminal.
     /// </summary>
     public static class Terminal
     {
@@ -17,7 +19,14 @@ namespace Start.Scenes
                 GameLog.Follow();
                 new GameObject("StoryStepManager").AddComponent<StoryStepManager>().storyObjects = new StoryObject[0];
                 var index = TerminalContents.Index();
-                TerminalScreen.Build(index).content = index.contents[0];
+                var terminal = TerminalScreen.Build(index);
+                terminal.content = index.contents[0];
+                var paused = Prefabs.PauseMenu.Menu<TerminalOptionsMenuActions>(Prefabs.Quests.Index(), out var actions);
+                actions.pausedState = paused;
+                actions.terminal = terminal;
+                paused.onPause.AddListener(terminal.OnPause);
+                paused.onResume.AddListener(terminal.OnResume);
+                terminal.pausedState = paused;
             });
         }
     }

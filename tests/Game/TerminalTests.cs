@@ -86,6 +86,31 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void PPausesTheTerminalWhoseKeysWaitAndTheMainMenuEntryConfirmedLoadsTheMainMenu()
+        {
+            OpenTerminal();
+            var paused = Object.FindObjectOfType<global::Game.Scripts.GameDirector.Playing.PausedState>();
+            EngineLoop.Focus(false);
+            Assert.True(paused.enabled);
+            Tap(KeyCode.P);
+            Assert.False(paused.enabled);
+            Tap(KeyCode.P);
+            Assert.Equal(0f, Time.timeScale);
+            // Return resumes on the menu's first entry, and the terminal's login does not hack.
+            Tap(KeyCode.Return);
+            Assert.False(paused.enabled);
+            Assert.Equal("LoginScreen", Terminal.currentStateName);
+            Tap(KeyCode.Return);
+            EngineLoop.Seconds(0.5f);
+            Assert.Equal("Hacking", Terminal.currentStateName);
+
+            Tap(KeyCode.P, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.Return);
+            EngineLoop.Seconds(2f);
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
         public void WinningTheHackingGameAtTheLoginSavesTheTerminalHackedAndOpensTheMainScreen()
         {
             OpenTerminal();
