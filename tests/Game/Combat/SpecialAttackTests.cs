@@ -76,5 +76,21 @@ namespace Tests.Game.Combat
             }
             NoErrors();
         }
+
+        [Fact]
+        public void UInTheChargedPunchStartsTheSpecialOnlyWithAFullBar()
+        {
+            Begin();
+            foreach (var full in new[] { false, true })
+            {
+                if (full) Machine.specialAttackLevel.FullCharge();
+                Hold(KeyCode.J, 0.8f);
+                Assert.Equal("ThrowingPunch", Player.MeleeFSM.GetState<global::ElreZo.StateMachine.StateMachineMB>("ChargingAttack").currentStateName);
+                GameStart.Tap(KeyCode.U);
+                Assert.Equal(full ? "SpecialAttack" : "ChargingAttack", Melee);
+                EngineLoop.Seconds(2f);
+            }
+            NoErrors();
+        }
     }
 }

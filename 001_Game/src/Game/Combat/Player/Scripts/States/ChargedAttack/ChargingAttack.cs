@@ -1,6 +1,7 @@
 using Game.Combat.Common.Extensions.StateMachineMB;
 using Game.Combat.Common;
 using Game.Combat.Player.Scripts.ComboSystem;
+using Game.Combat.Player.Scripts.Systems;
 using Game.Events;
 using Game.Scripts.Components.ClipAnimators;
 using Outriders.Events;
@@ -18,6 +19,7 @@ namespace Game.Combat.Player.Scripts.States.ChargedAttack
         IConfigurable<IClipAnimator>,
         IConfigurable<Selector>,
         IConfigurable<Dodge>,
+        IConfigurable<SpecialAttackLevel>,
         IChargedAttackDirector,
         IComboCancelAction
     {
@@ -50,6 +52,11 @@ namespace Game.Combat.Player.Scripts.States.ChargedAttack
         public void Configure(Dodge dependency)
         {
             _dodgeEvent = dependency;
+        }
+
+        public void Configure(SpecialAttackLevel dependency)
+        {
+            ComponentInjector.ConfigureHierarchy(this, dependency);
         }
 
         protected override void OnStateAdded(IState state)
