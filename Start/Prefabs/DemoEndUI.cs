@@ -38,7 +38,7 @@ namespace Start.Prefabs
         {
             var button = Child(buttons, name);
             Place(button, row);
-            button.AddComponent<Button>().onClick.AddListener(onClick);
+            Row<Button>(button).onClick.AddListener(onClick);
             Label(button, "Label", labelKey);
             return button;
         }

@@ -131,14 +131,14 @@ namespace Start.Scenes
             Label(line, "Label", labelKey);
             var element = Child(line, "Control");
             element.AddComponent<RectTransform>();
-            if (!typeof(PropertyElement).IsAssignableFrom(typeof(T))) element.AddComponent<Button>();
+            if (!typeof(PropertyElement).IsAssignableFrom(typeof(T))) Row<Button>(element);
             return element.AddComponent<T>();
         }
 
         static void Volume(GameObject section, int row, string labelKey, GameParameter parameter)
         {
             var element = Element<PropertyElement>(section, row, parameter.ToString(), labelKey).gameObject;
-            element.AddComponent<Slider>().maxValue = 100f;
+            Row<Slider>(element).maxValue = 100f;
             element.AddComponent<AudioPropertySaver>().referencingParameter = parameter;
         }
 
@@ -150,7 +150,7 @@ namespace Start.Scenes
             Child(arrows, "Left").AddComponent<RectTransform>();
             Child(arrows, "Right").AddComponent<RectTransform>();
             Child(element, "Value").AddComponent<TextMeshProUGUI>();
-            var selector = element.AddComponent<OptionSelector>();
+            var selector = Row<OptionSelector>(element);
             selector.values = new[] { "options_on", "options_off" };
             selector.onSelectedIndexUpdated = new UnityEvent<int>();
             selector.onUpdatedLabelValue.AddListener(element.AddComponent<OptionSelectorChoiceLocalizer>().OnLabelTextSet);
@@ -161,7 +161,7 @@ namespace Start.Scenes
         {
             var button = Child(group, name);
             Place(button, row);
-            button.AddComponent<Button>().onClick.AddListener(onClick);
+            Row<Button>(button).onClick.AddListener(onClick);
             var label = Child(button, "Label");
             label.AddComponent<Text>().text = labelKey;
             var localizable = label.AddComponent<LocalizableString>();
@@ -193,6 +193,14 @@ namespace Start.Scenes
         public static void Place(GameObject row, int index)
         {
             row.AddComponent<RectTransform>().anchoredPosition = new Vector2(0f, -120f * index);
+        }
+
+        /// <summary>A row's selectable, which navigates up and down only, as a vertical list does: Left and Right never leave the menu.</summary>
+        public static T Row<T>(GameObject row) where T : Selectable
+        {
+            var selectable = row.AddComponent<T>();
+            selectable.navigation = new Navigation { mode = Navigation.Mode.Vertical };
+            return selectable;
         }
     }
 }

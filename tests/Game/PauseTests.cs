@@ -46,6 +46,19 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void LeftAndRightInThePauseMenuOverTheInventoryKeepTheSelectionInTheMenu()
+        {
+            var log = InventoryTests.Room();
+            Input.Press(KeyCode.RightArrow);
+            EngineLoop.Seconds(0.6f);
+            Input.Release(KeyCode.RightArrow);
+            EngineLoop.Seconds(0.5f);
+            Tap(KeyCode.I, KeyCode.P, KeyCode.LeftArrow, KeyCode.RightArrow);
+            Assert.Equal("Resume", Menu.GetComponentInChildren<UnityEngine.EventSystems.EventSystem>().currentSelectedGameObject.transform.parent.name);
+            Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
+        }
+
+        [Fact]
         public void TheMainMenuEntryAsksFirstNoStaysYesLoadsTheMainMenu()
         {
             InventoryTests.Room();
