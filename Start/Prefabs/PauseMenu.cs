@@ -19,20 +19,20 @@ using static Start.Scenes.MainMenu;
 namespace Start.Prefabs
 {
     /// <summary>
-    /// The director's (and the terminal's) pausedState: a disabled PausedState whose "PauseMenu" holds the title, the
-    /// selector, its event system and the sections: the root (resume, objectives, options, main
-    /// menu, quit), the objectives (the quest list and the focused quest's objectives), the
-    /// options as the main menu builds them, and the confirm that the main menu and quit entries
-    /// ask through. The menu's actions (GameDirectionOptionsMenuActions, the terminal's
-    /// TerminalOptionsMenuActions) sit beside it.
+    /// The director's pausedState (and the terminal's): a disabled PausedState whose "PauseMenu"
+    /// holds the title, the selector, its event system and the sections: the root (resume,
+    /// objectives, options, main menu, quit), the objectives (the quest list and the focused quest's
+    /// objectives), the options as the main menu builds them, and the confirm that the main menu
+    /// and quit entries ask through. The menu's actions (GameDirectionOptionsMenuActions, the
+    /// terminal's TerminalOptionsMenuActions) sit beside it.
     /// </summary>
     public static class PauseMenu
     {
         public static void Build(GameObject director, QuestsContentIndex quests)
         {
-            var state = Menu<GameDirectionOptionsMenuActions>(quests, out var actions);
-            actions.gameDirectorFsm = director.GetComponent<GameDirectorMachine>();
-            actions.gameDirectorFsm.GetComponent<GameDirectorMachine>().pausedState = state;
+            var machine = director.GetComponent<GameDirectorMachine>();
+            machine.pausedState = Menu<GameDirectionOptionsMenuActions>(quests, out var actions);
+            actions.gameDirectorFsm = machine;
         }
 
         /// <summary>The disabled PausedState with its menu, and the menu's actions of the given type beside it.</summary>
