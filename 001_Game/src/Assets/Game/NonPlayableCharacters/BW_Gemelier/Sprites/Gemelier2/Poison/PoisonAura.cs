@@ -99,9 +99,9 @@ namespace Assets.Game.NonPlayableCharacters.BW_Gemelier.Sprites.Gemelier2.Poison
         }
 
         /// <summary>
-        /// True when the aura has no parent, so the early return in Update holds only while
-        /// detached.
+        /// True when the aura has a parent, so the early return in Update holds only while
+        /// attached.
         /// </summary>
-        private bool IsAuraEnabledInEnemy => transform.parent == null;
+        private bool IsAuraEnabledInEnemy => transform.parent != null;
     }
 }
