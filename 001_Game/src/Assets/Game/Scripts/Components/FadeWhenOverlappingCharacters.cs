@@ -67,12 +67,6 @@ namespace Assets.Game.Scripts.Components
             int hitNumber = CheckCollidingElements();
             if (hitNumber > 0)
             {
-                // While faded, a single hit returns early unless it is colliderToSkip.
-                if (_fading && IsOnlyCollidingWithSkippedOne(hitNumber))
-                {
-                    return;
-                }
-                
                 for (int i = hitNumber - 1; i >= 0; i--)
                 {
                     if (_hits[i] == colliderToSkip)
@@ -96,11 +90,6 @@ namespace Assets.Game.Scripts.Components
             }
 
             SetAlpha(1f);
-        }
-
-        private bool IsOnlyCollidingWithSkippedOne(int numHits)
-        {
-            return numHits == 1 && _hits[0] != colliderToSkip;
         }
 
         private int CheckCollidingElements()
@@ -139,9 +128,8 @@ namespace Assets.Game.Scripts.Components
 
             foreach (var spr in spriteRenderers)
             {
-                // Only one tween handle is kept, so each renderer kills the previous one's tween,
-                // and only the last renderer's fade survives.
-                _fadeAnim.Kill();
+                // Each renderer kills only its own running tween before starting a new fade.
+                spr.DOKill();
                 _fadeAnim = spr.DOFade(alpha, 0.15f);
             }
 
