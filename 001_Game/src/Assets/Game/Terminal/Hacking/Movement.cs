@@ -80,9 +80,8 @@ namespace Assets.Game.Terminal.Hacking
         {
             if (_active) return;
 
-            // The vertical step uses _numRows rather than _numCols, so it is one row only when the
-            // grid is square.
-            _currentDir = new Vector2Int(0, -_numRows);
+            // The vertical step is _numCols indices, which is exactly one row in the row-major layout.
+            _currentDir = new Vector2Int(0, -_numCols);
             _active = true;
             _destinationIndex = LimitNodeOnTop();
             ConquerCurrentNode();
@@ -92,7 +91,7 @@ namespace Assets.Game.Terminal.Hacking
         {
             if (_active) return;
 
-            _currentDir = new Vector2Int(0, _numRows);
+            _currentDir = new Vector2Int(0, _numCols);
             _active = true;
             _destinationIndex = LimitNodeOnBottom();
             ConquerCurrentNode();
@@ -181,21 +180,20 @@ namespace Assets.Game.Terminal.Hacking
         private int LimitNodeOnTop()
         {
             int i = CurrentIndex;
-            // The loop lower bound is computed from row times row count. As with the step size,
-            // this matches the column index only on square grids.
-            var destinationRowNumber = i - (CurrentRow * _numRows);
+            // The loop lower bound is this column's node in the first row.
+            var destinationRowNumber = i - (CurrentRow * _numCols);
 
             while (i >= destinationRowNumber)
             {
                 if (_nodes[i].IsBlocker)
                 {
-                    return i + _numRows;
+                    return i + _numCols;
                 }
 
-                i -= _numRows;
+                i -= _numCols;
             }
 
-            return i + _numRows;
+            return i + _numCols;
         }
 
         private int LimitNodeOnBottom()
@@ -208,13 +206,13 @@ namespace Assets.Game.Terminal.Hacking
             {
                 if (_nodes[i].IsBlocker)
                 {
-                    return i - _numRows;
+                    return i - _numCols;
                 }
 
-                i += _numRows;
+                i += _numCols;
             }
 
-            return i - _numRows;
+            return i - _numCols;
         }
     }
 
