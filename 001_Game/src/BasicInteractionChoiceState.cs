@@ -13,6 +13,7 @@ public class BasicInteractionChoiceState : ElreZo.StateMachine.State
     private ChoiceElementsUI choiceElements;
     private ChoiceHandler _input;
     private float customTime = 0; //In this state, control how much pass since the player arrived to the state.
+    private bool isSelecting = false;
 
     public override void Initialize(IState parent, Transform objectTr)
     {
@@ -38,13 +39,13 @@ public class BasicInteractionChoiceState : ElreZo.StateMachine.State
     {
         StopAllCoroutines();
         customTime = 0;
+        isSelecting = false;
         ChoiceRoutine();
     }
 
     /// <summary>
     /// Input is ignored for the first 0.5 s after entering, so the press that opened the choice
-    /// can't select an option. A press in any later frame starts another routine, so several
-    /// presses can overlap.
+    /// can't select an option. Only one selection is applied until the choice sequence restarts.
     /// </summary>
     public override void PerformFixedUpdate()
     {
@@ -80,8 +81,9 @@ public class BasicInteractionChoiceState : ElreZo.StateMachine.State
     System.Collections.IEnumerator SelectChoiceRoutine(int selectedOption)
     {
         // An empty option text marks an unused slot, and pressing it does nothing.
-        if (choiceElements.options[selectedOption].text != "")
+        if (choiceElements.options[selectedOption].text != "" && !isSelecting)
         {
+            isSelecting = true;
             Services.Audio.AudioService.PlaySound(AudioEvents.SELECTED_CHOICE);
             string keyOptionSelected = choiceElements.GetKeyOptions()[selectedOption];
             // Chosen option keys are stored once each, and only when the list exists.
