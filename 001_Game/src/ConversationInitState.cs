@@ -84,6 +84,10 @@ public class ConversationInitState : State
             stateMachineMb.SetRawStringSpeaker(stateMachineMb.GetConversationElements().GetRawSpeakerString());
 
             SetParentForConversationUi(stateMachineMb.GetConversationElements().GetRawSpeakerString(), stateMachineMb);
+            if (SelectorsManager.GetGameCharacterByName(stateMachineMb.GetConversationElements().GetRawSpeakerString()) == null)
+            {
+                return;
+            }
 
             // This first call splits the text left from the previous run; the call after
             // stringToWrite is refreshed is the one whose result is kept.
