@@ -84,22 +84,24 @@ namespace Game.Characters.RussianBoss.Combat.Scripts.States.HitWave.Wave {
 					continue;
 				}
 
-				var receiver = _hits[0].collider.GetComponent<HitReceiver>();
-				bool validHit =
-					receiver && receiver.team == Team.Player
-					         && !receiver.Selector.IsInAir
-					         && MathUtil.AreYAligned(hitBox.transform.position.y, player.transform.position.y, options.maxYDifference);
+				for (int j = 0; j < hitResults; j++) {
+					var receiver = _hits[j].collider.GetComponent<HitReceiver>();
+					bool validHit =
+						receiver && receiver.team == Team.Player
+						         && !receiver.Selector.IsInAir
+						         && MathUtil.AreYAligned(hitBox.transform.position.y, player.transform.position.y, options.maxYDifference);
 
-				if (!validHit) {
-					continue;
-				}
+					if (!validHit) {
+						continue;
+					}
 
-				var hitInfo = new HitDescriptor(_attackId, 10, CurrentDirection, true, false, hitBox.transform, new Vector2(0.5f, 0.5f), HitDescriptor.Type.ELECTRICITY, null, false);
-				var result = receiver.Hit(hitInfo);
-				if (result.success) {
-					CallbacksHandler.OnHit();
-					AudioService.PlaySound(onHitSound);
-					return;
+					var hitInfo = new HitDescriptor(_attackId, 10, CurrentDirection, true, false, hitBox.transform, new Vector2(0.5f, 0.5f), HitDescriptor.Type.ELECTRICITY, null, false);
+					var result = receiver.Hit(hitInfo);
+					if (result.success) {
+						CallbacksHandler.OnHit();
+						AudioService.PlaySound(onHitSound);
+						return;
+					}
 				}
 			}
 		}
