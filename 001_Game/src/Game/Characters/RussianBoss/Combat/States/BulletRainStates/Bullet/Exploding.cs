@@ -72,14 +72,13 @@ namespace Game.Characters.RussianBoss.Combat.States.BulletRainStates
             for (int i = 0; i < totalHits; i++)
             {
                 var hit = _hits[i];
-                // These checks return rather than continue, so the first hit that fails one stops
-                // the rest of the loop.
+                // A hit that fails one of these checks is skipped and the rest of the loop goes on.
                 if (!hit || !hit.collider.GetComponent<HitReceiver>())
-                    return;
+                    continue;
                 // Only targets whose y is within 3 units of the shadow, the bullet's ground point,
                 // are hit.
                 if (!MathUtil.AreYAligned(_components.shadow.transform.position.y, hit.transform.position.y, 3f))
-                    return;
+                    continue;
                 var hitReceiver = hit.collider.GetComponent<HitReceiver>();
                 // Player-team receivers take 5 damage, all others take 3.
                 int defaultTakenDamage = hitReceiver.team == Team.Player ? 5 : 3;
