@@ -77,6 +77,9 @@ namespace Game.Characters.RussianBoss.Combat.States.MeleeAttackStates
             // Other trigger events on the shared animator are ignored.
             if (stringValue != ANIMATION_EVENT_NAME)
                 return;
+            // The same clip may be played by other states; only react while this state is active.
+            if (!this.ShouldAnimationCallbackBeProcessed(_clip.Name, _clip.Name))
+                return;
            
             var options = new CollisionOptions
             {
