@@ -287,6 +287,7 @@ namespace Game.Combat.ComboCounter {
                 };
                 OnExit = _ => {
                     components.Text.DOKill();
+                    _sequence?.Kill();
                 };
             }
         }
