@@ -125,7 +125,10 @@ namespace Game.Combat.Common.Scripts.CombatCorridorFlow
                     AppearWithCustomState();
                     break;
             }
-            instance.gameObject.SetActive(true);
+            if (_spawned)
+            {
+                instance.gameObject.SetActive(true);
+            }
         }
 
         private void StartWhenExpectingFightToStart()
