@@ -115,10 +115,10 @@ namespace Game.Combat.Enemy.Melee {
 
         private void OnMessage(string key) {
             // Both hit and death leave the circle. Points are returned only if the previous state
-            // was one that held them, so they are not released twice.
+            // held them and leaving it did not already release them, so they are not released twice.
             if (key == "OnHit" || key == "OnDead") {
                 string previousState = _stateMachineMb.previousStateName;
-                if (previousState == "Chase" || previousState == "PrepareAttack" || previousState == "StaticCombo") {
+                if (previousState == "PrepareAttack" && _npcCombatFsm.attachedSlot) {
                     StageManager.instance.ReleaseAttackPoints(_npcCombatFsm, _meleeAttackRequest.Weight);
                 }
 
