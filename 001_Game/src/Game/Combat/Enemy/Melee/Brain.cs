@@ -200,7 +200,7 @@ namespace Game.Combat.Enemy.Melee {
             if (DecisionHelper.MaxNumbersOfAttackersAround(_actorSelector, _target.Transform.position)) {
                 // The fourth weight is wait and the seventh is roam, so this is 50 wait and 50
                 // roam, unlike the normal variant's moveAround.
-                DecideWeights(0, 0, 0, 50, 0, 0, 50);
+                DecideWeights(0, 0, 0, 50, 0, 50, 0);
                 return;
             }
 
@@ -211,7 +211,7 @@ namespace Game.Combat.Enemy.Melee {
                 else {
                     // The weights are 30 charge, 10 wait, 30 chase and 30 roam. Charging is
                     // allowed only for the masked type.
-                    DecideWeights(0, 30, 0, 10, 30, 0, 30);
+                    DecideWeights(0, 30, 0, 10, 30, 30, 0);
                 }
             }
             else {
