@@ -80,7 +80,11 @@ namespace Game.Combat.Enemy.Shooter
             // at once.
             if (currentState == "FollowingTarget" || currentState == "KeepDistance" || currentState == "Wait")
             {
-                if (SamePlane() && CanReachByMeleeAttack())
+                if (_target.IsDead)
+                {
+                    SetState("SeekingTarget");
+                }
+                else if (SamePlane() && CanReachByMeleeAttack())
                 {
                     SetState("PrepareAttack");
                 }
