@@ -187,7 +187,7 @@ namespace Game.Combat.Enemy.Tank
             Vector3 enemyPosition = _selector.Transform.position;
             Vector3 targetPosition = _target.Transform.position;
 
-            return DecisionHelper.SamePlane(enemyPosition, targetPosition, SAME_PLAN_FOR_CHARGE);
+            return DecisionHelper.SamePlane(enemyPosition, targetPosition, samePlaneDistance);
         }
 
         private bool CanReach(float distance)
