@@ -47,7 +47,8 @@ namespace Game.Combat.Enemy.Tank
         {
             base.PerformUpdate();
 
-            Facing.To(_selector.Transform, _destinationPos);
+            if (!Mathf.Approximately(_destinationPos.x, _selector.Position.x))
+                Facing.To(_selector.Transform, _destinationPos);
 
             // The first half second is a red warning flash with no movement.
             if (TimeSinceStarted < .5f)
