@@ -75,8 +75,8 @@ namespace Game.Combat
 			var dirSource = GetRelativeFacingDir(source, target);
 			var dirTarget = GetDirOf(source);
 
-			// With that opposite sign, true means the source is facing away from the target.
-			return dirSource == dirTarget;
+			// With that opposite sign, true means the source is facing toward the target.
+			return dirSource == -dirTarget;
 		}
 	}
 }
