@@ -85,8 +85,8 @@ namespace Game.Combat
 		public static HitDescriptor CliffDamage(string id, Transform attackerTr, int damage)
         { 
 			Vector2 hutForce = new Vector2(0.2f, 0.5f);
-			// Always uses 12 damage and direction 1; the damage argument is not used.
-			return new HitDescriptor(id, 12, 1, true, false, attackerTr, hutForce, Type.CLIFF);
+			// Uses the given damage and always direction 1.
+			return new HitDescriptor(id, damage, 1, true, false, attackerTr, hutForce, Type.CLIFF);
         }
 
 		public static HitDescriptor NoDamage(int direction, Transform attackerTr, Type type = Type.MELEE)
