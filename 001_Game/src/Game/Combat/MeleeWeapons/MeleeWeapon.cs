@@ -271,7 +271,7 @@ namespace Game.Combat.MeleeWeapons
                 thrownPreparationSprite1 = thrownPreparationSprite1,
                 thrownPreparationSprite2 = thrownPreparationSprite2,
                 thrownPreparationSprite3 = thrownPreparationSprite3,
-                thrownPreparationSprite4 = thrownPreparationSprite3,
+                thrownPreparationSprite4 = thrownPreparationSprite4,
                 thrownPerformedSprite = thrownPerformedSprite,
                 attackTransitionEventSound = attackTransitionEventSound,
                 breakSound = breakSound,
