@@ -425,7 +425,7 @@ namespace Game.Combat.Player.Scripts.ComboSystem
                         attackDefinition.attackForce, HitDescriptor.Type.MELEE, _selector)
                     {
                         pixelsDisplacement = attackDefinition.pixelsDisplacement,
-                        hitPauseTime = attackDefinition.pauseTimeOnHit
+                        hitPauseTime = _pauseTime
                     };
                     var hitResult = hitReceiver.Hit(hitDescriptor);
 
@@ -447,14 +447,13 @@ namespace Game.Combat.Player.Scripts.ComboSystem
                     if (isSuccessHit) EventQueue.instance.NotifyEvent("Player_Hit_An_Enemy", _playerHitAnEnemy);
                 }
 
-                // A return here ends the whole hitbox loop, so later hitboxes are not checked this
-                // frame.
-                if (!isSuccessHit || attackDefinition.pauseTimeOnHit <= 0) return;
+                // Without a successful hit or pause time, the loop moves on to the next hitbox.
+                if (!isSuccessHit || _pauseTime <= 0) continue;
 
                 // A new hit pause replaces a running one and does not stack.
                 if (_pauseRoutine != null) StopCoroutine(_pauseRoutine);
 
-                _pauseRoutine = _selector.PerformPause(attackDefinition.pauseTimeOnHit);
+                _pauseRoutine = _selector.PerformPause(_pauseTime);
             }
         }
 
@@ -480,7 +479,7 @@ namespace Game.Combat.Player.Scripts.ComboSystem
 
         bool CancelByJump()
         {
-            if (_selector.IsInAir || _requestedCancelReason != CancelReasons.JUMP) return false;
+            if (!cancelByJump || _selector.IsInAir || _requestedCancelReason != CancelReasons.JUMP) return false;
 
             CancelCombo(CancelReasons.JUMP);
             return true;
