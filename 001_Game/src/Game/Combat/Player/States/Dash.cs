@@ -120,7 +120,7 @@ namespace Game.Combat.Player.States
 
         private void PlayAnimation()
         {
-            _clipAnimator.PlayAnimation("JumpAir", 0, -1f);
+            _clipAnimator.PlayAnimation(animationName, 0, -1f);
         }
 
         private void Move()
