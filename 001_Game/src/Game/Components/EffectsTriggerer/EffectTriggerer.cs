@@ -135,7 +135,7 @@ namespace Game.Components.EffectsTriggerer
             pool.TryGetNextObject(position, Quaternion.identity, out var go);
             if (!go) return;
 
-            var localScale = go.transform.localScale;
+            var localScale = pool.Template.transform.localScale;
             // Facing dir 1 gives negative x scale and -1 positive, so the sprite is mirrored
             // toward the facing side.
             localScale.x = Mathf.Abs(localScale.x) * -facingDir;
