@@ -19,6 +19,8 @@ namespace Game.NonPlayableCharacters.AIRS_Boss.Hand.States
 
         private AirsBossHand _hand;
         private InlineFsm _fsm;
+        private Sequence _approachSequence;
+        private Tweener _smashTweener;
 
         /// <summary>
         /// Must run before the state is entered, since PerformEnter and the other hooks use _fsm
@@ -52,6 +54,9 @@ namespace Game.NonPlayableCharacters.AIRS_Boss.Hand.States
             // Unsetting the inner state keeps a stale Smashing state from running hit checks the
             // next time the outer state is entered.
             _fsm.UnsetState();
+            _approachSequence?.Kill();
+            _approachSequence = null;
+            _smashTweener?.Pause();
         }
 
 
@@ -77,7 +82,7 @@ namespace Game.NonPlayableCharacters.AIRS_Boss.Hand.States
                     Services.Audio.AudioService.PlaySound(splashAttack.prepareSound, splashAttack._hand.gameObject);
                     // The hand and its sprite move together for 0.5 s, the sprite rising 15 units
                     // over the hand, then a 1 s hold gives warning before the slam begins.
-                    DOTween.Sequence()
+                    splashAttack._approachSequence = DOTween.Sequence()
                         .Append(handTr.DOMove(nextTargetPosition, 0.5f).SetEase(Ease.OutFlash))
                         .Join(spriteTr.DOLocalMove(new Vector3(0f, 15, 0), 0.5f).SetEase(Ease.OutFlash))
                         .AppendInterval(1)
@@ -113,6 +118,7 @@ namespace Game.NonPlayableCharacters.AIRS_Boss.Hand.States
                     Services.Audio.AudioService.PlaySound(splashAttack.hitGroundEvent, splashAttack._hand.gameObject);
                     splashAttack.SmashDone();
                 }).Pause();
+                splashAttack._smashTweener = _tweener;
 
                 OnEnter = fsm =>
                 {
