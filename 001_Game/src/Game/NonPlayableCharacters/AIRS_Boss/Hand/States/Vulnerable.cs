@@ -40,7 +40,7 @@ namespace Game.NonPlayableCharacters.AIRS_Boss.Hand.States
         public override void PerformExit()
         {
             base.PerformExit();
-            _hand.hurtBox.Enable();
+            _hand.hurtBox.Disable(false);
         }
     }
 }
