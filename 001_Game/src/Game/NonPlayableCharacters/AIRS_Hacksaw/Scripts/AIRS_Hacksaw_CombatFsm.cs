@@ -277,9 +277,9 @@ namespace Game.NonPlayableCharacters.AIRS_Hacksaw.Scripts
             // be picked then.
             var verticalJumpWeight = nearbyTarget && canVerticalJump && !samePlane ? 30 : 5;
             var jumpBackWeight = nearbyTarget && canJumpBack ? 40 : 0;
-            // Jump to chase ignores CanJumpToChase, so the path to the landing point is not
+            // Jump to chase uses CanJumpToChase, so the path to the landing point is
             // checked for obstacles.
-            var jumpToChaseWeight = !nearbyTarget && distantTarget && !samePlane ? 40 : 0;
+            var jumpToChaseWeight = !nearbyTarget && distantTarget && !samePlane && CanJumpToChase() ? 40 : 0;
 
             DecideWeights(
                 attack:meleeAttackWeight, 
