@@ -121,6 +121,7 @@ namespace Game.NonPlayableCharacters.AIRS_Wrestler.Scripts
         public override void PerformExit()
         {
             base.PerformExit();
+            _fsm.UnsetState();
             // The arc moves only the sprite's local height, so it is cleared on every exit,
             // including exits that interrupt the jump.
             _selector.ResetSpritePosition();
