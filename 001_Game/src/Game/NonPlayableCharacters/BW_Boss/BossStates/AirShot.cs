@@ -29,6 +29,7 @@ namespace Game.NonPlayableCharacters.BW_Boss.BossStates
         private INpcCombatBrain _brain;
         private EZObjectPool _bulletPool;
         private float _lastTimeShot;
+        private bool _shotFired;
 
         private const string PrepareAnimation = "AirShot_Prepare";
         private const string TriggerAnimation = "AirShot_Trigger";
@@ -66,6 +67,7 @@ namespace Game.NonPlayableCharacters.BW_Boss.BossStates
         {
             base.PerformEnter(bundle);
 
+            _shotFired = false;
             AudioService.PlaySound(prepareSound, _selector.gameObject);
             _clipAnimator.PlayAnimation(PrepareAnimation);
         }
@@ -92,8 +94,8 @@ namespace Game.NonPlayableCharacters.BW_Boss.BossStates
                 return;
             }
 
-            // Shot can run both from the trigger event and here when the trigger animation ends,
-            // so one cycle may fire twice.
+            // Shot can run both from the trigger event and here when the trigger animation ends;
+            // it fires only once per cycle.
             if (endedAnimation == TriggerAnimation)
             {
                 Shot();
@@ -120,13 +122,15 @@ namespace Game.NonPlayableCharacters.BW_Boss.BossStates
 
         private void Shot()
         {
+            if (_shotFired) return;
+            _shotFired = true;
             _lastTimeShot = Time.time;
 
             // The bullet starts 70 units above the player and falls from there.
             var targetPosition = SelectorsManager.Player.CombatFSM._selector.Position + new Vector3(0, 70);
             var attackID = AttackRegistry.GenerateAttackId("BW_Boss_AirShot");
 
-            _bulletPool.TryGetNextObject(Vector3.zero, Quaternion.identity, out var newBoss);
+            if (!_bulletPool.TryGetNextObject(Vector3.zero, Quaternion.identity, out var newBoss)) return;
             var bullet = newBoss.GetComponent<Bullet>();
             // Taken out of the pool's hierarchy so that moving the boss does not carry the bullet
             // with it; OnExploded puts it back.
