@@ -50,7 +50,11 @@ namespace Game.NonPlayableCharacters.IP_Boss.States
             base.PerformExit();
             // Stops a pending reappearance if the state is left early, so it cannot switch states
             // afterwards.
-            if (_coroutine != null) StopCoroutine(_coroutine);
+            if (_coroutine != null)
+            {
+                StopCoroutine(_coroutine);
+                ToggleComponents(true);
+            }
             _coroutine = null;
         }
 
