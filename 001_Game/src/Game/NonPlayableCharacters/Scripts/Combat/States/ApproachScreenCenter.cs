@@ -85,10 +85,6 @@ namespace Game.NonPlayableCharacters.Scripts.Combat.States
                 return;
             }
 
-            // The limit is raised by each frame's time as well, so the real wait is longer than
-            // the value drawn.
-            decisionTime += Time.deltaTime;
-
             // The destination is picked again every half second, so the enemy keeps moving about.
             if (_timeSinceCalculatedPath > PATH_PACE_INTERVAL)
                 CalculatePath();
