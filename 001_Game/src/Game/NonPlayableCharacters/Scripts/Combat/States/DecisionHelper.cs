@@ -24,22 +24,21 @@ namespace Game.NonPlayableCharacters.Scripts.Combat.States
         /// <param name="centerPosition">The position of the computation circle.</param>
         public static bool MaxNumbersOfAttackersAround(Selector requesterSelector, Vector3 centerPosition)
         {
-            // One is taken from the count, which the code treats as the requester's own hit.
+            // The requester's own hit is kept in the count and skipped by reference below.
             int hitCount = Physics2D.CircleCastNonAlloc(
                 centerPosition,
                 NEAR_CIRCLE_ENEMIES_RADIUS,
                 Vector2.zero,
                 _hits,
                 100f,
-                CombatLayers.FEET_MASK) -1;
+                CombatLayers.FEET_MASK);
             
             if (hitCount <= 1) // Only include the requester gameobject
                 return false;
             
             int attackersCount = 0;
-            // Starts from index 1, taking index 0 to be the requester; the requester is also
-            // checked by reference below.
-            for (int i = 1; i < hitCount; i++)
+            // Checks every hit; the requester is skipped by reference below.
+            for (int i = 0; i < hitCount; i++)
             {
                 var hit = _hits[i];
                 var feet = hit.collider.GetComponent<Feet>();
