@@ -92,10 +92,7 @@ namespace Game.NonPlayableCharacters.Viking_AxeMan.Scripts.Axe
             var screenBounds = SceneLimits.Get(currentPos, currentPos);
             // Near either scene limit the axe breaks, though overlaps found in the same check are
             // still processed.
-            if (currentPos.x <= screenBounds.left + 1 || currentPos.x >= screenBounds.right - 1)
-            {
-                HitWall();
-            }
+            bool reachedWall = currentPos.x <= screenBounds.left + 1 || currentPos.x >= screenBounds.right - 1;
 
             int hitCount = HitBox.OverlappingHurtBoxesFor(_hitBox, _selector, _hits, _collisionOpts);
 
@@ -104,6 +101,22 @@ namespace Game.NonPlayableCharacters.Viking_AxeMan.Scripts.Axe
             StopAllCoroutines();
             for (int i = 0; i < hitCount; ++i)
                 StartCoroutine(AxeHitTarget(_hits[i].collider.GetComponent<HitReceiver>()));
+
+            if (reachedWall)
+            {
+                // Hits found in this check play out first; the axe breaks once they are done.
+                if (hitCount > 0)
+                    StartCoroutine(HitWallAfterHits());
+                else
+                    HitWall();
+            }
+        }
+
+        private System.Collections.IEnumerator HitWallAfterHits()
+        {
+            while (_paused)
+                yield return null;
+            HitWall();
         }
 
         private void HitWall()
