@@ -76,7 +76,7 @@ namespace Game.NonPlayableCharacters.Viking_AxeMan.Scripts
             if (_target == null)
                 return;
             
-            _refreshTargetTimer.Step(5f);
+            _refreshTargetTimer.Step(Entities.Services.Time.TimeService.DeltaTime);
 
             // Counts up from the last throw; CanReachWithAxeThrown needs at least 3 seconds before
             // another throw is weighted.
