@@ -34,7 +34,7 @@ namespace Game.Quests
             var questsProperty = _storyLine.quests;
             var count = questsProperty.Length;
 
-            // Assumes at least one quest, since the sorting check reads the first element.
+            // The sorting check returns early when there are no quests.
             ValidateQuestStoryStepsSorting(questsProperty);
 
             for (var i = 0; i < count; i++)
@@ -125,6 +125,7 @@ namespace Game.Quests
         private void ValidateQuestStoryStepsSorting(Quest[] questsProperty)
         {
             var count = questsProperty.Length;
+            if (count == 0) return;
             var firstQuest = questsProperty[0];
             var stepMin = firstQuest.stepMin;
             var stepMax = firstQuest.stepMax;
