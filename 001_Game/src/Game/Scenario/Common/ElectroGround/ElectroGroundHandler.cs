@@ -42,11 +42,11 @@ namespace Game.Scenario.Common.ElectroGround
             for (var i = 0; i < amountOverlapped; i++)
             {
                 var selector = _results[i].GetComponent<Scripts.Components.Feet>().combatSelector;
-                // Stops the whole loop, not just this victim, so feet later in the array are
-                // skipped this step.
+                // Skips just this victim, so feet later in the array are still checked this
+                // step.
                 if ((selector.IsPlayer && selector.IsHurtInAnyForm) || selector.IsHurtInTheAir)
                 {
-                    return;
+                    continue;
                 }
 
                 ApplyHitTo(_hitId, selector);
