@@ -125,6 +125,7 @@ namespace Game.Scenario.UberCity.AIRS.Combat.BossCombat.Scripts
                     {
                         // When skipping, the cinematic path is never entered and control goes
                         // straight to the intro state.
+                        PrepareComponents();
                         OnCinematicFinished();
                         return;
                     }
