@@ -180,6 +180,8 @@ namespace Game.Scenario.UberCity.BlackWarriorsCombat.Scripts
             }
 
             _finished = true;
+            _lastSequence?.Kill();
+            _lastSequence = null;
             pointSelector.SetActive(false);
             // After finishing, the player stops taking hits.
             SelectorsManager.Player.CombatFSM._selector.HitReceiver.Disable(true);
