@@ -55,15 +55,17 @@ namespace Game.Scenario.UberCity.Gates
             _cars = carsContainerTransform.GetComponentsInChildren<UbercityGatesCar>(true);
 
             _barrelAnimator = transform.Find("Laser").GetComponent<SpriteAnimator>();
-            
+        }
+
+        private void OnEnable()
+        {
             policeBotAnimator.onAnimationEnded += OnPoliceBotAnimationFinished;
             policeBotAnimator.onAnimationTrigger += OnPoliceBotAnimationTrigger;
             _barrelAnimator.onAnimationEnded += OnBarrelAnimationFinished;
         }
 
         /// <summary>
-        /// Handlers are added in Awake but removed here, so after a disable and re-enable the
-        /// animator events stay unsubscribed.
+        /// Handlers are added in OnEnable and removed here, so they follow the enabled state.
         /// </summary>
         private void OnDisable()
         {
