@@ -119,7 +119,7 @@ namespace Game.Scenario.UberCity.Tabern.Scripts
             rodgarTalk.SetActive(false);
             jotunSeated.SetActive(false);
             // Subscribed before activation so the end of the first animation cannot be missed.
-            dwarfAndJotunEnsembleObject.GetComponentInChildren<SpriteAnimator>().onAnimationEnded += OnEnsembleFinished;
+            dwarfAndJotunEnsembleObject.GetComponentInChildren<SpriteAnimator>(true).onAnimationEnded += OnEnsembleFinished;
             dwarfAndJotunEnsembleObject.SetActive(true);
             // The boss transform is passed twice, so during the intro the camera frames only the
             // player and the boss, with follow speed 1.
@@ -141,7 +141,7 @@ namespace Game.Scenario.UberCity.Tabern.Scripts
         {
             dwarfAndJotunEnsembleObject.transform.Find("Sprite").GetComponent<SpriteAnimator>().Play("Roar");
             SelectorsManager.GameDirector.GoToCombatState();
-            var vikingFsm = vikingBossGameObject.GetComponentInChildren<NpcFSM>();
+            var vikingFsm = vikingBossGameObject.GetComponentInChildren<NpcFSM>(true);
             _vikingBossCombat = vikingBossGameObject.GetComponentInChildren<VikingBossCombatFsm>(true);
             vikingBossGameObject.SetActive(true);
             // Initialization is forced right after activation so the NPC state machine is ready
