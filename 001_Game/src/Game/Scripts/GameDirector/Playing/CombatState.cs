@@ -20,7 +20,7 @@ namespace Game.Scripts.GameDirector.Playing
         {
             base.Initialize(parent, objectTr);
 
-            // Listeners are added once at initialisation, not on every enter.
+            // Listeners are added at initialisation and again on every enter.
             StartListeningEvents();
         }
 
@@ -34,6 +34,9 @@ namespace Game.Scripts.GameDirector.Playing
             base.PerformEnter(bundle);
             playerStatesMachine = SelectorsManager.Player;
             playerStatesMachine.SetCombatMode(true);
+
+            StopListeningEvents();
+            StartListeningEvents();
 
             SelectorsManager.CameraStatesManager.GoToDependingOnSensorsState();
             // Rescans the graph on both enter and exit.
@@ -54,7 +57,7 @@ namespace Game.Scripts.GameDirector.Playing
             AstarPath.active.Scan();
             AudioService.PlaySound("SFX_CombatMode_Off");
             
-            // Listeners are removed on the first exit; they are only added again by Initialize.
+            // Listeners are removed on exit; they are added again on the next enter.
             StopListeningEvents();
         }
 
