@@ -19,6 +19,8 @@ namespace Steamworks
         public CGameID(ulong GameID) { m_GameID = GameID; }
         public CGameID(AppId_t nAppID) { m_GameID = nAppID.m_AppId & 0xFFFFFFul; }
 
+        public AppId_t AppID() { return new AppId_t((uint)(m_GameID & 0xFFFFFFul)); }
+
         public static bool operator ==(CGameID x, CGameID y) { return x.m_GameID == y.m_GameID; }
         public static bool operator !=(CGameID x, CGameID y) { return !(x == y); }
         public static explicit operator ulong(CGameID that) { return that.m_GameID; }

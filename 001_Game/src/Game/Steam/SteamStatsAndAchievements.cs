@@ -106,9 +106,9 @@ namespace Game.Steam
             if (!SteamManager.Initialized)
                 return;
 
-            // Both checks must pass: the callback id cast to uint must equal AppId, and the full
+            // Both checks must pass: the callback id cast to uint must equal the running app id, and the full
             // id must equal the one read in OnEnable.
-            if ((uint)pCallback.m_nGameID != AppId)
+            if ((uint)pCallback.m_nGameID != (uint)m_GameID.AppID())
                 return;
 
             if ((ulong)m_GameID != pCallback.m_nGameID)
@@ -145,6 +145,7 @@ namespace Game.Steam
             public string strName;
             public string strDescription;
             public bool achieved;
+            public bool pending;
 
             // Defines an achievement
             public Achievement(AchievementsLogic.AchievementDefinition achievementDefinition)
@@ -187,7 +188,7 @@ namespace Game.Steam
 
                     // The stored id is the enum name, so parsing back only works while names
                     // match.
-                    if (AchievementsLogic.CheckAchievement((AchievementsLogic.AchievementId) System.Enum.Parse(
+                    if (currAchievement.pending || AchievementsLogic.CheckAchievement((AchievementsLogic.AchievementId) System.Enum.Parse(
                         typeof(AchievementsLogic.AchievementId), currAchievement.achievementId)))
                     {
                         UnblockAchievement(currAchievement);
@@ -213,13 +214,13 @@ namespace Game.Steam
 
             public void UnblockAchievement(Achievement achievement)
             {
-                // Each achievement is sent to Steam at most once per session.
+                // An achievement accepted by Steam is not sent again this session.
                 if (achievement.achieved)
                     return;
 
-                achievement.achieved = true;
-
-                SteamUserStats.SetAchievement(achievement.achievementId);
+                achievement.achieved = SteamManager.Initialized &&
+                                       SteamUserStats.SetAchievement(achievement.achievementId);
+                achievement.pending = !achievement.achieved;
             }
 
             public void OnUserStatsReceived()
