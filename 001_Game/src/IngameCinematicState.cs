@@ -18,7 +18,10 @@ public class IngameCinematicState : State
 
         // Applies the size left over from the last zoom before this state was exited, then resets
         // it to the start size.
-        _cameraGroup.OrthographicSize = newOrthoZoom;
+        if (newOrthoZoom > 0)
+        {
+            _cameraGroup.OrthographicSize = newOrthoZoom;
+        }
 
         newOrthoZoom = zoomInitial;
 
