@@ -104,7 +104,7 @@ public class InteractiveSensor : MonoBehaviour
     /// </summary>
     void OnTriggerExit2D(Collider2D other)
     {
-        if (other.GetComponent<InteractiveElement>() != null && other.gameObject.activeInHierarchy)
+        if (other.GetComponent<InteractiveElement>() != null)
         {
             if (other.GetComponent<InteractiveElement>())
             {
