@@ -138,16 +138,21 @@ public class InventoryCombineState : State
     /// </summary>
     IEnumerator CombinationError()
     {
+        InventoryObjectUI item1 = _combinableObject1.inventoryObject;
+        InventoryObjectUI item2 = _combinableObject2.inventoryObject;
         AudioService.PlaySound("SFX_access_denied");
-        _combinableObject1.inventoryObject.PutInRed();
-        _combinableObject2.inventoryObject.PutInRed();
+        item1.PutInRed();
+        item2.PutInRed();
 
         yield return new WaitForSeconds(0.2f);
 
-        _combinableObject1.inventoryObject.ResetColor();
-        _combinableObject2.inventoryObject.ResetColor();
+        item1.ResetColor();
+        item2.ResetColor();
 
-        ExitFromCombineMode();
+        if (Active && _combinableObject1.inventoryObject == item1)
+        {
+            ExitFromCombineMode();
+        }
 
     }
 
