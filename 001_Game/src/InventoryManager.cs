@@ -314,9 +314,8 @@ public static class InventoryManager
     }
 
     /// <summary>
-    /// A recipe matches when both ids appear in it, in either slot. Each id is counted only once
-    /// across all recipes, so after an earlier recipe has matched one of the ids, a later recipe
-    /// with both can't reach 2. Equal ids never combine. Returns "none" on failure.
+    /// A recipe matches when both ids appear in it, in either slot. Each id is counted at most
+    /// once per recipe. Equal ids never combine. Returns "none" on failure.
     /// </summary>
     public static string CombineObjects(string id_ob1, string id_ob2)
     {
@@ -327,6 +326,8 @@ public static class InventoryManager
         for (int i = 0; i < recipes_object.recipes.Length; i++)
         {
             catch_all_flags = 0;
+            ob1_catched = false;
+            ob2_catched = false;
             if (id_ob1 != id_ob2)
             {
                 if (recipes_object.recipes[i].id_ob1 == id_ob1 || recipes_object.recipes[i].id_ob2 == id_ob1)
