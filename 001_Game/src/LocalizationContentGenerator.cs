@@ -409,7 +409,7 @@ public class LocalizationContentGenerator : MonoBehaviour
 		if (value == string.Empty) return value;
 		if (value[0] == '"' && value[value.Length - 1] == '"')
 		{
-			newValue = value.Substring(1, value.Length - 2);
+			newValue = value.Substring(1, Math.Max(0, value.Length - 2));
 		}
 		else if (value[0] == '"' && value[value.Length - 1] != '"')
 		{
