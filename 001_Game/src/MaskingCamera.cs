@@ -57,8 +57,10 @@ public class MaskingCamera : MonoBehaviour
 
     void OnDisable()
     {
-        // Only unlinks the texture; it is destroyed on the next generation.
+        // Unlinks and destroys the texture; it is generated again on enable.
+        var oldRT = Camera.targetTexture;
         Camera.targetTexture = null;
+        if (oldRT) DestroyImmediate(oldRT);
         Camera.ResetReplacementShader();
     }
 
