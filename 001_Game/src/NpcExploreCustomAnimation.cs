@@ -36,6 +36,8 @@ public class NpcExploreCustomAnimation : State,
         this._customAnimation = dependency != null
             ? this._clipAnimator.GetClipByName(customAnimation)
             : null;
+        if (this._customAnimation != null)
+            customAnimationTime = (float)(_customAnimation.Frames / (float)_customAnimation.Fps);
     }
 
     public void Configure(SpriteAnimator dependency)
@@ -46,6 +48,8 @@ public class NpcExploreCustomAnimation : State,
         this._animationClip = dependency != null
             ? this._spriteAnimator.collection.GetAnimationByName(customAnimation)
             : null;
+        if (this._animationClip != null)
+            customAnimationTime = (float)(_animationClip.frames.Length / (float)_animationClip.fps);
     }
 
     public override void PerformEnter(DataBundle bundle)
