@@ -76,7 +76,7 @@ public class NpcExploreIdle : State,
 
         currentTime += Time.deltaTime;
 
-        if (currentTime > timeToIntersect)
+        if (!playingAnimation && currentTime > timeToIntersect)
         {
             currentTime = 0;
             animationTime = 0;
