@@ -20,15 +20,15 @@ public class Proyectile : MonoBehaviour
     }
 
     /// <summary>
-    /// Flips the sprite by multiplying its x scale by the direction, so repeated shots with -1 keep
-    /// toggling it.
+    /// Flips the sprite by setting its x scale sign from the direction, so repeated shots with -1 keep
+    /// it facing left.
     /// </summary>
     public void Shot(Vector3 positionShot, int directionShot)
     {
         _shooterPosition = positionShot;
         direction = directionShot;
         Transform mySprite = transform.Find("Sprite");
-        mySprite.localScale = new Vector3(mySprite.localScale.x * direction, mySprite.localScale.y, mySprite.localScale.z);
+        mySprite.localScale = new Vector3(Mathf.Abs(mySprite.localScale.x) * direction, mySprite.localScale.y, mySprite.localScale.z);
     }
 
     void Update()
