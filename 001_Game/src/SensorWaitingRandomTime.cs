@@ -11,12 +11,13 @@ public class SensorWaitingRandomTime : Sensor
     private float currentTime = 0.0f;
 
     /// <summary>
-    /// A new wait is drawn each time the sensor is enabled. detected is not reset here, so an
-    /// earlier result survives a re-enable.
+    /// A new wait is drawn each time the sensor is enabled. detected is reset here, so an
+    /// earlier result does not survive a re-enable.
     /// </summary>
     private void OnEnable()
     {
         currentTime = 0f;
+        detected = isNegated;
         timeToWait = UnityEngine.Random.Range(minTime,maxTime);
     }
 
