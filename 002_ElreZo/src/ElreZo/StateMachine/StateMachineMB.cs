@@ -94,7 +94,7 @@ namespace ElreZo.StateMachine
 			const int maxLevel = 20;
 			int level = 0;
 			
-			while (parentFsm != null && parentFsm.ParentFSM != parentFsm && level < maxLevel)
+			while (parentFsm != null && level < maxLevel)
 			{
 				if (parentFsm.name == fsmName)
 				{
@@ -103,6 +103,8 @@ namespace ElreZo.StateMachine
 					return parentFsm.GetComponent<StateMachineMB>();
 				}
 
+				if (parentFsm.ParentFSM == parentFsm)
+					break;
 				parentFsm = parentFsm.ParentFSM;
 				level++;
 			}
