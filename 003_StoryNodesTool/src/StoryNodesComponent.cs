@@ -83,6 +83,9 @@ public class StoryNodesComponent : MonoBehaviour
 
     void ExecutedNode(StoryNodesEvent myObj)
     {
+        // The shared event can still hold this handler after the component is destroyed.
+        if (this == null)
+            return;
         // Every component hears every "ExecutedNode" event, so only the one whose operatorId
         // matches the sender reacts.
         if (myObj.sender == componentNode.operatorId)
