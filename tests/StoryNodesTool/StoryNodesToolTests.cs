@@ -109,7 +109,7 @@ namespace Tests.StoryNodesTool
             EngineLoop.Frames(2);
             Assert.Equal(new[] { "operator1", "act", "end" }, executed);
             var variables = StoryNodesVariables.instance.storyNodesVariables;
-            Assert.Equal(new[] { "7", "3.75", "hi. there", "3" }, new[] { variables["a"], variables["f"], variables["s"], variables["r"] });
+            Assert.Equal(new[] { "7", "3.75", "hithere", "3" }, new[] { variables["a"], variables["f"], variables["s"], variables["r"] });
         }
 
         [Fact]

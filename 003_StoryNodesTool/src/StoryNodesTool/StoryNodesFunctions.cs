@@ -118,9 +118,9 @@ namespace StoryNodesTool
                 }
                 else
                 {
-                    // Text operations get the full raw value with only quotes removed, operator
-                    // part included, not just the part after the space.
-                    ExecuteActionOperation(actionsList[i].variableName, actionsList[i].variableValue.Replace("\"", ""), actionOperator);
+                    // Text operations get the raw value after the first space, with quotes
+                    // removed, so the operator part is not included.
+                    ExecuteActionOperation(actionsList[i].variableName, actionsList[i].variableValue.Substring(actionsList[i].variableValue.IndexOf(' ') + 1).Replace("\"", ""), actionOperator);
                     continue;
                 }
             }
