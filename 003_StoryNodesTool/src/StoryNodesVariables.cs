@@ -51,21 +51,21 @@ public class StoryNodesVariables : MonoBehaviour
 
     public void SetVariable(string varName, int varValue)
     {
-        if (storyNodesVariables.ContainsKey(varName))
+        if (storyNodesVariables.ContainsKey(varName.Replace("\"", "")))
         {
-            storyNodesVariables.Remove(varName);
+            storyNodesVariables.Remove(varName.Replace("\"", ""));
         }
 
-        // The key is checked with its quotes but stored without them, so a quoted name finds no
-        // match and AddVariable throws if the unquoted key already exists.
+        // The key is checked and stored without its quotes, so a quoted name replaces the
+        // unquoted entry.
         AddVariable(varName.Replace("\"", ""), varValue.ToString().Replace("\"", ""));
 
     }
     public void SetVariable(string varName, float varValue)
     {
-        if (storyNodesVariables.ContainsKey(varName))
+        if (storyNodesVariables.ContainsKey(varName.Replace("\"", "")))
         {
-            storyNodesVariables.Remove(varName);
+            storyNodesVariables.Remove(varName.Replace("\"", ""));
         }
 
         AddVariable(varName.Replace("\"", ""), varValue.ToString().Replace("\"", ""));
@@ -73,9 +73,9 @@ public class StoryNodesVariables : MonoBehaviour
     }
     public void SetVariable(string varName, string varValue)
     {
-        if (storyNodesVariables.ContainsKey(varName))
+        if (storyNodesVariables.ContainsKey(varName.Replace("\"", "")))
         {
-            storyNodesVariables.Remove(varName);
+            storyNodesVariables.Remove(varName.Replace("\"", ""));
         }
 
         AddVariable(varName.Replace("\"", ""), varValue.Replace("\"", ""));
