@@ -59,9 +59,7 @@ namespace CYVANO.FancyCameraTransitions
 		/// </summary>
 		public static Transition FCT_ClosingHorizontalLinear(this Camera camera, Color color = default(Color), Texture2D texture = null, FCTCallback onComplete = null)
 		{
-			// This forwards to FCT.LinearVertical, so it plays the same effect as
-			// FCT_LinearVertical rather than a closing horizontal one.
-			return FCT.LinearVertical(camera, color, texture, onComplete);
+			return FCT.ClosingHorizontalLinear(camera, color, texture, onComplete);
 		}
 
 		/// <summary>
@@ -293,9 +291,7 @@ namespace CYVANO.FancyCameraTransitions
 		/// </summary>
 		public static Transition FCT_DistortionDiamond(this Camera camera, Color color = default(Color), Texture2D texture = null, FCTCallback onComplete = null)
 		{
-			// This forwards to FCT.DistortionCircular, so it plays the same effect as
-			// FCT_DistortionCircular.
-			return FCT.DistortionCircular(camera, color, texture, onComplete);
+			return FCT.DistortionDiamond(camera, color, texture, onComplete);
 		}
 
 		/// <summary>
