@@ -249,8 +249,9 @@ namespace CYVANO.FancyCameraTransitions
         return;
       }
 
-      // The replaced step's Next handler is not copied, and no OnComplete(Next) is added for the
-      // new step.
+      // The replaced step is unhooked from Next and the new step is wired to advance the sequence.
+      _transitions[position].RemoveOnComplete(Next);
+      transition.OnComplete(Next);
       transition.Duration = duration;
       transition.Camera = Camera;
       transition.Parent = this;
