@@ -184,7 +184,7 @@ namespace CYVANO.FancyCameraTransitions.Visual
     {
       object[] args = null;
 
-      // Argument arrays must match the first public constructor of each type exactly, in order and
+      // Argument arrays must match the constructor picked below for each type exactly, in order and
       // count.
       if (type.BaseType == typeof(MaskedTransition))
         args = new object[] { null, color, texture, null };
@@ -203,12 +203,18 @@ namespace CYVANO.FancyCameraTransitions.Visual
       else if ((type == typeof(Transitions.FramedTransition)))
         args = new object[] { framedNumColumns, framedNumRows, framedSpeed, texture, null, color, null };
 
-      // Takes the first public constructor found; types with several of them depend on that order.
-      var instance = (Transition)type
+      // Takes the first public constructor found (or the first non-public one when none is public);
+      // types with several of them depend on that order.
+      var constructors = type
         .GetConstructors(
         System.Reflection.BindingFlags.Instance |
         System.Reflection.BindingFlags.Public |
-        System.Reflection.BindingFlags.Static)[0]
+        System.Reflection.BindingFlags.Static);
+      if (constructors.Length == 0)
+        constructors = type.GetConstructors(
+          System.Reflection.BindingFlags.Instance |
+          System.Reflection.BindingFlags.NonPublic);
+      var instance = (Transition)constructors[0]
         .Invoke(args);
 
       if (instance == null) return null;
