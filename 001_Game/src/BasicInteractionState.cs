@@ -90,18 +90,17 @@ public class BasicInteractionState : State
         // does not also pick an option.
         if (currentTime > 0.1f && !SelectorsManager.GameDirector.isPlayingInGameCinematicState() && !SelectorsManager.GameDirector.isPlayingCinematicState())
         {
-            // These checks are independent, so two presses in the same step start two coroutines
-            // before _animating blocks the next step.
+            // One press a step starts a coroutine; _animating blocks the next steps.
             if (_inputHandler.lookAtPressedDown)
                 StartCoroutine(ButtonLookAt());
 
-            if (_inputHandler.talkToPressedDown)
+            else if (_inputHandler.talkToPressedDown)
                 StartCoroutine(ButtonTalk());
 
-            if (_inputHandler.touchPressedDown)
+            else if (_inputHandler.touchPressedDown)
                 StartCoroutine(ButtonTouch());
 
-            if (_inputHandler.closeInteractionPressedDown)
+            else if (_inputHandler.closeInteractionPressedDown)
                 StartCoroutine(ButtonClose());
 
         }
