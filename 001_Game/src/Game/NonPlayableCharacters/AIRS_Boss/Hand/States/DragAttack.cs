@@ -21,6 +21,7 @@ namespace Game.NonPlayableCharacters.AIRS_Boss.Hand.States
         AirsBossHand _hand;
         InlineFsm _fsm;
         Vector3 _prepareAttackPosition;
+        Sequence _sequence;
 
         public float timeToWaitBeforeAttack = 2f;
         public float attackSpeed = 20f;
@@ -68,6 +69,16 @@ namespace Game.NonPlayableCharacters.AIRS_Boss.Hand.States
             _fsm.FixedUpdate();
         }
 
+        public override void PerformExit()
+        {
+            base.PerformExit();
+            // Unsetting the inner state lets the next entry start from Preparing again, and the
+            // killed sequence cannot call back into a hand that has left the attack.
+            _fsm.UnsetState();
+            _sequence?.Kill();
+            _sequence = null;
+        }
+
         void OnHandPreparedForAttack() => _fsm.SetCurrentState(WaitToAttack.NAME);
         void OnWaitedAttackTime() => _fsm.SetCurrentState(Performing.NAME);
         void OnHitBottomLimit() => _fsm.SetCurrentState(WaitAfterHit.NAME);
@@ -92,7 +103,8 @@ namespace Game.NonPlayableCharacters.AIRS_Boss.Hand.States
 
                     // With SetSpeedBased the value 1 is a speed in units per second, not a
                     // duration, so far targets take longer.
-                    DOTween.Sequence().Append(dragAttack._hand.HandTr.DOMove(targetPosition, 1f).SetEase(Ease.OutSine).SetSpeedBased())
+                    dragAttack._sequence?.Kill();
+                    dragAttack._sequence = DOTween.Sequence().Append(dragAttack._hand.HandTr.DOMove(targetPosition, 1f).SetEase(Ease.OutSine).SetSpeedBased())
                                       .Join(dragAttack._hand.SpriteTr.DOLocalMove(Vector3.zero, 1f).SetEase(Ease.OutSine).SetSpeedBased())
                                       .OnComplete(dragAttack.OnHandPreparedForAttack)
                                       .SetAutoKill(false);
@@ -232,7 +244,8 @@ namespace Game.NonPlayableCharacters.AIRS_Boss.Hand.States
 
                     // The landing sound is appended after the 0.4 second move and jump, then the
                     // hand becomes vulnerable.
-                    DOTween.Sequence().Append(handTr.DOMove(targetPosition, 0.4f).SetEase(Ease.Flash))
+                    dragAttack._sequence?.Kill();
+                    dragAttack._sequence = DOTween.Sequence().Append(handTr.DOMove(targetPosition, 0.4f).SetEase(Ease.Flash))
                                   .Join(spriteTr.DOLocalJump(Vector3.zero, 7f, 1, .4f).SetEase(Ease.Flash))
                                   .AppendCallback(() =>
                                   {
