@@ -30,8 +30,8 @@ public class BasicInteractionState : State
 
         _inputHandler = InputService.HandlerForInteraction;
         sensor = SelectorsManager.InteractiveSensor;
-        // The subscription is made once and never removed, so the handler checks whether this
-        // state is the current one before acting.
+        // The subscription is made once and removed at destroy, so the handler checks whether
+        // this state is the current one before acting.
         StoryNodesEventManager.StartListening("ExecutedNode", ExecutedEndNode);
     }
 
@@ -225,5 +225,10 @@ public class BasicInteractionState : State
     {
         public const string CLOSE_INTERACTION = "UI_CloseActionDialog";
         public const string OPEN_INTERACTION = "UI_OpenDialog";
+    }
+
+    void OnDestroy()
+    {
+        StoryNodesEventManager.StopListening("ExecutedNode", ExecutedEndNode);
     }
 }

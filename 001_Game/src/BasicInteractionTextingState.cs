@@ -211,4 +211,9 @@ public class BasicInteractionTextingState : StateMachineMB, IConfigurable<GameCh
         base.PerformExit();
         Services.Input.InputService.HandlerForInteraction.SetActiveState(false);
     }
+
+    void OnDestroy()
+    {
+        StoryNodesEventManager.StopListening("RastCustomAnimation", RastCustomAnimationExecuted);
+    }
 }

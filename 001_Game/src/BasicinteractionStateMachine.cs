@@ -134,4 +134,9 @@ public class BasicinteractionStateMachine : StateMachineMB, IConfigurable<GameCh
         base.PerformExit();
         Services.Input.InputService.HandlerForInteraction.SetActiveState(false);
     }
+
+    void OnDestroy()
+    {
+        StoryNodesEventManager.StopListening("ExecutedTextNode", ExecutedTextNode);
+    }
 }

@@ -72,4 +72,9 @@ public class ChoiceElementsUI : MonoBehaviour
             optionsBox[i].enabled = options[i].text != string.Empty;
         }
     }
+
+    void OnDestroy()
+    {
+        StoryNodesEventManager.StopListening("ExecutedChoiceNode", SetComponentsForChoice);
+    }
 }

@@ -80,4 +80,9 @@ public class ConversationElementsUI : MonoBehaviour
         characterSpeaker = LocalizationManager.GetLocalizedValue(aux[0]);
     }
     
+
+    void OnDestroy()
+    {
+        StoryNodesEventManager.StopListening("ExecutedTextNode", SetComponentsForText);
+    }
 }

@@ -197,4 +197,9 @@ public class ConversationInitState : State
     }
 
     #endregion
+
+    void OnDestroy()
+    {
+        StoryNodesEventManager.StopListening("RastCustomAnimation", RastCustomAnimationExecuted);
+    }
 }

@@ -266,4 +266,10 @@ public class StoryNodesVariablesFunctions : MonoBehaviour
     {
         return StoryStepManager.instance.CheckBetween(line_step_min, line_step_max);
     }
+
+    void OnDestroy()
+    {
+        StoryNodesEventManager.StopListening("ExecutedActionNode", ActionExecuted);
+        StoryNodesEventManager.StopListening("PreviousSwitchExecution", PreviousSwitch);
+    }
 }
