@@ -50,6 +50,15 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void AReusedBulletShotLeftAgainStillFacesLeft()
+        {
+            StartAt("BikeFight", 0);
+            var bullet = Object.FindObjectOfType<ProyectilePool>().SpawnRandomAt(new Vector3(100f, 0f, 0f), -1);
+            bullet.Shot(new Vector3(100f, 0f, 0f), -1);
+            Assert.Equal(-1f, bullet.transform.Find("Sprite").localScale.x);
+        }
+
+        [Fact]
         public void TheTitlesCheckpointBringsTheBikeWhoseMapShowsTheStepsDestinationsAndGoesBack()
         {
             NewDataPath();

@@ -30,6 +30,7 @@ namespace Tests.Game
             Tap(KeyCode.E);
             Assert.Equal("InGameCinematicState", Playing);
             Assert.Equal("IngameCinematicState", Camera);
+            Assert.True(SelectorsManager.CameraGroup.OrthographicSize >= 4f);
             var timeline = Object.FindObjectOfType<PlayableDirector>();
             Assert.Equal(PlayState.Playing, timeline.state);
             EngineLoop.Seconds(1.6f);

@@ -122,6 +122,64 @@ namespace Tests.Game
             Assert.Contains("\"1_RastRoom_RastRoom_mechanic_choice_RastRoom_mechanic_choiceoption_1\"", save);
         }
 
+        static void NewGameThenTheRoomAgain()
+        {
+            NewGame();
+            UnityEngine.SceneManagement.SceneManager.LoadScene("RastRoom");
+            EngineLoop.Seconds(3f);
+        }
+
+        [Fact]
+        public void AfterTheRoomIsLoadedAgainLookingAtThePosterStillTalks()
+        {
+            NewGameThenTheRoomAgain();
+            Hold(KeyCode.S, 0.3f);
+            Hold(KeyCode.A, 0.6f);
+            Interact(KeyCode.L);
+            EngineLoop.Seconds(0.8f);
+            Assert.Equal("The bike I will ride one day.", SelectorsManager.ConversationElementsUI.conversationText.text);
+        }
+
+        [Fact]
+        public void AfterTheRoomIsLoadedAgainTheMechanicsActionsRunOnce()
+        {
+            NewGameThenTheRoomAgain();
+            Hold(KeyCode.S, 0.3f);
+            Hold(KeyCode.D, 1f);
+            Interact(KeyCode.T);
+            ReadOn();
+            Tap(KeyCode.Alpha1);
+            ReadOn();
+            Assert.Equal(1, GeneralSettings.currentGameStatus.playerInventory.current_objects.Where(o => o.id == "Screwdriver").Sum(o => o.amount));
+        }
+
+        [Fact]
+        public void ASecondOptionKeyDuringTheChoicesPulseSelectsNothingMore()
+        {
+            NewGame();
+            Hold(KeyCode.S, 0.3f);
+            Hold(KeyCode.D, 1f);
+            Interact(KeyCode.T);
+            ReadOn();
+            Tap(KeyCode.Alpha2, KeyCode.Alpha1);
+            ReadOn();
+            Assert.True(Explore.IsInFreeMoveState);
+            Assert.DoesNotContain("1_RastRoom_RastRoom_mechanic_choice_RastRoom_mechanic_choiceoption_0", GeneralSettings.currentGameStatus.usedKeyOptions);
+        }
+
+        [Fact]
+        public void AnElementSwitchedOffUnderTheSensorIsNoLongerItsTarget()
+        {
+            NewGame();
+            var near = InteractionUI.Element("Near", new Vector3(0.5f, 0f), Vector2.one);
+            EngineLoop.Seconds(0.3f);
+            var sensor = SelectorsManager.InteractiveSensor;
+            Assert.Equal("Near", sensor.GetCurrentInteraciveElement().id);
+            near.gameObject.SetActive(false);
+            EngineLoop.Seconds(0.1f);
+            Assert.Null(sensor.GetCurrentInteraciveElement());
+        }
+
         [Fact]
         public void TheSensorPicksTheClosestElementWithinReach()
         {

@@ -114,6 +114,18 @@ namespace Tests.Game.Bosses
         }
 
         [Fact]
+        public void AHandMidSplashWhenTheBossDiesStaysDead()
+        {
+            var boss = Fight();
+            Assert.True(Until(() => boss.leftHand.currentStateName == AirsBossHand.States.SPLASH_ATTACK, 60f));
+            EngineLoop.Seconds(0.2f);
+            boss._selector.Character.Damage(1000);
+            boss.OnHit(HitResult.Death);
+            EngineLoop.Seconds(4f);
+            Assert.NotEqual(AirsBossHand.States.VULNERABLE, boss.leftHand.currentStateName);
+        }
+
+        [Fact]
         public void ARetryAfterTheCinematicSkipsItAndGoesStraightToTheIntro()
         {
             Fight();

@@ -33,6 +33,20 @@ namespace Tests.Game.Bosses
         }
 
         [Fact]
+        public void AHitWhileHiddenInTheSmokeBringsTheBossBack()
+        {
+            Begin("SubwayCombatBoss");
+            var boss = Boss("IP_Boss");
+            Assert.True(Until(() => boss.currentStateName == "Combat", 4f));
+            var selector = boss.CombatFsm.Selector;
+            boss.CombatFsm.SetCurrentState(StatesDefinition.TELEPORT);
+            Assert.True(Until(() => !selector.SpriteRenderer.enabled, 3f));
+            Assert.True(Hit(boss, 1).success);
+            EngineLoop.Seconds(3f);
+            Assert.True(selector.SpriteRenderer.enabled);
+        }
+
+        [Fact]
         public void AKatanaCutThatLandsGoesOnToTheSecondAttack()
         {
             Begin("SubwayCombatBoss");

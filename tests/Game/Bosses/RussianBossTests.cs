@@ -91,6 +91,21 @@ namespace Tests.Game.Bosses
         }
 
         [Fact]
+        public void TheHitWavesPunchClipDoesNotPunchThePlayerInFrontOfTheBoss()
+        {
+            Fight();
+            Boss.SetCurrentState("HitWave");
+            var hitWave = Boss.GetState<global::ElreZo.StateMachine.StateMachineMB>("HitWave");
+            for (int frame = 0; frame < 300 && hitWave.currentStateName != "FiringWave"; frame++) EngineLoop.Frame();
+            var boss = Boss.transform.parent.parent;
+            int facing = boss.Find("Sprite").lossyScale.x < 0 ? -1 : 1;
+            Player.transform.position = boss.position + new Vector3(2f * facing, 0f);
+            RunUntil("Laughing", 3f);
+            Assert.Equal(90, Player.Character.GetCurrentLife());
+            BossFight.NoErrors();
+        }
+
+        [Fact]
         public void TheMeleeAttackFollowsThePlayerAndPunches()
         {
             Fight();

@@ -135,9 +135,24 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
-        public void ThePoisonersAuraLeavesPoisonPuddles()
+        public void ATankLeftOfThePlayerChargesInPlaceFacingHim()
         {
-            Passive(Place(() => BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner), 1f));
+            var tank = Place(() => BlackWarriors.Tank(Vector3.zero), -5f);
+            EngineLoop.Frames(5);
+            tank.CombatFsm.SetCurrentState("Charge");
+            EngineLoop.Seconds(0.3f);
+            Assert.Equal("Charge", tank.CombatFsm.currentStateName);
+            Assert.True(global::Game.Combat.Facing.IsFacingRight(tank.CombatFsm.Selector.Transform));
+            NoErrors();
+        }
+
+        [Fact]
+        public void ThePoisonersAuraLeavesPoisonPuddlesOnceDropped()
+        {
+            var poisoner = Passive(Place(() => BlackWarriors.Gemelier(Vector3.zero, BWGemelierCombatFsm.Type.Poisoner), 1f));
+            EngineLoop.Seconds(5.5f);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<Assets.Game.Combat.EffectPuddle.Poison.PoisonPuddle>());
+            poisoner.CombatFsm.Selector.HitReceiver.Hit(global::Game.Combat.HitDescriptor.HugeDamage("Test", 1, Player.transform));
             EngineLoop.Seconds(5.5f);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<Assets.Game.Combat.EffectPuddle.Poison.PoisonPuddle>());
             // The puddle lies at its feet, on its plane: the player beside it stands in it, slowed.

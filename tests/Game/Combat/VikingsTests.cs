@@ -45,6 +45,39 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
+        public void TheAxeManFightsAndRechoosesHisTargetOnlyEveryFiveSeconds()
+        {
+            var axeMan = Place(Vikings["AxeMan"], 6f);
+            int seeking = 0;
+            axeMan.CombatFsm.AddCallbackForStateStarted("SeekingTarget", () => seeking++);
+            EngineLoop.Seconds(9f);
+            Assert.True(seeking <= 2);
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheThrownAxeStillHitsTwiceBesideAWall()
+        {
+            NonPlayableCharacters.NpcFSM axeMan = null;
+            Begin(() =>
+            {
+                Spawner.Stage();
+                axeMan = Start.Prefabs.Enemy.Place(Start.Prefabs.Vikings.AxeMan(Vector3.zero), new Vector3(5f, 0f));
+                var wall = new GameObject("Wall") { layer = LayerSettings.Layer("Wall") };
+                wall.transform.position = new Vector3(-13.6f, 0f);
+                wall.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 30f);
+            }, -12.5f);
+            Passive(axeMan);
+            var axe = UnityEngine.Object.FindObjectOfType<global::Game.NonPlayableCharacters.Viking_AxeMan.Scripts.Axe.Axe>(true);
+            var life = Player.Character.GetCurrentLife();
+            axe.Spawn(new Vector3(-7.9f, Player.transform.position.y), -1);
+            EngineLoop.Seconds(0.5f);
+            Assert.True(life - Player.Character.GetCurrentLife() >= 3);
+            Assert.False(axe.gameObject.activeSelf);
+            NoErrors();
+        }
+
+        [Fact]
         public void TheShieldTakesThePunchesUntilItBreaks()
         {
             var shieldMan = Passive(Place(Vikings["ShieldMan"], 1.5f));
