@@ -214,12 +214,12 @@ public class StoryNodesImporter : MonoBehaviour
         string tempDescription = jsonOperator.GetField("description").str;
         List<StoryNodesTool.StoryNodeAction> actionsList = new List<StoryNodesTool.StoryNodeAction>();
         JSONObject actions = new JSONObject(jsonOperator.GetField("actions").ToString());
-        foreach (string nameCond in actions.keys)
+        foreach (string nameAction in actions.keys)
         {
-            if (nameCond != "length")
+            if (nameAction != "length")
             {
-                string varName = actions.GetField(nameCond).keys[0];
-                string varValue = actions.GetField(nameCond).GetField(varName).ToString();
+                string varName = actions.GetField(nameAction).keys[0];
+                string varValue = actions.GetField(nameAction).GetField(varName).ToString();
                 StoryNodesTool.StoryNodeAction action = new StoryNodesTool.StoryNodeAction();
                 action.variableName = varName;
                 action.variableValue = varValue;

@@ -89,10 +89,10 @@ namespace StoryNodesTool
                     // negative bound or a missing dash breaks the split or int.Parse and throws.
                     string rangeValue = StoryNodesFunctions.instance.GetVarValue(actionsList[i].variableValue.Split(' ')[1]);//Con el 1 hará referencia al valor a ganar
                     string[] rangeRandom = rangeValue.Split('-');
-                    int valor2 = int.Parse(rangeRandom[1]);
+                    int rangeMax = int.Parse(rangeRandom[1]);
                     // The int overload of UnityEngine.Random.Range excludes the maximum, so "1-6"
                     // gives 1 to 5.
-                    int valueResult = UnityEngine.Random.Range(int.Parse(rangeRandom[0]), valor2);
+                    int valueResult = UnityEngine.Random.Range(int.Parse(rangeRandom[0]), rangeMax);
                     StoryNodesVariables.instance.SetVariable(actionsList[i].variableName, valueResult);
                     continue;
                 }
@@ -124,9 +124,9 @@ namespace StoryNodesTool
                     continue;
                 }
             }
-            StoryNodesEvent ev2 = new StoryNodesEvent(operatorId, true, this.actionsList);
-            StoryNodesEventManager.TriggerEvent("ExecutedNode", ev2);
-            StoryNodesEventManager.TriggerEvent("ExecutedActionNode", ev2);
+            StoryNodesEvent storyNodesEvent = new StoryNodesEvent(operatorId, true, this.actionsList);
+            StoryNodesEventManager.TriggerEvent("ExecutedNode", storyNodesEvent);
+            StoryNodesEventManager.TriggerEvent("ExecutedActionNode", storyNodesEvent);
         }
 
         /// <summary>
