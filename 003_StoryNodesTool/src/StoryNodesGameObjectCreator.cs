@@ -15,8 +15,7 @@ public class StoryNodesGameObjectCreator : MonoBehaviour
         if (!ExistGameObjectWithNode(nodeToCreate.operatorId))
         {
             tempGO = null;
-            GameObject go = new GameObject();
-            tempGO = go;
+            tempGO = new GameObject();
             AddNodeComponent(nodeToCreate, tempGO);
         }
         else
@@ -34,8 +33,7 @@ public class StoryNodesGameObjectCreator : MonoBehaviour
         if (!ExistGameObjectWithNode(nodeToCreate.operatorId))
         {
             tempGO = null;
-            GameObject go = new GameObject();
-            tempGO = go;
+            tempGO = new GameObject();
             AddNodeComponent(nodeToCreate, tempGO);
         }
         else
@@ -49,8 +47,7 @@ public class StoryNodesGameObjectCreator : MonoBehaviour
         if (!ExistGameObjectWithNode(nodeToCreate.operatorId))
         {
             tempGO = null;
-            GameObject go = new GameObject();
-            tempGO = go;
+            tempGO = new GameObject();
             AddNodeComponent(nodeToCreate, tempGO);
         }
         else
@@ -64,8 +61,7 @@ public class StoryNodesGameObjectCreator : MonoBehaviour
         if (!ExistGameObjectWithNode(nodeToCreate.operatorId))
         {
             tempGO = null;
-            GameObject go = new GameObject();
-            tempGO = go;
+            tempGO = new GameObject();
             AddNodeComponent(nodeToCreate, tempGO);
         }
         else
@@ -79,8 +75,7 @@ public class StoryNodesGameObjectCreator : MonoBehaviour
         if (!ExistGameObjectWithNode(nodeToCreate.operatorId))
         {
             tempGO = null;
-            GameObject go = new GameObject();
-            tempGO = go;
+            tempGO = new GameObject();
             AddNodeComponent(nodeToCreate, tempGO);
         }
         else
@@ -94,8 +89,7 @@ public class StoryNodesGameObjectCreator : MonoBehaviour
         if (!ExistGameObjectWithNode(nodeToCreate.operatorId))
         {
             tempGO = null;
-            GameObject go = new GameObject();
-            tempGO = go;
+            tempGO = new GameObject();
             AddNodeComponent(nodeToCreate, tempGO);
         }
         else

@@ -88,7 +88,7 @@ namespace Start.Prefabs
             Common(machine);
             var exploding = Enemy.State<PlayAnimationState>(machine, "Exploding");
             exploding.animationName = "Exploding";
-            var prepare = Then(machine, "PrepareExplosion", exploding);
+            Then(machine, "PrepareExplosion", exploding);
             var chasing = Enemy.State<Chase>(machine, "ChasingForExplode");
             chasing.decisionTopicOnPathCompleted = "Chase_for_explode_completed";
             chasing.personalDistance = new Vector2(1f, 0f);

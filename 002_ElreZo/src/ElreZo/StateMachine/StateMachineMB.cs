@@ -369,7 +369,7 @@ namespace ElreZo.StateMachine
 				throw new StateNotFoundException(stateName, currentStateName, base.name);
 			}
 			
-			T component = (T)(object) t.GetComponent<T>();
+			T component = t.GetComponent<T>();
 			if (component != null) {
 				return component;
 			}

@@ -41,7 +41,7 @@ namespace CYVANO.FancyCameraTransitions.Transitions
 		private int GetColumnNumber()
 		{
 			// texture.width*GetNumTimesBigger() to compensate it goes bigger + x column
-			return Mathf.FloorToInt((GetPixelPosition() - texture.width * GetNumTimesBigger()) * numColumns / (float)texture.width);
+			return Mathf.FloorToInt((GetPixelPosition() - texture.width * GetNumTimesBigger()) * numColumns / texture.width);
 		}
 		private int GetRowNumber()
 		{
