@@ -194,7 +194,7 @@ namespace ElreZo.StateMachine
 
                     // "Unknown#State" marks the throwaway container GetStateCallbacks returns for
                     // unregistered names.
-                    if (currentStateCallbacks.name != "Unknown#State" &&
+                    if (currentStateCallbacks.name != State.UNKNOWN_STATE_NAME &&
                         currentStateCallbacks.onCompleted != null)
                     {
                         currentStateCallbacks.onCompleted(StateExitResult.CreateInterruptedResult());
@@ -223,7 +223,7 @@ namespace ElreZo.StateMachine
                 {
                     var  currentStateCallbacks = GetStateCallbacks(currentState.Name());
                     
-                    if (currentStateCallbacks.name != "Unknown#State" &&
+                    if (currentStateCallbacks.name != State.UNKNOWN_STATE_NAME &&
                         currentStateCallbacks.onStarted != null)
                     {
                         currentStateCallbacks.onStarted.Invoke();
@@ -267,7 +267,7 @@ namespace ElreZo.StateMachine
         /// </summary>
         public StateCallbacks GetStateCallbacks(string stateName)
         {
-            return stateCallbacks.TryGetValue(stateName, out var state) ? state : new StateCallbacks {name = "Unknown#State"};
+            return stateCallbacks.TryGetValue(stateName, out var state) ? state : new StateCallbacks {name = State.UNKNOWN_STATE_NAME};
         }
 
         /// <summary>
