@@ -133,7 +133,7 @@ public class StoryStepManager : MonoBehaviour
     public void SetStoryStep(string storyLineName, int stepValue)
     {
         story_steps = GeneralSettings.currentGameStatus.story_steps;
-        bool add = false;
+        bool found = false;
         for (int j = 0; j < story_steps.steps.Count; j++)
         {
             if (story_steps.steps[j].name == storyLineName)
@@ -146,11 +146,11 @@ public class StoryStepManager : MonoBehaviour
                 EventQueue.instance.NotifyEventAsync(e);
 
                 story_steps.steps[j].step = stepValue;
-                add = true;
+                found = true;
             }
         }
         // A new storyline is appended without raising an event.
-        if (!add)
+        if (!found)
         {
             story_steps.AddNewOne(storyLineName, stepValue);
         }
