@@ -57,7 +57,7 @@ namespace Services.Input
             _inputLink.AddControllerConnectedListener(changeStatusParams);
         }
 
-        public void RemoveCotrollerCollectedListener(Action<ControllerStatusChangeParams> changeStatusParams)
+        public void RemoveControllerConnectedListener(Action<ControllerStatusChangeParams> changeStatusParams)
         {
             _inputLink.RemoveControllerConnectedListener(changeStatusParams);
         }
@@ -67,7 +67,7 @@ namespace Services.Input
             _inputLink.AddControllerDisConnectedListener(changeStatusParams);
         }
 
-        public void RemoveDisCotrollerCollectedListener(Action<ControllerStatusChangeParams> changeStatusParams)
+        public void RemoveControllerDisConnectedListener(Action<ControllerStatusChangeParams> changeStatusParams)
         {
             _inputLink.RemoveControllerDisConnectedListener(changeStatusParams);
         }
