@@ -43,7 +43,7 @@ namespace Game.Scenario.UberCity.BlackWarriorsCombat.FlywingShiptsInBackground
         /// </summary>
         private void SpawnShip(int attempt = 0)
         {
-            FlywingShip dehGo;
+            FlywingShip ship;
             while (true)
             {
                 if (attempt > 3)
@@ -51,9 +51,9 @@ namespace Game.Scenario.UberCity.BlackWarriorsCombat.FlywingShiptsInBackground
                     return;
                 }
 
-                dehGo = _flyingShips[Random.Range(0, _flyingShips.Length)];
+                ship = _flyingShips[Random.Range(0, _flyingShips.Length)];
 
-                if (dehGo.gameObject.activeSelf)
+                if (ship.gameObject.activeSelf)
                 {
                     attempt++;
                 }
@@ -63,14 +63,14 @@ namespace Game.Scenario.UberCity.BlackWarriorsCombat.FlywingShiptsInBackground
                 }
             }
 
-            dehGo.endPosition = _endPosition.x;
-            var tr = dehGo.transform;
+            ship.endPosition = _endPosition.x;
+            var tr = ship.transform;
             tr.position = _startPosition;
             var localPosition = tr.localPosition;
             // The height is random within ±3 local units of the Start marker.
             localPosition.y = Random.Range(-3f, 3f);
             tr.localPosition = localPosition;
-            dehGo.gameObject.SetActive(true);
+            ship.gameObject.SetActive(true);
         }
 
         private void ScheduleNextSpawnTime()
