@@ -66,11 +66,11 @@ namespace Game.Combat.Common.Scripts.States
 
                 // Compares normalized positions, so this scores direction from the origin, not
                 // real distance; lower is better.
-                var str = Vector3.Distance(_selector.Position.normalized, item.Position.normalized) * 100;
+                var directionScore = Vector3.Distance(_selector.Position.normalized, item.Position.normalized) * 100;
                 // A fighter on the ground adds 150, so fighters in the air are preferred.
                 var subEvaluation = (item.IsInGround ? 1 : 0) * 150;
 
-                var score = str + subEvaluation;
+                var score = directionScore + subEvaluation;
 
                 if(bestScore > -1 && score >= bestScore) continue;
 
