@@ -31,7 +31,7 @@ public class BasicInteractionTextingState : StateMachineMB, IConfigurable<GameCh
     /// </summary>
     private int conversationSteps = 0;
     private IClipAnimator _clipAnimator;
-    private IClip _idleAnimator;
+    private IClip _idleClip;
 
     #region GetSetters
     public string GetCustomRASTanimation()
@@ -131,7 +131,7 @@ public class BasicInteractionTextingState : StateMachineMB, IConfigurable<GameCh
         _clipAnimator = dependency;
         // The idle clip is looked up by the name "Idle1"; PerformEnter plays it, so that clip must
         // exist on the animator.
-        _idleAnimator = _clipAnimator.GetClipByName("Idle1");
+        _idleClip = _clipAnimator.GetClipByName("Idle1");
         this.ConfigureHierarchy(dependency);
     }
 
@@ -150,7 +150,7 @@ public class BasicInteractionTextingState : StateMachineMB, IConfigurable<GameCh
        
         DataBundle auxBundle = new DataBundle();
         Services.Input.InputService.HandlerForInteraction.SetActiveState(true);
-        _clipAnimator.PlayAnimation(_idleAnimator, 0, -1.0f, false);
+        _clipAnimator.PlayAnimation(_idleClip, 0, -1.0f, false);
         // Hides the look/touch/talk menu so it does not stay on screen behind the speech box.
         SelectorsManager.InteractionElementsUI.SetParentElementsActive(false);
        

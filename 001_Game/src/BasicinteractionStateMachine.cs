@@ -18,7 +18,7 @@ public class BasicinteractionStateMachine : StateMachineMB, IConfigurable<GameCh
 
   
     private IClipAnimator _clipAnimator;
-    private IClip _idleAnimator;
+    private IClip _idleClip;
 
     protected override void Start()
     {
@@ -35,7 +35,7 @@ public class BasicinteractionStateMachine : StateMachineMB, IConfigurable<GameCh
     public void Configure(IClipAnimator dependency)
     {
         _clipAnimator = dependency;
-        _idleAnimator = _clipAnimator.GetClipByName("Idle1");
+        _idleClip = _clipAnimator.GetClipByName("Idle1");
         this.ConfigureHierarchy(dependency);
     }
 
@@ -75,7 +75,7 @@ public class BasicinteractionStateMachine : StateMachineMB, IConfigurable<GameCh
         // Each entry restarts at the configured initial state with an empty bundle, so no data
         // carries over from a previous interaction.
         SetCurrentState(initialState.name, new DataBundle(), true);
-        _clipAnimator.PlayAnimation(_idleAnimator, 0, -1.0f, false);
+        _clipAnimator.PlayAnimation(_idleClip, 0, -1.0f, false);
         Services.Input.InputService.HandlerForInteraction.SetActiveState(true);
     }
 
