@@ -17,8 +17,8 @@ namespace Game.Scenario.UberCity.Vikings.Combat.Scripts
 
         private void Awake()
         {
-            var tr = exitLevelPointer.GetComponent<TriggerEmitter>();
-            tr.triggerDelegate = this;
+            var triggerEmitter = exitLevelPointer.GetComponent<TriggerEmitter>();
+            triggerEmitter.triggerDelegate = this;
             exitLevelPointer.SetActive(false);
         }
         public override void Prepare()
