@@ -31,10 +31,10 @@ namespace Game.Scenario.UberCity.AIRS.Combat.Labyrinth.System.CustomBehaviours.R
         {
             _minePool = transform.Find("Elements/Pool").GetComponent<EZObjectPool>();
 
-            var selector = minesExploder.transform;
+            var exploderTr = minesExploder.transform;
             // The exploder is given a selector built only from its own transform, so the mines it
             // sets off are tied to this fixed object, not to the player.
-            minesExploder.Configure(new Selector(selector, selector, selector));
+            minesExploder.Configure(new Selector(exploderTr, exploderTr, exploderTr));
         }
 
         private void Start()
