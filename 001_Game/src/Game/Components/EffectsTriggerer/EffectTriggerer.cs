@@ -96,10 +96,10 @@ namespace Game.Components.EffectsTriggerer
 
         private void SpawnAdditionalLiquidEffects(Vector2 point, int facingDir, ParameterBundle parameterBundle)
         {
-            var transform1 = transform.Find("Character_Step/Liquid");
-            if (!transform1) return;
+            var liquidTr = transform.Find("Character_Step/Liquid");
+            if (!liquidTr) return;
             
-            var pool = GetRandomPool(transform1, "Ripple");
+            var pool = GetRandomPool(liquidTr, "Ripple");
             if (!pool) return;
             
             TriggerEffect(pool, point, facingDir, parameterBundle);
@@ -148,10 +148,10 @@ namespace Game.Components.EffectsTriggerer
             {
                 renderer.color = paramsBundle.Color;
             }
-            var spriteRenderer = go.GetComponent<tk2dSprite>();
-            if (spriteRenderer)
+            var sprite = go.GetComponent<tk2dSprite>();
+            if (sprite)
             {
-                spriteRenderer.color = paramsBundle.Color;
+                sprite.color = paramsBundle.Color;
             }
         }
 
