@@ -27,17 +27,16 @@ namespace Game.Scripts.GameDirector.Playing.OptionsMenus.PropertySavers
 
         public override void Save(object value)
         {
-            // Despite the name, this flag holds the enabled state for whichever parameter is set;
-            // the value must be an int index.
-            bool fullScreenIsEnabled = (int)value == ENABLED_OPTION_INDEX;
+            // The value must be an int index.
+            bool isEnabled = (int)value == ENABLED_OPTION_INDEX;
 
             switch (referencingParameter)
             {
                 case GameParameter.VIDEO_VSYNC_ENABLED:
-                    GamePropertiesInitializer.SetVsyncEnabled(fullScreenIsEnabled, true);
+                    GamePropertiesInitializer.SetVsyncEnabled(isEnabled, true);
                     break;
                 case GameParameter.VIDEO_FULL_SCREEN:
-                    GamePropertiesInitializer.SetFullScreenEnabledMode(fullScreenIsEnabled, true);
+                    GamePropertiesInitializer.SetFullScreenEnabledMode(isEnabled, true);
                     break;
             }
         }
