@@ -49,9 +49,7 @@ namespace Game.VrCombat {
             // Clearing the scene through the director setter also disables the enemies of the
             // previously selected set.
             UnSelectPreviousScene();
-            // Despite its name, this deselects every miniature, the first included; the current
-            // one is selected again further down.
-            DisableAllBackgroundsMiniaturesButFirst();
+            DeselectAllMiniatures();
             DisableAllBackground();
             ShowSceneStatus();
 
@@ -128,9 +126,9 @@ namespace Game.VrCombat {
             }
         }
 
-        private void DisableAllBackgroundsMiniaturesButFirst() {
+        private void DeselectAllMiniatures() {
             for (var i = Backgrounds.childCount - 1; i >= 0; i--) {
-                DisableComponents(i);
+                DeselectMiniature(i);
             }
         }
 
@@ -163,11 +161,11 @@ namespace Game.VrCombat {
 
 
         private void DisableCurrentBackground() {
-            DisableComponents(index);
+            DeselectMiniature(index);
         }
 
         private void EnableCurrentBackground() {
-            EnableComponents(index);
+            SelectMiniature(index);
         }
 
         private void PlayNavigationSound() {
@@ -182,11 +180,11 @@ namespace Game.VrCombat {
             AudioService.PlaySound("SFX_VR_back_to_scene_selection");
         }
 
-        private void EnableComponents(int position) {
+        private void SelectMiniature(int position) {
             Miniatures.GetChild(position).GetComponent<Miniature>().Select();
         }
 
-        private void DisableComponents(int position) {
+        private void DeselectMiniature(int position) {
             Miniatures.GetChild(position).GetComponent<Miniature>().DeSelect();
         }
 
@@ -209,7 +207,7 @@ namespace Game.VrCombat {
             GetSelectedMiniature().PerformSelectedAnimation(() => {
                 SaveOperation.LoadState(CurrentScene.name);
                 _director.SelectedScene = CurrentScene;
-                EnableComponents(index);
+                SelectMiniature(index);
                 var scenarioTr = Backgrounds.GetChild(index);
                 
                 var dataBundle = DataBundle.Create().PutObject(scenarioTr);
