@@ -209,11 +209,7 @@ namespace Game.Combat.Common
             }
         }
         
-        /// <summary>
-        /// Despite the name, this is a mask of all wall layers plus Scenario plus the invisible
-        /// air-hit wall, not that single layer.
-        /// </summary>
-        public static int INVISIBLE_AIR_HIT_WALL
+        public static int INVISIBLE_PLUS_ALL_WALLS_MASK
         {
             get
             {

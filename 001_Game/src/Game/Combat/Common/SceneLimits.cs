@@ -53,7 +53,7 @@ namespace Game.Combat.Common
         {
             // The invisible air-hit wall mask is a superset of the wall-plus-scenario mask, so
             // enabling it can only bring limits closer.
-            var layer = checkInvisibleWall ? CombatLayers.INVISIBLE_AIR_HIT_WALL : CombatLayers.WALL_PLUS_SCENARIO_MASK;
+            var layer = checkInvisibleWall ? CombatLayers.INVISIBLE_PLUS_ALL_WALLS_MASK : CombatLayers.WALL_PLUS_SCENARIO_MASK;
             return Physics2D.Linecast(startPos, endPos, layer);
         }
     }
