@@ -19,7 +19,7 @@ namespace Game.Combat.Player
 
         public bool IsMoving => IsMovingX || IsMovingY;
 
-        public bool IsJumping => handler.jumpButtonIsPressed;
+        public bool IsJumping => handler.jumpButtonIsPressedDown;
 
         /// <summary>
         /// When left and right are both held, IsMovingX is still true.

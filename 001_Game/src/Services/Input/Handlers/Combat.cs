@@ -38,15 +38,9 @@ namespace Services.Input.Handlers
 
         public bool attackButtonIsPressedUp => InputLink.GetButtonUp(PrimaryAttack);
         
-        /// <summary>
-        /// Despite the name, jump is a one-frame press edge, not a held state.
-        /// </summary>
-        public bool jumpButtonIsPressed => InputLink.GetButtonDown(JumpActionKey);
+        public bool jumpButtonIsPressedDown => InputLink.GetButtonDown(JumpActionKey);
 
-        /// <summary>
-        /// Grab is also a one-frame press edge.
-        /// </summary>
-        public bool grabButtonIsPressed => InputLink.GetButtonDown(GrabActionKey);
+        public bool grabButtonIsPressedDown => InputLink.GetButtonDown(GrabActionKey);
 
         /// <summary>
         /// Fires on the frame the fight-mode switch button goes down.

@@ -17,7 +17,7 @@ namespace Services.Input.Handlers
         /// <summary>
         /// The shot fires once per press, on the frame the button goes down, not while it is held.
         /// </summary>
-        public bool shotButtonIsPressed => InputLink.GetButtonDown(ShotActionKey);
+        public bool shotButtonIsPressedDown => InputLink.GetButtonDown(ShotActionKey);
 
         public bool dashButtonIsPressed => InputLink.GetButton(DashActionKey);
         public bool dashButtonIsPressedDown => InputLink.GetButtonDown(DashActionKey);

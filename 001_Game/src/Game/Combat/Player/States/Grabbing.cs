@@ -115,7 +115,7 @@ namespace Game.Combat.Player.States
                 SetTargetPosition();
             }
             
-            if (!_input.handler.grabButtonIsPressed)
+            if (!_input.handler.grabButtonIsPressedDown)
                 return;
 
             _thrownEnemy = true;

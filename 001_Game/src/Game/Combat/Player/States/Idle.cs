@@ -105,7 +105,7 @@ namespace Game.Combat.Player.States
         if (_toStaticCombo.Check()) return;
         if (_toStrongCombo.Check()) return;
 
-        if (_input.handler.jumpButtonIsPressed)
+        if (_input.handler.jumpButtonIsPressedDown)
         {
           // Horizontal jump speed is zero from idle, so the jump goes straight up whichever way
           // the character faces.

@@ -97,7 +97,7 @@ namespace Game.Combat.Player.States
         _clipAnimator.PlayAnimation(_runClip);
       
 
-      if (_input.handler.jumpButtonIsPressed)
+      if (_input.handler.jumpButtonIsPressedDown)
       {
         // Sends 30 along the facing direction; Jumping clamps it to 4, the largest horizontal jump
         // speed.

@@ -114,7 +114,7 @@ namespace Game.Combat.Player.States
       else if (_toSpecialAttack.Check()) return;
       else if (_toStaticCombo.Check()) return;
       else if (_toStrongCombo.Check()) return;
-      else if (_input.handler.jumpButtonIsPressed)
+      else if (_input.handler.jumpButtonIsPressedDown)
       {
         // Walking jumps pass 20, which Jumping clamps to 4.
         var bundle = DataBundle.Create().PutFloat(20 * _selector.FacingDir);

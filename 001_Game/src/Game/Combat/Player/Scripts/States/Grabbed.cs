@@ -107,7 +107,7 @@ namespace Game.Combat.Player.Scripts.States
         {
             base.PerformUpdate();
             
-            if (InputService.HandlerForCombat.grabButtonIsPressed)
+            if (InputService.HandlerForCombat.grabButtonIsPressedDown)
             {
                 // Presses keep counting past 10. Once the count is reached, release is asked for
                 // again every frame until the grabber agrees.

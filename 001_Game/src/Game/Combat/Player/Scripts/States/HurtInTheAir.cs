@@ -137,7 +137,7 @@ namespace Game.Combat.Player.Scripts.States
                 return;
             }
 
-            if (!_input.handler.jumpButtonIsPressed) return;
+            if (!_input.handler.jumpButtonIsPressedDown) return;
             if (!_recoverAssistant.OnRecoverRequest()) return;
 
             // The recover assistant accepts or refuses the request. Hits are re-enabled only when

@@ -64,7 +64,7 @@ namespace Game.Combat.Player.Scripts.States
             base.PerformUpdate();
             
             // Jump, light attack and strong attack cancel the slide, in that priority order.
-            if(_input.handler.jumpButtonIsPressed)
+            if(_input.handler.jumpButtonIsPressedDown)
             {
                 // The float is 30 times the facing direction, for example -30 when facing left.
                 var bundle = DataBundle.Create().PutFloat(30 * _selector.FacingDir);

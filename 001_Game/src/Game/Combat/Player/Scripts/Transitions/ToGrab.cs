@@ -24,7 +24,7 @@ namespace Game.Combat.Player.Scripts.Transitions
         /// </summary>
         public bool Check()
         {
-            if (!_input.handler.grabButtonIsPressed)
+            if (!_input.handler.grabButtonIsPressedDown)
             {
                 return false;
             }

@@ -18,7 +18,7 @@ namespace Game.Combat.Player.Scripts.Transitions
         
         public bool Check()
         {
-            if (!_input.handler.jumpButtonIsPressed)
+            if (!_input.handler.jumpButtonIsPressedDown)
             {
                 return false;
             }
