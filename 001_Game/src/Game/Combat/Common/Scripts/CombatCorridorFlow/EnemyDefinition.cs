@@ -91,10 +91,10 @@ namespace Game.Combat.Common.Scripts.CombatCorridorFlow
                 return null;
             }
             spawningState = stateToSpawn;
-            var spawningState1 = instance.CombatFsm.GetState<SpawningState>("Spawning");
-            spawningState1.spawningState = stateToSpawn;
-            spawningState1.vector3Value = vector3Value;
-            spawningState1.floatValue = floatValue;
+            var spawning = instance.CombatFsm.GetState<SpawningState>("Spawning");
+            spawning.spawningState = stateToSpawn;
+            spawning.vector3Value = vector3Value;
+            spawning.floatValue = floatValue;
             instance.CombatFsm.ForceInitialization();
             instance.Resurrect();
             instance.CombatFsm.SetCurrentState("Spawning", true);
