@@ -19,9 +19,9 @@ public class SensorStateMachineInState : Sensor
     {
         // Compares the state name as a string. Both branches write, so the value follows the state
         // every frame.
-        string currentState1 = fsm.currentStateName;
+        string currentStateName = fsm.currentStateName;
 
-        if (state == currentState1)
+        if (state == currentStateName)
         {
             if (!isNegated)
             {
