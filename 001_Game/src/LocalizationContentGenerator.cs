@@ -163,21 +163,21 @@ public class LocalizationContentGenerator : MonoBehaviour
 		{
 			if (obj[ndx].name == "InteractiveElementsGroup")
 			{
-				Transform npcGroup = obj[ndx].transform;
+				Transform interactiveElementsGroup = obj[ndx].transform;
 
 				string sname;
-				for (int i = npcGroup.childCount - 1; i >= 0; --i)
+				for (int i = interactiveElementsGroup.childCount - 1; i >= 0; --i)
 				{
-					InteractiveElement npcProps = npcGroup.GetChild(i).GetComponentInChildren<InteractiveElement>(true);
-					if (npcProps)
+					InteractiveElement interactiveElement = interactiveElementsGroup.GetChild(i).GetComponentInChildren<InteractiveElement>(true);
+					if (interactiveElement)
 					{
-						if (npcProps.id.Contains("@"))
+						if (interactiveElement.id.Contains("@"))
 						{
-							sname = npcProps.id.Split('@')[0];
+							sname = interactiveElement.id.Split('@')[0];
 						}
 						else
 						{
-							sname = npcProps.id;
+							sname = interactiveElement.id;
 						}
 						LocalizationManager.UpdateLanguageData(sname, sname, this.language, file);
 					}
