@@ -127,8 +127,8 @@ public class MoveAround : State,
         // Limits the pick to a 140 degree arc centred on the fighter's side of the target.
         var randomAngle = Random.Range(-70f, 70f);
         var wholeAngle = facingDegrees + randomAngle;
-        // The constant converts degrees to radians; negating flips the turn direction.
-        var rad = 0.017453292f * -wholeAngle;
+        // Negating flips the turn direction.
+        var rad = Mathf.Deg2Rad * -wholeAngle;
         // X uses the wide radius and y the short one, so with (12, 2) the point sits up to 12
         // units sideways but only 2 up or down.
         var eip = new Vector3(Mathf.Sin(rad) * _radiusX, Mathf.Cos(rad) * _radiusY);
