@@ -63,13 +63,13 @@ namespace Game.Characters.RussianBoss.Combat.States.HitWaveStates {
 
         private void StartWave() {
             // Wave speed is 24, 28 or 32 by rage level. Any other level keeps 24.
-            float speed = 24;
+            float speed = Wave.SPEED_NORMAL;
             switch (RussianBossCombatFSM.RageLevel) {
                 case 1:
-                    speed = 28;
+                    speed = Wave.SPEED_FAST;
                     break;
                 case 2:
-                    speed = 32;
+                    speed = Wave.SPEED_SUPER_FAST;
                     break;
             }
             _wave.speed = speed;
