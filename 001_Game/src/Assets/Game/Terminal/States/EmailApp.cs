@@ -73,9 +73,9 @@ namespace Assets.Game.Terminal.States
 		{
 			if (_hasEmails)
 			{
-				// The false flag means no animation, used when coming back from a detail; the
-				// meaning of the extra int 1 is set in List.
-				SetCurrentState(States.List, DataBundle.Create().PutBoolean(false).PutInt(1));
+				// The false flag means no animation, used when coming back from a detail;
+				// NOT_UNFOCUS_PREVIOUS keeps focus on the email that was open.
+				SetCurrentState(States.List, DataBundle.Create().PutBoolean(false).PutInt(List.NOT_UNFOCUS_PREVIOUS));
 			}
 			else
 			{
