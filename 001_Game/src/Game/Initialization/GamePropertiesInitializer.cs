@@ -175,7 +175,7 @@ namespace Game.Initialization
 
             if (updateValueInPrefs)
             {
-                Services.PlayerPrefsService.SetInt(GameParameter.VIDEO_VSYNC_ENABLED.ToString(), enabled ? 1 : 0);
+                Services.PlayerPrefsService.SetInt(GameParameter.VIDEO_VSYNC_ENABLED.ToString(), enabled ? GAME_PARAMETER_ENABLED : GAME_PARAMETER_DISABLED);
             }
         }
 
@@ -204,7 +204,7 @@ namespace Game.Initialization
 
             if (updateValueInPrefs)
             {
-                Services.PlayerPrefsService.SetInt(GameParameter.VIDEO_FULL_SCREEN.ToString(), enabled ? 1 : 0);
+                Services.PlayerPrefsService.SetInt(GameParameter.VIDEO_FULL_SCREEN.ToString(), enabled ? GAME_PARAMETER_ENABLED : GAME_PARAMETER_DISABLED);
             }
         }
 
