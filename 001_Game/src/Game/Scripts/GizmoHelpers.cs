@@ -10,7 +10,7 @@ namespace Game.Scripts
         public static void DrawSprite(Sprite sprite, Vector3 position, int facingDir)
         {
             var size = sprite.bounds.size.x * facingDir;
-            var posX = facingDir == 1 ? position.x - sprite.bounds.max.x : position.x + sprite.bounds.max.x;
+            var posX = facingDir == Game.Combat.Facing.RIGHT ? position.x - sprite.bounds.max.x : position.x + sprite.bounds.max.x;
             
             // The height is negative so the texture is drawn the right way up.
             var destRect = new Rect (posX, position.y + sprite.bounds.max.y, size, -sprite.bounds.size.y);

@@ -13,7 +13,7 @@ namespace Game.Combat.Bones {
 		/// Effects facing left are also rotated 90 degrees on z, besides the scale flip below.
 		/// </summary>
 		public void SpawnBonesAt(Vector3 position, int facingDir) {
-			int eulerZ = (facingDir == 1) ? 0 : 90;
+			int eulerZ = (facingDir == Facing.RIGHT) ? 0 : 90;
 			_boneParticlesPool.TryGetNextObject(position, Quaternion.Euler(0,0,eulerZ), out var go);
 			// Nothing is spawned when the pool has no free object.
 			if (!go) {

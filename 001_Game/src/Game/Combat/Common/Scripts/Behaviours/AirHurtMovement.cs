@@ -198,7 +198,7 @@ namespace Game.Combat.Common.Scripts.Behaviours
             var origPos      = _selector.Position;
             var angleTarget = origPos + new Vector3(1 * _selector.FacingDir, 0);
             var screenBounds = SceneLimits.Get(origPos, angleTarget, false);
-            if(_selector.FacingDir == -1)
+            if(_selector.FacingDir == Facing.LEFT)
             {
                 origPos.x = screenBounds.right - 0.1f;
             }
