@@ -371,15 +371,15 @@ namespace Game.Combat
         /// </summary>
         public virtual void StartListenMessages(NpcFSM.OnMessage messageListener)
         {
-            ((NpcFSM)(object)RootStateMachine).StartListenMessages(messageListener);
+            ((NpcFSM)RootStateMachine).StartListenMessages(messageListener);
         }
         public virtual void StopListeningMessages(NpcFSM.OnMessage messageListener)
         {
-            ((NpcFSM)(object)RootStateMachine).StopListeningMessages(messageListener);
+            ((NpcFSM)RootStateMachine).StopListeningMessages(messageListener);
         }
         internal virtual void TriggerMessage(string message)
         {
-            ((NpcFSM)(object)RootStateMachine).TriggerMessage(message);
+            ((NpcFSM)RootStateMachine).TriggerMessage(message);
         }
         #endregion
 
