@@ -64,8 +64,8 @@ namespace NonPlayableCharacters.TutorialDroids
             // how the brain decides.
             _mind = new Droid1Mind(combatFSMTr.GetComponent<StateMachineMB>(), type);
 
-            (this as StateMachineMB).ConfigureHierarchy(_mind, _character);
-            (this as StateMachineMB).ConfigureHierarchy(this);
+            this.ConfigureHierarchy(_mind, _character);
+            this.ConfigureHierarchy(this);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace Game.Combat.Player.States
         public void Configure(InputWrapper inputHandler)
         {
             _input = inputHandler;
-            (this as StateMachineMB).ConfigureHierarchy(inputHandler);
+            this.ConfigureHierarchy(inputHandler);
         }
 
         public override void PerformUpdate()

@@ -25,12 +25,12 @@ namespace Game.Combat.Player.Scripts.States
 
     public void Configure(IClipAnimator dependency)
     {
-      ComponentInjector.ConfigureHierarchy((StateMachineMB) this, dependency);
+      ComponentInjector.ConfigureHierarchy(this, dependency);
     }
 
     public void Configure(Selector dependency)
     {
-      ComponentInjector.ConfigureHierarchy((StateMachineMB) this, dependency);
+      ComponentInjector.ConfigureHierarchy(this, dependency);
       this._selector = dependency;
     }
 
@@ -41,7 +41,7 @@ namespace Game.Combat.Player.Scripts.States
 
     public void Configure(InputWrapper dependency)
     {
-      ComponentInjector.ConfigureHierarchy((StateMachineMB) this, dependency);
+      ComponentInjector.ConfigureHierarchy(this, dependency);
     }
 
     /// <summary>
