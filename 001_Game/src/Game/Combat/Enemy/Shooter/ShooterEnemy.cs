@@ -59,7 +59,7 @@ namespace Game.Combat.Enemy.Shooter
             _armoredBehaviour.ResetSpriteCollection();
 
             // The brain is injected both as INpcCombatBrain and as IShooterBrain.
-            ComponentInjector.ConfigureHierarchy(this, (INpcCombatBrain)_brain, _brain as IShooterBrain, seeker, targetDetector);
+            ComponentInjector.ConfigureHierarchy(this, _brain, _brain as IShooterBrain, seeker, targetDetector);
         }
 
         public override void Resurrect()
@@ -84,7 +84,7 @@ namespace Game.Combat.Enemy.Shooter
             TurretBrain newBrain = GetTurretBrain();
             newBrain.OnEnemySelected(target);
             _brain = newBrain; 
-            ComponentInjector.ConfigureHierarchy(this, (INpcCombatBrain) _brain, _brain as IShooterBrain);
+            ComponentInjector.ConfigureHierarchy(this, _brain, _brain as IShooterBrain);
         }
 
         internal void ChangeBrainToNormalOne()
@@ -95,7 +95,7 @@ namespace Game.Combat.Enemy.Shooter
             Brain newBrain = GetNormalBrain();
             newBrain.OnEnemySelected(target);
             _brain = newBrain; 
-            ComponentInjector.ConfigureHierarchy(this, (INpcCombatBrain) _brain, _brain as IShooterBrain);
+            ComponentInjector.ConfigureHierarchy(this, _brain, _brain as IShooterBrain);
         }
 
         protected override void OneTimeInitializer(IState parent, Transform objectTr)

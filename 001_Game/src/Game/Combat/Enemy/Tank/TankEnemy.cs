@@ -50,7 +50,7 @@ namespace Game.Combat.Enemy.Tank
 
             _armoredBehaviour.ResetSpriteCollection();
 
-            ComponentInjector.ConfigureHierarchy(this, (INpcCombatBrain)_brain, seeker);
+            ComponentInjector.ConfigureHierarchy(this, _brain, seeker);
         }
 
         public override void Resurrect()
