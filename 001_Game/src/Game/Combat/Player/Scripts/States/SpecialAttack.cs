@@ -98,7 +98,7 @@ namespace Game.Combat.Player.Scripts.States
     /// </summary>
     public void AttackPartDone()
     {
-      int index = Array.FindIndex(this.attackSequence, (Predicate<State>) (state => state.name == this.currentStateName));
+      int index = Array.FindIndex(this.attackSequence, state => state.name == this.currentStateName);
       if (index == this.attackSequence.Length - 1)
       {
         // Only the last part restores the trail colour and hides the trail; leaving the sequence
