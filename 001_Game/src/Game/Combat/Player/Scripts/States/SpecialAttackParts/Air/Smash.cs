@@ -33,7 +33,7 @@ namespace Game.Combat.Player.Scripts.States.SpecialAttackParts.Air
       base.PerformEnter(bundle);
       Feedback.ShakeCamera(30,20,.2f,.5f);
       Feedback.FlashScenario(new Color(0,0,0,1), .05f, .1f, .2f);
-      StrongHits.SpawnRandomAt((Vector3) this._selector.Position, this._selector.Position.y, this._selector.FacingDir);
+      StrongHits.SpawnRandomAt(this._selector.Position, this._selector.Position.y, this._selector.FacingDir);
       AudioService.PlaySound("SFX_CarExplosion_Far");
       this.SpawnBolts();
       // One hit check on the first frame of the stage, in addition to the interval polling.
