@@ -112,7 +112,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Scripts {
             var offset = PixelSize.InUnityUnits(hitDirection);
             // Only the sign of the hit direction is used, so the push is always the computed
             // distance along x.
-            var desiredPosition = npcPos + new Vector3(offset * Mathf.Sign((int) hit.direction), 0);
+            var desiredPosition = npcPos + new Vector3(offset * Mathf.Sign(hit.direction), 0);
             _npcSelector.Translate(desiredPosition);
 
             var hitPosition = hit.hitPosition;
@@ -137,7 +137,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Scripts {
             }
 
             var offset = PixelSize.InUnityUnits(hitDirection);
-            var desiredPosition = npcPos + new Vector3(offset * Mathf.Sign((int) hit.direction), 0);
+            var desiredPosition = npcPos + new Vector3(offset * Mathf.Sign(hit.direction), 0);
             _npcSelector.Translate(desiredPosition);
             _clipAnimator.PlayAnimation("InTheGround_Hurt", 0, -1, true);
 

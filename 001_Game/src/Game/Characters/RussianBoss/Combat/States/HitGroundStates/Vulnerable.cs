@@ -135,7 +135,7 @@ namespace Game.Characters.RussianBoss.Combat.States.HitGroundStates
 
             float displacement = PixelSize.InUnityUnits(knockbackIntensity, 10);
             // The sign of the hit direction alone sets the push side; its size does not matter.
-            Vector3 endPosition = _selector.Transform.position + new Vector3(displacement * Mathf.Sign((float) hit.direction), 0);
+            Vector3 endPosition = _selector.Transform.position + new Vector3(displacement * Mathf.Sign(hit.direction), 0);
 
             _selector.Translate(endPosition);
 
