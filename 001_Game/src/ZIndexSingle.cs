@@ -45,7 +45,7 @@ public class ZIndexSingle : MonoBehaviour, IZIndexAdjuster
         }
 
         // Lower on screen sorts in front. Delta shifts the result for this object only.
-        var idx = (int)ZSorting.GetSortingOrderForPosition(transform.position.y, delta);
+        var idx = ZSorting.GetSortingOrderForPosition(transform.position.y, delta);
         if (sprite != null)
         {
             sprite.SortingOrder = idx;

@@ -60,7 +60,7 @@ public class Zindex : MonoBehaviour, IZIndexAdjuster
     private void SetOrderInLayer()
     {
         // deltaY is truncated before use: 1.9 gives 1.
-        var idx = (int)ZSorting.GetSortingOrderForPosition(transform.position.y, (int)deltaY);
+        var idx = ZSorting.GetSortingOrderForPosition(transform.position.y, (int)deltaY);
         if (sprites != null)
         {
             foreach (var spr in sprites)

@@ -66,7 +66,7 @@ namespace Game.NonPlayableCharacters.VikingBoss.Scripts.States
             }
             // The dwarf flies in the boss's facing direction at the time of the trigger, not at
             // the time of enter.
-            int facingDir = (int)_selector.FacingDir;
+            int facingDir = _selector.FacingDir;
             _dwarf.Spawn(facingDir, shootingPoint.position);
         }
     }
