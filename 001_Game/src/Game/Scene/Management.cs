@@ -172,7 +172,7 @@ namespace Game.Scene
             // The effects camera is only active while a transition runs.
             EffectsCamera.enabled = true;
             var sequence = SequenceStepsHolder.For(transitionType);
-            ((LoadSceneTransition)sequence.At<LoadSceneAsync>(2)).sceneName = _currentRequest.destinationSceneName;
+            sequence.At<LoadSceneAsync>(2).sceneName = _currentRequest.destinationSceneName;
             sequence.Camera = EffectsCamera;
             sequence.OnComplete(OnFinished);
             sequence.Restart();
