@@ -19,7 +19,7 @@ public class EffectLaunchComment : Effect
     /// </summary>
     public override void LaunchEffect()
     {
-        GameObject comment = GameObject.Instantiate(commentPrefab) as GameObject;
+        GameObject comment = GameObject.Instantiate(commentPrefab);
         comment.name = this.name;
         comment.GetComponent<CommentText>().commentPosition = commentPosition;
         comment.GetComponent<CommentText>().commentText = commentText;
