@@ -37,7 +37,7 @@ public class NpcExploreCustomAnimation : State,
             ? this._clipAnimator.GetClipByName(customAnimation)
             : null;
         if (this._customAnimation != null)
-            customAnimationTime = (float)(_customAnimation.Frames / (float)_customAnimation.Fps);
+            customAnimationTime = _customAnimation.Frames / (float)_customAnimation.Fps;
     }
 
     public void Configure(SpriteAnimator dependency)
@@ -49,7 +49,7 @@ public class NpcExploreCustomAnimation : State,
             ? this._spriteAnimator.collection.GetAnimationByName(customAnimation)
             : null;
         if (this._animationClip != null)
-            customAnimationTime = (float)(_animationClip.frames.Length / (float)_animationClip.fps);
+            customAnimationTime = _animationClip.frames.Length / (float)_animationClip.fps;
     }
 
     public override void PerformEnter(DataBundle bundle)
@@ -92,17 +92,17 @@ public class NpcExploreCustomAnimation : State,
         if (this._clipAnimator != null && customAnimation != String.Empty)
         {
             this._customAnimation = this._clipAnimator.GetClipByName(customAnimation);
-            customAnimationTime = (float)(_customAnimation.Frames / (float)_customAnimation.Fps);
+            customAnimationTime = _customAnimation.Frames / (float)_customAnimation.Fps;
         }
         if (_spriteAnimator && customAnimation != String.Empty)
         {
             this._animationClip = this._spriteAnimator.collection.GetAnimationByName(customAnimation);
-            customAnimationTime = (float)(_animationClip.frames.Length / (float)_animationClip.fps);
+            customAnimationTime = _animationClip.frames.Length / (float)_animationClip.fps;
         }
         if (_spriteAnimator && customAnimation != String.Empty)
         {
             this._animationClip = this._spriteAnimator.collection.GetAnimationByName(customAnimation);
-            customAnimationTime = (float)(_animationClip.frames.Length / (float)_animationClip.fps);
+            customAnimationTime = _animationClip.frames.Length / (float)_animationClip.fps;
         }
     }
 

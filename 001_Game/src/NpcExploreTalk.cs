@@ -73,7 +73,7 @@ public class NpcExploreTalk : State,
         _clipAnimator.PlayAnimation(_customAnimation, 0);
         playingCustom = true;
         // Duration is frame count over fps; for example, 24 frames at 12 fps gives 2 seconds.
-        customAnimationTime = (float)(_customAnimation.Frames / (float)_customAnimation.Fps);
+        customAnimationTime = _customAnimation.Frames / (float)_customAnimation.Fps;
     }
 
     private void PlayNormalAnimation()
