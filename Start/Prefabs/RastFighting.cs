@@ -168,7 +168,7 @@ namespace Start.Prefabs
             airCombo.topDownAttack = Combo(inAir, "JumpDownPunch", Attack("JumpDownPunch", 2)).gameObject;
             airCombo.topDownKickAttack = Combo(inAir, "JumpDownKick", Attack("JumpDownKick", 3, strong: true)).gameObject;
             airCombo.strongAttack = Combo(inAir, "JumpStrongKick", Attack("JumpStrongKick", 3, strong: true)).gameObject;
-            Child(inAir, "WeaponAttack").AddComponent<Asdasda.AirAttackMeleeWeapon>();
+            Child(inAir, "WeaponAttack").AddComponent<AirAttackMeleeWeapon>();
             var land = Child(inAir, "Land").AddComponent<Land>();
             land.animationName = "Land";
             land.stateMachine = meleeFsm;

@@ -6,7 +6,7 @@ using Game.Scripts.Components.ClipAnimators;
 using ElreZo.StateMachine;
 using UnityEngine;
 
-namespace Asdasda
+namespace Game.Combat.Player.Scripts.States.MeleeWeapon
 {
     /// <summary>
     /// Jumping melee attack state: plays the jump attack clip, moves the weapon along anchors on
@@ -153,11 +153,11 @@ namespace Asdasda
             if (trigger.strValue == TRIGGER_MELEE_WEAPON_PREPARED)
             {
                 _selector.MeleeWeapon.OnAirAttack(_preparedAnchor.localPosition,
-                    MeleeWeapon.AttackPart.Preparation, intValue);
+                    Game.Combat.MeleeWeapons.MeleeWeapon.AttackPart.Preparation, intValue);
             }
             else if (trigger.strValue == TRIGGER_MELEE_WEAPON_STARTED)
             {
-                _selector.MeleeWeapon.OnAirAttack(_startedAnchor.localPosition, MeleeWeapon.AttackPart.Transition,
+                _selector.MeleeWeapon.OnAirAttack(_startedAnchor.localPosition, Game.Combat.MeleeWeapons.MeleeWeapon.AttackPart.Transition,
                     intValue);
             }
             else if (trigger.strValue == TRIGGER_MELEE_WEAPON_PERFORMED)
@@ -166,12 +166,12 @@ namespace Asdasda
                 // again.
                 _checkHit = true;
                 _selector.MeleeWeapon.OnAirAttack(_performedAnchor.localPosition,
-                    MeleeWeapon.AttackPart.Performed, intValue);
+                    Game.Combat.MeleeWeapons.MeleeWeapon.AttackPart.Performed, intValue);
             }
             else if (trigger.strValue == TRIGGER_MELEE_WEAPON_BACK)
             {
                 _checkHit = false;
-                _selector.MeleeWeapon.OnAirAttack(_attackBarAnchor.localPosition, MeleeWeapon.AttackPart.Back,
+                _selector.MeleeWeapon.OnAirAttack(_attackBarAnchor.localPosition, Game.Combat.MeleeWeapons.MeleeWeapon.AttackPart.Back,
                     intValue);
             }
         }
