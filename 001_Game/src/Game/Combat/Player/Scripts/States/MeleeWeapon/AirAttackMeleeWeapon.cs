@@ -53,11 +53,11 @@ namespace Game.Combat.Player.Scripts.States.MeleeWeapon
             _selector = dependency;
             // The anchors are found by name under the sprite, so renaming
             // "MeleeWeaponAnchors/Jumping" or its children breaks the attack with null references.
-            var groundedAnchors = _selector.spriteTr.Find("MeleeWeaponAnchors/Jumping");
-            _preparedAnchor = groundedAnchors.Find("Preparation");
-            _startedAnchor = groundedAnchors.Find("Transition");
-            _performedAnchor = groundedAnchors.Find("Performed");
-            _attackBarAnchor = groundedAnchors.Find("Back");
+            var jumpingAnchors = _selector.spriteTr.Find("MeleeWeaponAnchors/Jumping");
+            _preparedAnchor = jumpingAnchors.Find("Preparation");
+            _startedAnchor = jumpingAnchors.Find("Transition");
+            _performedAnchor = jumpingAnchors.Find("Performed");
+            _attackBarAnchor = jumpingAnchors.Find("Back");
         }
 
         public override void PerformEnter(DataBundle bundle)
