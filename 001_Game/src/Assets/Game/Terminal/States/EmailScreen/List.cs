@@ -112,10 +112,10 @@ namespace Assets.Game.Terminal.States.EmailScreen
             var isLastGesture = bundle.GetInt();
             if (isLastGesture == NOT_UNFOCUS_PREVIOUS)
             {
-                FocusCurrentOption();
                 // Coming back from detail, the scroll offset is reset to zero while _index is
                 // kept, so a deep index may sit outside the visible range until the next move.
                 ResetOptionsVerticalPos();
+                FocusCurrentOption();
             }
             else
             {
