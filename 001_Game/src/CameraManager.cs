@@ -51,6 +51,7 @@ public class CameraManager : MonoBehaviour
 
 	public void CameraToPositionSensors(float timeToMove)
 	{
+		playerPosition = SelectorsManager.Player.transform.position;
 		// Sensor points 10000 units or more from playerPosition are never chosen.
 		float distance = 10000;
 		sensors = FindObjectsOfType<CameraPositionerSensor>();
