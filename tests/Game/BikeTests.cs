@@ -166,14 +166,18 @@ namespace Tests.Game
             Hold(0.44f, KeyCode.DownArrow);
             var melee = GameObject.Find("BikerMelee").GetComponent<VehicleNpcStateMachine>();
             var seen = new System.Collections.Generic.List<string>();
+            float alignedAbove = 0f;
             for (int i = 0; i < 600; i++)
             {
                 EngineLoop.Frame();
                 var state = melee.currentStateName == nameof(MeleeStateMachine)
                     ? melee.GetComponentInChildren<MeleeStateMachine>().currentStateName : melee.currentStateName;
+                if (state == nameof(AlignState)) alignedAbove = melee.transform.position.y - Body.position.y;
                 if (seen.LastOrDefault() != state) seen.Add(state);
             }
             Assert.Equal(new[] { nameof(WanderState), nameof(AlignState), nameof(ChargeState), nameof(WanderState) }, seen.Take(4));
+            // The rider below the camera's centre is approached from above, toward the middle of the view.
+            Assert.True(Body.position.y < Camera.main.transform.position.y && alignedAbove > 0f);
             Assert.Equal(97, SelectorsManager.PlayerCharacter.GetCurrentLife());
         }
     }

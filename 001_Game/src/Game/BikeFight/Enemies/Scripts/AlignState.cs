@@ -57,12 +57,12 @@ namespace Game.BikeFight.Enemies.Scripts
         {
             base.PerformUpdate();
             currentTime += Time.deltaTime;
-            // The camera's y splits the screen: a player below centre is approached from below,
-            // otherwise from above, so the rider stays toward the middle of the view.
+            // The camera's y splits the screen: a player below centre is approached from above,
+            // otherwise from below, so the rider stays toward the middle of the view.
             if (playerPosition.position.y < centerPosition.position.y)
-                move = new Vector3(playerPosition.position.x, playerPosition.position.y - alignDistance, playerPosition.position.z) - _rigid.transform.position;
-            else if (playerPosition.position.y >= centerPosition.position.y)
                 move = new Vector3(playerPosition.position.x, playerPosition.position.y + alignDistance, playerPosition.position.z) - _rigid.transform.position;
+            else if (playerPosition.position.y >= centerPosition.position.y)
+                move = new Vector3(playerPosition.position.x, playerPosition.position.y - alignDistance, playerPosition.position.z) - _rigid.transform.position;
 
             // Normalizing keeps the speed at alignSpeed whatever the remaining distance, so the
             // rider overshoots and jitters near the target rather than slowing down.
