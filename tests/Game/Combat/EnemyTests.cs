@@ -99,6 +99,18 @@ namespace Tests.Game.Combat
         }
 
         [Fact]
+        public void MinionsKilledByImmediateFinishMakeRoomOnceTheSpawnerPlaysAgain()
+        {
+            Begin(() => _spawner = Spawner.Build(1, true, Bully.Prefab()), -6f);
+            EngineLoop.Seconds(2.5f);
+            Assert.Null(_spawner.SpawnRandom());
+            _spawner.ImmediateFinish();
+            EngineLoop.Seconds(8f);
+            _spawner.Play();
+            Assert.NotNull(_spawner.SpawnRandom());
+        }
+
+        [Fact]
         public void BulliesTakeSlotsInThePlayersCircleAndAHitOneAttacksAgain()
         {
             var bullies = new NpcFSM[3];

@@ -114,12 +114,6 @@ namespace Game.Combat.Common.Scripts.CombatCorridorFlow.MinionSpawner
 
         private void OnEnemyDead(Outriders.Events.Event data)
         {
-            // Deaths while paused are not counted, so those minions stay in the alive list.
-            if(!_playing)
-            {
-                return;
-            }
-
             var npcDeath = (NpcDeath)data.data;
             _spawnStrategy.OnEnemyDead(npcDeath.Npc);
         }
