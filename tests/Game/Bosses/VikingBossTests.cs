@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets.Game.NonPlayableCharacters.Scripts.Combat;
 using Game.Combat;
 using Game.Combat.Common;
 using Game.NonPlayableCharacters.VikingBoss.Scripts;
@@ -159,6 +160,21 @@ namespace Tests.Game.Bosses
             Assert.True(Until(() => Machine.currentStateName == StatesDefinition.CHARGE, 8f));
             Assert.Equal(2, raised);
             NoErrors();
+        }
+
+        [Fact]
+        public void AtTheHighestFuryAFarBossChargesNoMoreWhileItsCooldownRuns()
+        {
+            Fight();
+            Put(new Vector3(6f, 0f), "Approach");
+            Assert.True(Punch(45).success);
+            Assert.True(Until(() => Machine.currentStateName == StatesDefinition.CHARGE, 8f));
+            Assert.True(Until(() => Machine.currentStateName != StatesDefinition.CHARGE, 5f));
+            // The player out of the boss's detector: far away.
+            var detector = Machine.GetComponentInChildren<TargetDetector>();
+            detector.gameObject.SetActive(false);
+            detector.isNearby = false;
+            Assert.False(Until(() => Machine.currentStateName == StatesDefinition.CHARGE, 9f));
         }
     }
 }

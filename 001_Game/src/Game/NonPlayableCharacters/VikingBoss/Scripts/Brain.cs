@@ -445,14 +445,11 @@ namespace Game.NonPlayableCharacters.VikingBoss.Scripts
             {
                 if (EnoughTimePassedSinceLastCharge())
                 {
-                    DecideWeights(chase: 20, wait: 20, throwDwarf: 60);
+                    DecideWeights(charge: 25, chase: 25, wait: 15, throwDwarf: 35);
                 }
                 else
                 {
-                    // While the charge cooldown is still running, this branch can still pick
-                    // "Charge", so the cooldown does not hold at level 3 when the target is far
-                    // away.
-                    DecideWeights(charge: 25, chase: 25, wait: 15, throwDwarf: 35);
+                    DecideWeights(chase: 20, wait: 20, throwDwarf: 60);
                 }
             }
         }
