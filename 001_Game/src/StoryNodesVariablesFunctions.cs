@@ -229,6 +229,7 @@ public class StoryNodesVariablesFunctions : MonoBehaviour
         {
             DevelopmentLog.Log(speaker);
             var mEvent = new StoryNodesEvent(speaker, true, customAnimation);
+            StoryNodesEventManager.TriggerEvent("RastCustomAnimation", mEvent);
         }
         
     }

@@ -208,5 +208,14 @@ namespace Tests.Game
             StoryNodesExecutionManager.instance.StartStoryNodesExecution(start);
             Assert.Equal("RastRoom_mechanic_hello", StoryNodesExecutionManager.instance.GetCurrentActiveNode().name);
         }
+
+        [Fact]
+        public void ACustomTalkingAnimationActionForRastReachesHisConversation()
+        {
+            NewGame();
+            var action = new StoryNodeAction { variableName = "function_ActionCustomTalkingAnimation", variableValue = "Rast-Shrug" };
+            StoryNodesEventManager.TriggerEvent("ExecutedActionNode", new StoryNodesEvent("RastRoom_action", true, new System.Collections.Generic.List<StoryNodeAction> { action }));
+            Assert.Equal("Shrug", Object.FindObjectOfType<BasicInteractionTextingState>(true).GetCustomRASTanimation());
+        }
     }
 }
