@@ -222,9 +222,9 @@ namespace Tests.Game
             Assert.Equal(2, StoryStepManager.GetStoryStep("terminal_labyrinth_04").step);
         }
 
-        /// <summary>The grid's rules: a move slides to the node before a blocker, and reaching the target wins.</summary>
+        /// <summary>The grid's rules: a move conquers the nodes it leaves, slides to the node before a blocker, and reaching the target wins.</summary>
         [Fact]
-        public void AMoveStopsBeforeABlockerAndWinsOnTheTarget()
+        public void AMoveConquersTheNodesItLeavesStopsBeforeABlockerAndWinsOnTheTarget()
         {
             var nodes = new Node[3 * 3];
             Engine.Start(() =>
@@ -245,6 +245,8 @@ namespace Tests.Game
             for (int i = 0; i < 60; i++) { movement.Update(); EngineLoop.Frame(); }
             Assert.Equal(1, movement.CurrentIndex);
             Assert.Equal(1, listener.hits);
+            nodes[3].CurrentState = Node.State.NOT_CONQUERED;
+            Assert.NotEqual(nodes[3].GetComponentInChildren<SpriteRenderer>().color, nodes[0].GetComponentInChildren<SpriteRenderer>().color);
             movement.MoveToBottom();
             for (int i = 0; i < 60 && !listener.won; i++) { movement.Update(); EngineLoop.Frame(); }
             Assert.Equal(7, movement.CurrentIndex);

@@ -31,7 +31,7 @@ namespace Game.Terminal.Hacking
         /// Every State needs an entry here, because AdjustProperties indexes this map directly and
         /// a missing key throws.
         /// </summary>
-        private static readonly Dictionary<State, Color> _colors = new Dictionary<State, Color> { {State.CURRENT, Color.blue}, {State.NOT_CONQUERED, Color.red}, {State.CONQUERED, Color.red}, {State.BLOCKER, Color.yellow}, {State.TARGET, Color.magenta} }; 
+        private static readonly Dictionary<State, Color> _colors = new Dictionary<State, Color> { {State.CURRENT, Color.blue}, {State.NOT_CONQUERED, Color.red}, {State.CONQUERED, Color.green}, {State.BLOCKER, Color.yellow}, {State.TARGET, Color.magenta} }; 
         /// <summary>
         /// NOT_CONQUERED has no entry, so Elevate reads the default 0 for it.
         /// </summary>
