@@ -102,7 +102,7 @@ namespace Tests.CYVANO
         }
 
         [Fact]
-        public void AppendRefusesAStepOfAnotherSequenceAndAnEmptySequenceCompletesAtOnce()
+        public void AppendRefusesAStepOfAnotherSequenceAndAnEmptyOrFinishedSequenceCompletesAtOnce()
         {
             TransitionTests.Scene(out var log);
             var step = FCT.Box();
@@ -115,6 +115,12 @@ namespace Tests.CYVANO
             bool completed = false;
             second.OnComplete(() => completed = true).Play();
             Assert.True(completed);
+
+            int firstCompleted = 0;
+            first.OnComplete(() => firstCompleted++).Play();
+            EngineLoop.Seconds(1.2f);
+            first.Play();
+            Assert.Equal(2, firstCompleted);
         }
 
         [Fact]

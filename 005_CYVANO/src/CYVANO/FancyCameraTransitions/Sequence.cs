@@ -334,8 +334,8 @@ namespace CYVANO.FancyCameraTransitions
     /// <returns></returns>
     public Sequence Play()
     {
-      // An empty sequence completes right away, so OnComplete callbacks still run.
-      if (_transitions.Count == 0)
+      // An empty or finished sequence completes right away, so OnComplete callbacks still run.
+      if (_transitions.Count == 0 || Finished)
       {
         FinishSequence();
         return this;
