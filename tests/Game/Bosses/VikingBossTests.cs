@@ -150,7 +150,7 @@ namespace Tests.Game.Bosses
         }
 
         [Fact]
-        public void AHitFromFullLifeToBelowAThirdRaisesTheFuryTwiceThenTheBossCharges()
+        public void AHitFromFullLifeToBelowAThirdRaisesTheFuryTwiceThenTheBossChargesButFarNotAgainWhileItsCooldownRuns()
         {
             Fight();
             Put(new Vector3(6f, 0f), "Approach");
@@ -159,22 +159,13 @@ namespace Tests.Game.Bosses
             Assert.True(Punch(45).success);
             Assert.True(Until(() => Machine.currentStateName == StatesDefinition.CHARGE, 8f));
             Assert.Equal(2, raised);
-            NoErrors();
-        }
-
-        [Fact]
-        public void AtTheHighestFuryAFarBossChargesNoMoreWhileItsCooldownRuns()
-        {
-            Fight();
-            Put(new Vector3(6f, 0f), "Approach");
-            Assert.True(Punch(45).success);
-            Assert.True(Until(() => Machine.currentStateName == StatesDefinition.CHARGE, 8f));
             Assert.True(Until(() => Machine.currentStateName != StatesDefinition.CHARGE, 5f));
-            // The player out of the boss's detector: far away.
+            // The player out of the boss's detector, far away: no charge while its cooldown runs.
             var detector = Machine.GetComponentInChildren<TargetDetector>();
             detector.gameObject.SetActive(false);
             detector.isNearby = false;
             Assert.False(Until(() => Machine.currentStateName == StatesDefinition.CHARGE, 9f));
+            NoErrors();
         }
     }
 }
